@@ -1,0 +1,59 @@
+using Caffeine.Components;
+using UnityEngine;
+using UnityEngine.Serialization;
+using UnityEngine.UI;
+using XNode;
+using XNodeEditor;
+
+namespace Caffeine.Flow.Nodes.Actions
+{
+    /// <summary>
+    /// Creates a node that sets how strongly an IK hint position is applied on the connected
+    /// animator.
+    /// </summary>
+    [Node.CreateNodeMenu("Flow/Actions/Animator/Animator SetIKHintPositionWeight (hint, value)")]
+    public class TelraFen_AnimatorSetIKHintPositionWeightNode : TelraFen_UpdatableNode
+    {
+        [Input(backingValue: ShowBackingValue.Never, connectionType: ConnectionType.Override, typeConstraint: TypeConstraint.Strict)]
+        public Animator animator;
+        /// <summary>
+        /// The hint comes only from the node body, because it has no input port.
+        /// </summary>
+        [NodeEnum] public AvatarIKHint hint;
+
+        [Input(backingValue: ShowBackingValue.Unconnected, connectionType: ConnectionType.Override, typeConstraint: TypeConstraint.Strict)]
+        public float value;
+
+        /// <summary>
+        /// A connected value overrides the edited weight, and the call is skipped when there is no
+        /// animator.
+        /// </summary>
+        public override void Main()
+        {
+            if (GetInputPort("value").Connection != null)
+                value = GetInputValue<float>("value");
+            if (GetInputPort("animator").Connection != null)
+                animator = GetInputValue<Animator>("animator");
+            if (animator != null)
+                animator.SetIKHintPositionWeight(hint, value);
+        }
+    }
+    
+    [CustomNodeEditor(typeof(TelraFen_AnimatorSetIKHintPositionWeightNode))]
+    public class TelraFen_AnimatorSetIKHintPositionWeightNodeEditor : TelraFen_UpdatableNodeEditor
+    {
+        /// <summary>
+        /// Fields are drawn between Update and ApplyModifiedProperties so that edits to the hint
+        /// and weight persist.
+        /// </summary>
+        public override void OnBodyGUI()
+        {
+            base.OnBodyGUI();
+            serializedObject.Update();
+            NodeEditorGUILayout.PropertyField(serializedObject.FindProperty("animator"), true);
+            NodeEditorGUILayout.PropertyField(serializedObject.FindProperty("hint"), true);
+            NodeEditorGUILayout.PropertyField(serializedObject.FindProperty("value"), true);
+            serializedObject.ApplyModifiedProperties();
+        }
+    }
+}

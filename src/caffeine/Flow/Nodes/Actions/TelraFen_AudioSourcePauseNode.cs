@@ -1,0 +1,24 @@
+namespace Caffeine.Flow.Nodes.Actions
+{
+  /// <summary>
+  /// Pauses the connected or stored audio source.
+  /// </summary>
+  [CreateNodeMenu("Flow/Actions/AudioSource/AudioSource Pause ()")]
+  public class TelraFen_AudioSourcePauseNode : TelraFen_UpdatableNode
+  {
+    [Input(ShowBackingValue.Never, ConnectionType.Override, TypeConstraint.Strict)] public UnityEngine.AudioSource audiosource;
+    public override void Main()
+    {
+      // Only a live connection replaces the stored reference.
+      if (GetInputPort("audiosource").Connection != null)
+      {
+        audiosource = GetInputValue("audiosource", audiosource);
+      }
+      // Without a source the call is skipped.
+      if (audiosource != null)
+      {
+        audiosource.Pause();
+      }
+    }
+  }
+}

@@ -1,0 +1,24 @@
+namespace Caffeine.Flow.Nodes.Actions
+{
+  /// <summary>
+  /// Resumes the connected or stored audio source.
+  /// </summary>
+  [CreateNodeMenu("Flow/Actions/AudioSource/AudioSource UnPause ()")]
+  public class TelraFen_AudioSourceUnPauseNode : TelraFen_UpdatableNode
+  {
+    [Input(ShowBackingValue.Never, ConnectionType.Override, TypeConstraint.Strict)] public UnityEngine.AudioSource audiosource;
+    public override void Main()
+    {
+      // Only a live connection replaces the stored reference.
+      if (GetInputPort("audiosource").Connection != null)
+      {
+        audiosource = GetInputValue("audiosource", audiosource);
+      }
+      // Without a source the call is skipped.
+      if (audiosource != null)
+      {
+        audiosource.UnPause();
+      }
+    }
+  }
+}

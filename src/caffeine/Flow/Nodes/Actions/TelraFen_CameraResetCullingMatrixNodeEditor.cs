@@ -1,0 +1,20 @@
+using UnityEngine;
+using XNode;
+using XNodeEditor;
+using Caffeine.Flow.Nodes.Actions;
+
+namespace Caffeine.Flow.Nodes.Actions
+{
+    [CustomNodeEditor(typeof(TelraFen_CameraResetCullingMatrixNode))]
+    public class TelraFen_CameraResetCullingMatrixNodeEditor : TelraFen_UpdatableNodeEditor
+    {
+        public override void OnBodyGUI()
+        {
+            base.OnBodyGUI();
+            serializedObject.Update();
+            // Only the camera port is drawn; the node has nothing else to edit.
+            NodeEditorGUILayout.PropertyField(serializedObject.FindProperty("camera"), true);
+            serializedObject.ApplyModifiedProperties();
+        }
+    }
+}

@@ -1,0 +1,21 @@
+using UnityEngine;
+using XNode;
+using XNodeEditor;
+using Caffeine.Flow.Nodes.Actions;
+
+namespace Caffeine.Flow.Nodes.Actions
+{
+    [CustomNodeEditor(typeof(TelraFen_CameraResetStereoProjectionMatricesNode))]
+    public class TelraFen_CameraResetStereoProjectionMatricesNodeEditor : TelraFen_UpdatableNodeEditor
+    {
+        public override void OnBodyGUI()
+        {
+            base.OnBodyGUI();
+            serializedObject.Update();
+            // Only the camera port is drawn; the node has nothing else to edit, including stereo
+            // settings.
+            NodeEditorGUILayout.PropertyField(serializedObject.FindProperty("camera"), true);
+            serializedObject.ApplyModifiedProperties();
+        }
+    }
+}

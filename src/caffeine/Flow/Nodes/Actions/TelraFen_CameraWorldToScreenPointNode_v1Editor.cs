@@ -1,0 +1,29 @@
+using UnityEngine;
+using XNode;
+using XNodeEditor;
+
+namespace Caffeine.Flow.Nodes.Actions
+{
+    [CustomNodeEditor(typeof(TelraFen_CameraWorldToScreenPointNode_v1))]
+    public class TelraFen_CameraWorldToScreenPointNode_v1Editor : TelraFen_UpdatableNodeEditor
+    {
+        public override void OnBodyGUI()
+        {
+            // Base content comes first.
+            base.OnBodyGUI();
+
+            // Update serialized object's representation
+            serializedObject.Update();
+
+            // Elements 
+            NodeEditorGUILayout.PropertyField(serializedObject.FindProperty("camera"), true);
+            // Mirrors the linked value after a pull.
+            NodeEditorGUILayout.PropertyField(serializedObject.FindProperty("nPosition"), true);
+            // Main overwrites this each run.
+            NodeEditorGUILayout.PropertyField(serializedObject.FindProperty("Value"), true);
+
+            // Apply property modifications
+            serializedObject.ApplyModifiedProperties();
+        }
+    }
+}

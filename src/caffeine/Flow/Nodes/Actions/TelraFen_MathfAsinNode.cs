@@ -1,0 +1,81 @@
+namespace Caffeine.Flow.Nodes.Actions
+{
+    #region
+
+    using System;
+    using UnityEditor;
+    using UnityEngine;
+    using UnityEngine.Rendering;
+    using XNode;
+    using XNodeEditor;
+
+    #endregion
+
+    /// <summary>
+    /// Arc sine of f, with the result in radians.
+    /// </summary>
+    [Node.CreateNodeMenu("Flow/Actions/Mathf/Mathf Asin (f)")]
+    public class TelraFen_MathfAsinNode : TelraFen_Node
+    {
+        #region Fields
+
+        /// <summary>
+        /// Meaningful input is in the range -1 to 1, with no clamping here.
+        /// </summary>
+        [Input(typeConstraint = TypeConstraint.Strict, backingValue = ShowBackingValue.Unconnected, connectionType = ConnectionType.Override)]
+        public float f;
+
+        public float Value;
+        public Func<float> OutputValue;
+
+        #endregion
+
+        #region Methods
+
+        /// <summary>
+        /// Cached delegate. Each downstream read re-runs Main.
+        /// </summary>
+        public override Delegate GetDelegate(string fieldName)
+        {
+            if (OutputValue == null) OutputValue = GetValue;
+            return OutputValue;
+        }
+
+        public float GetValue()
+        {
+            Main();
+            return Value;
+        }
+
+        /// <summary>
+        /// Reads f from the port when connected, otherwise uses the typed-in value.
+        /// </summary>
+        public void Main()
+        {
+            var f_inPort = GetInputPort("f");
+            if (f_inPort.Connection != null) f = GetInputValue("f", 0f);
+            // Examples: 1 gives about 1.5708 (π/2), and 0 gives 0. Input outside -1 to 1 gives
+            // NaN.
+            Value = Mathf.Asin(f);
+        }
+
+        #endregion
+    }
+
+    [CustomNodeEditor(typeof(TelraFen_MathfAsinNode))]
+    public class TelraFen_MathfAsinNodeEditor : TelraFen_NodeEditor
+    {
+        #region Methods
+
+        public override void OnBodyGUI()
+        {
+            // Update, then draw, then Apply, so that edits persist.
+            serializedObject.Update();
+            NodeEditorGUILayout.PropertyField(serializedObject.FindProperty("f"));
+            NodeEditorGUILayout.PropertyField(serializedObject.FindProperty("Value"));
+            serializedObject.ApplyModifiedProperties();
+        }
+
+        #endregion
+    }
+}

@@ -1,0 +1,21 @@
+using XNode;
+using XNodeEditor;
+using UnityEngine;
+
+namespace Caffeine.Flow.Nodes.Actions {
+	[CustomNodeEditor(typeof(TelraFen_ParticleSystemPauseNode_v1))]
+	public class TelraFen_ParticleSystemPauseNode_v1Editor : TelraFen_UpdatableNodeEditor {
+		/// <summary>
+		/// Only the particle system field is drawn for this variant.
+		/// </summary>
+		public override void OnBodyGUI() {
+			base.OnBodyGUI();
+			serializedObject.Update();
+			
+						NodeEditorGUILayout.PropertyField(serializedObject.FindProperty("particlesystem"), true);
+			
+			serializedObject.ApplyModifiedProperties();
+		}
+	}
+	
+}

@@ -1,0 +1,32 @@
+using UnityEngine;
+using XNode;
+using XNodeEditor;
+using Caffeine.Flow;
+using Caffeine.Flow.Nodes;
+using Caffeine.Flow.Nodes.Actions;
+using Sirenix.OdinInspector;
+using Sirenix.OdinInspector.Editor;
+using Sirenix.Utilities.Editor;
+using Sirenix.Utilities;
+using UnityEditor;
+
+namespace Caffeine.Flow.Nodes.Actions
+{
+    /// <summary>
+    /// Draws the base controls, then the rigidbody and the three explosion inputs.
+    /// </summary>
+    [CustomNodeEditor(typeof(TelraFen_RigidbodyAddExplosionForceNode_v2))]
+    public class TelraFen_RigidbodyAddExplosionForceNode_v2Editor : TelraFen_UpdatableNodeEditor {
+        public override void OnBodyGUI()
+        {
+            // The base draw precedes this node's Update and Apply pair.
+            base.OnBodyGUI();
+            serializedObject.Update();
+            NodeEditorGUILayout.PropertyField(serializedObject.FindProperty("rigidbody"), true);
+            NodeEditorGUILayout.PropertyField(serializedObject.FindProperty("explosionForce"), true);
+            NodeEditorGUILayout.PropertyField(serializedObject.FindProperty("explosionPosition"), true);
+            NodeEditorGUILayout.PropertyField(serializedObject.FindProperty("explosionRadius"), true);
+            serializedObject.ApplyModifiedProperties();
+        }
+    }
+}

@@ -1,0 +1,29 @@
+namespace Caffeine.Flow.Nodes.Actions
+{
+    using Flow.Nodes;
+    using UnityEngine;
+    using XNode;
+
+    [Node.CreateNodeMenu("Flow/Actions/Rigidbody/Rigidbody Sleep ()")]
+    public class TelraFen_RigidbodySleepNode : TelraFen_UpdatableNode
+    {
+        [Node.Input(typeConstraint = Node.TypeConstraint.Strict, backingValue = Node.ShowBackingValue.Never, connectionType = Node.ConnectionType.Override)]
+public UnityEngine.Rigidbody rigidbody;
+
+        /// <summary>
+        /// A connected body replaces the stored one before the call.
+        /// </summary>
+        public override void Main()
+        {
+            if (GetInputPort("rigidbody").Connection != null)
+            {
+                rigidbody = GetInputValue<UnityEngine.Rigidbody>("rigidbody", default);
+            }
+            // Silently skipped when no body is available.
+            if (rigidbody != null)
+            {
+                rigidbody.Sleep();
+            }
+        }
+    }
+}

@@ -1,0 +1,52 @@
+using XNode;
+using UnityEngine;
+
+namespace Caffeine.Flow.Nodes.Actions
+{
+    [CreateNodeMenu("Flow/Actions/Vector4/Vector4 Lerp (a, b, t)")]
+    public class TelraFen_Vector4LerpNode : TelraFen_Node
+    {
+        [Input(ShowBackingValue.Unconnected, ConnectionType.Override, TypeConstraint.Strict)] public Vector4 a;
+        [Input(ShowBackingValue.Unconnected, ConnectionType.Override, TypeConstraint.Strict)] public Vector4 b;
+        [Input(ShowBackingValue.Unconnected, ConnectionType.Override, TypeConstraint.Strict)] public float t;
+        public Vector4 Value;
+
+        public override System.Delegate GetDelegate(string fieldName)
+        {
+            if (OutputValue == null)
+                OutputValue = GetValue;
+
+            return OutputValue;
+        }
+
+        public System.Func<Vector4> OutputValue;
+
+        public Vector4 GetValue()
+        {
+            Main();
+            return Value;
+        }
+
+        public void Main()
+        {
+			if(GetInputPort("a").Connection != null)
+			{
+				a = GetInputValue<Vector4>("a");
+			}
+
+			if(GetInputPort("b").Connection != null)
+			{
+				b = GetInputValue<Vector4>("b");
+			}
+
+			// An unconnected t keeps the typed-in value, which defaults to 0 and so returns a.
+			if(GetInputPort("t").Connection != null)
+			{
+				t = GetInputValue<float>("t");
+			}
+
+            // t is clamped to 0..1, so t = 1.5 returns b; t = 0.25 between 0 and 4 gives 1.
+            Value = Vector4.Lerp(a, b, t);
+        }
+    }
+}

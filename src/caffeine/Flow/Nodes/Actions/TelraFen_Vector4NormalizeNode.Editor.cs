@@ -1,0 +1,20 @@
+using UnityEditor;
+using UnityEngine;
+using XNode;
+using XNodeEditor;
+
+namespace Caffeine.Flow.Nodes.Actions
+{
+    [CustomNodeEditor(typeof(TelraFen_Vector4NormalizeNode))]
+    public class TelraFen_Vector4NormalizeNodeEditor : TelraFen_NodeEditor
+    {
+        public override void OnBodyGUI()
+        {
+            serializedObject.Update();
+            // The strings must match the node field names.
+            NodeEditorGUILayout.PropertyField(serializedObject.FindProperty("a"), true);
+            NodeEditorGUILayout.PropertyField(serializedObject.FindProperty("Value"), true);
+            serializedObject.ApplyModifiedProperties();
+        }
+    }
+}

@@ -1,0 +1,12 @@
+namespace Caffeine.Flow.Nodes.Input
+{
+    /// <summary>
+    /// Button phase to respond to; Down is the default.
+    /// </summary>
+    public enum InputType
+    {
+        Down,
+        Hold,
+        Up,
+    }
+}

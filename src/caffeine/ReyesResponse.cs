@@ -1,0 +1,12 @@
+using System.Runtime.CompilerServices;
+using caffeine.Util;
+
+namespace caffeine {
+  /// <summary>
+  /// Holds either a stage state or an error returned from one call.
+  /// </summary>
+  public struct ReyesResponse {
+    public CursedStageState StageResponse;
+    public ReyesErrorResponse ErrorResponse;
+  }
+}

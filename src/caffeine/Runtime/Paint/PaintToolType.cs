@@ -1,0 +1,14 @@
+using UnityEngine;
+using UnityEngine.Serialization;
+
+namespace Caffeine.Runtime.Paint
+{
+	public enum PaintToolType
+	{
+		HitScreen,
+		NearbyPainting,
+		BetweenPointsPainting,
+		ParticlePainting,
+		CollisionPainting
+	}
+}
