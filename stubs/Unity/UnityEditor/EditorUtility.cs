@@ -1,0 +1,383 @@
+// Stand-in for the Unity editor's services: EditorUtility, Undo, AssetDatabase (assets kept in memory under their
+// paths, plain files read from and written to the project folder), EditorApplication (update and delayCall pumped by
+// the host), EditorPrefs and SessionState (kept in memory; EditorPrefs saved to a file in the project folder).
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Object = UnityEngine.Object;
+
+namespace UnityEditor
+{
+    public static class EditorUtility
+    {
+        internal static readonly HashSet<Object> dirty = new HashSet<Object>();
+        // The answer the stand-in's dialogs give; the host sets it for the user.
+        public static bool dialogAnswer { get; set; }
+        public static void SetDirty(Object target) { if (target) dirty.Add(target); }
+        public static bool IsDirty(Object target) => dirty.Contains(target);
+        public static void ClearDirty(Object target) => dirty.Remove(target);
+        public static bool IsPersistent(Object target) => AssetDatabase.Contains(target);
+        public static bool DisplayDialog(string title, string message, string ok) { Console.WriteLine($"[Dialog] {title}: {message}"); return true; }
+        public static bool DisplayDialog(string title, string message, string ok, string cancel)
+        {
+            Console.WriteLine($"[Dialog] {title}: {message} [{ok}/{cancel}] -> {(dialogAnswer ? ok : cancel)}");
+            return dialogAnswer;
+        }
+        public static int DisplayDialogComplex(string title, string message, string ok, string cancel, string alt)
+        {
+            Console.WriteLine($"[Dialog] {title}: {message}");
+            return dialogAnswer ? 0 : 1;
+        }
+        public static void DisplayProgressBar(string title, string info, float progress) { }
+        public static bool DisplayCancelableProgressBar(string title, string info, float progress) => false;
+        public static void ClearProgressBar() { }
+        // Panels answer the path the host sets, or nothing (the user cancelled).
+        public static string panelAnswer { get; set; } = "";
+        public static string OpenFilePanel(string title, string directory, string extension) => panelAnswer;
+        public static string OpenFilePanelWithFilters(string title, string directory, string[] filters) => panelAnswer;
+        public static string OpenFolderPanel(string title, string folder, string defaultName) => panelAnswer;
+        public static string SaveFilePanel(string title, string directory, string defaultName, string extension) => panelAnswer;
+        public static string SaveFilePanelInProject(string title, string defaultName, string extension, string message) => panelAnswer;
+        public static string SaveFilePanelInProject(string title, string defaultName, string extension, string message, string path) => panelAnswer;
+        public static string SaveFolderPanel(string title, string folder, string defaultName) => panelAnswer;
+        public static void RevealInFinder(string path) { }
+        public static void FocusProjectWindow() { }
+        public static void CopySerialized(Object source, Object dest) => Cloner.CopySerializedFields(source, dest, null);
+        public static Object InstanceIDToObject(int instanceID) => null;
+        public static T[] CollectDeepHierarchy<T>(T[] roots) => roots;
+        public static void UnloadUnusedAssetsImmediate() { }
+        public static string FormatBytes(long bytes) => bytes < 1024 ? $"{bytes} B" : bytes < 1 << 20 ? $"{bytes / 1024.0:0.0} KB" : $"{bytes / 1048576.0:0.0} MB";
+        public static void RequestScriptReload() { }
+        public static bool scriptCompilationFailed => false;
+    }
+
+    public static class Undo
+    {
+        public delegate void UndoRedoCallback();
+        public static UndoRedoCallback undoRedoPerformed;
+        public static void RecordObject(Object objectToUndo, string name) { }
+        public static void RecordObjects(Object[] objectsToUndo, string name) { }
+        public static void RegisterCompleteObjectUndo(Object objectToUndo, string name) { }
+        public static void RegisterCreatedObjectUndo(Object objectToUndo, string name) { }
+        public static void RegisterFullObjectHierarchyUndo(Object objectToUndo, string name) { }
+        public static void DestroyObjectImmediate(Object objectToUndo) => Object.DestroyImmediate(objectToUndo);
+        public static T AddComponent<T>(GameObject gameObject) where T : Component => gameObject.AddComponent<T>();
+        public static Component AddComponent(GameObject gameObject, Type type) => gameObject.AddComponent(type);
+        public static void SetTransformParent(Transform transform, Transform newParent, string name) => transform.SetParent(newParent);
+        public static void SetCurrentGroupName(string name) { }
+        public static int GetCurrentGroup() => 0;
+        public static void CollapseUndoOperations(int groupIndex) { }
+        public static void IncrementCurrentGroup() { }
+        public static void PerformUndo() { }
+        public static void PerformRedo() { }
+        public static void ClearAll() { }
+    }
+
+    public class AssetPostprocessor { public string assetPath { get; internal set; } }
+
+    public enum ImportAssetOptions { Default = 0, ForceUpdate = 1, ForceSynchronousImport = 8, ImportRecursive = 256, DontDownloadFromCacheServer = 8192, ForceUncompressedImport = 16384 }
+
+    public static class AssetDatabase
+    {
+        // Assets created in this session: path -> main asset, then its sub-assets.
+        static readonly Dictionary<string, List<Object>> assets = new Dictionary<string, List<Object>>(StringComparer.OrdinalIgnoreCase);
+        static readonly Dictionary<string, string> guids = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+
+        static string FullPath(string path) => Path.Combine(Path.GetDirectoryName(Application.dataPath), path);
+        static string PathOf(Object o) => o == null ? null : assets.FirstOrDefault(p => p.Value.Contains(o)).Key;
+
+        public static bool Contains(Object obj) => PathOf(obj) != null;
+        public static bool Contains(int instanceID) => assets.Values.Any(l => l.Any(o => o.GetInstanceID() == instanceID));
+        public static string GetAssetPath(Object assetObject) => PathOf(assetObject) ?? "";
+        public static string GetAssetPath(int instanceID) => assets.FirstOrDefault(p => p.Value.Any(o => o.GetInstanceID() == instanceID)).Key ?? "";
+        public static bool IsMainAsset(Object obj) => assets.Values.Any(l => l.Count > 0 && l[0] == obj);
+        public static bool IsSubAsset(Object obj) => Contains(obj) && !IsMainAsset(obj);
+        public static bool IsNativeAsset(Object obj) => Contains(obj);
+        public static bool IsForeignAsset(Object obj) => false;
+        public static bool IsOpenForEdit(Object assetObject) => true;
+
+        public static void CreateAsset(Object asset, string path)
+        {
+            assets[path] = new List<Object> { asset };
+            asset.name = Path.GetFileNameWithoutExtension(path);
+            AssetPathToGUID(path);
+        }
+        public static void AddObjectToAsset(Object objectToAdd, string path) { if (assets.TryGetValue(path, out var l)) l.Add(objectToAdd); }
+        public static void AddObjectToAsset(Object objectToAdd, Object assetObject) { var p = PathOf(assetObject); if (p != null) assets[p].Add(objectToAdd); }
+        public static void RemoveObjectFromAsset(Object objectToRemove) { foreach (var l in assets.Values) l.Remove(objectToRemove); }
+        public static void SetMainObject(Object mainObject, string assetPath)
+        {
+            if (!assets.TryGetValue(assetPath, out var l)) return;
+            l.Remove(mainObject); l.Insert(0, mainObject);
+        }
+
+        public static T LoadAssetAtPath<T>(string assetPath) where T : Object => (T)LoadAssetAtPath(assetPath, typeof(T));
+        public static Object LoadAssetAtPath(string assetPath, Type type)
+        {
+            if (string.IsNullOrEmpty(assetPath)) return null;
+            if (assets.TryGetValue(assetPath, out var l)) return l.FirstOrDefault(type.IsInstanceOfType);
+            var full = FullPath(assetPath);
+            if (!File.Exists(full)) return null;
+            Object loaded = null;
+            if (type.IsAssignableFrom(typeof(TextAsset))) loaded = new TextAsset(File.ReadAllText(full)) { bytesValue = File.ReadAllBytes(full) };
+            else if (type.IsAssignableFrom(typeof(Texture2D))) loaded = new Texture2D(2, 2) { encoded = File.ReadAllBytes(full) };
+            if (loaded == null) return null;
+            loaded.name = Path.GetFileNameWithoutExtension(assetPath);
+            assets[assetPath] = new List<Object> { loaded };
+            return loaded;
+        }
+        public static Object LoadMainAssetAtPath(string assetPath) => LoadAssetAtPath<Object>(assetPath);
+        public static Object[] LoadAllAssetsAtPath(string assetPath) => assets.TryGetValue(assetPath, out var l) ? l.ToArray() : new Object[0];
+        public static Object[] LoadAllAssetRepresentationsAtPath(string assetPath) => LoadAllAssetsAtPath(assetPath).Skip(1).ToArray();
+
+        public static string AssetPathToGUID(string path)
+        {
+            if (string.IsNullOrEmpty(path)) return "";
+            if (!guids.TryGetValue(path, out var g)) guids[path] = g = Guid.NewGuid().ToString("N");
+            return g;
+        }
+        public static string GUIDToAssetPath(string guid) => guids.FirstOrDefault(p => p.Value == guid).Key ?? "";
+        public static bool TryGetGUIDAndLocalFileIdentifier(Object obj, out string guid, out long localId)
+        {
+            var p = PathOf(obj);
+            guid = AssetPathToGUID(p); localId = obj?.GetInstanceID() ?? 0;
+            return p != null;
+        }
+
+        // Finds assets by "t:Type" and name words, among the session's assets and the files under the given folders.
+        public static string[] FindAssets(string filter) => FindAssets(filter, null);
+        public static string[] FindAssets(string filter, string[] searchInFolders)
+        {
+            var words = (filter ?? "").Split(' ', StringSplitOptions.RemoveEmptyEntries);
+            var types = words.Where(w => w.StartsWith("t:")).Select(w => w.Substring(2)).ToList();
+            var names = words.Where(w => !w.Contains(':')).ToList();
+            var paths = new List<string>();
+            foreach (var pair in assets)
+            {
+                if (searchInFolders != null && !searchInFolders.Any(f => pair.Key.StartsWith(f, StringComparison.OrdinalIgnoreCase))) continue;
+                var main = pair.Value.FirstOrDefault();
+                if (main == null) continue;
+                if (types.Count > 0 && !types.Any(t => IsOfType(main.GetType(), t))) continue;
+                if (names.Any(n => main.name.IndexOf(n, StringComparison.OrdinalIgnoreCase) < 0)) continue;
+                paths.Add(pair.Key);
+            }
+            return paths.Select(AssetPathToGUID).ToArray();
+        }
+        static bool IsOfType(Type type, string name)
+        {
+            for (var t = type; t != null; t = t.BaseType) if (t.Name.Equals(name, StringComparison.OrdinalIgnoreCase)) return true;
+            return false;
+        }
+
+        public static void SaveAssets() { }
+        public static void SaveAssetIfDirty(Object obj) { }
+        public static void Refresh() { }
+        public static void Refresh(ImportAssetOptions options) { }
+        public static void ImportAsset(string path) { }
+        public static void ImportAsset(string path, ImportAssetOptions options) { }
+        public static void StartAssetEditing() { }
+        public static void StopAssetEditing() { }
+        public static void ForceReserializeAssets() { }
+        public static bool DeleteAsset(string path)
+        {
+            bool had = assets.Remove(path);
+            var full = FullPath(path);
+            if (File.Exists(full)) { File.Delete(full); had = true; }
+            else if (Directory.Exists(full)) { Directory.Delete(full, true); had = true; }
+            return had;
+        }
+        public static bool CopyAsset(string path, string newPath)
+        {
+            if (assets.TryGetValue(path, out var l)) { assets[newPath] = l.Select(Object.Instantiate).ToList(); return true; }
+            var full = FullPath(path);
+            if (!File.Exists(full)) return false;
+            Directory.CreateDirectory(Path.GetDirectoryName(FullPath(newPath)));
+            File.Copy(full, FullPath(newPath), true);
+            return true;
+        }
+        public static string MoveAsset(string oldPath, string newPath)
+        {
+            if (assets.TryGetValue(oldPath, out var l)) { assets.Remove(oldPath); assets[newPath] = l; return ""; }
+            var full = FullPath(oldPath);
+            if (!File.Exists(full)) return "Asset not found";
+            Directory.CreateDirectory(Path.GetDirectoryName(FullPath(newPath)));
+            File.Move(full, FullPath(newPath), true);
+            return "";
+        }
+        public static string RenameAsset(string pathName, string newName)
+            => MoveAsset(pathName, Path.Combine(Path.GetDirectoryName(pathName) ?? "", newName + Path.GetExtension(pathName)).Replace('\\', '/'));
+        public static string CreateFolder(string parentFolder, string newFolderName)
+        {
+            var path = parentFolder + "/" + newFolderName;
+            Directory.CreateDirectory(FullPath(path));
+            return AssetPathToGUID(path);
+        }
+        public static bool IsValidFolder(string path) => Directory.Exists(FullPath(path));
+        public static string[] GetSubFolders(string path)
+            => Directory.Exists(FullPath(path)) ? Directory.GetDirectories(FullPath(path)).Select(d => path + "/" + Path.GetFileName(d)).ToArray() : new string[0];
+        public static string[] GetDependencies(string pathName) => new[] { pathName };
+        public static string[] GetDependencies(string pathName, bool recursive) => new[] { pathName };
+        public static string[] GetAllAssetPaths() => assets.Keys.ToArray();
+        public static Type GetMainAssetTypeAtPath(string assetPath) => assets.TryGetValue(assetPath, out var l) ? l.FirstOrDefault()?.GetType() : null;
+        public static string GenerateUniqueAssetPath(string path)
+        {
+            if (!assets.ContainsKey(path) && !File.Exists(FullPath(path))) return path;
+            var dir = Path.GetDirectoryName(path)?.Replace('\\', '/'); var name = Path.GetFileNameWithoutExtension(path); var ext = Path.GetExtension(path);
+            for (int i = 1; ; i++)
+            {
+                var p = $"{dir}/{name} {i}{ext}";
+                if (!assets.ContainsKey(p) && !File.Exists(FullPath(p))) return p;
+            }
+        }
+    }
+
+    public static class EditorApplication
+    {
+        public delegate void CallbackFunction();
+        public static CallbackFunction update;
+        public static CallbackFunction delayCall;
+        public static event Action hierarchyChanged;
+        public static event Action projectChanged;
+        public static event Action<PlayModeStateChange> playModeStateChanged;
+        public static event Action<PauseState> pauseStateChanged;
+        public static event Func<bool> wantsToQuit;
+        public static event Action quitting;
+        public static CallbackFunction projectWindowChanged;
+        public static CallbackFunction hierarchyWindowChanged;
+        public static CallbackFunction modifierKeysChanged;
+        public static bool isPlaying { get => Application.isPlaying; set => Application.isPlaying = value; }
+        public static bool isPlayingOrWillChangePlaymode => Application.isPlaying;
+        public static bool isPaused { get; set; }
+        public static bool isCompiling => false;
+        public static bool isUpdating => false;
+        public static double timeSinceStartup => Time.realtimeSinceStartup;
+        public static string applicationPath => "/opt/unity/Editor/Unity";
+        public static string applicationContentsPath => "/opt/unity/Editor/Data";
+        public static void RaisePlayModeStateChanged(PlayModeStateChange change) => playModeStateChanged?.Invoke(change);
+        public static void QueuePlayerLoopUpdate() { }
+        public static void RepaintProjectWindow() { }
+        public static void RepaintHierarchyWindow() { }
+        public static void DirtyHierarchyWindowSorting() { }
+        public static void Beep() { }
+        public static void Exit(int returnValue) { quitting?.Invoke(); }
+        public static void EnterPlaymode() => isPlaying = true;
+        public static void ExitPlaymode() => isPlaying = false;
+        public static bool ExecuteMenuItem(string menuItemPath) => MenuItems.Execute(menuItemPath);
+
+        // Runs the pending delayCall callbacks, then one update: what the editor does once per tick.
+        public static void Tick()
+        {
+            var calls = delayCall;
+            delayCall = null;
+            calls?.Invoke();
+            update?.Invoke();
+        }
+    }
+
+    public enum PlayModeStateChange { EnteredEditMode, ExitingEditMode, EnteredPlayMode, ExitingPlayMode }
+    public enum PauseState { Paused, Unpaused }
+
+    // The [MenuItem] methods of the loaded assemblies, called by their path.
+    public static class MenuItems
+    {
+        public static IEnumerable<(string path, System.Reflection.MethodInfo method)> All()
+            => AppDomain.CurrentDomain.GetAssemblies().SelectMany(a => { try { return a.GetTypes(); } catch { return new Type[0]; } })
+                .SelectMany(t => t.GetMethods(System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic))
+                .SelectMany(m => m.GetCustomAttributes(typeof(MenuItem), false).Cast<MenuItem>().Where(a => !a.validate).Select(a => (a.menuItem, m)));
+        public static bool Execute(string path)
+        {
+            var item = All().FirstOrDefault(i => i.path == path || i.path.Split(' ')[0] == path || StripShortcut(i.path) == path);
+            if (item.method == null) return false;
+            var args = item.method.GetParameters().Length == 1 ? new object[] { new MenuCommand(null) } : null;
+            item.method.Invoke(null, args);
+            return true;
+        }
+        static string StripShortcut(string p) { var i = p.LastIndexOf(' '); return i > 0 && (p[i + 1] == '%' || p[i + 1] == '#' || p[i + 1] == '&' || p[i + 1] == '_') ? p.Substring(0, i) : p; }
+    }
+
+    // Editor preferences, kept in memory and saved as lines of key=value in EditorPrefs.txt in the project folder.
+    public static class EditorPrefs
+    {
+        static Dictionary<string, string> values;
+        static string FilePath => Path.Combine(Application.projectPath, "Library", "EditorPrefs.txt");
+        static Dictionary<string, string> Values
+        {
+            get
+            {
+                if (values != null) return values;
+                values = new Dictionary<string, string>();
+                if (File.Exists(FilePath))
+                    foreach (var line in File.ReadAllLines(FilePath))
+                    {
+                        var i = line.IndexOf('=');
+                        if (i > 0) values[Uri.UnescapeDataString(line.Substring(0, i))] = Uri.UnescapeDataString(line.Substring(i + 1));
+                    }
+                return values;
+            }
+        }
+        static void Save()
+        {
+            Directory.CreateDirectory(Path.GetDirectoryName(FilePath));
+            File.WriteAllLines(FilePath, Values.Select(p => Uri.EscapeDataString(p.Key) + "=" + Uri.EscapeDataString(p.Value)));
+        }
+        static void Set(string key, string value) { Values[key] = value; Save(); }
+        static string Get(string key) => Values.TryGetValue(key, out var v) ? v : null;
+        public static bool HasKey(string key) => Values.ContainsKey(key);
+        public static void DeleteKey(string key) { if (Values.Remove(key)) Save(); }
+        public static void DeleteAll() { Values.Clear(); Save(); }
+        public static void SetString(string key, string value) => Set(key, value ?? "");
+        public static string GetString(string key) => GetString(key, "");
+        public static string GetString(string key, string defaultValue) => Get(key) ?? defaultValue;
+        public static void SetInt(string key, int value) => Set(key, value.ToString(System.Globalization.CultureInfo.InvariantCulture));
+        public static int GetInt(string key) => GetInt(key, 0);
+        public static int GetInt(string key, int defaultValue) => int.TryParse(Get(key), System.Globalization.NumberStyles.Integer, System.Globalization.CultureInfo.InvariantCulture, out var v) ? v : defaultValue;
+        public static void SetFloat(string key, float value) => Set(key, value.ToString("R", System.Globalization.CultureInfo.InvariantCulture));
+        public static float GetFloat(string key) => GetFloat(key, 0);
+        public static float GetFloat(string key, float defaultValue) => float.TryParse(Get(key), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out var v) ? v : defaultValue;
+        public static void SetBool(string key, bool value) => Set(key, value ? "1" : "0");
+        public static bool GetBool(string key) => GetBool(key, false);
+        public static bool GetBool(string key, bool defaultValue) => Get(key) is string v ? v == "1" : defaultValue;
+    }
+
+    // Values that live until the editor closes: kept in memory.
+    public static class SessionState
+    {
+        static readonly Dictionary<string, object> values = new Dictionary<string, object>();
+        static T Get<T>(string key, T defaultValue) => values.TryGetValue(key, out var v) && v is T t ? t : defaultValue;
+        public static void SetBool(string key, bool value) => values[key] = value;
+        public static bool GetBool(string key, bool defaultValue) => Get(key, defaultValue);
+        public static void SetInt(string key, int value) => values[key] = value;
+        public static int GetInt(string key, int defaultValue) => Get(key, defaultValue);
+        public static void SetFloat(string key, float value) => values[key] = value;
+        public static float GetFloat(string key, float defaultValue) => Get(key, defaultValue);
+        public static void SetString(string key, string value) => values[key] = value;
+        public static string GetString(string key, string defaultValue) => Get(key, defaultValue);
+        public static void SetVector3(string key, Vector3 value) => values[key] = value;
+        public static Vector3 GetVector3(string key, Vector3 defaultValue) => Get(key, defaultValue);
+        public static void SetIntArray(string key, int[] value) => values[key] = value;
+        public static int[] GetIntArray(string key, int[] defaultValue) => Get(key, defaultValue);
+        public static void EraseBool(string key) => values.Remove(key);
+        public static void EraseInt(string key) => values.Remove(key);
+        public static void EraseFloat(string key) => values.Remove(key);
+        public static void EraseString(string key) => values.Remove(key);
+        public static void EraseVector3(string key) => values.Remove(key);
+        public static void EraseIntArray(string key) => values.Remove(key);
+    }
+}
+
+namespace UnityEngine
+{
+    public class TextAsset : Object
+    {
+        readonly string textValue;
+        internal byte[] bytesValue;
+        public TextAsset() : this("") { }
+        public TextAsset(string text) { textValue = text; bytesValue = System.Text.Encoding.UTF8.GetBytes(text); }
+        public string text => textValue;
+        public byte[] bytes => bytesValue;
+        public long dataSize => bytesValue.Length;
+        public override string ToString() => text;
+    }
+}

@@ -1,0 +1,216 @@
+// Stand-in for UnityEngine's Time, Debug, Application, coroutines, HideFlags and ISerializationCallbackReceiver.
+// Debug writes to the console and raises Application.logMessageReceived; Application's folders point at the folder
+// the setting CAFFEINE_UNITY_PROJECT names (default: caffeine-unity in the temp folder); play mode is set by the host.
+using System;
+using System.Collections;
+using System.IO;
+
+namespace UnityEngine
+{
+    public static class Time
+    {
+        public static float deltaTime { get; set; } = 1f / 60f;
+        public static float unscaledDeltaTime { get; set; } = 1f / 60f;
+        public static float fixedDeltaTime { get; set; } = 0.02f;
+        public static float fixedUnscaledDeltaTime => fixedDeltaTime;
+        public static float smoothDeltaTime => deltaTime;
+        public static float time { get; set; }
+        public static float unscaledTime { get; set; }
+        public static float timeSinceLevelLoad => time;
+        public static float fixedTime { get; set; }
+        public static float timeScale { get; set; } = 1f;
+        public static int frameCount { get; set; }
+        public static float realtimeSinceStartup => (float)(DateTime.Now - start).TotalSeconds;
+        public static double timeAsDouble => time;
+        public static float maximumDeltaTime { get; set; } = 0.3333333f;
+        static readonly DateTime start = DateTime.Now;
+    }
+
+    public enum LogType { Error, Assert, Warning, Log, Exception }
+
+    public static class Debug
+    {
+        public static bool isDebugBuild => true;
+        static void Write(LogType type, object message)
+        {
+            var text = message?.ToString() ?? "Null";
+            (type == LogType.Log ? Console.Out : Console.Error).WriteLine(type == LogType.Log ? text : $"{type}: {text}");
+            Application.RaiseLog(text, Environment.StackTrace, type);
+        }
+        public static void Log(object message) => Write(LogType.Log, message);
+        public static void Log(object message, Object context) => Write(LogType.Log, message);
+        public static void LogFormat(string format, params object[] args) => Write(LogType.Log, string.Format(format, args));
+        public static void LogFormat(Object context, string format, params object[] args) => Write(LogType.Log, string.Format(format, args));
+        public static void LogWarning(object message) => Write(LogType.Warning, message);
+        public static void LogWarning(object message, Object context) => Write(LogType.Warning, message);
+        public static void LogWarningFormat(string format, params object[] args) => Write(LogType.Warning, string.Format(format, args));
+        public static void LogWarningFormat(Object context, string format, params object[] args) => Write(LogType.Warning, string.Format(format, args));
+        public static void LogError(object message) => Write(LogType.Error, message);
+        public static void LogError(object message, Object context) => Write(LogType.Error, message);
+        public static void LogErrorFormat(string format, params object[] args) => Write(LogType.Error, string.Format(format, args));
+        public static void LogErrorFormat(Object context, string format, params object[] args) => Write(LogType.Error, string.Format(format, args));
+        public static void LogException(Exception exception) => Write(LogType.Exception, exception);
+        public static void LogException(Exception exception, Object context) => Write(LogType.Exception, exception);
+        public static void LogAssertion(object message) => Write(LogType.Assert, message);
+        public static void Assert(bool condition) { if (!condition) Write(LogType.Assert, "Assertion failed"); }
+        public static void Assert(bool condition, object message) { if (!condition) Write(LogType.Assert, message); }
+        public static void Assert(bool condition, string message) { if (!condition) Write(LogType.Assert, message); }
+        public static void DrawLine(Vector3 start, Vector3 end) { }
+        public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
+        public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration) { }
+        public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration, bool depthTest) { }
+        public static void DrawRay(Vector3 start, Vector3 dir) { }
+        public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
+        public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration) { }
+        public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration, bool depthTest) { }
+        public static void Break() { }
+        public static void ClearDeveloperConsole() { }
+    }
+
+    public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, LinuxEditor = 16, WebGLPlayer = 17 }
+    public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
+    public enum SystemLanguage { English = 10, Unknown = 43 }
+
+    public static class Application
+    {
+        static string root = Environment.GetEnvironmentVariable("CAFFEINE_UNITY_PROJECT")
+            ?? Path.Combine(Path.GetTempPath(), "caffeine-unity");
+
+        public delegate void LogCallback(string condition, string stackTrace, LogType type);
+        public static event LogCallback logMessageReceived;
+        public static event LogCallback logMessageReceivedThreaded;
+        public static event Action quitting;
+        public static event Func<bool> wantsToQuit;
+        public static event Action<bool> focusChanged;
+        internal static void RaiseLog(string condition, string stackTrace, LogType type)
+        {
+            logMessageReceived?.Invoke(condition, stackTrace, type);
+            logMessageReceivedThreaded?.Invoke(condition, stackTrace, type);
+        }
+
+        // The project folder: Assets/ is dataPath, Library/ and the persistent folders lie beside it.
+        public static string projectPath
+        {
+            get => root;
+            set => root = value;
+        }
+        public static bool isPlaying { get; set; }
+        public static bool isEditor => true;
+        public static bool isFocused => true;
+        public static bool isBatchMode => true;
+        public static bool isMobilePlatform => false;
+        public static bool isConsolePlatform => false;
+        public static bool runInBackground { get; set; }
+        public static int targetFrameRate { get; set; } = -1;
+        public static RuntimePlatform platform => RuntimePlatform.LinuxEditor;
+        public static NetworkReachability internetReachability => NetworkReachability.ReachableViaLocalAreaNetwork;
+        public static SystemLanguage systemLanguage => SystemLanguage.English;
+        public static string dataPath => Path.Combine(root, "Assets");
+        public static string persistentDataPath => Dir(Path.Combine(root, "Persistent"));
+        public static string temporaryCachePath => Dir(Path.Combine(root, "Temp"));
+        public static string streamingAssetsPath => Path.Combine(dataPath, "StreamingAssets");
+        public static string consoleLogPath => Path.Combine(root, "Editor.log");
+        public static string productName { get; set; } = "Caffeine";
+        public static string companyName { get; set; } = "Caffeine";
+        public static string identifier { get; set; } = "com.caffeine.unity";
+        public static string version { get; set; } = "1.0";
+        public static string unityVersion => "2022.3.0f1";
+        public static string buildGUID => "";
+        public static string absoluteURL => "";
+        public static string[] openedUrls = new string[0];
+        public static void OpenURL(string url) => Console.WriteLine($"[Application.OpenURL] {url}");
+        public static void Quit() => Quit(0);
+        public static void Quit(int exitCode) { quitting?.Invoke(); isPlaying = false; }
+        static string Dir(string path) { Directory.CreateDirectory(path); return path; }
+    }
+
+    public enum HideFlags
+    {
+        None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSaveInEditor = 4, NotEditable = 8, DontSaveInBuild = 16,
+        DontUnloadUnusedAsset = 32, DontSave = 52, HideAndDontSave = 61
+    }
+
+    public interface ISerializationCallbackReceiver
+    {
+        void OnBeforeSerialize();
+        void OnAfterDeserialize();
+    }
+
+    public class YieldInstruction { }
+    public abstract class CustomYieldInstruction : IEnumerator
+    {
+        public abstract bool keepWaiting { get; }
+        public object Current => null;
+        public bool MoveNext() => keepWaiting;
+        public virtual void Reset() { }
+    }
+    public sealed class WaitForSeconds : YieldInstruction
+    {
+        internal readonly float seconds;
+        public WaitForSeconds(float seconds) { this.seconds = seconds; }
+    }
+    public class WaitForSecondsRealtime : CustomYieldInstruction
+    {
+        readonly float until;
+        public WaitForSecondsRealtime(float time) { until = Time.realtimeSinceStartup + time; }
+        public override bool keepWaiting => Time.realtimeSinceStartup < until;
+    }
+    public sealed class WaitForEndOfFrame : YieldInstruction { }
+    public sealed class WaitForFixedUpdate : YieldInstruction { }
+    public sealed class WaitUntil : CustomYieldInstruction
+    {
+        readonly Func<bool> predicate;
+        public WaitUntil(Func<bool> predicate) { this.predicate = predicate; }
+        public override bool keepWaiting => !predicate();
+    }
+    public sealed class WaitWhile : CustomYieldInstruction
+    {
+        readonly Func<bool> predicate;
+        public WaitWhile(Func<bool> predicate) { this.predicate = predicate; }
+        public override bool keepWaiting => predicate();
+    }
+
+    // A coroutine runs its first step at once and the rest once a frame, as Unity's player loop does.
+    public sealed class Coroutine : YieldInstruction
+    {
+        internal readonly MonoBehaviour owner;
+        internal readonly IEnumerator routine;
+        internal bool done;
+        float waitUntil = -1;
+        IEnumerator nested;
+        internal Coroutine(MonoBehaviour owner, IEnumerator routine) { this.owner = owner; this.routine = routine; }
+
+        internal void Step()
+        {
+            if (done) return;
+            if (waitUntil >= 0 && Time.time < waitUntil) return;
+            waitUntil = -1;
+            if (nested != null) { if (nested.MoveNext()) return; nested = null; }
+            bool more;
+            try { more = routine.MoveNext(); }
+            catch (Exception e) { Debug.LogException(e); more = false; }
+            if (!more) { done = true; owner.coroutines.Remove(this); return; }
+            switch (routine.Current)
+            {
+                case WaitForSeconds w: waitUntil = Time.time + w.seconds; break;
+                case Coroutine c: nested = Wait(c); break;
+                case IEnumerator e: nested = e; break;
+            }
+        }
+        static IEnumerator Wait(Coroutine c) { while (!c.done) yield return null; }
+    }
+
+    public static class Random
+    {
+        static System.Random rng = new System.Random();
+        public static void InitState(int seed) => rng = new System.Random(seed);
+        public static float value => (float)rng.NextDouble();
+        public static float Range(float min, float max) => min + (float)rng.NextDouble() * (max - min);
+        public static int Range(int min, int max) => max <= min ? min : rng.Next(min, max);
+        public static Vector3 insideUnitSphere { get { Vector3 v; do v = new Vector3(Range(-1f, 1f), Range(-1f, 1f), Range(-1f, 1f)); while (v.sqrMagnitude > 1); return v; } }
+        public static Vector3 onUnitSphere => insideUnitSphere.normalized;
+        public static Vector2 insideUnitCircle { get { Vector2 v; do v = new Vector2(Range(-1f, 1f), Range(-1f, 1f)); while (v.sqrMagnitude > 1); return v; } }
+        public static Quaternion rotation => Quaternion.Euler(Range(0f, 360f), Range(0f, 360f), Range(0f, 360f));
+        public static Color ColorHSV() => Color.HSVToRGB(value, value, value);
+    }
+}

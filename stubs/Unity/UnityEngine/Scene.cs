@@ -1,0 +1,64 @@
+// Stand-in for UnityEngine.SceneManagement: one open scene holding every GameObject; loading keeps the name only.
+using System;
+using System.Linq;
+
+namespace UnityEngine.SceneManagement
+{
+    public struct Scene
+    {
+        internal string sceneName;
+        public string name => sceneName ?? "SampleScene";
+        public string path => $"Assets/Scenes/{name}.unity";
+        public int buildIndex => 0;
+        public bool isLoaded => true;
+        public bool isDirty => false;
+        public int rootCount => GameObject.all.Count(g => g.transform.parent == null);
+        public bool IsValid() => true;
+        public GameObject[] GetRootGameObjects() => GameObject.all.Where(g => g.transform.parent == null).ToArray();
+        public static bool operator ==(Scene a, Scene b) => a.name == b.name;
+        public static bool operator !=(Scene a, Scene b) => a.name != b.name;
+        public override bool Equals(object o) => o is Scene s && s == this;
+        public override int GetHashCode() => name.GetHashCode();
+    }
+
+    public enum LoadSceneMode { Single, Additive }
+
+    public static class SceneManager
+    {
+        static Scene active;
+        public static int sceneCount => 1;
+        public static int sceneCountInBuildSettings => 1;
+        public static event Action<Scene, LoadSceneMode> sceneLoaded;
+        public static event Action<Scene> sceneUnloaded;
+        public static event Action<Scene, Scene> activeSceneChanged;
+        public static Scene GetActiveScene() => active;
+        public static Scene GetSceneAt(int index) => active;
+        public static Scene GetSceneByName(string name) => active;
+        public static bool SetActiveScene(Scene scene) => true;
+        public static void LoadScene(string sceneName) => LoadScene(sceneName, LoadSceneMode.Single);
+        public static void LoadScene(int sceneBuildIndex) => LoadScene(active.name, LoadSceneMode.Single);
+        public static void LoadScene(string sceneName, LoadSceneMode mode)
+        {
+            var old = active;
+            active = new Scene { sceneName = sceneName };
+            sceneLoaded?.Invoke(active, mode);
+            activeSceneChanged?.Invoke(old, active);
+        }
+        public static AsyncOperation LoadSceneAsync(string sceneName) { LoadScene(sceneName); return new AsyncOperation(); }
+        public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode) { LoadScene(sceneName, mode); return new AsyncOperation(); }
+        public static AsyncOperation UnloadSceneAsync(Scene scene) { sceneUnloaded?.Invoke(scene); return new AsyncOperation(); }
+        public static AsyncOperation UnloadSceneAsync(string sceneName) => UnloadSceneAsync(active);
+    }
+}
+
+namespace UnityEngine
+{
+    public class AsyncOperation : YieldInstruction
+    {
+        public bool isDone { get; internal set; } = true;
+        public float progress => isDone ? 1 : 0;
+        public bool allowSceneActivation { get; set; } = true;
+        public int priority { get; set; }
+        public event Action<AsyncOperation> completed { add => value(this); remove { } }
+    }
+}
