@@ -19,7 +19,7 @@ namespace Caffeine.Runtime.Caching
         /// Example: identifier "UserCache" maps to StoragePath + "/cache/database/UserCache.json";
         /// two subclasses with the same type name share one file.
         /// </summary>
-        public virtual string CacheStorageFilePath { get => Constants.Paths.StoragePath + "/cache/database/" + CacheStorageIdentifier() + ".json"; }
+        public virtual string CacheStorageFilePath { get => Core.Config.Config.StoragePath + "/cache/database/" + CacheStorageIdentifier() + ".json"; }
 
         /// <summary>
         /// Override to give distinct files to caches whose type names coincide.
