@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using System.Threading.Tasks;
 using UnityEngine;
@@ -11,6 +12,13 @@ namespace Caffeine.Scriptables.Cache
     public abstract class CachedScriptable<TData> : ScriptableObject where TData : new()
     {
         public abstract TData SerializedData { get; set; }
+
+        public bool IsInitialized { get; private set; }
+
+        /// <summary>
+        /// Raised each time LoadState has put the cached values in place.
+        /// </summary>
+        public event Action OnInitialization;
 
         protected string CacheFilePath => Path.Combine(Application.persistentDataPath, "CachedScriptables", GetType().Name + ".json");
 
@@ -32,15 +40,19 @@ namespace Caffeine.Scriptables.Cache
             if (File.Exists(CacheFilePath))
             {
                 SerializedData = JsonUtility.FromJson<TData>(File.ReadAllText(CacheFilePath));
-                return;
+            }
+            else
+            {
+                InitializeFromAssetDefaults();
+                if (SerializedData == null)
+                {
+                    SerializedData = new TData();
+                }
+                SaveToDisk();
             }
 
-            InitializeFromAssetDefaults();
-            if (SerializedData == null)
-            {
-                SerializedData = new TData();
-            }
-            SaveToDisk();
+            IsInitialized = true;
+            OnInitialization?.Invoke();
         }
 
         public void SaveToDisk()
