@@ -1,3 +1,4 @@
+using solrarel;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 

@@ -1,6 +1,5 @@
 using System.Net.Http;
 using System.Runtime.Serialization.Json;
-using caffeine.Analytics;
 
 namespace caffeine {
   /// <summary>

@@ -1,5 +1,4 @@
 using System.Net.Http;
-using caffeine.Common;
 
 namespace caffeine {
     /// <summary>

@@ -1,4 +1,4 @@
-using BroadcastDll;
+using solrarel;
 using System;
 using System.Collections.Generic;
 using System.Net.Http;
@@ -9,7 +9,6 @@ using System.Web;
 using System.Windows;
 using System.Windows.Media.Imaging;
 using System.Windows.Threading;
-using WebRtcDll;
 
 namespace caffeine
 {
@@ -37,9 +36,9 @@ namespace caffeine
                 if (frameObject != IntPtr.Zero)
                 {
                     StopGeneratingFrames(frameObject);
-                    BroadcastDll.BroadcastDll.BroadcastDeleteFrameGenerator(frameObject);
+                    BroadcastDll.BroadcastDeleteFrameGenerator(frameObject);
                 }
-                frameObject = BroadcastDll.BroadcastDll.BroadcastNewFrameGenerator(resolution.Width, resolution.Height, fnPtr, context);
+                frameObject = BroadcastDll.BroadcastNewFrameGenerator(resolution.Width, resolution.Height, fnPtr, context);
                 // One shared timer drives both generators. It is created only when none exists, so
                 // a second StartGeneratingFrames call reuses the running timer.
                 if (_sendFrameTimer == null)
@@ -63,7 +62,7 @@ namespace caffeine
             {
                 if (frameObject != IntPtr.Zero)
                 {
-                    BroadcastDll.BroadcastDll.BroadcastDeleteFrameGenerator(frameObject);
+                    BroadcastDll.BroadcastDeleteFrameGenerator(frameObject);
 
                     // Clearing the matching static slot keeps later StopGeneratingFrames calls and
                     // _SendFrame from touching a deleted generator.
@@ -94,11 +93,11 @@ namespace caffeine
             {
                 if (_videoFrame != IntPtr.Zero)
                 {
-                    BroadcastDll.BroadcastDll.BroadcastGenerateFrame(_videoFrame);
+                    BroadcastDll.BroadcastGenerateFrame(_videoFrame);
                 }
                 if (_cameraFrame != IntPtr.Zero)
                 {
-                    BroadcastDll.BroadcastDll.BroadcastGenerateFrame(_cameraFrame);
+                    BroadcastDll.BroadcastGenerateFrame(_cameraFrame);
                 }
             }
         }
@@ -167,7 +166,7 @@ namespace caffeine
         private static UInt32 _cameraGrabID;
 
         // Delegate that will be called whenever BroadcastDll._frameGrabSink has an image
-        private static BroadcastDll.BroadcastDll.BroadcastVideoSink _frameGrabSink = _FrameGrab;
+        private static BroadcastDll.BroadcastVideoSink _frameGrabSink = _FrameGrab;
 
         private static ReyesStreamer _reyesStreamer;
         private static object _reyesStreamerLock = new object();
@@ -586,7 +585,7 @@ namespace caffeine
             // Display an alert that the info gathering is in progress
             Application.Current.Dispatcher.Invoke(() =>
             {
-                NotificationWindow.Warning("Please Wait", "INFO GATHERING WILL BE DONE SOON");
+                NotificationWindow.Warning("Please Wait", "INFO GATHERING WILL BE DONE SOON", null, null);
             });
         }
 
@@ -599,7 +598,7 @@ namespace caffeine
         {
             if (!App.CheckInternetConnection())
             {
-                NotificationWindow.Warning(Properties.Resources.TxtNoInternetConnection, Properties.Resources.TxtInternetConnectionRequired);
+                NotificationWindow.Warning(Properties.Resources.TxtNoInternetConnection, Properties.Resources.TxtInternetConnectionRequired, null, null);
 
                 // The Reset is deferred because it cannot be processed re-entrantly from inside
                 // this handler.
@@ -614,7 +613,7 @@ namespace caffeine
             var game = src as InjectedGame;
             if (!AudioVisualDevices.IsSelectedMicValid())
             {
-                NotificationWindow.Warning(Properties.Resources.NoAVDevicesMessageText, Properties.Resources.NoAVDevicesSubText, null);
+                NotificationWindow.Warning(Properties.Resources.NoAVDevicesMessageText, Properties.Resources.NoAVDevicesSubText, null, null);
                 if (game != null)
                 {
                     InstructionOverlayWindow.AVDevicesNotSet(game);
@@ -736,7 +735,7 @@ namespace caffeine
             // The camera gets high resolution only when it carries the main feed, meaning there is
             // no game.
             AudioVisualDevices.DesiredResolution = (game == null) ? AudioVisualDevices.HighResolution : AudioVisualDevices.LowResolution;
-            AudioVisualDevices.ActivateCaptureDevices(Broadcast, async: false);
+            AudioVisualDevices.ActivateCaptureDevices(Broadcast, forceResolution: false);
 
             // The order matters. _ConfigureMicAndCamera needs _WebRtcCameraSink and
             // _secondaryPeerConnection, and _AddSinksToGame needs _WebRtcGameVideoSink, all
@@ -1159,7 +1158,7 @@ namespace caffeine
             DesktopAudio.Restart();
             // Desktop audio goes to the primary connection. The microphone goes to the secondary
             // one in _ConfigureMic.
-            DesktopAudio.AddSink(WebRtcDll.WebRtcDll.WebrtcAudioSinkAdapterPtr(), _primaryPeerConnection.PeerConnection);
+            DesktopAudio.AddSink(WebRtcDll.WebrtcAudioSinkAdapterPtr(), _primaryPeerConnection.PeerConnection);
 
             _WebRtcCameraSink = new WebRtcExternalVideoSource();
             _secondaryPeerConnection = _CreatePeerConnection();
@@ -1217,7 +1216,7 @@ namespace caffeine
             if (mic != null)
             {
                 mic.MicrophoneWillShutdown += Mic_MicrophoneWillShutdown;
-                _WebRtcMicSinkID = mic.AddSink(WebRtcDll.WebRtcDll.WebrtcAudioSinkAdapterPtr(), _secondaryPeerConnection.PeerConnection);
+                _WebRtcMicSinkID = mic.AddSink(WebRtcDll.WebrtcAudioSinkAdapterPtr(), _secondaryPeerConnection.PeerConnection);
             }
         }
 
@@ -1227,13 +1226,13 @@ namespace caffeine
             {
                 camera.CameraWillShutdown += Camera_CameraWillShutdown;
                 var cameraSink = _WebRtcCameraSink.getInternalPtr();
-                _WebRtcCameraSinkID = camera.AddSink(WebRtcDll.WebRtcDll.WebrtcVideoSinkAdapterPtr(), cameraSink);
+                _WebRtcCameraSinkID = camera.AddSink(WebRtcDll.WebrtcVideoSinkAdapterPtr(), cameraSink);
             }
             else if (_WebRtcCameraSink != null)
             {
                 var cameraSink = _WebRtcCameraSink.getInternalPtr();
                 _WebRtcCameraSinkID = StartGeneratingFrames(new Resolution { Width = 128, Height = 72 },
-                    WebRtcDll.WebRtcDll.WebrtcVideoSinkAdapterPtr(),
+                    WebRtcDll.WebrtcVideoSinkAdapterPtr(),
                     cameraSink,
                     ref _cameraFrame);
             }
@@ -1241,7 +1240,7 @@ namespace caffeine
             
         private static WebRtcPeerConnection _CreatePeerConnection()
         {
-            WebRtcPeerConnectionFactory factory = new WebRtcPeerConnectionFactory(WebRtcDll.WebRtcDll.AudioDeviceModule.External);
+            WebRtcPeerConnectionFactory factory = new WebRtcPeerConnectionFactory(WebRtcDll.AudioDeviceModule.External);
             return factory.CreatePeerConnection();
         }
         #endregion
@@ -1488,7 +1487,7 @@ namespace caffeine
                 lock (g)
                 {
                     var gameSink = _WebRtcGameVideoSink.getInternalPtr();
-                    _GameVideoSinkID = g.AddVideoSink(WebRtcDll.WebRtcDll.WebrtcVideoSinkAdapterPtr(), gameSink);
+                    _GameVideoSinkID = g.AddVideoSink(WebRtcDll.WebrtcVideoSinkAdapterPtr(), gameSink);
                 }
             }
             else
@@ -1498,7 +1497,7 @@ namespace caffeine
                 // its ID becomes the uint.MaxValue sentinel.
                 _GameVideoSinkID = StartGeneratingFrames(
                     AudioVisualDevices.HighResolution,
-                    WebRtcDll.WebRtcDll.WebrtcVideoSinkAdapterPtr(),
+                    WebRtcDll.WebrtcVideoSinkAdapterPtr(),
                     gameSink,
                     ref _videoFrame);
             }

@@ -1,7 +1,5 @@
 using System.Collections.Generic;
 using System.Management;
-using caffeine.Common;
-using caffeine.Util;
 
 namespace caffeine {
   /// <summary>

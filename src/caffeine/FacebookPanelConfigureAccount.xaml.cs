@@ -49,7 +49,7 @@ namespace caffeine
                     await System.Threading.Tasks.Task.Delay(3000);
 
                     await CaffeineUser.RefreshIdentities();
-                    connected = CaffeineUser.User.CanPostToFacebook;
+                    connected = CaffeineUser.User.IsFacebookConnected;
                     if (connected)
                         break;
                 }

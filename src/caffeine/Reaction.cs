@@ -1,6 +1,5 @@
 using System;
 using System.Runtime.Serialization;
-using System.Web.Script.Serialization;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;

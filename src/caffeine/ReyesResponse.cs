@@ -1,5 +1,4 @@
 using System.Runtime.CompilerServices;
-using caffeine.Util;
 
 namespace caffeine {
   /// <summary>

@@ -3,7 +3,6 @@ using System.Runtime.Serialization;
 using System.Threading;
 using System.Threading.Tasks;
 using System;
-using System.Web.Script.Serialization;
 
 namespace caffeine
 {

@@ -1,4 +1,5 @@
 using System;
+using solrarel;
 using System.Collections.Generic;
 using System.Linq;
 using System.Net.Http;

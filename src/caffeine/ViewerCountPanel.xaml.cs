@@ -18,7 +18,7 @@ namespace caffeine
 
             // Alignment 1 mirrors the whole row, then mirrors each inner container again. Their
             // contents read normally while the order of the sections reverses.
-            if (ApplicationMonitor.OverlayAlignment == 1)
+            if (ApplicationMonitor.OverlayAlignment == ApplicationEdge.Left)
             {
                 var mirrorTransform = new ScaleTransform();
                 mirrorTransform.ScaleX = -1;

@@ -1,4 +1,5 @@
 using System;
+using solrarel;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Windows;

@@ -1,10 +1,8 @@
 using caffeine;
-using System.Runtime.Remoting.Messaging;
 using System.Runtime.Serialization;
 using System.Runtime.Serialization.Json;
 using System.Windows;
 using WsStatusCode = WebSocketSharp.CloseStatusCode;
-using static caffeine.Constants;
 
 namespace caffeine
 {

@@ -1,4 +1,6 @@
 using System;
+using caffeine;
+using Properties = caffeine.Properties;
 using System.Windows;
 using System.Windows.Media;
 using System.Windows.Media.Animation;
@@ -171,7 +173,7 @@ namespace solrarel {
           var notification = new NotificationWindow();
           notification.InitializeNotification(img, Properties.Resources.TxtStillLiveMessage, 
             Properties.Resources.TxtStillLiveNoWindowSubText, Properties.Resources.TxtStillLiveNoWindowSettings, 
-            () => SolrarelMainWindowController.ShowMainWindow(), true);  
+            () => CaffeineMainWindowController.ShowMainWindow(), true);  
           notification.Show();
         }
 

@@ -1,11 +1,13 @@
 using System;
+using caffeine;
+using Properties = caffeine.Properties;
 using System.Collections.Generic;
 using System.IO;
 using System.Runtime.Serialization.Json;
 using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
-using System.Web.Script.Serialization;
+using Newtonsoft.Json;
 using WebSocketSharp;
 
 namespace solrarel
@@ -44,8 +46,8 @@ namespace solrarel
         private CancellationTokenSource _cancelTokenSource;
         private CancellationToken _cancelToken;
 
-        private SolrarelTimer _healTimer;
-        private SolrarelTimer _retryTimer;
+        private CaffeineTimer _healTimer;
+        private CaffeineTimer _retryTimer;
 
         public delegate void RealtimeMessageReceived(T message);
 
@@ -56,7 +58,7 @@ namespace solrarel
             _serviceName = serviceName;
             // The uri is a format string, and {0} is replaced with the current user's StageID, so
             // the user must be loaded before construction.
-            _uri = string.Format(uri, SolrarelUser.User.StageID);
+            _uri = string.Format(uri, CaffeineUser.User.StageID);
             _stateMachine = new StateMachine<SocketState, SocketEvent, EventArgs>("Realtime-" + serviceName, SocketState.Idle);
             _stateMachine.RegisterStateTransitionHandler(SocketState.Idle, SocketEvent.Start, _Start);
             _stateMachine.RegisterStateTransitionHandler(SocketState.Starting, SocketEvent.Connect, _Connect);
@@ -148,10 +150,10 @@ namespace solrarel
 
             // This is a one-shot timer, and each failure arms a new one. The Connect it raises is
             // matched by the Retrying to Connect transition.
-            _retryTimer = SolrarelTimer.RegisterTimer(_retryInterval, 
+            _retryTimer = CaffeineTimer.RegisterTimer(_retryInterval, 
                 delegate(object o, EventArgs ea) {
                 _stateMachine.ProcessEvent(SocketEvent.Connect);
-                }, System.Windows.Threading.DispatcherPriority.Normal, repeat: false);
+                }, System.Windows.Threading.DispatcherPriority.Normal, recurring: false);
 
             if (_retryInterval < kMaxRetryInterval)
             {
@@ -226,7 +228,6 @@ namespace solrarel
             if (_cancelToken.IsCancellationRequested) return _stateMachine.CurrentState;
 
 
-            var authMessage = new JavaScriptSerializer();
 
             var authMessageHeaders = new Dictionary<string, string>
       {
@@ -240,7 +241,7 @@ namespace solrarel
         {"Headers", authMessageHeaders}
       };
 
-            var message = authMessage.Serialize(authMessageBody);
+            var message = JsonConvert.SerializeObject(authMessageBody);
             _socket.SendAsync(message, null);
 
             return SocketState.Authorizing;
@@ -280,10 +281,10 @@ namespace solrarel
                 Log.Info("Realtime client authorized");
                 // The heartbeat starts only after authorization and repeats every 20 s until _Stop
                 // invalidates it.
-                _healTimer = SolrarelTimer.RegisterTimer(kHealInterval, 
+                _healTimer = CaffeineTimer.RegisterTimer(kHealInterval, 
                     delegate (object o, EventArgs ea) {
                     _HealSocket();
-                    }, System.Windows.Threading.DispatcherPriority.Normal, repeat: true);
+                    }, System.Windows.Threading.DispatcherPriority.Normal, recurring: true);
                 return SocketState.Connected;
             }
         }

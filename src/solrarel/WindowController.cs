@@ -1,4 +1,6 @@
 using System;
+using caffeine;
+using Properties = caffeine.Properties;
 using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Interop;
@@ -24,7 +26,7 @@ namespace solrarel
 
     public static void Start()
     {
-      AuthenticationManager.GetInstance().Authenticate();
+      AuthenticationManager.GetInstance().Authenticate(null, null);
     }
 
     public static void FirstLaunchFlow()
@@ -55,10 +57,10 @@ namespace solrarel
 
     internal static async void _FirstLaunchFlow()
     {
-      if (!SolrarelUser.User.isEmailVerified)
+      if (!CaffeineUser.User.isEmailVerified)
       {
         Log.Info("Email not verified");
-        _resendAddress = SolrarelUser.User.email;
+        _resendAddress = CaffeineUser.User.email;
         // The authorized client is captured before sign-out, so the resend-verification request
         // can still be authenticated afterwards.
         _resendClient = HttpUtilities.GetAuthorizedHttpClient(); // Reuse the authenticated client, before we log out
@@ -77,7 +79,7 @@ namespace solrarel
       }
 
       // Deny access if user can't broadcast
-      if (!SolrarelUser.User.canBroadcast)
+      if (!CaffeineUser.User.canBroadcast)
       {
         Log.Info("User cannot broadcast");
         NotificationWindow.Warning(Properties.Resources.EntertainerOnlyTitle, Properties.Resources.EnterntainerOnlyMessage,
@@ -100,7 +102,7 @@ namespace solrarel
         (App.Current as App).StartShutdownSequence(delay: kShutdownMessageDelay);
         return;
       }
-      SolrarelMainWindowController.ShowMainWindow();
+      CaffeineMainWindowController.ShowMainWindow();
       _Uploads();
     }
 
@@ -115,13 +117,13 @@ namespace solrarel
       // microphone are already configured.
       if(AppArgs.ShowWindow)
       {
-        SolrarelMainWindowController.ShowMainWindow();
+        CaffeineMainWindowController.ShowMainWindow();
         _Uploads();
       }
       else if ((AudioVisualDevices.SelectedCameraName == AudioVisualDevices.NoCameraSelected) ||
           (!AudioVisualDevices.IsSelectedMicValid()))
       {
-        SolrarelMainWindowController.ShowMainWindow();
+        CaffeineMainWindowController.ShowMainWindow();
         _Uploads();
       }
       else
@@ -139,7 +141,7 @@ namespace solrarel
         // upload settings but don't block on it. 
         SystemInfo.GatherSystemDataAsync();
         // we upload our logs right away too. 
-        Log.UploadLogFileAsync(logFileName: "solrarel_upload.log");
+        Log.UploadLogFileAsync(logFilename: "solrarel_upload.log");
       }
     }
 

@@ -41,10 +41,10 @@ namespace caffeine.View {
       this.InitializeComponent();
 
       Message.Text  = string.Format(
-        Resources.TxtSocialConnectAccountMessage, _serviceName);
+        Properties.Resources.TxtSocialConnectAccountMessage, _serviceName);
 
       ConnectButton.Content =
-        string.Format(Resources.TxtSocialConnectAccountButtonText, _serviceName);
+        string.Format(Properties.Resources.TxtSocialConnectAccountButtonText, _serviceName);
       Unloaded += ConnectAccountControl_Unloaded;
       // Shows the right panel for the state at construction, before any user action.
       SelectPanel();
