@@ -179,6 +179,9 @@ namespace UnityEngine
             return go;
         }
 
+        // A prefab asset lives in the asset database, not in the open scene.
+        internal void RemoveFromScene() { foreach (var go in SelfAndDescendants()) all.Remove(go); }
+
         internal GameObject CloneHierarchy(Dictionary<Object, Object> map)
         {
             var copy = new GameObject(name) { tag = tag, layer = layer, isStatic = isStatic, hideFlags = hideFlags };

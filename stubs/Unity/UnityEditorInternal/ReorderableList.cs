@@ -1,0 +1,78 @@
+// Stand-in for UnityEditorInternal.ReorderableList: the list control keeps its callbacks and draws nothing; adding and
+// removing elements act on the serialized list.
+using System.Collections;
+using UnityEditor;
+using UnityEngine;
+
+namespace UnityEditorInternal
+{
+    public class ReorderableList
+    {
+        public delegate void HeaderCallbackDelegate(Rect rect);
+        public delegate void ElementCallbackDelegate(Rect rect, int index, bool isActive, bool isFocused);
+        public delegate float ElementHeightCallbackDelegate(int index);
+        public delegate void AddCallbackDelegate(ReorderableList list);
+        public delegate void RemoveCallbackDelegate(ReorderableList list);
+        public delegate void ReorderCallbackDelegate(ReorderableList list);
+        public delegate void SelectCallbackDelegate(ReorderableList list);
+        public delegate void ChangedCallbackDelegate(ReorderableList list);
+
+        public HeaderCallbackDelegate drawHeaderCallback;
+        public ElementCallbackDelegate drawElementCallback;
+        public ElementCallbackDelegate drawElementBackgroundCallback;
+        public ElementHeightCallbackDelegate elementHeightCallback;
+        public AddCallbackDelegate onAddCallback;
+        public RemoveCallbackDelegate onRemoveCallback;
+        public ReorderCallbackDelegate onReorderCallback;
+        public SelectCallbackDelegate onSelectCallback;
+        public ChangedCallbackDelegate onChangedCallback;
+
+        public SerializedObject serializedObject { get; }
+        public SerializedProperty serializedProperty { get; set; }
+        public IList list { get; set; }
+        public int index { get; set; } = -1;
+        public int count => serializedProperty?.arraySize ?? list?.Count ?? 0;
+        public float elementHeight { get; set; } = 21;
+        public float headerHeight { get; set; } = 18;
+        public float footerHeight { get; set; } = 13;
+        public bool draggable { get; set; } = true;
+        public bool displayAdd { get; set; } = true;
+        public bool displayRemove { get; set; } = true;
+
+        public ReorderableList(IList elements, System.Type elementType) { list = elements; }
+        public ReorderableList(IList elements, System.Type elementType, bool draggable, bool displayHeader, bool displayAddButton, bool displayRemoveButton)
+        { list = elements; this.draggable = draggable; displayAdd = displayAddButton; displayRemove = displayRemoveButton; }
+        public ReorderableList(SerializedObject serializedObject, SerializedProperty elements) { this.serializedObject = serializedObject; serializedProperty = elements; }
+        public ReorderableList(SerializedObject serializedObject, SerializedProperty elements, bool draggable, bool displayHeader, bool displayAddButton, bool displayRemoveButton)
+        { this.serializedObject = serializedObject; serializedProperty = elements; this.draggable = draggable; displayAdd = displayAddButton; displayRemove = displayRemoveButton; }
+
+        public void DoLayoutList() { }
+        public void DoList(Rect rect) { }
+        public float GetHeight() => headerHeight + footerHeight + count * elementHeight;
+        public void Select(int i) => index = i;
+        public static class defaultBehaviours
+        {
+            public static void DoAddButton(ReorderableList list)
+            {
+                if (list.serializedProperty != null) list.serializedProperty.arraySize++;
+                else list.list?.Add(null);
+                list.index = list.count - 1;
+            }
+            public static void DoRemoveButton(ReorderableList list)
+            {
+                if (list.index < 0 || list.index >= list.count) return;
+                if (list.serializedProperty != null) list.serializedProperty.DeleteArrayElementAtIndex(list.index);
+                else list.list.RemoveAt(list.index);
+                list.index = list.count - 1;
+            }
+        }
+    }
+
+    public static class InternalEditorUtility
+    {
+        public static string[] tags { get; set; } = { "Untagged", "Respawn", "Finish", "EditorOnly", "MainCamera", "Player", "GameController" };
+        public static string[] layers { get; set; } = { "Default", "TransparentFX", "Ignore Raycast", "Water", "UI" };
+        public static bool isApplicationActive => true;
+        public static void RepaintAllViews() { }
+    }
+}

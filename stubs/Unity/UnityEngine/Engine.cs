@@ -1,0 +1,130 @@
+// Stand-in for UnityEngine's animation, physics, camera, light, audio, particle and input classes: each keeps what is
+// set and reads it back; nothing is simulated, rendered or played.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public enum ForceMode { Force = 0, Acceleration = 5, Impulse = 1, VelocityChange = 2 }
+    public enum RigidbodyInterpolation { None, Interpolate, Extrapolate }
+    public enum QueryTriggerInteraction { UseGlobal, Ignore, Collide }
+    public enum CursorLockMode { None, Locked, Confined }
+    public enum AvatarIKGoal { LeftFoot, RightFoot, LeftHand, RightHand }
+    public enum AvatarIKHint { LeftKnee, RightKnee, LeftElbow, RightElbow }
+    public enum AvatarTarget { Root, Body, LeftFoot, RightFoot, LeftHand, RightHand }
+    public enum HumanBodyBones
+    {
+        Hips, LeftUpperLeg, RightUpperLeg, LeftLowerLeg, RightLowerLeg, LeftFoot, RightFoot, Spine, Chest, Neck, Head,
+        LeftShoulder, RightShoulder, LeftUpperArm, RightUpperArm, LeftLowerArm, RightLowerArm, LeftHand, RightHand,
+        LeftToes, RightToes, LeftEye, RightEye, Jaw, UpperChest = 54, LastBone = 55
+    }
+    public enum ParticleSystemStopBehavior { StopEmittingAndClear, StopEmitting }
+    public enum ParticleSystemCustomData { Custom1, Custom2 }
+    public enum ConfigurableJointMotion { Locked, Limited, Free }
+
+    [Serializable]
+    public struct LayerMask
+    {
+        int mask;
+        public int value { get => mask; set => mask = value; }
+        public static implicit operator int(LayerMask m) => m.mask;
+        public static implicit operator LayerMask(int i) => new LayerMask { mask = i };
+        static readonly string[] names = { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI" };
+        public static int NameToLayer(string layerName) => Array.IndexOf(names, layerName);
+        public static string LayerToName(int layer) => layer >= 0 && layer < names.Length ? names[layer] : "";
+        public static int GetMask(params string[] layerNames)
+        {
+            int m = 0;
+            foreach (var n in layerNames) { var i = NameToLayer(n); if (i >= 0) m |= 1 << i; }
+            return m;
+        }
+    }
+
+    public class AnimationClip : Object
+    {
+        public float length { get; set; }
+        public float frameRate { get; set; } = 60;
+        public bool legacy { get; set; }
+        public WrapMode wrapMode { get; set; }
+    }
+    public class AudioClip : Object
+    {
+        public float length { get; set; }
+        public int samples { get; set; }
+        public int channels { get; set; } = 1;
+        public int frequency { get; set; } = 44100;
+        public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
+            => new AudioClip { name = name, samples = lengthSamples, channels = channels, frequency = frequency, length = (float)lengthSamples / frequency };
+    }
+    public class Mesh : Object
+    {
+        public Vector3[] vertices { get; set; } = new Vector3[0];
+        public int[] triangles { get; set; } = new int[0];
+        public Vector3[] normals { get; set; } = new Vector3[0];
+        public Vector2[] uv { get; set; } = new Vector2[0];
+        public Bounds bounds { get; set; }
+        public int vertexCount => vertices.Length;
+        public void Clear() { vertices = new Vector3[0]; triangles = new int[0]; normals = new Vector3[0]; uv = new Vector2[0]; }
+        public void RecalculateNormals() { }
+        public void RecalculateBounds()
+        {
+            if (vertices.Length == 0) { bounds = new Bounds(); return; }
+            var b = new Bounds(vertices[0], Vector3.zero);
+            foreach (var v in vertices) b.Encapsulate(v);
+            bounds = b;
+        }
+    }
+    public class SkinnedMeshRenderer : Renderer
+    {
+        readonly Dictionary<int, float> weights = new Dictionary<int, float>();
+        public Mesh sharedMesh { get; set; }
+        public Transform rootBone { get; set; }
+        public Transform[] bones { get; set; } = new Transform[0];
+        public float GetBlendShapeWeight(int index) => weights.TryGetValue(index, out var w) ? w : 0;
+        public void SetBlendShapeWeight(int index, float value) => weights[index] = value;
+    }
+
+    public class Collision
+    {
+        public Collider collider { get; internal set; }
+        public GameObject gameObject => collider?.gameObject;
+        public Transform transform => collider?.transform;
+        public Rigidbody rigidbody => collider?.GetComponent<Rigidbody>();
+        public Vector3 relativeVelocity { get; internal set; }
+        public Vector3 impulse { get; internal set; }
+        public Collision() { }
+        public Collision(Collider other) { collider = other; }
+    }
+}
+namespace UnityEngine
+{
+    public class Animator : Behaviour { }
+    public class Camera : Behaviour
+    {
+        public enum MonoOrStereoscopicEye { Left, Right, Mono }
+        public enum StereoscopicEye { Left, Right }
+    }
+    public class Rigidbody : Component { }
+    public class ParticleSystem : Component { }
+    public class AudioSource : Behaviour { }
+    public class Light : Behaviour { }
+    public class Canvas : Behaviour { }
+}
+namespace UnityEngine.Video
+{
+    public class VideoPlayer : Behaviour { }
+    public class VideoClip : Object { }
+}
+namespace UnityEngine.Rendering
+{
+    public enum CameraEvent { BeforeDepthTexture, AfterDepthTexture, BeforeDepthNormalsTexture, AfterDepthNormalsTexture, BeforeGBuffer, AfterGBuffer, BeforeLighting, AfterLighting, BeforeFinalPass, AfterFinalPass, BeforeForwardOpaque, AfterForwardOpaque, BeforeImageEffectsOpaque, AfterImageEffectsOpaque, BeforeSkybox, AfterSkybox, BeforeForwardAlpha, AfterForwardAlpha, BeforeImageEffects, AfterImageEffects, AfterEverything, BeforeReflections, AfterReflections, BeforeHaloAndLensFlares, AfterHaloAndLensFlares }
+    public enum LightEvent { BeforeShadowMap, AfterShadowMap, BeforeScreenspaceMask, AfterScreenspaceMask, BeforeShadowMapPass, AfterShadowMapPass }
+    public class RenderPipelineAsset : ScriptableObject { }
+    public static class GraphicsSettings
+    {
+        public static RenderPipelineAsset defaultRenderPipeline { get; set; }
+        public static RenderPipelineAsset renderPipelineAsset { get => defaultRenderPipeline; set => defaultRenderPipeline = value; }
+        public static RenderPipelineAsset currentRenderPipeline => defaultRenderPipeline;
+    }
+    public class CommandBuffer { public string name { get; set; } }
+}
