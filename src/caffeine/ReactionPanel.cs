@@ -5,7 +5,8 @@ namespace caffeine
 {
     /// <summary>
     /// The stream tab while live: the reactions and notices of ReactionWindowSource, newest
-    /// first, under a hint shown while no game is in the stream.
+    /// first, under a hint shown while no game is in the stream; buttons open the viewer list
+    /// and end the stream.
     /// </summary>
     public class ReactionPanel : UserControl
     {
@@ -21,6 +22,10 @@ namespace caffeine
             stop.Click += (s, e) => BroadcastManager.StopBroadcast();
             DockPanel.SetDock(stop, Dock.Bottom);
             panel.Children.Add(stop);
+            var viewers = new Button { Content = Properties.Resources.MultipleViewers, Margin = new Thickness(8) };
+            viewers.Click += (s, e) => CaffeineMainWindowController.MainWindow?.ViewerListWindow.Show();
+            DockPanel.SetDock(viewers, Dock.Bottom);
+            panel.Children.Add(viewers);
             panel.Children.Add(new ScrollViewer { Content = _reactions });
             Content = panel;
             Loaded += (s, e) => { ReactionWindowSource.MessageReceived += _MessageReceived; UpdateInstructionsVisibility(); };
