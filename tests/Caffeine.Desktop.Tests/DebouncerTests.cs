@@ -8,14 +8,14 @@ public class DebouncerTests
     [Fact]
     public void EachCheckRestartsTheQuietInterval()
     {
-        var debouncer = new Debouncer(TimeSpan.FromMilliseconds(200));
+        var debouncer = new Debouncer(TimeSpan.FromMilliseconds(500));
         Assert.True(debouncer.IsReady());
         Assert.False(debouncer.IsReady());
-        Thread.Sleep(120);
+        Thread.Sleep(250);
         Assert.False(debouncer.IsReady());
-        Thread.Sleep(120);
-        Assert.False(debouncer.IsReady()); // 240 ms since the first, but 120 since the last check
-        Thread.Sleep(220);
+        Thread.Sleep(300);
+        Assert.False(debouncer.IsReady()); // 550 ms since the first check, but 300 since the last
+        Thread.Sleep(550);
         Assert.True(debouncer.IsReady());
     }
 }
