@@ -3,7 +3,6 @@ using Android.Content;
 using Android.OS;
 using Android.Provider;
 using Caffeine.Services;
-using Java.Util;
 using AndroidX.Preference;
 
 namespace Caffeine.Activities;

@@ -1,0 +1,14 @@
+// Stand-in for android.net.Uri, kept as the text it was parsed from.
+namespace Android.Net
+{
+    public sealed class Uri : Java.Lang.Object
+    {
+        private readonly string text;
+
+        private Uri(string text) { this.text = text; }
+
+        public static Uri Parse(string uriString) => new Uri(uriString);
+
+        public override string ToString() => text;
+    }
+}
