@@ -44,7 +44,7 @@ namespace Android.Host
 
         public static List<string> Toasts { get; } = new();
 
-        public static Dictionary<Type, ComponentEnabledState> ComponentStates { get; } = new();
+        internal static Dictionary<Type, ComponentEnabledState> ComponentStates { get; } = new();
 
         public static Activity TopActivity => Activities.LastOrDefault();
 

@@ -161,8 +161,8 @@ namespace Android.App
 
     public class Notification : Java.Lang.Object
     {
-        public string Title { get; internal set; }
-        public string Text { get; internal set; }
+        internal string Title { get; set; }
+        internal string Text { get; set; }
     }
 
     public enum NotificationImportance { Low = 2 }

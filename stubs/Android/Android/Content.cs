@@ -290,7 +290,7 @@ namespace Android.Content.PM
     public enum PackageInfoFlags { }
 
     [Flags]
-    public enum ApplicationInfoFlags { System = 1, HasCode = 4, UpdatedSystemApp = 0x80 }
+    public enum ApplicationInfoFlags { HasCode = 4 }
 
     public enum ComponentEnabledState { Enabled = 1, Disabled = 2 }
 

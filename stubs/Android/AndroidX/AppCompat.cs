@@ -11,12 +11,10 @@ namespace AndroidX.AppCompat.App
     /// <summary>Shown dialogs are kept by the device (Device.Dialogs) until a button closes them.</summary>
     public class AlertDialog : Java.Lang.Object
     {
+        private string title;
+        private string message;
         private string positiveText;
         private EventHandler<DialogClickEventArgs> positiveHandler;
-
-        public string Title { get; private set; }
-
-        public string Message { get; private set; }
 
         /// <summary>The user's press on the positive button: its handler runs and the dialog closes.</summary>
         public void ClickPositiveButton()
@@ -34,13 +32,13 @@ namespace AndroidX.AppCompat.App
 
             public Builder SetTitle(string title)
             {
-                dialog.Title = title;
+                dialog.title = title;
                 return this;
             }
 
             public Builder SetMessage(string message)
             {
-                dialog.Message = message;
+                dialog.message = message;
                 return this;
             }
 
@@ -57,7 +55,7 @@ namespace AndroidX.AppCompat.App
             public AlertDialog Show()
             {
                 Device.Dialogs.Add(dialog);
-                Device.Log($"dialog: {dialog.Title}: {dialog.Message} [{dialog.positiveText}]");
+                Device.Log($"dialog: {dialog.title}: {dialog.message} [{dialog.positiveText}]");
                 return dialog;
             }
         }

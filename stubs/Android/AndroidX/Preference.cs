@@ -81,8 +81,6 @@ namespace AndroidX.Preference
 
         public event EventHandler<PreferenceClickEventArgs> PreferenceClick;
 
-        public string Title { get; private set; }
-
         public string Summary { get; set; }
 
         public bool Visible { get; set; }
@@ -106,7 +104,6 @@ namespace AndroidX.Preference
         internal void Inflate(XElement e)
         {
             Key = Resources.Attr(e, "key");
-            Title = Device.Resources.Resolve(Resources.Attr(e, "title"));
             Summary = Device.Resources.Resolve(Resources.Attr(e, "summary"));
             Visible = Resources.Attr(e, "isPreferenceVisible") != "false";
             Enabled = Resources.Attr(e, "enabled") != "false";
