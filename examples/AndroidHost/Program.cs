@@ -68,3 +68,6 @@ State();
 Console.WriteLine("The launcher shortcut \"Turn off\" is used:");
 Device.LaunchShortcut("off");
 State();
+Console.WriteLine("The quick-settings panel is opened again:");
+tile.OnStartListening();
+State();
