@@ -25,6 +25,7 @@ namespace Sirenix.OdinInspector.Editor
         protected virtual void OnBeginDrawEditors() { }
         protected virtual void OnEndDrawEditors() { }
         protected virtual object GetTarget() => this;
+        public void UpdateEditors() => Repaint();
         public static OdinEditorWindow InspectObject(object obj) => CreateInstance<OdinEditorWindow>();
     }
     public class OdinEditor : UnityEditor.Editor
@@ -40,5 +41,33 @@ namespace Sirenix.Utilities.Editor
     public static class GUIHelper
     {
         public static void RequestRepaint() { }
+    }
+}
+
+namespace Sirenix.OdinInspector.Editor
+{
+    // Odin's inspector tree over an object: properties are found by member path and draw nothing here.
+    public class PropertyTree
+    {
+        public object TargetObject { get; }
+        PropertyTree(object target) { TargetObject = target; }
+        public static PropertyTree Create(object target) => new PropertyTree(target);
+        public void BeginDraw(bool withUndo) { }
+        public void EndDraw() { }
+        public void Draw(bool applyUndo = true) { }
+        public InspectorProperty GetPropertyAtPath(string path)
+        {
+            var member = TargetObject?.GetType().GetMember(path, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic);
+            return member == null || member.Length == 0 ? null : new InspectorProperty(this, path);
+        }
+        public void Dispose() { }
+    }
+    public class InspectorProperty
+    {
+        public PropertyTree Tree { get; }
+        public string Path { get; }
+        internal InspectorProperty(PropertyTree tree, string path) { Tree = tree; Path = path; }
+        public void Draw() { }
+        public void Draw(UnityEngine.GUIContent label) { }
     }
 }

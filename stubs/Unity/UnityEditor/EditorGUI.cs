@@ -196,8 +196,7 @@ namespace UnityEditor
         static readonly Stack<bool> changeStack = new Stack<bool>();
         public static void BeginDisabledGroup(bool disabled) { }
         public static void EndDisabledGroup() { }
-        public static void BeginProperty(Rect totalPosition, GUIContent label, SerializedProperty property) { }
-        public static GUIContent BeginProperty(Rect totalPosition, GUIContent label, SerializedProperty property, bool dummy = false) => label;
+        public static GUIContent BeginProperty(Rect totalPosition, GUIContent label, SerializedProperty property) => label;
         public static void EndProperty() { }
         public static void FocusTextInControl(string name) { }
         public static Rect IndentedRect(Rect source) => source;
@@ -224,6 +223,11 @@ namespace UnityEditor
         public static int IntField(Rect position, int value) => value;
         public static int IntField(Rect position, string label, int value) => value;
         public static int IntField(Rect position, GUIContent label, int value) => value;
+        public static long LongField(Rect position, long value) => value;
+        public static long LongField(Rect position, string label, long value) => value;
+        public static long LongField(Rect position, GUIContent label, long value) => value;
+        public static void MultiPropertyField(Rect position, GUIContent[] subLabels, SerializedProperty valuesIterator) { }
+        public static void MultiPropertyField(Rect position, GUIContent[] subLabels, SerializedProperty valuesIterator, GUIContent label) { }
         public static float FloatField(Rect position, float value) => value;
         public static float FloatField(Rect position, string label, float value) => value;
         public static float FloatField(Rect position, GUIContent label, float value) => value;
@@ -314,6 +318,8 @@ namespace UnityEditor
         public static GUIContent IconContent(string name, string text) => new GUIContent(text, Texture2D.whiteTexture);
         public static GUIContent TrTextContent(string text, string tooltip = null, Texture icon = null) => new GUIContent(text, icon, tooltip);
         public static GUIContent TrTempContent(string t) => new GUIContent(t);
+        public static GUIContent TrIconContent(string iconName, string tooltip = null) => new GUIContent(Texture2D.whiteTexture, tooltip);
+        public static GUIContent TrIconContent(Texture icon, string tooltip = null) => new GUIContent(icon, tooltip);
         public static Texture2D FindTexture(string name) => Texture2D.whiteTexture;
         public static Object Load(string path) => AssetDatabase.LoadAssetAtPath<Object>(path);
         public static Object LoadRequired(string path) => AssetDatabase.LoadAssetAtPath<Object>(path);

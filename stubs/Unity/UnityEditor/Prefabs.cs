@@ -267,7 +267,7 @@ namespace UnityEditor.SceneManagement
         public static bool SaveCurrentModifiedScenesIfUserWantsTo() => true;
     }
 
-    public class PrefabStage
+    public class PrefabStage : Stage
     {
         public static event Action<PrefabStage> prefabStageOpened;
         public static event Action<PrefabStage> prefabStageClosing;
@@ -281,7 +281,7 @@ namespace UnityEditor.SceneManagement
         public static PrefabStage GetCurrentPrefabStage() => null;
         public static PrefabStage GetPrefabStage(GameObject gameObject) => null;
     }
-    public class Stage { }
+    public class Stage : ScriptableObject { }
     public static class StageUtility
     {
         public static Stage GetCurrentStage() => new Stage();

@@ -46,8 +46,14 @@ namespace UnityEditorInternal
         public ReorderableList(SerializedObject serializedObject, SerializedProperty elements, bool draggable, bool displayHeader, bool displayAddButton, bool displayRemoveButton)
         { this.serializedObject = serializedObject; serializedProperty = elements; this.draggable = draggable; displayAdd = displayAddButton; displayRemove = displayRemoveButton; }
 
-        public void DoLayoutList() { }
-        public void DoList(Rect rect) { }
+        // Nothing is drawn; the callbacks run as the list would call them.
+        public void DoLayoutList() => DoList(new Rect(0, 0, 200, GetHeight()));
+        public void DoList(Rect rect)
+        {
+            drawHeaderCallback?.Invoke(new Rect(rect.x, rect.y, rect.width, headerHeight));
+            for (int i = 0; i < count; i++)
+                drawElementCallback?.Invoke(new Rect(rect.x, rect.y + headerHeight + i * elementHeight, rect.width, elementHeight), i, i == index, false);
+        }
         public float GetHeight() => headerHeight + footerHeight + count * elementHeight;
         public void Select(int i) => index = i;
         public static class defaultBehaviours
@@ -73,6 +79,7 @@ namespace UnityEditorInternal
         public static string[] tags { get; set; } = { "Untagged", "Respawn", "Finish", "EditorOnly", "MainCamera", "Player", "GameController" };
         public static string[] layers { get; set; } = { "Default", "TransparentFX", "Ignore Raycast", "Water", "UI" };
         public static bool isApplicationActive => true;
+        public static bool HasFreeLicense() => true;
         public static void RepaintAllViews() { }
     }
 }

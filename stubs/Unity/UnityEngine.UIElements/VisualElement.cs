@@ -6,7 +6,7 @@ using System.Linq;
 
 namespace UnityEngine.UIElements
 {
-    public class VisualElement
+    public partial class VisualElement
     {
         readonly List<VisualElement> children = new List<VisualElement>();
         readonly HashSet<string> classes = new HashSet<string>();

@@ -3,17 +3,39 @@ namespace UnityEngine
 {
     public class Renderer : Component
     {
+        Material[] mats = new Material[0];
+        bool hasBlock;
         public bool enabled { get; set; } = true;
+        public Material[] sharedMaterials { get => mats; set => mats = value ?? new Material[0]; }
+        public Material sharedMaterial { get => mats.Length > 0 ? mats[0] : null; set => mats = value == null ? new Material[0] : new[] { value }; }
+        // Unity hands each renderer its own copies the first time materials are read.
+        public Material[] materials { get { mats = System.Array.ConvertAll(mats, m => m == null ? null : new Material(m)); return mats; } set => sharedMaterials = value; }
+        public Material material { get => materials.Length > 0 ? mats[0] : null; set => sharedMaterial = value; }
+        public UnityEngine.Rendering.ShadowCastingMode shadowCastingMode { get; set; } = UnityEngine.Rendering.ShadowCastingMode.On;
+        public bool HasPropertyBlock() => hasBlock;
+        public void SetPropertyBlock(MaterialPropertyBlock block) => hasBlock = block != null;
         public bool isVisible => enabled && gameObject.activeInHierarchy;
         public Bounds bounds => new Bounds(transform.position, transform.lossyScale);
     }
     public class MeshRenderer : Renderer { }
-    public class MeshFilter : Component { }
+    public class MeshFilter : Component
+    {
+        public Mesh sharedMesh { get; set; }
+        public Mesh mesh { get => sharedMesh; set => sharedMesh = value; }
+    }
+    public class MaterialPropertyBlock { }
     public class Collider : Component
     {
         public bool enabled { get; set; } = true;
         public bool isTrigger { get; set; }
         public Bounds bounds => new Bounds(transform.position, transform.lossyScale);
+        public Vector3 ClosestPointOnBounds(Vector3 position)
+        {
+            var b = bounds;
+            return Vector3.Max(b.min, Vector3.Min(b.max, position));
+        }
+        public Vector3 ClosestPoint(Vector3 position) => ClosestPointOnBounds(position);
+        public Rigidbody attachedRigidbody => GetComponentInParent<Rigidbody>();
     }
     public class BoxCollider : Collider
     {

@@ -214,3 +214,33 @@ namespace UnityEngine
         public static Color ColorHSV() => Color.HSVToRGB(value, value, value);
     }
 }
+
+namespace UnityEngine
+{
+    // Unity's JSON: public and [SerializeField] fields, as Unity's serializer sees them (Newtonsoft does the writing).
+    public static class JsonUtility
+    {
+        sealed class FieldsResolver : Newtonsoft.Json.Serialization.DefaultContractResolver
+        {
+            protected override System.Collections.Generic.List<System.Reflection.MemberInfo> GetSerializableMembers(Type objectType)
+                => new System.Collections.Generic.List<System.Reflection.MemberInfo>(Cloner.SerializedFields(objectType));
+            protected override Newtonsoft.Json.Serialization.JsonProperty CreateProperty(System.Reflection.MemberInfo member, Newtonsoft.Json.MemberSerialization memberSerialization)
+            {
+                var p = base.CreateProperty(member, memberSerialization);
+                p.Readable = p.Writable = true;
+                return p;
+            }
+        }
+        static readonly Newtonsoft.Json.JsonSerializerSettings settings = new Newtonsoft.Json.JsonSerializerSettings
+        {
+            ContractResolver = new FieldsResolver(),
+            ReferenceLoopHandling = Newtonsoft.Json.ReferenceLoopHandling.Ignore
+        };
+        public static string ToJson(object obj) => ToJson(obj, false);
+        public static string ToJson(object obj, bool prettyPrint)
+            => obj == null ? "" : Newtonsoft.Json.JsonConvert.SerializeObject(obj, prettyPrint ? Newtonsoft.Json.Formatting.Indented : Newtonsoft.Json.Formatting.None, settings);
+        public static T FromJson<T>(string json) => (T)FromJson(json, typeof(T));
+        public static object FromJson(string json, Type type) => string.IsNullOrEmpty(json) ? null : Newtonsoft.Json.JsonConvert.DeserializeObject(json, type, settings);
+        public static void FromJsonOverwrite(string json, object objectToOverwrite) => Newtonsoft.Json.JsonConvert.PopulateObject(json, objectToOverwrite, settings);
+    }
+}

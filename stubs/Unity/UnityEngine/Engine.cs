@@ -64,6 +64,10 @@ namespace UnityEngine
         public Vector2[] uv { get; set; } = new Vector2[0];
         public Bounds bounds { get; set; }
         public int vertexCount => vertices.Length;
+        public bool isReadable { get; set; } = true;
+        public int subMeshCount => 1;
+        public int blendShapeCount { get; set; }
+        public int[] GetTriangles(int submesh) => submesh == 0 ? triangles : new int[0];
         public void Clear() { vertices = new Vector3[0]; triangles = new int[0]; normals = new Vector3[0]; uv = new Vector2[0]; }
         public void RecalculateNormals() { }
         public void RecalculateBounds()
@@ -95,36 +99,4 @@ namespace UnityEngine
         public Collision() { }
         public Collision(Collider other) { collider = other; }
     }
-}
-namespace UnityEngine
-{
-    public class Animator : Behaviour { }
-    public class Camera : Behaviour
-    {
-        public enum MonoOrStereoscopicEye { Left, Right, Mono }
-        public enum StereoscopicEye { Left, Right }
-    }
-    public class Rigidbody : Component { }
-    public class ParticleSystem : Component { }
-    public class AudioSource : Behaviour { }
-    public class Light : Behaviour { }
-    public class Canvas : Behaviour { }
-}
-namespace UnityEngine.Video
-{
-    public class VideoPlayer : Behaviour { }
-    public class VideoClip : Object { }
-}
-namespace UnityEngine.Rendering
-{
-    public enum CameraEvent { BeforeDepthTexture, AfterDepthTexture, BeforeDepthNormalsTexture, AfterDepthNormalsTexture, BeforeGBuffer, AfterGBuffer, BeforeLighting, AfterLighting, BeforeFinalPass, AfterFinalPass, BeforeForwardOpaque, AfterForwardOpaque, BeforeImageEffectsOpaque, AfterImageEffectsOpaque, BeforeSkybox, AfterSkybox, BeforeForwardAlpha, AfterForwardAlpha, BeforeImageEffects, AfterImageEffects, AfterEverything, BeforeReflections, AfterReflections, BeforeHaloAndLensFlares, AfterHaloAndLensFlares }
-    public enum LightEvent { BeforeShadowMap, AfterShadowMap, BeforeScreenspaceMask, AfterScreenspaceMask, BeforeShadowMapPass, AfterShadowMapPass }
-    public class RenderPipelineAsset : ScriptableObject { }
-    public static class GraphicsSettings
-    {
-        public static RenderPipelineAsset defaultRenderPipeline { get; set; }
-        public static RenderPipelineAsset renderPipelineAsset { get => defaultRenderPipeline; set => defaultRenderPipeline = value; }
-        public static RenderPipelineAsset currentRenderPipeline => defaultRenderPipeline;
-    }
-    public class CommandBuffer { public string name { get; set; } }
 }

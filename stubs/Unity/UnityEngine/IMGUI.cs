@@ -43,10 +43,11 @@ namespace UnityEngine
             name = other.name; fontSize = other.fontSize; fontStyle = other.fontStyle; alignment = other.alignment;
             wordWrap = other.wordWrap; richText = other.richText; fixedWidth = other.fixedWidth; fixedHeight = other.fixedHeight;
             stretchWidth = other.stretchWidth; stretchHeight = other.stretchHeight; clipping = other.clipping;
-            padding = other.padding; margin = other.margin; border = other.border; overflow = other.overflow;
+            padding = Copy(other.padding); margin = Copy(other.margin); border = Copy(other.border); overflow = Copy(other.overflow);
             normal.textColor = other.normal.textColor; normal.background = other.normal.background;
             font = other.font; imagePosition = other.imagePosition; contentOffset = other.contentOffset;
         }
+        static RectOffset Copy(RectOffset r) => new RectOffset(r.left, r.right, r.top, r.bottom);
         public static implicit operator GUIStyle(string str) => new GUIStyle { name = str };
         public string name { get; set; } = "";
         public int fontSize { get; set; }
@@ -62,10 +63,10 @@ namespace UnityEngine
         public bool stretchWidth { get; set; }
         public bool stretchHeight { get; set; }
         public Vector2 contentOffset { get; set; }
-        public RectOffset padding { get; set; }
-        public RectOffset margin { get; set; }
-        public RectOffset border { get; set; }
-        public RectOffset overflow { get; set; }
+        public RectOffset padding { get; set; } = new RectOffset();
+        public RectOffset margin { get; set; } = new RectOffset();
+        public RectOffset border { get; set; } = new RectOffset();
+        public RectOffset overflow { get; set; } = new RectOffset();
         public GUIStyleState normal { get; set; } = new GUIStyleState();
         public GUIStyleState hover { get; set; } = new GUIStyleState();
         public GUIStyleState active { get; set; } = new GUIStyleState();
@@ -325,7 +326,7 @@ namespace UnityEngine
     }
     public enum FilterMode { Point, Bilinear, Trilinear }
     public enum TextureWrapMode { Repeat, Clamp, Mirror, MirrorOnce }
-    public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5, RGBAFloat = 20 }
+    public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5, RGBAHalf = 17, RGBAFloat = 20 }
 
     public class Texture2D : Texture
     {
@@ -345,6 +346,13 @@ namespace UnityEngine
         public void SetPixels(Color[] colors) => Array.Copy(colors, pixels, Math.Min(colors.Length, pixels.Length));
         public Color32[] GetPixels32() => Array.ConvertAll(pixels, c => (Color32)c);
         public void SetPixels32(Color32[] colors) => SetPixels(Array.ConvertAll(colors, c => (Color)c));
+        // Copies from the active render texture, which holds no image in the stand-in: the pixels become clear.
+        public void ReadPixels(Rect source, int destX, int destY)
+        {
+            for (int y = 0; y < (int)source.height; y++)
+                for (int x = 0; x < (int)source.width; x++) SetPixel(destX + x, destY + y, Color.clear);
+        }
+        public void ReadPixels(Rect source, int destX, int destY, bool recalculateMipMaps) => ReadPixels(source, destX, destY);
         public void Apply() { }
         public void Apply(bool updateMipmaps) { }
         public void Apply(bool updateMipmaps, bool makeNoLongerReadable) { }

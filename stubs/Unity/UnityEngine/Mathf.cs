@@ -108,6 +108,15 @@ namespace UnityEngine
             int next = NextPowerOfTwo(value), prev = next >> 1;
             return value - prev < next - value ? prev : next;
         }
+        // Black-body colour of a temperature in kelvin (Tanner Helland's fit), in linear 0..1 components.
+        public static Color CorrelatedColorTemperatureToRGB(float kelvin)
+        {
+            float t = Clamp(kelvin, 1000, 40000) / 100f, r, g, b;
+            r = t <= 66 ? 255 : 329.698727446f * Pow(t - 60, -0.1332047592f);
+            g = t <= 66 ? 99.4708025861f * Log(t) - 161.1195681661f : 288.1221695283f * Pow(t - 60, -0.0755148492f);
+            b = t >= 66 ? 255 : t <= 19 ? 0 : 138.5177312231f * Log(t - 10) - 305.0447927307f;
+            return new Color(Clamp01(r / 255), Clamp01(g / 255), Clamp01(b / 255), 1);
+        }
         public static float LinearToGammaSpace(float value) => Pow(value, 1f / 2.2f);
         public static float GammaToLinearSpace(float value) => Pow(value, 2.2f);
 

@@ -1,0 +1,195 @@
+// Stand-in for UnityEngine's static services (Screen, Input, Cursor, Resources, SystemInfo, Physics, Gizmos) and the
+// rendering namespace: the screen has a size the host may set, input holds the state the host feeds in, Resources loads
+// what was registered under a path or the project's Resources folders, physics casts against collider bounds.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+
+namespace UnityEngine
+{
+    public enum ScreenOrientation { Portrait = 1, PortraitUpsideDown = 2, LandscapeLeft = 3, LandscapeRight = 4, AutoRotation = 5 }
+    public enum DeviceType { Unknown, Handheld, Console, Desktop }
+    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+
+    public static class Screen
+    {
+        public static int width { get; set; } = 1920;
+        public static int height { get; set; } = 1080;
+        public static float dpi { get; set; } = 96;
+        public static bool fullScreen { get; set; }
+        public static ScreenOrientation orientation { get; set; } = ScreenOrientation.LandscapeLeft;
+        public static void SetResolution(int w, int h, bool full) { width = w; height = h; fullScreen = full; }
+    }
+
+    public struct Touch
+    {
+        public int fingerId { get; set; }
+        public Vector2 position { get; set; }
+        public Vector2 deltaPosition { get; set; }
+        public TouchPhase phase { get; set; }
+        public int tapCount { get; set; }
+    }
+
+    // Input state as the host feeds it in; "held" keys and buttons stay down until released.
+    public static class Input
+    {
+        public static readonly HashSet<KeyCode> held = new HashSet<KeyCode>(), down = new HashSet<KeyCode>(), up = new HashSet<KeyCode>();
+        public static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
+        public static readonly List<Touch> touches = new List<Touch>();
+        public static Vector3 mousePosition { get; set; }
+        public static Vector2 mouseScrollDelta { get; set; }
+        public static int touchCount => touches.Count;
+        public static bool anyKey => held.Count > 0;
+        public static bool GetKey(KeyCode key) => held.Contains(key);
+        public static bool GetKeyDown(KeyCode key) => down.Contains(key);
+        public static bool GetKeyUp(KeyCode key) => up.Contains(key);
+        public static bool GetKey(string name) => Enum.TryParse<KeyCode>(name, true, out var k) && GetKey(k);
+        public static bool GetKeyDown(string name) => Enum.TryParse<KeyCode>(name, true, out var k) && GetKeyDown(k);
+        public static bool GetKeyUp(string name) => Enum.TryParse<KeyCode>(name, true, out var k) && GetKeyUp(k);
+        public static bool GetMouseButton(int button) => GetKey(KeyCode.Mouse0 + button);
+        public static bool GetMouseButtonDown(int button) => GetKeyDown(KeyCode.Mouse0 + button);
+        public static bool GetMouseButtonUp(int button) => GetKeyUp(KeyCode.Mouse0 + button);
+        public static float GetAxis(string axisName) => axes.TryGetValue(axisName, out var v) ? v : 0;
+        public static float GetAxisRaw(string axisName) => Mathf.Round(GetAxis(axisName));
+        public static bool GetButton(string buttonName) => GetAxis(buttonName) != 0;
+        public static Touch GetTouch(int index) => touches[index];
+    }
+
+    public static class Cursor
+    {
+        public static bool visible { get; set; } = true;
+        public static CursorLockMode lockState { get; set; }
+    }
+
+    public static class SystemInfo
+    {
+        public static string deviceModel => Environment.MachineName;
+        public static string deviceName => Environment.MachineName;
+        public static string deviceUniqueIdentifier => Environment.MachineName;
+        public static DeviceType deviceType => DeviceType.Desktop;
+        public static string operatingSystem => Environment.OSVersion.ToString();
+        public static int systemMemorySize => 8192;
+        public static int processorCount => Environment.ProcessorCount;
+        public static string graphicsDeviceName => "none";
+    }
+
+    // Resources: objects registered under a path by the host, else text and images from the project's Resources folders.
+    public static class Resources
+    {
+        static readonly Dictionary<string, Object> registered = new Dictionary<string, Object>();
+        public static void Register(string path, Object obj) => registered[path] = obj;
+        public static T Load<T>(string path) where T : Object => (T)Load(path, typeof(T));
+        public static Object Load(string path) => Load(path, typeof(Object));
+        public static Object Load(string path, Type systemTypeInstance)
+        {
+            if (registered.TryGetValue(path, out var o) && systemTypeInstance.IsInstanceOfType(o)) return o;
+            if (!Directory.Exists(Application.dataPath)) return null;
+            foreach (var dir in Directory.GetDirectories(Application.dataPath, "Resources", SearchOption.AllDirectories))
+            {
+                var file = Directory.GetFiles(Path.GetDirectoryName(Path.Combine(dir, path)) ?? dir, Path.GetFileName(path) + ".*").FirstOrDefault();
+                if (file == null) continue;
+                var rel = "Assets" + file.Substring(Application.dataPath.Length).Replace('\\', '/');
+                var loaded = UnityEditor.AssetDatabase.LoadAssetAtPath(rel, systemTypeInstance);
+                if (loaded != null) return loaded;
+            }
+            return null;
+        }
+        public static T[] LoadAll<T>(string path) where T : Object => registered.Where(p => p.Key.StartsWith(path)).Select(p => p.Value).OfType<T>().ToArray();
+        public static T[] FindObjectsOfTypeAll<T>() where T : Object => Object.FindObjectsOfType<T>(true);
+        public static void UnloadUnusedAssets() { }
+    }
+
+    public struct RaycastHit
+    {
+        public Collider collider { get; set; }
+        public Vector3 point { get; set; }
+        public Vector3 normal { get; set; }
+        public float distance { get; set; }
+        public Vector2 textureCoord { get; set; }
+        public Vector2 textureCoord2 { get; set; }
+        public Transform transform => collider?.transform;
+        public Rigidbody rigidbody => collider?.GetComponent<Rigidbody>();
+    }
+
+    // Casts test the rays against the colliders' bounds.
+    public static class Physics
+    {
+        public const int DefaultRaycastLayers = -5;
+        public const int AllLayers = -1;
+        public static Vector3 gravity { get; set; } = new Vector3(0, -9.81f, 0);
+        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction q = QueryTriggerInteraction.UseGlobal)
+            => Raycast(ray.origin, ray.direction, out hitInfo, maxDistance, layerMask, q);
+        public static bool Raycast(Ray ray, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) => Raycast(ray, out _, maxDistance, layerMask);
+        public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) => Raycast(origin, direction, out _, maxDistance, layerMask);
+        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction q = QueryTriggerInteraction.UseGlobal)
+        {
+            hitInfo = default;
+            float best = maxDistance;
+            bool hit = false;
+            direction = direction.normalized;
+            foreach (var c in Object.FindObjectsOfType<Collider>())
+            {
+                if (!c.enabled || (layerMask & (1 << c.gameObject.layer)) == 0 || (c.isTrigger && q == QueryTriggerInteraction.Ignore)) continue;
+                if (!IntersectBox(c.bounds, origin, direction, out var t) || t > best) continue;
+                best = t; hit = true;
+                hitInfo = new RaycastHit { collider = c, point = origin + direction * t, distance = t, normal = -direction };
+            }
+            return hit;
+        }
+        static bool IntersectBox(Bounds b, Vector3 o, Vector3 d, out float t)
+        {
+            float tmin = 0, tmax = float.MaxValue;
+            for (int i = 0; i < 3; i++)
+            {
+                if (Math.Abs(d[i]) < 1e-8f) { if (o[i] < b.min[i] || o[i] > b.max[i]) { t = 0; return false; } continue; }
+                float t1 = (b.min[i] - o[i]) / d[i], t2 = (b.max[i] - o[i]) / d[i];
+                tmin = Math.Max(tmin, Math.Min(t1, t2)); tmax = Math.Min(tmax, Math.Max(t1, t2));
+            }
+            t = tmin;
+            return tmax >= tmin;
+        }
+    }
+
+    public static class Gizmos
+    {
+        public static Color color { get; set; } = Color.white;
+        public static Matrix4x4 matrix { get; set; } = Matrix4x4.identity;
+        public static void DrawLine(Vector3 from, Vector3 to) { }
+        public static void DrawRay(Vector3 from, Vector3 direction) { }
+        public static void DrawSphere(Vector3 center, float radius) { }
+        public static void DrawWireSphere(Vector3 center, float radius) { }
+        public static void DrawCube(Vector3 center, Vector3 size) { }
+        public static void DrawWireCube(Vector3 center, Vector3 size) { }
+        public static void DrawIcon(Vector3 center, string name) { }
+    }
+
+    public enum RenderTextureFormat { ARGB32 = 0, Depth = 1, ARGBHalf = 2, Default = 7, DefaultHDR = 9, ARGBFloat = 11 }
+    public class RenderTexture : Texture
+    {
+        public static RenderTexture active { get; set; }
+        public RenderTextureFormat format { get; set; }
+        public int depth { get; set; }
+        public RenderTexture(int width, int height, int depth) { this.width = width; this.height = height; this.depth = depth; }
+        public RenderTexture(int width, int height, int depth, RenderTextureFormat format) : this(width, height, depth) { this.format = format; }
+        public bool Create() => true;
+        public void Release() { }
+        public static RenderTexture GetTemporary(int width, int height, int depthBuffer = 0) => new RenderTexture(width, height, depthBuffer);
+        public static void ReleaseTemporary(RenderTexture temp) { }
+    }
+}
+
+namespace UnityEngine.Rendering
+{
+    public enum CameraEvent { BeforeDepthTexture, AfterDepthTexture, BeforeDepthNormalsTexture, AfterDepthNormalsTexture, BeforeGBuffer, AfterGBuffer, BeforeLighting, AfterLighting, BeforeFinalPass, AfterFinalPass, BeforeForwardOpaque, AfterForwardOpaque, BeforeImageEffectsOpaque, AfterImageEffectsOpaque, BeforeSkybox, AfterSkybox, BeforeForwardAlpha, AfterForwardAlpha, BeforeImageEffects, AfterImageEffects, AfterEverything, BeforeReflections, AfterReflections, BeforeHaloAndLensFlares, AfterHaloAndLensFlares }
+    public enum LightEvent { BeforeShadowMap, AfterShadowMap, BeforeScreenspaceMask, AfterScreenspaceMask, BeforeShadowMapPass, AfterShadowMapPass }
+    public enum ShadowCastingMode { Off, On, TwoSided, ShadowsOnly }
+    public class RenderPipelineAsset : ScriptableObject { }
+    public static class GraphicsSettings
+    {
+        public static RenderPipelineAsset defaultRenderPipeline { get; set; }
+        public static RenderPipelineAsset renderPipelineAsset { get => defaultRenderPipeline; set => defaultRenderPipeline = value; }
+        public static RenderPipelineAsset currentRenderPipeline => defaultRenderPipeline;
+    }
+    public class CommandBuffer { public string name { get; set; } }
+}
