@@ -2,6 +2,7 @@
 // drawing classes the package derives from, with the plain default drawing and the graph editor's CreateNode.
 using System;
 using System.Reflection;
+using Sirenix.OdinInspector.Editor;
 using UnityEditor;
 using UnityEngine;
 using XNode;
@@ -11,6 +12,11 @@ namespace XNodeEditor
 {
     public class NodeEditor : NodeEditorBase<NodeEditor, NodeEditor.CustomNodeEditorAttribute, Node>
     {
+        private PropertyTree _objectTree;
+
+        /// <summary>Odin's property tree over the node, for editors that draw its members with Odin.</summary>
+        public PropertyTree objectTree => _objectTree ??= PropertyTree.Create(target);
+
         public virtual void OnHeaderGUI()
         {
             GUILayout.Label(target.name, NodeEditorResources.styles.nodeHeader, GUILayout.Height(30));
@@ -58,6 +64,13 @@ namespace XNodeEditor
         public virtual GUIStyle GetPortStyle(NodePort port)
         {
             return port.direction == NodePort.IO.Input ? NodeEditorResources.styles.inputPort : NodeEditorResources.styles.outputPort;
+        }
+
+        /// <summary>Takes the node out of the graph and destroys it, as deleting it in the window does.</summary>
+        public virtual void RemoveNode(Node node)
+        {
+            target.RemoveNode(node);
+            DestroyImmediate(node, true);
         }
 
         /// <summary>Creates a node of the type at the grid position and adds it to the graph.</summary>

@@ -1,9 +1,11 @@
-// Stand-in for the xNode fork's editor base (namespace XNodeEditor.Internal): finds the custom editor class declared
-// for a node or graph type with its attribute, creates one per target and hands it target, serializedObject and window.
+// Stand-in for the xNode fork's editor base (namespace XNodeEditor.Internal): a ScriptableObject that finds the custom
+// editor class declared for a node or graph type with its attribute, creates one per target and hands it target,
+// serializedObject and window.
 using System;
 using System.Collections.Generic;
 using System.Reflection;
 using UnityEditor;
+using UnityEngine;
 
 namespace XNodeEditor.Internal
 {
@@ -12,7 +14,7 @@ namespace XNodeEditor.Internal
         Type GetInspectedType();
     }
 
-    public abstract class NodeEditorBase<TEditor, TAttribute, TTarget>
+    public abstract class NodeEditorBase<TEditor, TAttribute, TTarget> : ScriptableObject
         where TEditor : NodeEditorBase<TEditor, TAttribute, TTarget>
         where TAttribute : Attribute, INodeEditorAttribute
         where TTarget : UnityEngine.Object
@@ -32,7 +34,7 @@ namespace XNodeEditor.Internal
             if (target == null) return null;
             if (!editors.TryGetValue(target, out TEditor editor))
             {
-                editor = (TEditor)Activator.CreateInstance(EditorType(target.GetType()));
+                editor = (TEditor)CreateInstance(EditorType(target.GetType()));
                 editor.target = target;
                 editor.serializedObject = new SerializedObject(target);
                 editors[target] = editor;

@@ -8,6 +8,9 @@ namespace XNodeEditor
 {
     public class SceneGraphEditor : Editor
     {
+        /// <summary>Set while the inspector asks to confirm removing the graph.</summary>
+        protected bool removeSafely;
+
         protected SceneGraph sceneGraph => target as SceneGraph;
 
         /// <summary>T of the inspected SceneGraph&lt;T&gt;, or null for a plain SceneGraph.</summary>
