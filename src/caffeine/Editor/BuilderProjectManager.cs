@@ -39,6 +39,7 @@ namespace Caffeine.Editor
         public enum BuildAvailabilityReason
         {
             None = 0,
+            Available = None,
             InvalidUnityProjectPath = 1 << 0,
             CaffeinePackageNotInstalled = 1 << 1,
             MissingBuildModule = 1 << 2

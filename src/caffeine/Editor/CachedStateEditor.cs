@@ -137,7 +137,7 @@ namespace Caffeine.Editor
             var targetStepId = CachedStateSystem.currentStepId;
             var media = ((CachedState)target).AddMediaAttachment(stepID: targetStepId);
             ObjectDataWindow.ShowWindow(title: "Media Attachment: " + ((CachedState)target).name, data: media,
-                newCallback: ((CachedState)target).RemoveMediaAttachment(media: media, stepID: targetStepId),
+                newCallback: ((CachedState)target).RemoveMediaAttachment(media, stepID: targetStepId),
                 () =>
                 {
                     // Closing the data window ends panel editing: the ghost panel is removed and
@@ -165,7 +165,7 @@ namespace Caffeine.Editor
             var targetStepId = CachedStateSystem.currentStepId;
             var anims = ((CachedState)target).AddAnimAttachment(stepID: targetStepId);
             ObjectDataWindow.ShowWindow(title: "Animation Attachment: " + ((CachedState)target).name,
-                data: anims, ((CachedState)target).RemoveAnimAttachment(anim: anims, stepID: targetStepId), () =>
+                data: anims, ((CachedState)target).RemoveAnimAttachment(anims, stepID: targetStepId), () =>
                 {
                     DestroyImmediate(obj: attachmentPanelInstance);
                     VRPanelSelected = false;
@@ -184,7 +184,7 @@ namespace Caffeine.Editor
             var targetStepId = CachedStateSystem.currentStepId;
             var h = ((CachedState)target).Add3DHighlight(stepID: targetStepId);
             ObjectDataWindow.ShowWindow(title: "3D Highlight: " + ((CachedState)target).name, data: h,
-                ((CachedState)target).Remove3DHighlight(highlight: h, stepID: targetStepId), () => { },
+                ((CachedState)target).Remove3DHighlight(h, stepID: targetStepId), () => { },
                 saveButton: false);
 
             LoadCourseDataOnObject();
@@ -228,7 +228,7 @@ namespace Caffeine.Editor
             var interactable = ((CachedState)target).AddInteractable(stepID: targetStepId);
             ObjectDataWindow.ShowWindow(title: "Interactable: " + ((CachedState)target).name,
                 data: interactable,
-                newCallback: ((CachedState)target).RemoveInteractible(obj: interactable, stepID: targetStepId),
+                newCallback: ((CachedState)target).RemoveInteractible(interactable, stepID: targetStepId),
                 () => { }, saveButton: true);
 
             LoadCourseDataOnObject();
@@ -244,7 +244,7 @@ namespace Caffeine.Editor
             DrawVRPanelHandles();
 
             // BeginArea in sceneview ui
-            GUILayout.BeginArea(rect: new Rect(
+            GUILayout.BeginArea(new Rect(
                 x: GetWindowsScaling() *
                    (SceneView.currentDrawingSceneView.camera.pixelWidth / 2 - 140),
                 y: GetWindowsScaling() * 20f,
@@ -256,7 +256,7 @@ namespace Caffeine.Editor
             GUI.color = Color.yellow;
 
             // Background Box color
-            GUI.Box(position: YellowArea, text: GUIContent.none);
+            GUI.Box(position: YellowArea, GUIContent.none);
             GUI.color = Color.white;
 
             GUILayout.Space(pixels: 5f);

@@ -4,6 +4,7 @@ using Caffeine.Auth.Tools;
 using Caffeine.Editor.Heatmaps;
 using Caffeine.Runtime.Core.Models;
 using Caffeine.Runtime.Heatmaps;
+using Session = Caffeine.Auth.Tools.Session;
 using UnityEditor;
 using UnityEngine;
 

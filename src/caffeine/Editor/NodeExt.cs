@@ -4,7 +4,6 @@ using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
 using Caffeine.Auth.Models;
-using Caffeine.Editor.Ext;
 using Caffeine.Editor.Helpers;
 using Caffeine.Runtime.Core.Models;
 using UnityEditor;

@@ -17,17 +17,17 @@ namespace Caffeine.Editor {
         GameObject selectedObject;
         bool closeOnLostFocus;
 
-        public static void ShowWindow(string titleWindow, object targetObject, Action RemoveObject, Action CloseAction, bool closeonlostfocus)
+        public static void ShowWindow(string title, object data, Action newCallback, Action CloseAction, bool saveButton)
         {
-            ObjectDataWindow window = CreateWindow<ObjectDataWindow>(titleWindow);
-            window.genericObject = targetObject;
-            window.deleteObject = RemoveObject;
+            ObjectDataWindow window = CreateWindow<ObjectDataWindow>(title);
+            window.genericObject = data;
+            window.deleteObject = newCallback;
             window.closeAction = CloseAction;
             // Centres a 300 by 200 window on the scene view that is drawing now, so this must be
             // called while a scene view is drawing.
             window.position = new Rect(SceneView.currentDrawingSceneView.position.center.x - 150, SceneView.currentDrawingSceneView.position.center.y - 100, 300, 200);
             window.minSize = new Vector2(300, 200);
-            window.closeOnLostFocus = closeonlostfocus;
+            window.closeOnLostFocus = saveButton;
             window.selectedObject = Selection.activeGameObject;
         }
 

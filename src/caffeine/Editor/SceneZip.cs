@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 
-using Caffeine.Common.Messages;
-using Caffeine.Data.Tools;
 using Caffeine.Runtime.Core.Models;
 using UnityEditor;
 using UnityEngine;
@@ -12,13 +10,11 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UIElements;
 
-using static Doppio.Javascript.StandardClientAssets;
 using System.IO;
 
 using Doppio.CustomAssembly;
 using Doppio.Scripts;
 using Doppio.Utils;
-using Caffeine.Runtime.Core.Common;
 using Caffeine.Scriptables.Cache;
 
 namespace Caffeine.Editor

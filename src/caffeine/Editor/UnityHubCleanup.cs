@@ -1,4 +1,3 @@
-using Caffeine.Runtime.Managers;
 using System;
 using System.Diagnostics;
 using System.IO;

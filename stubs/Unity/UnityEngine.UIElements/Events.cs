@@ -22,8 +22,8 @@ namespace UnityEngine.UIElements
         public T newValue { get; set; }
         public static ChangeEvent<T> GetPooled(T previousValue, T newValue) => new ChangeEvent<T> { previousValue = previousValue, newValue = newValue };
     }
-    public class MouseEnterEvent : EventBase<MouseEnterEvent> { public override bool bubbles => false; }
-    public class MouseLeaveEvent : EventBase<MouseLeaveEvent> { public override bool bubbles => false; }
+    public class MouseEnterEvent : EventBase<MouseEnterEvent> { public override bool bubbles => false; public Vector2 mousePosition { get; set; } }
+    public class MouseLeaveEvent : EventBase<MouseLeaveEvent> { public override bool bubbles => false; public Vector2 mousePosition { get; set; } }
     public class GeometryChangedEvent : EventBase<GeometryChangedEvent> { public override bool bubbles => false; }
     public class ClickEvent : EventBase<ClickEvent> { }
     public class KeyUpEvent : EventBase<KeyUpEvent>

@@ -29,6 +29,10 @@ namespace UnityEngine.UIElements
         public StyleEnum(T v) { value = v; keyword = StyleKeyword.Undefined; }
         public static implicit operator StyleEnum<T>(T v) => new StyleEnum<T>(v);
         public static implicit operator StyleEnum<T>(StyleKeyword k) => new StyleEnum<T> { keyword = k };
+        public static bool operator ==(StyleEnum<T> a, T b) => a.keyword == StyleKeyword.Undefined && a.value.Equals(b);
+        public static bool operator !=(StyleEnum<T> a, T b) => !(a == b);
+        public override bool Equals(object obj) => obj is StyleEnum<T> o && o.keyword == keyword && o.value.Equals(value);
+        public override int GetHashCode() => value.GetHashCode();
     }
     public struct StyleLength
     {
@@ -58,6 +62,7 @@ namespace UnityEngine.UIElements
         public StyleBackground(Texture2D v) { value = v; keyword = StyleKeyword.Undefined; }
         public StyleBackground(Background v) { value = v; keyword = StyleKeyword.Undefined; }
         public static implicit operator StyleBackground(Background v) => new StyleBackground(v);
+        public static implicit operator StyleBackground(Texture2D v) => new StyleBackground(v);
         public static implicit operator StyleBackground(StyleKeyword k) => new StyleBackground { keyword = k };
     }
     public struct StyleRotate
@@ -80,7 +85,8 @@ namespace UnityEngine.UIElements
         public StyleColor borderTopColor, borderRightColor, borderBottomColor, borderLeftColor;
         public StyleBackground backgroundImage;
         public StyleRotate rotate;
-        public StyleFloat opacity;
+        public StyleFloat opacity, flexGrow, flexShrink;
+        public StyleEnum<TextAnchor> unityTextAlign;
     }
     public class IResolvedStyle
     {

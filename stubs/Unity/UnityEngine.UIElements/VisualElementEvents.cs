@@ -11,6 +11,8 @@ namespace UnityEngine.UIElements
         public IStyle style { get; } = new IStyle();
         public IResolvedStyle resolvedStyle => new IResolvedStyle(style);
         public PickingMode pickingMode { get; set; }
+        // Nothing is laid out: the element's box is its inline width and height at the origin.
+        public Rect worldBound => new Rect(0, 0, resolvedStyle.width, resolvedStyle.height);
         public bool focusable { get; set; }
         public static VisualElement focused { get; private set; }
         public IVisualElementScheduler schedule => new IVisualElementScheduler();
@@ -45,7 +47,9 @@ namespace UnityEngine.UIElements
             UnityEditor.EditorApplication.delayCall += () => action();
             return new IVisualElementScheduledItem();
         }
+        public IVisualElementScheduledItem Execute(Action<TimerState> timerUpdateEvent) => Execute(() => timerUpdateEvent(new TimerState()));
     }
+    public struct TimerState { public long start; public long now; public long deltaTime => now - start; }
     public class IVisualElementScheduledItem
     {
         public IVisualElementScheduledItem StartingIn(long delayMs) => this;

@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 
 namespace Caffeine.Editor.Management
@@ -32,13 +33,25 @@ namespace Caffeine.Editor.Management
         }
 
         /// <summary>
-        /// Empties the folder and keeps it.
+        /// Empties the folder and keeps it; false when something in it could not be removed.
         /// </summary>
-        public static void RemoveAllFilesAndDirectoriesInPath(string path)
+        public static bool RemoveAllFilesAndDirectoriesInPath(string path)
         {
-            if (!Directory.Exists(path)) return;
-            foreach (var file in Directory.GetFiles(path)) File.Delete(file);
-            foreach (var directory in Directory.GetDirectories(path)) RemoveDirectoryAtPath(directory);
+            if (!Directory.Exists(path)) return true;
+            try
+            {
+                foreach (var file in Directory.GetFiles(path)) File.Delete(file);
+                foreach (var directory in Directory.GetDirectories(path)) RemoveDirectoryAtPath(directory);
+                return true;
+            }
+            catch (IOException)
+            {
+                return false;
+            }
+            catch (UnauthorizedAccessException)
+            {
+                return false;
+            }
         }
 
         public static void RemoveAllFilesInDirectoryPath(string path)

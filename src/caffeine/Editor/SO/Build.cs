@@ -4,7 +4,6 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using Caffeine.Editor.Analytics;
-using Caffeine.Editor.Core;
 using Caffeine.Editor.Management;
 using Caffeine.Editor.Nodes;
 using Caffeine.Editor.Utilities;
@@ -14,8 +13,6 @@ using UnityEditor;
 using UnityEditor.PackageManager;
 using UnityEditor.SceneManagement;
 using UnityEngine;
-using Caffeine.Codex;
-using Puzzle.Scripts.Helpers.Snackbar;
 
 namespace Caffeine.Editor.SO
 {

@@ -1,6 +1,5 @@
 using Caffeine.Editor.Management;
 using Caffeine.Runtime.Core.Models;
-using Puzzle.Scripts.Helpers.Snackbar;
 using UnityEditor;
 using UnityEngine;
 

@@ -12,6 +12,7 @@ using Sirenix.OdinInspector;
 using Caffeine.Auth.Tools;
 using Caffeine.Editor.Utilities;
 using Caffeine.Editor.Views;
+using Caffeine.Editor.Views.Courses;
 using Caffeine.Runtime.Core.Models;
 using Caffeine.Runtime.Course;
 using Caffeine.Utilities;

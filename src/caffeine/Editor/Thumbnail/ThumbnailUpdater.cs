@@ -193,7 +193,7 @@ namespace Caffeine.Editor.Thumbnail
                     File.Delete(filePath);
                 }
                 
-                var presignDetails = await Transfers.API.GetPresignedDownload(nodeAsset.Key);
+                var presignDetails = await Runtime.Transfers.API.GetPresignedDownload(nodeAsset.Key);
                 var download = new Download(presignDetails.url, filePath);
                 await download.Start(_ => {});
                 return await LoadTextureFromFile(filePath);

@@ -6,24 +6,18 @@ using System.Net.Sockets;
 using System.Threading.Tasks;
 using Caffeine.Auth;
 using Caffeine.Auth.Models;
-using Caffeine.Auth.SSO;
 using Caffeine.Editor.Analytics;
 using Caffeine.Editor.Management;
 using Caffeine.Editor.Models;
 using Caffeine.Editor.Nodes;
-using Caffeine.Runtime.BelvidorScripts;
 using Caffeine.Runtime.Core;
 using Caffeine.Runtime.Core.Models;
 using Caffeine.Services;
 using Caffeine.Services.Content;
 using Caffeine.Services.Content.Requests;
-using Caffeine.Services.Sharepoint;
-using Caffeine.Services.Sharepoint.Requests;
 using Newtonsoft.Json;
-using Puzzle.Scripts.Helpers.Snackbar;
 using UnityEditor;
 using UnityEngine;
-using UnityEngine.Networking;
 using Application = UnityEngine.Application;
 using Debug = UnityEngine.Debug;
 
@@ -156,7 +150,7 @@ namespace Caffeine.Editor.Utilities
                 {
                     // A forced update repopulates from the service, since the disk copies are
                     // gone.
-                    await NodesUpdater.Update(forceUpdate: true);
+                    await NodesUpdater.Update(true);
                 }
             }
             catch (Exception e)

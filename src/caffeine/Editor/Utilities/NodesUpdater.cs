@@ -6,6 +6,7 @@ using System.Threading.Tasks;
 using Caffeine.Auth.Tools;
 using Caffeine.Editor.Nodes;
 using Caffeine.Runtime.Core.Models;
+using Caffeine.Services;
 using Caffeine.Services.Content.Requests;
 using UnityEditor;
 using UnityEngine;
@@ -45,7 +46,7 @@ namespace Caffeine.Editor.Utilities
 			// Resetting the stamp to MinValue makes the next time-checked Update treat the data as
 			// stale right away.
 			_lastUpdatedStamp = DateTime.MinValue;
-			Nodes.Nodes.LoggedOut();
+			Nodes.LoggedOut();
 		}
 
 		public static async Task LoggedIn()
@@ -57,7 +58,7 @@ namespace Caffeine.Editor.Utilities
 		public static async Task OrgSwitched()
 		{
 			_lastUpdatedStamp = DateTime.MinValue;
-			Nodes.Nodes.OrganizationSwitched();
+			Nodes.OrganizationSwitched();
 			await Update(true);
 		}
 
@@ -85,9 +86,9 @@ namespace Caffeine.Editor.Utilities
 						{
 							// Copies are taken before the updaters run, so the SequenceEqual
 							// checks below compare old contents with new ones.
-							List<Node> previousCourseNodes = new(Nodes.Nodes.CourseNodes);
-							List<Node> previousCategoryNodes = new(Nodes.Nodes.CategoryNodes);
-							List<Node> previousTemplateNodes = new(Nodes.Nodes.TemplateNodes);
+							List<Node> previousCourseNodes = new(Nodes.CourseNodes);
+							List<Node> previousCategoryNodes = new(Nodes.CategoryNodes);
+							List<Node> previousTemplateNodes = new(Nodes.TemplateNodes);
 
 							List<Node> courseNodes = updatedNodes.Where(n => n.MetaData?.DataType?.ToLower() == "course").ToList();
 							await CourseNodeUpdater.UpdateCourseNodesAsync(courseNodes);
@@ -98,9 +99,9 @@ namespace Caffeine.Editor.Utilities
 
 							// SequenceEqual compares by position and by Node equality, so
 							// reordering alone counts as a change.
-							bool courseNodesChanged = !previousCourseNodes.SequenceEqual(Nodes.Nodes.CourseNodes);
-							bool categoryNodesChanged = !previousCategoryNodes.SequenceEqual(Nodes.Nodes.CategoryNodes);
-							bool templateNodesChanged = !previousTemplateNodes.SequenceEqual(Nodes.Nodes.TemplateNodes);
+							bool courseNodesChanged = !previousCourseNodes.SequenceEqual(Nodes.CourseNodes);
+							bool categoryNodesChanged = !previousCategoryNodes.SequenceEqual(Nodes.CategoryNodes);
+							bool templateNodesChanged = !previousTemplateNodes.SequenceEqual(Nodes.TemplateNodes);
 							if (courseNodesChanged || categoryNodesChanged || templateNodesChanged)
 							{
 								// The event is deferred to the editor's main loop instead of being

@@ -6,7 +6,6 @@ using Caffeine.Editor.UI;
 using Caffeine.Editor.Utilities;
 using Caffeine.Runtime.Core.Models;
 using Caffeine.Runtime.Course;
-using Caffeine.Runtime.UI.Navigation;
 using Caffeine.Sockets;
 using Newtonsoft.Json;
 using Sirenix.OdinInspector;

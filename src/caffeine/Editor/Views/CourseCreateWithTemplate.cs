@@ -12,7 +12,6 @@ using Caffeine.Editor.Utilities;
 using Caffeine.Editor.Views.Courses;
 using Caffeine.Runtime.Core.Models;
 using Caffeine.Runtime.Course;
-using Caffeine.Runtime.UI.Navigation;
 using Caffeine.Sockets;
 using Sirenix.OdinInspector;
 using Sirenix.OdinInspector.Editor;

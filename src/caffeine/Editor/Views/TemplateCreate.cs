@@ -17,6 +17,7 @@ using UnityEngine.SceneManagement;
 
 namespace Caffeine.Editor.Views
 {
+    using Nodes = Caffeine.Editor.Utilities.Nodes;
     /// <summary>
     /// Odin editor window that names a new template, creates it on the server, then builds an empty
     /// scene or saves the open scene under that name.

@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using Caffeine.Scriptables.Cache;
 using UnityEditor;
 using UnityEngine.UIElements;
-using Utilities;
 using BuildTarget = UnityEditor.BuildTarget;
 
 namespace Caffeine.Editor.Windows

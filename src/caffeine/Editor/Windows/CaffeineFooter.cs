@@ -1,6 +1,5 @@
 using Caffeine.Auth.Tools;
 using Caffeine.Editor.Utilities;
-using Caffeine.HTTP.Manager;
 using Caffeine.Runtime.Core.Models;
 using UnityEditor;
 using UnityEngine;

@@ -1,5 +1,4 @@
 using Caffeine.Editor.Utilities;
-using Caffeine.HTTP.Manager;
 using Caffeine.Runtime.Core.Models;
 using UnityEditor;
 using UnityEngine;

@@ -11,7 +11,6 @@ using Caffeine.Runtime.Core.Config;
 using UnityEditor;
 using UnityEditor.PackageManager;
 using UnityEngine.UIElements;
-using UnityEditor.Compilation;
 
 namespace Caffeine.Editor.Windows
 {

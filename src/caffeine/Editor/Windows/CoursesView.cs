@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Caffeine.Editor.Interfaces;
 using Caffeine.Editor.Utilities;
 using Caffeine.Editor.Views;
 using Caffeine.Editor.Windows.UI;
@@ -14,6 +13,7 @@ using VisualElement = UnityEngine.UIElements.VisualElement;
 
 namespace Caffeine.Editor.Windows
 {
+    using Nodes = Caffeine.Editor.Utilities.Nodes;
     /// <summary>
     /// Panel that lists courses and categories, one folder level at a time. The top of
     /// _navigationHistory is the open category; an empty stack means the root level.

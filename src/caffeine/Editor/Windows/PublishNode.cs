@@ -5,7 +5,6 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using Caffeine.Auth.Tools;
-using Caffeine.Auth.Verifier;
 using Caffeine.Editor.Utilities;
 using Caffeine.Runtime.Core.Models;
 using Caffeine.Runtime.Course;
@@ -16,7 +15,6 @@ using Doppio;
 using Doppio.CustomAssembly;
 using Doppio.Scripts;
 using Doppio.Utils;
-using PulseCSharp;
 using UnityEditor;
 using UnityEditor.SceneManagement;
 using UnityEngine;
@@ -24,6 +22,7 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UIElements;
 
 namespace Caffeine.Editor.Windows {
+    using Nodes = Caffeine.Editor.Utilities.Nodes;
     
     /// <summary>
     /// Drives publishing for one selected node: it wires header, platforms, cloud backup,

@@ -2,8 +2,6 @@ using Caffeine.Auth.Models;
 using Caffeine.Auth.Tools;
 using Caffeine.Editor.Utilities;
 using Caffeine.Runtime.Core.Models;
-using PulseCSharp;
-using PulseCSharp.Data;
 using UnityEditor;
 using UnityEngine;
 using UnityEngine.UIElements;

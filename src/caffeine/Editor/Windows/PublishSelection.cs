@@ -11,6 +11,7 @@ using UnityEngine.UIElements;
 
 namespace Caffeine.Editor.Windows
 {
+    using Nodes = Caffeine.Editor.Utilities.Nodes;
     /// <summary>
     /// The list of courses that can be published. It only shows nodes that are loaded and whose
     /// scene is local, and it filters them by name.

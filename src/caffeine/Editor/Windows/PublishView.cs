@@ -1,6 +1,5 @@
 using Caffeine.Editor.Utilities;
 using Caffeine.Editor.Windows.UI;
-using Caffeine.Runtime.Core.Enums;
 using Caffeine.Runtime.Core.Models;
 using UnityEditor;
 using UnityEngine;

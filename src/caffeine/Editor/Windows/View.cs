@@ -12,9 +12,9 @@ using UnityEngine.Events;
 
 namespace Caffeine.Editor.Windows
 {
+    using Nodes = Caffeine.Editor.Utilities.Nodes;
 	using UnityEngine.UIElements;
 	using System;
-	using UserInterface;
 
 	/// <summary>
 	/// Pairs the text shown in a menu with the object it stands for, so a picked string can be

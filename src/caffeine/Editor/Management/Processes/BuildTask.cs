@@ -6,7 +6,6 @@ using System.IO;
 using System.Linq;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
-using PulseCSharp.Editor.Launch;
 using System.Threading;
 using System.Threading.Tasks;
 using UnityEditor;

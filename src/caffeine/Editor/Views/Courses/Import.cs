@@ -2,7 +2,6 @@ using System;
 using System.Net.Http;
 using System.Threading;
 using Caffeine.Editor.Helpers;
-using Caffeine.Runtime.Core.Enums;
 using Caffeine.Runtime.Core.Models;
 using UnityEditor;
 using UnityEditor.SceneManagement;
@@ -10,7 +9,6 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using ICSharpCode.SharpZipLib.Zip;
 using Caffeine.Auth.Tools;
-using Caffeine.Editor.Managers;
 using Newtonsoft.Json;
 
 namespace Caffeine.Editor.Views.Courses

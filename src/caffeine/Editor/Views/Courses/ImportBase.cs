@@ -8,12 +8,10 @@ using SharpCompress.Common;
 using SharpCompress.Readers;
 using Newtonsoft.Json;
 using SharpCompress;
-using Unity.CodeEditor;
-using Caffeine.Runtime.Core.EventArg;
 using Caffeine.Runtime.Core.Models;
 using Caffeine.Runtime.Transfers;
 using Caffeine.Runtime.Core.Utilities;
-using Caffeine.Runtime.Core.Extensions;
+using API = Caffeine.Runtime.Transfers.API;
 using UnityEditor;
 using UnityEditor.PackageManager;
 using UnityEditor.SceneManagement;
@@ -37,7 +35,6 @@ namespace Caffeine.Editor.Views.Courses
         protected Node CourseNode;
         protected double SceneZipProgress;
         protected string SceneZipImportProgressDetailsText;
-        protected UnzipFile SceneUnzipFile;
         protected bool IsDownloading;
 
         #endregion

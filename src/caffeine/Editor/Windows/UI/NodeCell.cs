@@ -19,6 +19,7 @@ using UnityEngine.SceneManagement;
 
 namespace Caffeine.Editor.Windows.UI
 {
+    using Nodes = Caffeine.Editor.Utilities.Nodes;
     public class NodeCell
     {
         private INodeCell _parentView;

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Caffeine.Editor.Setup;
 using Caffeine.RenderPipeline;
 using UnityEditor;
 using UnityEngine;

@@ -49,7 +49,7 @@ namespace Caffeine.Scriptables.Cache.Nodes
                     // the click handler.
                     EditorApplication.delayCall += async () =>
                     {
-                        await Utilities.Nodes.ClearCachedNodes(true);
+                        await Editor.Utilities.Nodes.ClearCachedNodes(true);
                     };
                 };
             }

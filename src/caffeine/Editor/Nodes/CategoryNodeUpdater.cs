@@ -1,0 +1,39 @@
+using System.Collections.Generic;
+using System.Threading.Tasks;
+using Caffeine.Auth.Tools;
+using Caffeine.Runtime.Core.Config;
+using Caffeine.Runtime.Core.Models;
+using UnityEditor;
+using UnityEngine;
+
+namespace Caffeine.Editor.Nodes {
+    /// <summary>
+    /// Keeps Utilities.Nodes.CategoryNodes and the "&lt;Id&gt;.node_data~" files of the organization's
+    /// categories in step, as TemplatesNodeUpdater does for templates.
+    /// </summary>
+    public static class CategoryNodeUpdater {
+        private static readonly NodeCacheFolder Folder = new NodeCacheFolder(
+            () => Application.persistentDataPath + "/Categories", "category", () => Utilities.Nodes.CategoryNodes);
+
+        public static string CATEGORIES_NODE_PATH => Folder.NodePath;
+
+        //Runs when Editor GUI Loaded
+        [InitializeOnLoadMethod]
+        public static void Init() {
+            if (!Session.Active || Application.isBatchMode) return;
+            if (Config.IsInitialized) {
+                _ = Folder.LoadAsync();
+            }
+            else {
+                Config.OnInitializeFinished -= Initialize;
+                Config.OnInitializeFinished += Initialize;
+            }
+        }
+
+        private static void Initialize() => _ = Folder.LoadAsync();
+
+        public static Task UpdateCategoryNodesAsync(List<Node> categories) => Folder.SyncAsync(categories);
+
+        public static Task WriteNode(Node node) => Folder.WriteNodeAsync(node);
+    }
+}
