@@ -21,7 +21,7 @@ namespace Caffeine.Runtime.Heatmaps
         private static async Task Init()
         {
             if (_isInitialized) return;
-            await _cache.LoadAsync();
+            await _cache.LoadAsync(default);
             _isInitialized = true;
         }
         
@@ -36,7 +36,7 @@ namespace Caffeine.Runtime.Heatmaps
             if(_cache.Contents == null) _cache.Contents = new List<Heatmap>();
 
             _cache.Contents.Add(heatmap);
-            await _cache.SaveAsync();
+            await _cache.SaveAsync(default);
             
             // Not awaited, so Add returns once the item is saved.
             Run();
@@ -45,7 +45,7 @@ namespace Caffeine.Runtime.Heatmaps
         public static async Task Remove(Heatmap heatmap)
         {
             _cache.Contents.Remove(heatmap);
-            await _cache.SaveAsync();
+            await _cache.SaveAsync(default);
         }
 
         /// <summary>

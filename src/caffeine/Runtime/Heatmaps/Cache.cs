@@ -11,9 +11,9 @@ namespace Caffeine.Runtime.Heatmaps
     {
         public override string CacheStorageIdentifier()
         {
-            if (Session.Active)
+            if (Caffeine.Auth.Tools.Session.Active)
             {
-                return $"{nameof(Heatmap)}{base.CacheStorageIdentifier()}_{Session.JwtClaims.LoginId}_{Session.JwtClaims.OrganizationId}";
+                return $"{nameof(Heatmap)}{base.CacheStorageIdentifier()}_{Caffeine.Auth.Tools.Session.JwtClaims.LoginId}_{Caffeine.Auth.Tools.Session.JwtClaims.OrganizationId}";
             }
             else return base.CacheStorageIdentifier();
         }

@@ -44,6 +44,10 @@ namespace Caffeine.Runtime.Core.Utilities
             if (!string.IsNullOrEmpty(configAddress) && uri.StartsWith(FixedConfigAddress))
                 uri = configAddress.TrimEnd('/') + uri.Substring(FixedConfigAddress.Length);
 
+            // A session token within a minute of expiry is refreshed before a signed-in request.
+            if (requiresAuthentication && authentication == null)
+                await Session.IsValidAsync();
+
             using var message = new HttpRequestMessage(method, uri);
             var token = authentication ?? (requiresAuthentication ? Session.JwtToken?.AccessToken : null);
             if (token != null)
