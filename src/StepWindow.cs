@@ -4,7 +4,6 @@ using Sirenix.OdinInspector;
 using Sirenix.OdinInspector.Editor;
 using System.Linq;
 using UnityEditor;
-using UnityEditor.Build.Player;
 using UnityEditor.SceneManagement;
 using UnityEngine;
 using UnityEngine.SceneManagement;

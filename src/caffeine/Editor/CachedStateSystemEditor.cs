@@ -28,7 +28,7 @@ namespace Caffeine.Editor
         public static Texture2D settingsWheelImage;
         public static AuthoringSettings TelraFenSettings;
 
-        private Course.Course course;
+        private Course course;
         public CachedStateSystem system;
         public static bool loaded = false;
         public static GUISkin cameraSkin;
@@ -83,7 +83,7 @@ namespace Caffeine.Editor
             // Assumes a CachedStateSystem exists in the open scenes and that a Course sits on the
             // same object; either being absent throws here.
             system = FindObjectOfType<CachedStateSystem>();
-            course = system.GetComponent<Course.Course>();
+            course = system.GetComponent<Course>();
 
             infoPanel = FindObjectOfType<StepDetailsEditor>();
 
@@ -548,7 +548,7 @@ namespace Caffeine.Editor
 
         void SelectLabelObjects()
         {
-            Step stepToLoad = system.GetComponent<Course.Course>().steps
+            Step stepToLoad = system.GetComponent<Course>().steps
                 .FirstOrDefault(x => x.idString == CachedStateSystem.currentStepId);
             if (stepToLoad == null) return;
 
@@ -685,7 +685,7 @@ namespace Caffeine.Editor
         {
             system.RemoveEmptySteps();
 
-            system.GetComponent<Course.Course>().OnValidate();
+            system.GetComponent<Course>().OnValidate();
             system.CacheStep(CachedStateSystem.currentStepId);
         }
 

@@ -4,13 +4,9 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Caffeine.Flow.Graphs.SceneGraphs;
-using Caffeine.Runtime.Chat;
 using Caffeine.Runtime.Course;
 using Caffeine.Runtime.Paint;
 using Caffeine.Runtime.Tools;
-using Caffeine.Services.Accounts;
-using Caffeine.Services.Chat;
-using DarkTonic.MasterAudio;
 using UnityEditor;
 using UnityEditor.SceneManagement;
 using UnityEngine;
@@ -102,7 +98,7 @@ namespace Caffeine.Editor
                                 else
                                 {
                                     var source = foundSceneGraph.graph;
-                                    foundSceneGraph.graph = foundSceneGraph.graph.CopyIntoGraph();
+                                    foundSceneGraph.graph = (Caffeine.Flow.Graphs.TelraFen_Graph)foundSceneGraph.graph.CopyIntoGraph();
                                     // Fix Component in Graph
                                     if (sourceObjects != null && sourceObjects.Length == 1)
                                     {

@@ -1,25 +1,18 @@
 using UnityEngine;
 using UnityEditor;
 using System;
-using DarkTonic.MasterAudio;
 using Caffeine.Flow.Graphs;
 using Caffeine.Flow.Graphs.SceneGraphs;
 using System.Threading.Tasks;
-using Flow.Graphs.LevelTraversalGraphs;
 using XNodeEditor;
 using Caffeine.Services.Content;
 using Caffeine.Services.Content.Requests;
 using Caffeine.Runtime.Core.Models;
 using Caffeine.Services;
 using Caffeine.Runtime.Tools;
-using Caffeine.Flow.Delirium.Api;
-using Caffeine.Runtime.Core.Settings;
 using Caffeine.Runtime.Core.Config;
-using Caffeine.Services.Accounts;
-using Caffeine.Services.Chat;
 using Caffeine.Runtime.Interactions;
 using Caffeine.Runtime.Voice;
-using UnityEditor.PackageManager;
 using Sirenix.OdinInspector.Editor;
 using Caffeine.Runtime.Course;
 

@@ -1,5 +1,3 @@
-using Caffeine.Common.Messages;
-using Caffeine.Data.Tools;
 using TMPro;
 using UnityEditor;
 using UnityEngine;

@@ -45,7 +45,7 @@ namespace UnityEditor
         public static void RevealInFinder(string path) { }
         public static void FocusProjectWindow() { }
         public static void CopySerialized(Object source, Object dest) => Cloner.CopySerializedFields(source, dest, null);
-        public static Object InstanceIDToObject(int instanceID) => null;
+        public static Object InstanceIDToObject(int instanceID) => Object.FromInstanceID(instanceID);
         public static T[] CollectDeepHierarchy<T>(T[] roots) => roots;
         public static void UnloadUnusedAssetsImmediate() { }
         public static string FormatBytes(long bytes) => bytes < 1024 ? $"{bytes} B" : bytes < 1 << 20 ? $"{bytes / 1024.0:0.0} KB" : $"{bytes / 1048576.0:0.0} MB";
@@ -60,9 +60,16 @@ namespace UnityEditor
         public static void RecordObject(Object objectToUndo, string name) { }
         public static void RecordObjects(Object[] objectsToUndo, string name) { }
         public static void RegisterCompleteObjectUndo(Object objectToUndo, string name) { }
-        public static void RegisterCreatedObjectUndo(Object objectToUndo, string name) { }
+        public static void RegisterCreatedObjectUndo(Object objectToUndo, string name)
+        {
+            if (objectToUndo is GameObject go) ObjectChangeEvents.Record(ObjectChangeKind.CreateGameObjectHierarchy, go, go.transform.parent?.gameObject);
+        }
         public static void RegisterFullObjectHierarchyUndo(Object objectToUndo, string name) { }
-        public static void DestroyObjectImmediate(Object objectToUndo) => Object.DestroyImmediate(objectToUndo);
+        public static void DestroyObjectImmediate(Object objectToUndo)
+        {
+            if (objectToUndo is GameObject go) ObjectChangeEvents.Record(ObjectChangeKind.DestroyGameObjectHierarchy, go, go.transform.parent?.gameObject);
+            Object.DestroyImmediate(objectToUndo);
+        }
         public static T AddComponent<T>(GameObject gameObject) where T : Component => gameObject.AddComponent<T>();
         public static Component AddComponent(GameObject gameObject, Type type) => gameObject.AddComponent(type);
         public static void SetTransformParent(Transform transform, Transform newParent, string name) => transform.SetParent(newParent);
@@ -77,6 +84,32 @@ namespace UnityEditor
 
     public class AssetPostprocessor { public string assetPath { get; internal set; } }
 
+    // Importers keep the settings the code sets on them, one per asset path.
+    public class AssetImporter : Object
+    {
+        static readonly Dictionary<string, AssetImporter> importers = new Dictionary<string, AssetImporter>();
+        public string assetPath { get; private set; }
+        public string userData { get; set; }
+        public static AssetImporter GetAtPath(string path)
+        {
+            if (string.IsNullOrEmpty(path) || !AssetDatabase.Contains(AssetDatabase.LoadMainAssetAtPath(path)) && !File.Exists(Path.Combine(Path.GetDirectoryName(Application.dataPath), path))) return null;
+            if (!importers.TryGetValue(path, out var importer))
+                importers[path] = importer = path.EndsWith(".obj", StringComparison.OrdinalIgnoreCase) || path.EndsWith(".fbx", StringComparison.OrdinalIgnoreCase)
+                    ? new ModelImporter() : new AssetImporter();
+            importer.assetPath = path;
+            return importer;
+        }
+        public void SaveAndReimport() { }
+    }
+    public class ModelImporter : AssetImporter
+    {
+        public bool isReadable { get; set; }
+        public bool importAnimation { get; set; } = true;
+        public bool importBlendShapes { get; set; } = true;
+        public float globalScale { get; set; } = 1;
+    }
+
+    [Flags] public enum ExportPackageOptions { Default = 0, Interactive = 1, Recurse = 2, IncludeDependencies = 4, IncludeLibraryAssets = 8 }
     public enum ImportAssetOptions { Default = 0, ForceUpdate = 1, ForceSynchronousImport = 8, ImportRecursive = 256, DontDownloadFromCacheServer = 8192, ForceUncompressedImport = 16384 }
 
     public static class AssetDatabase
@@ -138,6 +171,19 @@ namespace UnityEditor
             if (!guids.TryGetValue(path, out var g)) guids[path] = g = Guid.NewGuid().ToString("N");
             return g;
         }
+        public static GUID GUIDFromAssetPath(string path)
+        {
+            if (string.IsNullOrEmpty(path) || !assets.ContainsKey(path) && !File.Exists(FullPath(path)) && !Directory.Exists(FullPath(path))) return new GUID();
+            return new GUID(AssetPathToGUID(path));
+        }
+        public static string GUIDToAssetPath(GUID guid) => GUIDToAssetPath(guid.ToString());
+        public static bool IsAssetImportWorkerProcess() => false;
+        public static bool DeleteAssets(string[] paths, List<string> outFailedPaths)
+        {
+            bool all = true;
+            foreach (var p in paths) if (!DeleteAsset(p)) { all = false; outFailedPaths?.Add(p); }
+            return all;
+        }
         public static string GUIDToAssetPath(string guid) => guids.FirstOrDefault(p => p.Value == guid).Key ?? "";
         public static bool TryGetGUIDAndLocalFileIdentifier(Object obj, out string guid, out long localId)
         {
@@ -172,6 +218,29 @@ namespace UnityEditor
         }
 
         public static void SaveAssets() { }
+        static int refreshLocks;
+        public static void DisallowAutoRefresh() => refreshLocks++;
+        public static void AllowAutoRefresh() => refreshLocks = Math.Max(0, refreshLocks - 1);
+        // A .unitypackage here is a zip of the named project files.
+        public static void ExportPackage(string[] assetPathNames, string fileName)
+        {
+            if (File.Exists(fileName)) File.Delete(fileName);
+            using (var zip = System.IO.Compression.ZipFile.Open(fileName, System.IO.Compression.ZipArchiveMode.Create))
+                foreach (var p in assetPathNames)
+                    if (File.Exists(FullPath(p))) System.IO.Compression.ZipFileExtensions.CreateEntryFromFile(zip, FullPath(p), p);
+        }
+        public static void ExportPackage(string assetPathName, string fileName) => ExportPackage(new[] { assetPathName }, fileName);
+        public static void ExportPackage(string[] assetPathNames, string fileName, ExportPackageOptions flags) => ExportPackage(assetPathNames, fileName);
+        public static void ImportPackage(string packagePath, bool interactive)
+        {
+            using (var zip = System.IO.Compression.ZipFile.OpenRead(packagePath))
+                foreach (var e in zip.Entries)
+                {
+                    var target = FullPath(e.FullName);
+                    Directory.CreateDirectory(Path.GetDirectoryName(target));
+                    System.IO.Compression.ZipFileExtensions.ExtractToFile(e, target, true);
+                }
+        }
         public static void SaveAssetIfDirty(Object obj) { }
         public static void Refresh() { }
         public static void Refresh(ImportAssetOptions options) { }
@@ -244,6 +313,9 @@ namespace UnityEditor
         public static event Action<PauseState> pauseStateChanged;
         public static event Func<bool> wantsToQuit;
         public static event Action quitting;
+        public delegate void HierarchyWindowItemCallback(int instanceID, Rect selectionRect);
+        public static HierarchyWindowItemCallback hierarchyWindowItemOnGUI;
+        public static void OpenProject(string projectPath, params string[] args) => Console.WriteLine($"[EditorApplication.OpenProject] {projectPath}");
         public static CallbackFunction projectWindowChanged;
         public static CallbackFunction hierarchyWindowChanged;
         public static CallbackFunction modifierKeysChanged;
@@ -253,7 +325,7 @@ namespace UnityEditor
         public static bool isCompiling => false;
         public static bool isUpdating => false;
         public static double timeSinceStartup => Time.realtimeSinceStartup;
-        public static string applicationPath => "/opt/unity/Editor/Unity";
+        public static string applicationPath { get; set; } = "/opt/unity/Editor/Unity";
         public static string applicationContentsPath => "/opt/unity/Editor/Data";
         public static void RaisePlayModeStateChanged(PlayModeStateChange change) => playModeStateChanged?.Invoke(change);
         public static void QueuePlayerLoopUpdate() { }
@@ -261,14 +333,31 @@ namespace UnityEditor
         public static void RepaintHierarchyWindow() { }
         public static void DirtyHierarchyWindowSorting() { }
         public static void Beep() { }
-        public static void Exit(int returnValue) { quitting?.Invoke(); }
-        public static void EnterPlaymode() => isPlaying = true;
-        public static void ExitPlaymode() => isPlaying = false;
+        public static int? exitCode { get; private set; }
+        public static void Exit(int returnValue) { exitCode = returnValue; quitting?.Invoke(); }
+        // Play mode runs on the open scene itself: entering sends Awake/OnEnable, Step() runs one frame, and
+        // leaving destroys the scene's objects (Unity reloads the edited scene; the stand-in keeps no copy of it).
+        public static void EnterPlaymode()
+        {
+            if (Application.isPlaying) return;
+            playModeStateChanged?.Invoke(PlayModeStateChange.ExitingEditMode);
+            UnityEngine.PlayerLoop.Enter();
+            playModeStateChanged?.Invoke(PlayModeStateChange.EnteredPlayMode);
+        }
+        public static void Step() { if (Application.isPlaying) UnityEngine.PlayerLoop.Frame(); }
+        public static void ExitPlaymode()
+        {
+            if (!Application.isPlaying) return;
+            playModeStateChanged?.Invoke(PlayModeStateChange.ExitingPlayMode);
+            UnityEngine.PlayerLoop.Exit();
+            playModeStateChanged?.Invoke(PlayModeStateChange.EnteredEditMode);
+        }
         public static bool ExecuteMenuItem(string menuItemPath) => MenuItems.Execute(menuItemPath);
 
         // Runs the pending delayCall callbacks, then one update: what the editor does once per tick.
         public static void Tick()
         {
+            ObjectChangeEvents.Publish();
             var calls = delayCall;
             delayCall = null;
             calls?.Invoke();

@@ -23,7 +23,7 @@ namespace UnityEditor
 
         public delegate void PrefabInstanceUpdated(GameObject instance);
         public static PrefabInstanceUpdated prefabInstanceUpdated;
-        public static event Action<GameObject> prefabInstanceUnpacked;
+        public static event Action<GameObject, PrefabUnpackMode> prefabInstanceUnpacked;
 
         static GameObject GameObjectOf(Object o) => o as GameObject ?? (o as Component)?.gameObject;
         static bool IsAssetObject(Object o)
@@ -62,6 +62,7 @@ namespace UnityEditor
             foreach (var pair in map) Cloner.CopySerializedFields(pair.Key, pair.Value, map);
             foreach (var pair in map) source[pair.Value] = pair.Key;
             instanceRoots.Add(instance);
+            ObjectChangeEvents.Record(ObjectChangeKind.CreateGameObjectHierarchy, instance, parent?.gameObject);
             instance.AwakeIfActive();
             return assetComponentOrGameObject is Component c ? map[c] : instance;
         }
@@ -142,7 +143,7 @@ namespace UnityEditor
         public static void UnpackPrefabInstance(GameObject instanceRoot, PrefabUnpackMode unpackMode, InteractionMode action)
         {
             foreach (var go in instanceRoot.SelfAndDescendants()) { source.Remove(go); instanceRoots.Remove(go); foreach (var c in go.components) source.Remove(c); }
-            prefabInstanceUnpacked?.Invoke(instanceRoot);
+            prefabInstanceUnpacked?.Invoke(instanceRoot, unpackMode);
         }
         public static GameObject LoadPrefabContents(string assetPath) => (GameObject)InstantiatePrefab(AssetDatabase.LoadAssetAtPath<GameObject>(assetPath));
         public static void UnloadPrefabContents(GameObject contentsRoot) => Object.DestroyImmediate(contentsRoot);
@@ -178,6 +179,8 @@ namespace UnityEditor
         public void LookAt(Vector3 point) => pivot = point;
         public void LookAt(Vector3 point, Quaternion direction) { pivot = point; rotation = direction; }
         public void LookAt(Vector3 point, Quaternion direction, float newSize) { pivot = point; rotation = direction; size = newSize; }
+        public void LookAt(Vector3 point, Quaternion direction, float newSize, bool ortho) { LookAt(point, direction, newSize); orthographic = ortho; }
+        public void LookAt(Vector3 point, Quaternion direction, float newSize, bool ortho, bool instant) => LookAt(point, direction, newSize, ortho);
         public void FrameSelected() { }
         public class CameraSettings
         {
@@ -206,6 +209,10 @@ namespace UnityEditor
         public static void SetGenericData(string type, object value) => data[type] = value;
         public static object GetGenericData(string type) => data.TryGetValue(type, out var v) ? v : null;
         public static void AcceptDrag() { }
+        public delegate DragAndDropVisualMode ProjectBrowserDropHandler(int dragInstanceId, string dropUponPath, bool perform);
+        public static readonly List<ProjectBrowserDropHandler> projectBrowserDropHandlers = new List<ProjectBrowserDropHandler>();
+        public static void AddDropHandler(ProjectBrowserDropHandler handler) => projectBrowserDropHandlers.Add(handler);
+        public static void RemoveDropHandler(ProjectBrowserDropHandler handler) => projectBrowserDropHandlers.Remove(handler);
     }
 }
 

@@ -52,10 +52,20 @@ namespace UnityEngine.EventSystems
     public interface IPointerEnterHandler : IEventSystemHandler { void OnPointerEnter(PointerEventData eventData); }
     public interface IPointerExitHandler : IEventSystemHandler { void OnPointerExit(PointerEventData eventData); }
     public class BaseEventData { public GameObject selectedObject { get; set; } }
+    public struct RaycastResult
+    {
+        public GameObject gameObject { get; set; }
+        public float distance;
+        public Vector3 worldPosition, worldNormal;
+        public Vector2 screenPosition;
+        public bool isValid => gameObject != null;
+    }
     public class PointerEventData : BaseEventData
     {
         public enum InputButton { Left = 0, Right = 1, Middle = 2 }
         public InputButton button { get; set; }
+        public RaycastResult pointerCurrentRaycast { get; set; }
+        public RaycastResult pointerPressRaycast { get; set; }
         public bool dragging { get; set; }
         public Vector2 position { get; set; }
         public Vector2 delta { get; set; }

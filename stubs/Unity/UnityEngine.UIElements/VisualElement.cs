@@ -67,3 +67,13 @@ namespace UnityEngine.UIElements
             => SelfAndDescendants().OfType<T>().Where(e => Matches(e, name, className)).ToList();
     }
 }
+
+namespace UnityEngine.UIElements
+{
+    public static class UQueryExtensions
+    {
+        // The form that names its class list.
+        public static VisualElement Q(this VisualElement e, string name = null, params string[] classList)
+            => e.SelfAndDescendants().FirstOrDefault(x => (name == null || x.name == name) && classList.All(x.ClassListContains));
+    }
+}

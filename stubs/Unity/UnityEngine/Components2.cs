@@ -32,6 +32,7 @@ namespace UnityEngine
         public void SetFloat(string name, float value) => parameters[name] = value;
         public void SetFloat(int id, float value) => parameters[Key(id)] = value;
         public void SetFloat(string name, float value, float dampTime, float deltaTime) => parameters[name] = value;
+        public void SetFloat(int id, float value, float dampTime, float deltaTime) => parameters[Key(id)] = value;
         public float GetFloat(string name) => Get<float>(name);
         public float GetFloat(int id) => Get<float>(Key(id));
         public void SetInteger(string name, int value) => parameters[name] = value;
@@ -128,6 +129,8 @@ namespace UnityEngine
         public CameraClearFlags clearFlags { get; set; } = CameraClearFlags.Skybox;
         public Rect rect { get; set; } = new Rect(0, 0, 1, 1);
         public RenderTexture targetTexture { get; set; }
+        public int scaledPixelWidth => pixelWidth;
+        public int scaledPixelHeight => pixelHeight;
         public int pixelWidth => targetTexture != null ? targetTexture.width : Screen.width;
         public int pixelHeight => targetTexture != null ? targetTexture.height : Screen.height;
         float? aspectValue;

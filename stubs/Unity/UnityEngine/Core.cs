@@ -97,7 +97,7 @@ namespace UnityEngine
         public static bool isPlaying { get; set; }
         public static bool isEditor => true;
         public static bool isFocused => true;
-        public static bool isBatchMode => true;
+        public static bool isBatchMode { get; set; } = true;
         public static bool isMobilePlatform => false;
         public static bool isConsolePlatform => false;
         public static bool runInBackground { get; set; }
@@ -242,5 +242,28 @@ namespace UnityEngine
         public static T FromJson<T>(string json) => (T)FromJson(json, typeof(T));
         public static object FromJson(string json, Type type) => string.IsNullOrEmpty(json) ? null : Newtonsoft.Json.JsonConvert.DeserializeObject(json, type, settings);
         public static void FromJsonOverwrite(string json, object objectToOverwrite) => Newtonsoft.Json.JsonConvert.PopulateObject(json, objectToOverwrite, settings);
+    }
+}
+
+namespace UnityEngine
+{
+    public class UnityException : Exception
+    {
+        public UnityException() { }
+        public UnityException(string message) : base(message) { }
+        public UnityException(string message, Exception innerException) : base(message, innerException) { }
+    }
+}
+
+// The device-specific views of SystemInfo, Screen and Application: on this host they are the same as the plain ones.
+namespace UnityEngine.Device
+{
+    public static class SystemInfo
+    {
+        public static string deviceName => UnityEngine.SystemInfo.deviceName;
+        public static string deviceModel => UnityEngine.SystemInfo.deviceModel;
+        public static string deviceUniqueIdentifier => UnityEngine.SystemInfo.deviceUniqueIdentifier;
+        public static DeviceType deviceType => UnityEngine.SystemInfo.deviceType;
+        public static string operatingSystem => UnityEngine.SystemInfo.operatingSystem;
     }
 }

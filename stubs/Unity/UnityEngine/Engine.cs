@@ -46,6 +46,8 @@ namespace UnityEngine
         public float frameRate { get; set; } = 60;
         public bool legacy { get; set; }
         public WrapMode wrapMode { get; set; }
+        // No curves are kept, so sampling poses nothing.
+        public void SampleAnimation(GameObject go, float time) { }
     }
     public class AudioClip : Object
     {

@@ -146,6 +146,7 @@ namespace UnityEngine
         public static string TextField(string text, params GUILayoutOption[] options) => text;
         public static string TextField(string text, GUIStyle style, params GUILayoutOption[] options) => text;
         public static string TextField(string text, int maxLength, params GUILayoutOption[] options) => text;
+        public static string TextField(string text, int maxLength, GUIStyle style, params GUILayoutOption[] options) => text;
         public static string TextArea(string text, params GUILayoutOption[] options) => text;
         public static string TextArea(string text, GUIStyle style, params GUILayoutOption[] options) => text;
         public static string PasswordField(string password, char maskChar, params GUILayoutOption[] options) => password;
@@ -269,6 +270,7 @@ namespace UnityEngine
         public static int GetControlID(FocusType focus, Rect position) => 0;
         public static void ExitGUI() { }
         public static Vector2 GUIToScreenPoint(Vector2 guiPoint) => guiPoint;
+        public static Rect GUIToScreenRect(Rect guiRect) => guiRect;
         public static Vector2 ScreenToGUIPoint(Vector2 screenPoint) => screenPoint;
         public static void RotateAroundPivot(float angle, Vector2 pivotPoint) { }
         public static void ScaleAroundPivot(Vector2 scale, Vector2 pivotPoint) { }
@@ -344,6 +346,18 @@ namespace UnityEngine
         public void SetPixel(int x, int y, Color color) { if (x >= 0 && y >= 0 && x < width && y < height) pixels[y * width + x] = color; }
         public Color[] GetPixels() => (Color[])pixels.Clone();
         public void SetPixels(Color[] colors) => Array.Copy(colors, pixels, Math.Min(colors.Length, pixels.Length));
+        public void SetPixels(int x, int y, int blockWidth, int blockHeight, Color[] colors)
+        {
+            for (int j = 0; j < blockHeight; j++)
+                for (int i = 0; i < blockWidth; i++) SetPixel(x + i, y + j, colors[j * blockWidth + i]);
+        }
+        public Color[] GetPixels(int x, int y, int blockWidth, int blockHeight)
+        {
+            var result = new Color[blockWidth * blockHeight];
+            for (int j = 0; j < blockHeight; j++)
+                for (int i = 0; i < blockWidth; i++) result[j * blockWidth + i] = GetPixel(x + i, y + j);
+            return result;
+        }
         public Color32[] GetPixels32() => Array.ConvertAll(pixels, c => (Color32)c);
         public void SetPixels32(Color32[] colors) => SetPixels(Array.ConvertAll(colors, c => (Color)c));
         // Copies from the active render texture, which holds no image in the stand-in: the pixels become clear.

@@ -12,7 +12,10 @@ namespace UnityEngine
     public class Object
     {
         static int nextInstanceId;
-        int instanceId = ++nextInstanceId;
+        static readonly Dictionary<int, WeakReference<Object>> byId = new Dictionary<int, WeakReference<Object>>();
+        readonly int instanceId;
+        public Object() { instanceId = ++nextInstanceId; byId[instanceId] = new WeakReference<Object>(this); }
+        internal static Object FromInstanceID(int id) => byId.TryGetValue(id, out var w) && w.TryGetTarget(out var o) && !IsNull(o) ? o : null;
         internal bool destroyed;
         string objectName = "";
 

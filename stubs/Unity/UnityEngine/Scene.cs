@@ -34,6 +34,8 @@ namespace UnityEngine.SceneManagement
         public static Scene GetActiveScene() => active;
         public static Scene GetSceneAt(int index) => active;
         public static Scene GetSceneByName(string name) => active;
+        public static Scene GetSceneByPath(string scenePath) => active.path == scenePath ? active : new Scene { sceneName = System.IO.Path.GetFileNameWithoutExtension(scenePath) };
+        public static void MoveGameObjectToScene(GameObject go, Scene scene) => go.transform.SetParent(null);
         public static bool SetActiveScene(Scene scene) => true;
         public static void LoadScene(string sceneName) => LoadScene(sceneName, LoadSceneMode.Single);
         public static void LoadScene(int sceneBuildIndex) => LoadScene(active.name, LoadSceneMode.Single);

@@ -19,8 +19,11 @@ namespace UnityEngine
         public static float dpi { get; set; } = 96;
         public static bool fullScreen { get; set; }
         public static ScreenOrientation orientation { get; set; } = ScreenOrientation.LandscapeLeft;
+        public static Resolution currentResolution => new Resolution { width = width, height = height, refreshRate = 60 };
         public static void SetResolution(int w, int h, bool full) { width = w; height = h; fullScreen = full; }
     }
+
+    public struct Resolution { public int width, height, refreshRate; }
 
     public struct Touch
     {

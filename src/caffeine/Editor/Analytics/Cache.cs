@@ -4,8 +4,8 @@ using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
 
-using Caffeine.Analytics;
-using Caffeine.Auth.Tools.Session;
+using Caffeine.Runtime.Analytics;
+using static Caffeine.Auth.Tools.Session;
 using Caffeine.Runtime.Core.Models;
 using Caffeine.Services;
 using Caffeine.Services.Analytics.Requests;
@@ -14,7 +14,6 @@ using Caffeine.Auth.Models;
 using Newtonsoft.Json;
 
 using UnityEditor;
-using UnityEditor.PackageManager;
 
 using Debug = UnityEngine.Debug;
 using Application = UnityEngine.Application;
@@ -26,7 +25,7 @@ namespace Caffeine.Editor.Analytics
         private static List<Topic> _topics;
         public static List<Topic> Topics => _topics ?? (_topics = new List<Topic>());
 
-        private static List<Caffeine.Analytics.Analytic> _analytics;
+        private static List<Caffeine.Runtime.Analytics.Analytic> _analytics;
         public static List<Analytic> Analytics => _analytics ?? (_analytics = new List<Analytic>());
 
         public static Action CacheInitialized;
@@ -62,7 +61,7 @@ namespace Caffeine.Editor.Analytics
 
             // Keyed by organization and node, so each course's cache sits in its own folder and
             // switching course never mixes data.
-            string cachePath = Path.Combine(Application.persistentDataPath, "Analytics", JwtClaims.OrganizationId.ToString(), loadedNode.Id.ToString());
+            string cachePath = Path.Combine(Application.persistentDataPath, "Analytics", Caffeine.Auth.Tools.Session.JwtClaims.OrganizationId.ToString(), loadedNode.Id.ToString());
 
             // First, request topic and analytic lists from disk cache and from Caffeine CAPI
             Task loadTopicsTask = LoadTopics(cachePath, loadedNode.Id);

@@ -7,7 +7,7 @@ namespace Caffeine.Flow.Nodes
     /// rather than in the Inspector.
     /// </summary>
     [CustomEditor( typeof( TelraFen_Node ), true )]
-    public class TelraFen_NodeInspectorEditor : Editor
+    public class TelraFen_NodeInspectorEditor : UnityEditor.Editor
     {
         public override void OnInspectorGUI()
         {

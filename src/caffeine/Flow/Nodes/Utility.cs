@@ -8,12 +8,12 @@ namespace Caffeine.Flow.Nodes
     /// </summary>
     public static class Utility
     {
-        public static Vector4 QuaternionToVector4(Quaternion q)
+        public static Vector4 QuaternionToVector4(this Quaternion q)
         {
             return new Vector4(q.x, q.y, q.z, q.w);
         }
 
-        public static Quaternion Vector4ToQuaternion(Vector4 v)
+        public static Quaternion Vector4ToQuaternion(this Vector4 v)
         {
             return new Quaternion(v.x, v.y, v.z, v.w);
         }

@@ -3,10 +3,7 @@ using UnityEngine;
 using Caffeine.Runtime.Course;
 using System;
 using Newtonsoft.Json;
-using Sirenix.Serialization;
-using MiniJSON;
 using Caffeine.Runtime.Core;
-using Caffeine.Editor.SceneSetupWizard;
 
 #if UNITY_EDITOR
 using UnityEditor;

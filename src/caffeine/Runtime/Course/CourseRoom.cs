@@ -1,7 +1,6 @@
 using System.Collections;
 using Caffeine.Runtime.Attachments;
 using Caffeine.Runtime.Interactions;
-using PulseCSharp.Core.Models;
 using Sirenix.OdinInspector;
 using UnityEngine;
 using UnityEngine.UI;

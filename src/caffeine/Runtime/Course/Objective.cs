@@ -1,6 +1,5 @@
 using Caffeine.Runtime.Attachments;
 using Caffeine.Runtime.Core;
-using Caffeine.Runtime.Flow;
 using Caffeine.Runtime.Interactions;
 using ICSharpCode.SharpZipLib.Core;
 using Newtonsoft.Json;

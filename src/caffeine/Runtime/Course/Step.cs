@@ -8,13 +8,11 @@ using Sirenix.OdinInspector;
 using Caffeine.Editor.CustomAttributes;
 using UnityEngine.Events;
 using UnityEditor;
-using Editor.Caffeine.Editor.FlowGraph;
 using Caffeine.Flow.Nodes.Events;
 using Caffeine.Flow.Nodes.Actions;
 using Sirenix.OdinInspector.Editor;
 using Sirenix.Utilities.Editor;
 using Sirenix.Utilities;
-using Caffeine.Flow.Nodes.Events.SceneChangeTrigger;
 using Caffeine.Runtime.Tools;
 
 namespace Caffeine.Runtime.Course

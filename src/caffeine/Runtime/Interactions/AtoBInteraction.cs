@@ -1,9 +1,7 @@
 using Caffeine.Editor;
 using Caffeine.Flow.Nodes.Events;
-using Caffeine.Runtime.CourseV2.Global;
 using Caffeine.Runtime.Course;
 using Caffeine.Runtime.Interactions;
-using Caffeine.Runtime.Tools.PauseMenu;
 using Sirenix.OdinInspector;
 using System.Collections.Generic;
 using UnityEditor;

@@ -2,7 +2,6 @@ using Caffeine.Runtime.Course;
 using System.Collections.Generic;
 using Caffeine.Flow.Nodes.Events;
 using Caffeine.Runtime.Attachments;
-using Doppio;
 using Sirenix.OdinInspector;
 using UnityEngine;
 using UnityEngine.Events;

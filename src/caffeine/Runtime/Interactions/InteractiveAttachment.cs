@@ -1,6 +1,5 @@
 using System;
 using Caffeine.Runtime.Assets;
-using Doppio;
 using Sirenix.OdinInspector;
 using Sirenix.OdinInspector.Editor;
 using UnityEditor;

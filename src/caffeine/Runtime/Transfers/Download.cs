@@ -12,8 +12,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.Timers;
 using UnityEngine;
-using UnityEngine.Networking;
-using static UnityEngine.Networking.UnityWebRequest;
 namespace Caffeine.Runtime.Transfers
 {
     /// <summary>

@@ -60,7 +60,7 @@ namespace Caffeine.Runtime.Voice
 
     #region VoiceBotEditor
     [CustomEditor(typeof(VoiceBot))]
-    public class VoiceBotEditor : Editor
+    public class VoiceBotEditor : UnityEditor.Editor
     {
         private SerializedProperty value;
 

@@ -8,7 +8,6 @@ using Caffeine.Flow.Serialization;
 using Caffeine.Flow.Nodes.Variables;
 using Caffeine.Flow.Nodes.Networking;
 using Caffeine.Flow.Nodes.Events;
-using Caffeine.Flow.Nodes.Variables.AccessModifiers;
 using System.Linq;
 #if UNITY_EDITOR
 using UnityEditor;

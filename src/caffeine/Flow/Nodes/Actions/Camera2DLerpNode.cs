@@ -65,7 +65,7 @@ namespace Caffeine.Flow.Nodes.Actions
         public void GoToCamera(bool LerpToCamera = true)
         {
             PreviewCamera preview = FindObjectOfType<PreviewCamera>();
-            if (preview == null || cameraSettings == null)
+            if (preview == null || this.cameraSettings == null)
                 return;
             SceneView scene = SceneView.lastActiveSceneView;
             if (scene == null)

@@ -1,7 +1,5 @@
 using System;
 using TMPro;
-using Caffeine.Flow.Classes;
-using Caffeine.Flow.Debugger;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -26,7 +24,7 @@ namespace Caffeine.Flow.Nodes.Actions
         /// <summary>
         /// Last computed result, kept as a field so the editor panel can show it.
         /// </summary>
-        public Vector3 value;
+        [Output] public Vector3 value;
         public Func<Vector3> OutputValue;
         /// <summary>
         /// Every output field gets the same delegate, created once and cached so later calls reuse

@@ -1,7 +1,5 @@
 using System;
 using TMPro;
-using Caffeine.Flow.Classes;
-using Caffeine.Flow.Debugger;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -31,7 +29,7 @@ namespace Caffeine.Flow.Nodes.Actions
         /// <summary>
         /// Holds the last result. The panel shows it, and GetValue returns it after recomputing.
         /// </summary>
-        public Vector3 value;
+        [Output] public Vector3 value;
         public Func<Vector3> OutputValue;
         /// <summary>
         /// The fieldName argument is ignored; a single cached delegate serves every request.

@@ -1,7 +1,5 @@
 using System;
 using TMPro;
-using Caffeine.Flow.Classes;
-using Caffeine.Flow.Debugger;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;

@@ -1,5 +1,5 @@
 using System;
-using Caffeine.Analytics;
+using Caffeine.Runtime.Analytics;
 using Caffeine.Viewer.Events.New;
 using UnityEngine;
 using XNode;

@@ -1,6 +1,6 @@
 using System;
 using System.Linq;
-using Caffeine.Analytics;
+using Caffeine.Runtime.Analytics;
 using Caffeine.Editor.Analytics;
 using UnityEditor;
 using UnityEngine;

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Caffeine.Helpers;
 using XNode;
 using XNodeEditor;
 

@@ -19,7 +19,7 @@ namespace Caffeine.Flow.Nodes.Actions
         /// <summary>
         /// Holds the last result; it is set to false when there is no animator.
         /// </summary>
-        public bool value;
+        [Output] public bool value;
 
         public Func<bool> OutputValue;
 

@@ -4,7 +4,6 @@ using UnityEditor;
 using Newtonsoft.Json;
 using XNodeEditor;
 
-using PulseCSharp;
 
 
 using Caffeine.Flow;

@@ -1,4 +1,3 @@
-using Caffeine.Components;
 using UnityEngine;
 using UnityEngine.Serialization;
 using UnityEngine.UI;

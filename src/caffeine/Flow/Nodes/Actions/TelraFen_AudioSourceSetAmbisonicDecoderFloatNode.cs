@@ -12,7 +12,7 @@ namespace Caffeine.Flow.Nodes.Actions
     /// <summary>
     /// Holds the last result. It is false when no source was present.
     /// </summary>
-    public bool Value;
+    [Output] public bool Value;
     public System.Func<bool> OutputValue;
     /// <summary>
     /// Creates the delegate once and reuses it for every field name asked for.

@@ -1,4 +1,5 @@
 using UnityEngine;
+using XNode;
 
 namespace Caffeine.Flow.Nodes.Actions
 {

@@ -11,7 +11,7 @@ namespace Caffeine.Flow.Nodes.Actions
     {
         [Input(typeConstraint=TypeConstraint.Strict, backingValue=ShowBackingValue.Never, connectionType=ConnectionType.Override)]
         public Camera camera;
-        public Vector2 Value;
+        [Output] public Vector2 Value;
 
         public Func<Vector2> OutputValue;
     

@@ -17,7 +17,7 @@ namespace Caffeine.Flow.Nodes.Actions
         /// </summary>
         [Input(typeConstraint=TypeConstraint.Strict, backingValue=ShowBackingValue.Unconnected, connectionType=ConnectionType.Override)]
         public Vector3 nPosition;
-        public Vector3 Value;
+        [Output] public Vector3 Value;
 
         /// <summary>
         /// Cached on first request so repeated lookups return one delegate instead of allocating a

@@ -22,7 +22,7 @@ namespace Caffeine.Flow.Nodes.Actions
         /// The eye is a panel-only enum with no port, so it cannot be driven from the graph.
         /// </summary>
         [NodeEnumAttribute]public Camera.MonoOrStereoscopicEye eye;
-        public Vector3 Value;
+        [Output] public Vector3 Value;
 
         public Func<Vector3> OutputValue;
     

@@ -25,7 +25,7 @@ namespace Caffeine.Flow.Nodes.Actions
         /// <summary>
         /// Holds the last computed result. It is serialized so the inspector can show it.
         /// </summary>
-        [SerializeField] public Vector3 Value;
+        [Output] [SerializeField] public Vector3 Value;
 
         /// <summary>
         /// Hides the base member. This is the cached delegate that GetDelegate hands out.

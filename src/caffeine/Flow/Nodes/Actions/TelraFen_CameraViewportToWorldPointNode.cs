@@ -27,7 +27,7 @@ namespace Caffeine.Flow.Nodes.Actions
         /// <summary>
         /// Holds the last world-space result, serialized for display.
         /// </summary>
-        [SerializeField] public Vector3 Value;
+        [Output] [SerializeField] public Vector3 Value;
 
         /// <summary>
         /// Hides the base member and holds the cached delegate.

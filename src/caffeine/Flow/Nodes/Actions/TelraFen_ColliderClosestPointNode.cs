@@ -22,7 +22,7 @@ namespace Caffeine.Flow.Nodes.Actions
         /// <summary>
         /// Holds the last result, serialized for display.
         /// </summary>
-        [SerializeField] public Vector3 value;
+        [Output] [SerializeField] public Vector3 value;
 
         /// <summary>
         /// Hides the base member and holds the cached delegate.

@@ -33,7 +33,7 @@ namespace Caffeine.Flow.Nodes.Actions
         [Input(typeConstraint = TypeConstraint.Strict, backingValue = ShowBackingValue.Unconnected, connectionType = ConnectionType.Override)]
         public float V;
 
-        public Color Value;
+        [Output] public Color Value;
         public Func<Color> OutputValue;
 
         #endregion

@@ -36,7 +36,7 @@ namespace Caffeine.Flow.Nodes.Actions
         [Input(typeConstraint = TypeConstraint.Strict, backingValue = ShowBackingValue.Unconnected, connectionType = ConnectionType.Override)]
         public bool hdr;
 
-        public Color Value;
+        [Output] public Color Value;
         public Func<Color> OutputValue;
 
         #endregion

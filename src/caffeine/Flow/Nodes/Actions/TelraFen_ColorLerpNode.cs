@@ -31,7 +31,7 @@ namespace Caffeine.Flow.Nodes.Actions
         [Input(typeConstraint = TypeConstraint.Strict, backingValue = ShowBackingValue.Unconnected, connectionType = ConnectionType.Override)]
         public float t;
 
-        public Color Value;
+        [Output] public Color Value;
         public Func<Color> OutputValue;
 
         #endregion

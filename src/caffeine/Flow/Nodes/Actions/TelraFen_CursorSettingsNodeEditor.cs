@@ -1,6 +1,5 @@
 namespace Caffeine.Flow.Nodes.Actions
 {
-    using Editor.XNode;
     using Flow;
     using UnityEditor;
     using UnityEngine;

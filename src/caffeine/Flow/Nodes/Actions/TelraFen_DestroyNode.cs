@@ -1,4 +1,3 @@
-using Doppio;
 using UnityEngine;
 using XNode;
 

@@ -1,4 +1,3 @@
-using Doppio;
 using System;
 using System.Linq;
 using Newtonsoft.Json.Linq;
@@ -14,7 +13,7 @@ namespace Caffeine.Flow.Nodes.Actions
         [Input(backingValue = ShowBackingValue.Never, typeConstraint = TypeConstraint.Inherited, connectionType = ConnectionType.Override)]
         public UnityEngine.Component inputComponentValue; // Data In
     
-        public GameObject gameObject; // Data Out
+        [Output] public GameObject gameObject; // Data Out
         
         public Func<GameObject> GameObjectValue;
     

@@ -1,5 +1,5 @@
 using System;
-using Caffeine.Analytics;
+using Caffeine.Runtime.Analytics;
 using XNode;
 
 namespace Caffeine.Flow.Nodes.Actions

@@ -1,6 +1,6 @@
 using System;
 using System.Linq;
-using Caffeine.Analytics;
+using Caffeine.Runtime.Analytics;
 using Caffeine.Editor.Analytics;
 using UnityEditor;
 using UnityEngine;
@@ -168,16 +168,16 @@ namespace Caffeine.Flow.Nodes.Actions
         
         private void SelectTopic(object topic)
         {
-            Node.topic = (Analytics.Topic)topic;
+            Node.topic = (Runtime.Analytics.Topic)topic;
 
             // Changing topic clears the analytic, since the old one belongs to a different topic.
-            Node.analytic = new Analytics.Analytic();
+            Node.analytic = new Runtime.Analytics.Analytic();
             Validate();
         }
     
         private void SelectAnalytic(object analytic)
         {
-            Node.analytic = (Analytics.Analytic)analytic;
+            Node.analytic = (Runtime.Analytics.Analytic)analytic;
             Validate();
         }
 

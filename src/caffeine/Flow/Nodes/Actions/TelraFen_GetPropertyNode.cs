@@ -5,7 +5,6 @@ using Caffeine.Flow.Serialization;
 using UnityEngine;
 
 using XNode;
-using static UnityEngine.GraphicsBuffer;
 
 namespace Caffeine.Flow.Nodes.Actions
 {

@@ -1,5 +1,4 @@
 using System;
-using Caffeine.Flow.Nodes.Conditions;
 using Caffeine.Flow.Serialization;
 using UnityEditor;
 using UnityEditorInternal;

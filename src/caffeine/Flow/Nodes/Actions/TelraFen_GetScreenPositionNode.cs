@@ -1,4 +1,3 @@
-using Doppio;
 using System;
 using Newtonsoft.Json.Linq;
 using UnityEngine;

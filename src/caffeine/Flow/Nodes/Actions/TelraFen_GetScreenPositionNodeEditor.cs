@@ -1,4 +1,3 @@
-using Doppio;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
 using XNodeEditor;

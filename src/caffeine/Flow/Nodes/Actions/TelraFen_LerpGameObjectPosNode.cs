@@ -1,5 +1,4 @@
 using Caffeine.Flow;
-using Caffeine.Xfer;
 using DG.Tweening;
 using UnityEngine;
 using XNode;

@@ -26,7 +26,7 @@ namespace Caffeine.Flow.Nodes.Actions
         [Input(typeConstraint = TypeConstraint.Strict, backingValue = ShowBackingValue.Unconnected, connectionType = ConnectionType.Override)]
         public int value;
 
-        public int Value;
+        [Output] public int Value;
         public Func<int> OutputValue;
 
         #endregion

@@ -25,7 +25,7 @@ namespace Caffeine.Flow.Nodes.Actions
         [Input(typeConstraint = TypeConstraint.Strict, backingValue = ShowBackingValue.Unconnected, connectionType = ConnectionType.Override)]
         public float f;
 
-        public float Value;
+        [Output] public float Value;
         public Func<float> OutputValue;
 
         #endregion

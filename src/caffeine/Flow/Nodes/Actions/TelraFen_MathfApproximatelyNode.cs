@@ -28,7 +28,7 @@ namespace Caffeine.Flow.Nodes.Actions
         [Input(typeConstraint = TypeConstraint.Strict, backingValue = ShowBackingValue.Unconnected, connectionType = ConnectionType.Override)]
         public float b;
 
-        public bool Value;
+        [Output] public bool Value;
         public Func<bool> OutputValue;
 
         #endregion

@@ -14,7 +14,7 @@ namespace Caffeine.Flow.Nodes.Actions
         [Input(ShowBackingValue.Unconnected, ConnectionType.Override, TypeConstraint.Strict)]
         public int value;
 
-        public bool Value;
+        [Output] public bool Value;
         /// <summary>
         /// Func&lt;bool&gt; rather than Func&lt;float&gt;, so only bool-typed consumers can call
         /// it.

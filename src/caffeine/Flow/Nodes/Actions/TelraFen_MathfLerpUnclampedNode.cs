@@ -20,7 +20,7 @@ namespace Caffeine.Flow.Nodes.Actions
         [Input(ShowBackingValue.Unconnected, ConnectionType.Override, TypeConstraint.Strict)]
         public float t;
 
-        public float Value;
+        [Output] public float Value;
         public Func<float> OutputValue;
 
         public override Delegate GetDelegate(string fieldName)

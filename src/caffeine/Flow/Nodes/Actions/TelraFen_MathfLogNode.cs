@@ -17,7 +17,7 @@ namespace Caffeine.Flow.Nodes.Actions
         [Input(ShowBackingValue.Unconnected, ConnectionType.Override, TypeConstraint.Strict)]
         public float p;
 
-        public float Value;
+        [Output] public float Value;
         public Func<float> OutputValue;
 
         public override Delegate GetDelegate(string fieldName)

@@ -25,7 +25,7 @@ namespace Caffeine.Flow.Nodes.Actions {
     /// <summary>
     /// Holds the last result so the editor can display it.
     /// </summary>
-    public int Value;
+    [Output] public int Value;
 
         public Func<int> OutputValue;
         /// <summary>

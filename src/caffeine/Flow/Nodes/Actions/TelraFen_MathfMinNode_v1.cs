@@ -23,7 +23,7 @@ namespace Caffeine.Flow.Nodes.Actions {
     /// <summary>
     /// Last result, drawn by the editor.
     /// </summary>
-    public int Value;
+    [Output] public int Value;
 
         public Func<int> OutputValue;
         /// <summary>

@@ -28,7 +28,7 @@ namespace Caffeine.Flow.Nodes.Actions {
     /// <summary>
     /// Last computed angle, shown in the editor.
     /// </summary>
-    public float Value;
+    [Output] public float Value;
 
         public Func<float> OutputValue;
         /// <summary>

@@ -20,7 +20,7 @@ namespace Caffeine.Flow.Nodes.Actions {
     /// <summary>
     /// Distinct from the lowercase input field 'value'. This field holds the result.
     /// </summary>
-    public int Value;
+    [Output] public int Value;
 
         public Func<int> OutputValue;
         /// <summary>

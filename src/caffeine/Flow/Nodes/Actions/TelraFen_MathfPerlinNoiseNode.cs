@@ -25,7 +25,7 @@ namespace Caffeine.Flow.Nodes.Actions {
     /// <summary>
     /// Last sample, displayed by the editor.
     /// </summary>
-    public float Value;
+    [Output] public float Value;
 
         public Func<float> OutputValue;
         /// <summary>

@@ -22,7 +22,7 @@ namespace Caffeine.Flow.Nodes.Actions {
     /// <summary>
     /// Last rounded value, shown in the editor.
     /// </summary>
-    public float Value;
+    [Output] public float Value;
 
         public Func<float> OutputValue;
         /// <summary>

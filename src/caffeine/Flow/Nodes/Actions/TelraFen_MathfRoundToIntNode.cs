@@ -22,7 +22,7 @@ namespace Caffeine.Flow.Nodes.Actions {
     /// <summary>
     /// The output is an int, unlike the float input.
     /// </summary>
-    public int Value;
+    [Output] public int Value;
 
         public Func<int> OutputValue;
         /// <summary>

@@ -18,7 +18,7 @@ namespace Caffeine.Flow.Nodes.Actions {
 		[Input(ShowBackingValue.Unconnected, ConnectionType.Multiple, TypeConstraint.None, false, typeConstraint = TypeConstraint.Strict, backingValue = ShowBackingValue.Unconnected, connectionType = ConnectionType.Override)] 
 		public float t;
 
-		public float Value;
+		[Output] public float Value;
 		
 		
 		public override System.Delegate GetDelegate (string fieldName) {

@@ -12,7 +12,7 @@ namespace Caffeine.Flow.Nodes.Actions {
 		[Input(ShowBackingValue.Unconnected, ConnectionType.Multiple, TypeConstraint.None, false, typeConstraint = TypeConstraint.Strict, backingValue = ShowBackingValue.Unconnected, connectionType = ConnectionType.Override)] 
 		public float f;
 
-		public float Value;
+		[Output] public float Value;
 		
 		
 		/// <summary>

@@ -15,7 +15,7 @@ namespace Caffeine.Flow.Nodes.Actions {
 		[Input(ShowBackingValue.Unconnected, ConnectionType.Multiple, TypeConstraint.None, false, typeConstraint = TypeConstraint.Strict, backingValue = ShowBackingValue.Unconnected, connectionType = ConnectionType.Override)] 
 		public bool withChildren;
 
-		public bool Value;
+		[Output] public bool Value;
 		
 		
 		/// <summary>

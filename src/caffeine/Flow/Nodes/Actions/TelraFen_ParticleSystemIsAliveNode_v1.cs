@@ -12,7 +12,7 @@ namespace Caffeine.Flow.Nodes.Actions {
 		[Input(ShowBackingValue.Unconnected, ConnectionType.Multiple, TypeConstraint.None, false, typeConstraint = TypeConstraint.Strict, backingValue = ShowBackingValue.Never, connectionType = ConnectionType.Override)] 
 		public ParticleSystem particlesystem;
 
-		public bool Value;
+		[Output] public bool Value;
 		
 		
 		/// <summary>

@@ -19,7 +19,7 @@ namespace Caffeine.Flow.Nodes.Actions
 		/// <summary>
 		/// Holds the last computed result; it is shown in the editor but is not an input.
 		/// </summary>
-		public Quaternion Value;
+		[Output] public Quaternion Value;
 
 		public Func<Quaternion> OutputValue;
 		/// <summary>

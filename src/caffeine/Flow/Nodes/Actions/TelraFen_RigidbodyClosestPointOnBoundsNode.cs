@@ -31,7 +31,7 @@ namespace Caffeine.Flow.Nodes.Actions
     {
         [Node.Input(backingValue = ShowBackingValue.Never, connectionType = ConnectionType.Override, typeConstraint = TypeConstraint.Strict)] public Rigidbody rigidbody;
         [Node.Input(backingValue = ShowBackingValue.Unconnected, connectionType = ConnectionType.Override, typeConstraint = TypeConstraint.Strict)] public Vector3 nPosition;
-        public Vector3 value;
+        [Output] public Vector3 value;
 
         /// <summary>
         /// Built once and cached, so repeated GetDelegate calls return the same delegate instance.

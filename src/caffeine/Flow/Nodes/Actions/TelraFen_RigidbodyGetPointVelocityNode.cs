@@ -31,7 +31,7 @@ namespace Caffeine.Flow.Nodes.Actions
     {
         [Node.Input(backingValue = ShowBackingValue.Never, connectionType = ConnectionType.Override, typeConstraint = TypeConstraint.Strict)] public Rigidbody rigidbody;
         [Node.Input(backingValue = ShowBackingValue.Unconnected, connectionType = ConnectionType.Override, typeConstraint = TypeConstraint.Strict)] public Vector3 worldPoint;
-        public Vector3 value;
+        [Output] public Vector3 value;
 
         /// <summary>
         /// Built on first request and reused afterwards.

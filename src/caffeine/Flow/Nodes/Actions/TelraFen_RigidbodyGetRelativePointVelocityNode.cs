@@ -12,7 +12,7 @@ namespace Caffeine.Flow.Nodes.Actions
 public UnityEngine.Rigidbody rigidbody;
 [Node.Input(typeConstraint = Node.TypeConstraint.Strict, backingValue = Node.ShowBackingValue.Unconnected, connectionType = Node.ConnectionType.Override)]
 public UnityEngine.Vector3 relativePoint;
-public UnityEngine.Vector3 value;
+[Output] public UnityEngine.Vector3 value;
 public Func<UnityEngine.Vector3> OutputValue;
 
         

@@ -10,7 +10,7 @@ namespace Caffeine.Flow.Nodes.Actions
     {
         [Node.Input(typeConstraint = Node.TypeConstraint.Strict, backingValue = Node.ShowBackingValue.Never, connectionType = Node.ConnectionType.Override)]
 public UnityEngine.Rigidbody rigidbody;
-public bool value;
+[Output] public bool value;
 public Func<bool> OutputValue;
 
         

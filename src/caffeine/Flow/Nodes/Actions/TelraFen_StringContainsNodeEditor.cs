@@ -1,4 +1,3 @@
-using Doppio;
 using XNode;
 using Newtonsoft.Json.Linq;
 using XNodeEditor;

@@ -1,4 +1,3 @@
-using Doppio;
 using System;
 using XNode;
 using Newtonsoft.Json.Linq;

@@ -10,7 +10,7 @@ namespace Caffeine.Flow.Nodes.Actions
     {
         [Node.Input(typeConstraint = Node.TypeConstraint.Strict, backingValue = Node.ShowBackingValue.Never, connectionType = Node.ConnectionType.Override)]
 public UnityEngine.Transform transform;
-public int value;
+[Output] public int value;
 public Func<int> OutputValue;
 
         

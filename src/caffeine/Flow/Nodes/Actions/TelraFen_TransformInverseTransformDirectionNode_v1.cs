@@ -16,7 +16,7 @@ public float x;
 public float y;
 [Node.Input(typeConstraint = Node.TypeConstraint.Strict, backingValue = Node.ShowBackingValue.Unconnected, connectionType = Node.ConnectionType.Override)]
 public float z;
-public UnityEngine.Vector3 value;
+[Output] public UnityEngine.Vector3 value;
 public Func<UnityEngine.Vector3> OutputValue;
 
         

@@ -17,7 +17,7 @@ namespace Caffeine.Flow.Nodes.Actions
 
         [Input(backingValue = ShowBackingValue.Always, connectionType = ConnectionType.Override, typeConstraint = TypeConstraint.Inherited)]
         public Vector3 vector;
-        public Vector3 value;
+        [Output] public Vector3 value;
 
         public Func<Vector3> OutputValue;
 

@@ -22,7 +22,7 @@ namespace Caffeine.Flow.Nodes.Actions
 
         [Input(backingValue = ShowBackingValue.Always, connectionType = ConnectionType.Override, typeConstraint = TypeConstraint.Inherited)]
         public float z;
-        public Vector3 value;
+        [Output] public Vector3 value;
 
         public Func<Vector3> OutputValue;
 

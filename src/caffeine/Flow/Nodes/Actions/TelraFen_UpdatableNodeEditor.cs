@@ -1,5 +1,4 @@
 using Caffeine.Flow.Scripts;
-using Doppio;
 using System.Linq;
 using Newtonsoft.Json.Linq;
 using UnityEditor;
@@ -92,7 +91,7 @@ namespace Caffeine.Flow.Nodes.Actions
     }
 
     [CustomEditor(typeof(TelraFen_UpdatableNode), true)]
-    public class GlobalUpdatableNodeEditor : Editor
+    public class GlobalUpdatableNodeEditor : UnityEditor.Editor
     {
         private TelraFen_UpdatableNode _updatableNode;
         private TelraFen_UpdatableNode updatableNode

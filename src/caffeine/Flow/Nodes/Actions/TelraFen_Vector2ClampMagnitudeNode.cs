@@ -15,7 +15,7 @@ public Vector2 vector;
 		[Input(ShowBackingValue.Unconnected, ConnectionType.Override, TypeConstraint.Strict)] 
 public float maxLength;
 
-		public Vector2 Value;
+		[Output] public Vector2 Value;
 
 		public override Delegate GetDelegate(string fieldName)
         {

@@ -15,7 +15,7 @@ public Vector2 a;
 		[Input(ShowBackingValue.Unconnected, ConnectionType.Override, TypeConstraint.Strict)] 
 public Vector2 b;
 
-		public float Value;
+		[Output] public float Value;
 
 		public override Delegate GetDelegate(string fieldName)
         {

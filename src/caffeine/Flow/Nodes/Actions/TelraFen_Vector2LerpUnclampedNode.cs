@@ -18,7 +18,7 @@ public Vector2 b;
 		[Input(ShowBackingValue.Unconnected, ConnectionType.Override, TypeConstraint.Strict)] 
 public float t;
 
-		public Vector2 Value;
+		[Output] public Vector2 Value;
 
 		public override Delegate GetDelegate(string fieldName)
         {

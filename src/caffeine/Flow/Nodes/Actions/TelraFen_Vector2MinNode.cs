@@ -15,7 +15,7 @@ public Vector2 lhs;
 		[Input(ShowBackingValue.Unconnected, ConnectionType.Override, TypeConstraint.Strict)] 
 public Vector2 rhs;
 
-		public Vector2 Value;
+		[Output] public Vector2 Value;
 
 		public override Delegate GetDelegate(string fieldName)
         {

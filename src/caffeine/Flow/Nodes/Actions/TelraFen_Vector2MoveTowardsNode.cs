@@ -18,7 +18,7 @@ public Vector2 target;
 		[Input(ShowBackingValue.Unconnected, ConnectionType.Override, TypeConstraint.Strict)] 
 public float maxDistanceDelta;
 
-		public Vector2 Value;
+		[Output] public Vector2 Value;
 
 		public override Delegate GetDelegate(string fieldName)
         {

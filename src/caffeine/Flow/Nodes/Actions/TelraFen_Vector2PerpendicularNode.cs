@@ -12,7 +12,7 @@ namespace Caffeine.Flow.Nodes.Actions
 		[Input(ShowBackingValue.Unconnected, ConnectionType.Override, TypeConstraint.Strict)] 
 public Vector2 inDirection;
 
-		public Vector2 Value;
+		[Output] public Vector2 Value;
 
 		public override Delegate GetDelegate(string fieldName)
         {

@@ -10,7 +10,7 @@ namespace Caffeine.Flow.Nodes.Actions
         [Input(backingValue = ShowBackingValue.Unconnected, connectionType = ConnectionType.Override, typeConstraint = TypeConstraint.Strict)] public Vector3 lhs;
         [Input(backingValue = ShowBackingValue.Unconnected, connectionType = ConnectionType.Override, typeConstraint = TypeConstraint.Strict)] public Vector3 rhs;
 
-        public Vector3 Value;
+        [Output] public Vector3 Value;
         public Func<Vector3> OutputValue;
         /// <summary>
         /// The delegate is built once and cached, so every caller of any field name gets the same

@@ -10,7 +10,7 @@ namespace Caffeine.Flow.Nodes.Actions
         [Input(backingValue = ShowBackingValue.Unconnected, connectionType = ConnectionType.Override, typeConstraint = TypeConstraint.Strict)] public Vector3 inDirection;
         [Input(backingValue = ShowBackingValue.Unconnected, connectionType = ConnectionType.Override, typeConstraint = TypeConstraint.Strict)] public Vector3 inNormal;
 
-        public Vector3 Value;
+        [Output] public Vector3 Value;
         public Func<Vector3> OutputValue;
         public override Delegate GetDelegate(string fieldName) => OutputValue ??= GetValue;
         public Vector3 GetValue() { Main(); return Value; }

@@ -14,7 +14,7 @@ namespace Caffeine.Flow.Nodes.Actions
         /// <summary>
         /// Result is a float in degrees, not a vector, so its delegate is Func&lt;float&gt;.
         /// </summary>
-        public float Value;
+        [Output] public float Value;
         public Func<float> OutputValue;
         public override Delegate GetDelegate(string fieldName) => OutputValue ??= GetValue;
         public float GetValue() { Main(); return Value; }

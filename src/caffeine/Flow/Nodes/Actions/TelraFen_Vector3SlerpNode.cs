@@ -11,7 +11,7 @@ namespace Caffeine.Flow.Nodes.Actions
         [Input(backingValue = ShowBackingValue.Unconnected, connectionType = ConnectionType.Override, typeConstraint = TypeConstraint.Strict)] public Vector3 b;
         [Input(backingValue = ShowBackingValue.Unconnected, connectionType = ConnectionType.Override, typeConstraint = TypeConstraint.Strict)] public float t;
 
-        public Vector3 Value;
+        [Output] public Vector3 Value;
         public Func<Vector3> OutputValue;
         public override Delegate GetDelegate(string fieldName) => OutputValue ??= GetValue;
         public Vector3 GetValue() { Main(); return Value; }

@@ -2,7 +2,6 @@ using System.Linq;
 using UnityEditor;
 using XNode;
 using XNodeEditor;
-using static Caffeine.Flow.Scripts.Interactor_Hand;
 using Course = Caffeine.Runtime.Course;
 
 namespace Caffeine.Flow.Nodes.Events

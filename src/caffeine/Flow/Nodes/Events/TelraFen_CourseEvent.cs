@@ -3,8 +3,6 @@ using UnityEditor;
 using UnityEngine;
 using XNode;
 using XNodeEditor;
-using static Caffeine.Flow.Scripts.Interactor_Hand;
-using static UnityEditor.Experimental.GraphView.GraphView;
 
 namespace Caffeine.Flow.Nodes.Events
 {

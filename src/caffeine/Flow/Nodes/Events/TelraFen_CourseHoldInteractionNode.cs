@@ -4,7 +4,6 @@ using UnityEditor;
 using UnityEngine;
 using XNode;
 using XNodeEditor;
-using static Caffeine.Flow.Scripts.Interactor_Hand;
 using Course = Caffeine.Runtime.Course;
 
 namespace Caffeine.Flow.Nodes.Events

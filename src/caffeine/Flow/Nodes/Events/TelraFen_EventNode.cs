@@ -3,7 +3,6 @@ using XNode;
 using XNodeEditor;
 using System.Linq;
 using Caffeine.Flow.Nodes.Actions;
-using Caffeine.Flow.Readers;
 using UnityEditor;
 
 namespace Caffeine.Flow.Nodes.Events
@@ -109,7 +108,7 @@ namespace Caffeine.Flow.Nodes.Events
     /// Inherits from this node style, so we can get global updatables for event logic
     /// </summary>
     [CustomEditor(typeof(TelraFen_EventNode), true)]
-    public class GlobalEventNodeEditor : Editor
+    public class GlobalEventNodeEditor : UnityEditor.Editor
     {
         TelraFen_EventNode _eventNode;
         TelraFen_EventNode eventNode => _eventNode != null ? _eventNode : (_eventNode = target as TelraFen_EventNode);

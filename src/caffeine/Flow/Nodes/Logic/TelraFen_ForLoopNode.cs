@@ -25,7 +25,7 @@ namespace Caffeine.Flow.Nodes.Logic
         /// Exposed through the output delegate so body nodes can read the current index while the
         /// loop runs.
         /// </summary>
-        public int index; // var index
+        [Output] public int index; // var index
         
         [Output(connectionType = ConnectionType.Override, typeConstraint = TypeConstraint.Strict), SerializeField]
         public EventPort body;

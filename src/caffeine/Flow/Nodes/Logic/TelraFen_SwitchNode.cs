@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using UnityEngine.Networking;
 using XNode;
 
 namespace Caffeine.Flow.Nodes.Logic

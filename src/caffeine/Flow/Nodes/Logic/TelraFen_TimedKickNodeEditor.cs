@@ -1,6 +1,5 @@
 using Caffeine.Flow.Nodes.Actions;
 using UnityEditor;
-using UnityEditor.UIElements;
 using UnityEngine;
 using UnityEngine.UIElements;
 using XNode;

@@ -1,5 +1,4 @@
 using System;
-using Caffeine.Runtime.NetActions;
 using Caffeine.Flow.Graphs;
 using Caffeine.Flow.Nodes.Actions;
 using UnityEngine;

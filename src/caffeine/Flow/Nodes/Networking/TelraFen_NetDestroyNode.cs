@@ -2,7 +2,6 @@ using UnityEngine;
 using XNode;
 using Caffeine.Flow.Graphs;
 using Caffeine.Flow.Nodes.Actions;
-using Caffeine.Runtime.NetActions;
 
 namespace Caffeine.Flow.Nodes.Networking
 {

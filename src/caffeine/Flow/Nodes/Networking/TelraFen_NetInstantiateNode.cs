@@ -4,7 +4,6 @@ using XNode;
 using Caffeine.Flow.Graphs;
 using Caffeine.Flow.Graphs.SceneGraphs;
 using Caffeine.Flow.Nodes.Actions;
-using Caffeine.Runtime.NetActions;
 using Caffeine.Runtime.Interactions;
 
 namespace Caffeine.Flow.Nodes.Networking

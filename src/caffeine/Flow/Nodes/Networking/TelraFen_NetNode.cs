@@ -1,4 +1,3 @@
-using Caffeine.Flow.Execution;
 using UnityEngine;
 using XNode;
 

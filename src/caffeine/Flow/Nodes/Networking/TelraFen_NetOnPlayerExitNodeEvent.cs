@@ -1,4 +1,3 @@
-using Caffeine.Flow.Execution;
 using Caffeine.Flow.Nodes.Actions;
 using Caffeine.Flow.Nodes.Networking.Events;
 using UnityEditor;

@@ -1,6 +1,5 @@
 using Caffeine.Flow.Nodes.Variables;
 using Caffeine.Flow.Serialization;
-using Pulse.Unity;
 using UnityEditor;
 using UnityEngine;
 using XNode;

@@ -1,5 +1,5 @@
-using Caffeine.Constants.Editor;
 using Caffeine.XR;
+using Caffeine.Flow.Nodes.Actions;
 using UnityEngine;
 using XNode;
 using XNodeEditor;

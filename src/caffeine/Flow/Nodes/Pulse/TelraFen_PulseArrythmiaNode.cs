@@ -1,7 +1,3 @@
-using Caffeine.Constants;
-using Caffeine.Constants.Editor;
-using Caffeine.Pulse.Actions;
-using Caffeine.Pulse.Patients;
 using UnityEngine;
 using XNode;
 

@@ -1,5 +1,4 @@
 using System;
-using Caffeine.Constants.Editor;
 using UnityEngine;
 using XNode;
 

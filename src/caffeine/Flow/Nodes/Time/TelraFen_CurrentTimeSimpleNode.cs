@@ -1,6 +1,5 @@
 using System;
 using System.Globalization;
-using Caffeine.Constants.Editor;
 using UnityEngine;
 using XNode;
 

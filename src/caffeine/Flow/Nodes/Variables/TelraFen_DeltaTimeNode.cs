@@ -27,7 +27,7 @@ namespace Caffeine.Flow.Nodes.Variables
 
         public float Value()
         {
-            return Time.deltaTime;
+            return UnityEngine.Time.deltaTime;
         }
     }
 

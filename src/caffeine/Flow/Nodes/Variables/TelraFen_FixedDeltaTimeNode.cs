@@ -27,7 +27,7 @@ namespace Caffeine.Flow.Nodes.Variables
 
         public float Value()
         {
-            return Time.fixedDeltaTime;
+            return UnityEngine.Time.fixedDeltaTime;
         }
     }
 

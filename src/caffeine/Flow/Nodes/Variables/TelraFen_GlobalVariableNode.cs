@@ -52,25 +52,25 @@ namespace Caffeine.Flow.Nodes.Variables
         /// <summary>
         /// These per-type fields are not read or written by the node's logic.
         /// </summary>
-        public bool boolValue;
+        [Output] public bool boolValue;
 
-        public float floatValue;
+        [Output] public float floatValue;
 
-        public string stringValue;
+        [Output] public string stringValue;
 
-        public int intValue;
+        [Output] public int intValue;
 
-        public Vector2 vector2Value;
+        [Output] public Vector2 vector2Value;
 
-        public Vector3 vector3Value;
+        [Output] public Vector3 vector3Value;
 
-        public Vector4 vector4Value;
+        [Output] public Vector4 vector4Value;
 
-        public Quaternion quatValue;
+        [Output] public Quaternion quatValue;
 
-        public Color colorValue;
+        [Output] public Color colorValue;
 
-        public long longValue;
+        [Output] public long longValue;
 
         private Func<bool> boolOutput;
 

@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using Caffeine.Flow.Nodes.Actions;
 using Caffeine.Flow.Graphs.SceneGraphs;
-using Caffeine.Flow.Graphs.ActionGraphs;
 using Caffeine.Flow.Serialization;
 
 using UnityEngine;
@@ -65,16 +64,16 @@ namespace Caffeine.Flow.Nodes.Variables
         /// These fields only back the read-only rows in the editor; nothing in this class writes
         /// them.
         /// </summary>
-        public bool boolGraphVariableValue;
-        public float floatGraphVariableValue;
-        public string stringGraphVariableValue;
-        public int intGraphVariableValue;
-        public Vector2 vector2GraphVariableValue;
-        public Vector3 vector3GraphVariableValue;
-        public Vector4 vector4GraphVariableValue;
-        public Quaternion quatGraphVariableValue;
-        public Color colorGraphVariableValue;
-        public long longGraphVariableValue;
+        [Output] public bool boolGraphVariableValue;
+        [Output] public float floatGraphVariableValue;
+        [Output] public string stringGraphVariableValue;
+        [Output] public int intGraphVariableValue;
+        [Output] public Vector2 vector2GraphVariableValue;
+        [Output] public Vector3 vector3GraphVariableValue;
+        [Output] public Vector4 vector4GraphVariableValue;
+        [Output] public Quaternion quatGraphVariableValue;
+        [Output] public Color colorGraphVariableValue;
+        [Output] public long longGraphVariableValue;
 
         public void InitializeGraphVariableNode(TelraFen_SceneGraph sceneGraph)
         {

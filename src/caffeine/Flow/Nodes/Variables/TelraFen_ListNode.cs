@@ -21,7 +21,7 @@ namespace Caffeine.Flow.Nodes.Variables
         /// </summary>
         [Output] public List<T> list;
         [ListDrawerSettings(ShowFoldout = true)]
-        public List<T> List = new List<T>();
+        [Output] public List<T> List = new List<T>();
 
         private Func<List<T>> output;
 

@@ -1,6 +1,4 @@
 using System;
-using Caffeine.Constants.Editor;
-using Caffeine.Extensions;
 using UnityEngine;
 using Caffeine.Flow.Nodes.Actions;
 using Caffeine.Flow.Serialization;

@@ -1,4 +1,3 @@
-using Caffeine.Flow.Nodes.Values;
 using System;
 using UnityEngine;
 using XNode;

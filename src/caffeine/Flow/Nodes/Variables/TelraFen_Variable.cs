@@ -1,7 +1,4 @@
 using System;
-using Caffeine.Constants.Editor;
-using Caffeine.Extensions;
-using Caffeine.UI.Structures.Editor;
 using Sirenix.OdinInspector;
 using Caffeine.Flow.Serialization;
 using Caffeine.Flow.Nodes.Actions;
@@ -61,16 +58,16 @@ namespace Caffeine.Flow.Nodes.Variables
         /// These plain fields are drawn beside the current value in the node editor; Main and the
         /// getters never read or write them.
         /// </summary>
-        public bool boolValue;
-        public float floatValue;
-        public string stringValue;
-        public int intValue;
-        public Vector2 vector2Value;
-        public Vector3 vector3Value;
-        public Vector4 vector4Value;
-        public Quaternion quatValue;
-        public Color colorValue;
-        public long longValue;
+        [Output] public bool boolValue;
+        [Output] public float floatValue;
+        [Output] public string stringValue;
+        [Output] public int intValue;
+        [Output] public Vector2 vector2Value;
+        [Output] public Vector3 vector3Value;
+        [Output] public Vector4 vector4Value;
+        [Output] public Quaternion quatValue;
+        [Output] public Color colorValue;
+        [Output] public long longValue;
 
         /// <summary>
         /// MemberwiseClone copies the reference to value, so the clone and the original share one

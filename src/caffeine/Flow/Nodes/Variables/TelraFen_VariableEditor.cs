@@ -7,7 +7,7 @@ namespace Caffeine.Flow.Nodes.Variables {
     /// Inspector for the asset form of the variable.
     /// </summary>
     [CustomEditor(typeof(TelraFen_Variable))]
-    public class TelraFen_VariableEditor : Editor {
+    public class TelraFen_VariableEditor : UnityEditor.Editor {
         SerializedProperty objProperty;
         SerializedProperty value;
 

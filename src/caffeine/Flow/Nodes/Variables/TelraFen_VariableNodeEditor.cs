@@ -1,6 +1,4 @@
 using System;
-using Caffeine.Constants.Editor;
-using Caffeine.Extensions;
 using UnityEditor;
 using UnityEngine;
 using Newtonsoft.Json;

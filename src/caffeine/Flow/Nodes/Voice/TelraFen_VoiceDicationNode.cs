@@ -62,7 +62,7 @@ namespace Caffeine.Flow.Nodes.Voice
             }
         }
 
-        public string transcription;
+        [Output] public string transcription;
         private Func<string> transcriptionOutput;
 
         /// <summary>

@@ -1,6 +1,6 @@
 namespace Caffeine.Services.Analytics.Requests
 {
-    using Caffeine.Analytics;
+    using Caffeine.Runtime.Analytics;
     using Caffeine.Auth.Models;
 
     /// <summary>

@@ -1,7 +1,7 @@
 namespace Caffeine.Services.Analytics.Requests
 {
     using System.Collections.Generic;
-    using Caffeine.Analytics;
+    using Caffeine.Runtime.Analytics;
     using Caffeine.Auth.Models;
 
     /// <summary>

@@ -2,7 +2,7 @@ namespace Caffeine.Services.Analytics.Requests
 {
     using System.Collections.Generic;
     using Caffeine.Auth.Models;
-    using Type = Caffeine.Analytics.Type;
+    using Type = Caffeine.Runtime.Analytics.Type;
 
     /// <summary>
     /// Caffeine Analytics Service TypeListRequest

@@ -8,6 +8,7 @@ namespace Caffeine.Services.Content.Requests
     [Flags]
 	public enum NodeDatatype
     {
+        None           = 0,
         Category       = 1,     //0001
         Course         = 2,     //0010
         StreamingVideo = 4,     //0100

@@ -3,7 +3,7 @@ using UnityEngine;
 namespace Caffeine.Viewer.Events.New
 {
     [CreateAssetMenu(fileName = "NewEvent.asset", menuName = "Caffeine/Events/New/AnalyticDatumEvent")]
-    public class AnalyticDatumEvent : EventSO<Analytics.Datum>
+    public class AnalyticDatumEvent : EventSO<Runtime.Analytics.Datum>
     {
     }
 }

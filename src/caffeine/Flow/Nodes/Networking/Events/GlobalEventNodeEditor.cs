@@ -8,7 +8,7 @@ namespace Caffeine.Flow.Nodes.Networking.Events {
     /// The second argument applies this inspector to every subclass of the event node as well.
     /// </summary>
     [CustomEditor (typeof (TelraFen_NetEventNode), true)]
-    public class GlobalEventNodeEditor : Editor {
+    public class GlobalEventNodeEditor : UnityEditor.Editor {
         TelraFen_NetEventNode _eventNode;
         TelraFen_NetEventNode eventNode {
             get {

@@ -1,0 +1,49 @@
+// Stand-in for the Unity player loop as the editor runs it in play mode: entering play mode sends Awake and OnEnable to
+// the open scene's objects; each frame sends Start (once), FixedUpdate, Update, coroutine steps and LateUpdate, then
+// advances Time; leaving play mode sends OnDisable and OnDestroy.
+using System.Linq;
+
+namespace UnityEngine
+{
+    internal static class PlayerLoop
+    {
+        static Behaviour[] Live() => GameObject.all.ToArray().Where(g => !g.destroyed && g.activeInHierarchy)
+            .SelectMany(g => g.components.OfType<Behaviour>()).Where(b => !b.destroyed && b.enabled).ToArray();
+
+        internal static void Enter()
+        {
+            Application.isPlaying = true;
+            Time.time = Time.unscaledTime = Time.fixedTime = 0;
+            Time.frameCount = 0;
+            foreach (var root in GameObject.all.Where(g => g.transform.parent == null).ToArray())
+                if (!root.destroyed) root.AwakeIfActive();
+        }
+
+        internal static void Frame()
+        {
+            float dt = Time.deltaTime;
+            foreach (var b in Live().Where(b => !b.started))
+            {
+                b.started = true;
+                Messages.Send(b, "Start");
+            }
+            Time.fixedTime += Time.fixedDeltaTime;
+            foreach (var b in Live()) Messages.Send(b, "FixedUpdate");
+            foreach (var b in Live()) Messages.Send(b, "Update");
+            foreach (var mb in Live().OfType<MonoBehaviour>())
+                foreach (var co in mb.coroutines.ToArray()) co.Step();
+            foreach (var b in Live()) Messages.Send(b, "LateUpdate");
+            Time.time += dt * Time.timeScale;
+            Time.unscaledTime += dt;
+            Time.frameCount++;
+        }
+
+        internal static void Exit()
+        {
+            foreach (var root in GameObject.all.Where(g => g.transform.parent == null).ToArray())
+                if (!root.destroyed) Object.DestroyImmediate(root);
+            Application.isPlaying = false;
+        }
+    }
+}
+
