@@ -221,25 +221,37 @@ namespace UnityEditor
         static int refreshLocks;
         public static void DisallowAutoRefresh() => refreshLocks++;
         public static void AllowAutoRefresh() => refreshLocks = Math.Max(0, refreshLocks - 1);
-        // A .unitypackage here is a zip of the named project files.
+        // A .unitypackage: a gzip'd tar holding, per asset, <guid>/asset, <guid>/asset.meta and <guid>/pathname.
         public static void ExportPackage(string[] assetPathNames, string fileName)
         {
             if (File.Exists(fileName)) File.Delete(fileName);
-            using (var zip = System.IO.Compression.ZipFile.Open(fileName, System.IO.Compression.ZipArchiveMode.Create))
-                foreach (var p in assetPathNames)
-                    if (File.Exists(FullPath(p))) System.IO.Compression.ZipFileExtensions.CreateEntryFromFile(zip, FullPath(p), p);
+            using var gz = new System.IO.Compression.GZipStream(File.Create(fileName), System.IO.Compression.CompressionLevel.Optimal);
+            using var tar = new System.Formats.Tar.TarWriter(gz, System.Formats.Tar.TarEntryFormat.Pax, false);
+            foreach (var p in assetPathNames.Where(p => File.Exists(FullPath(p))))
+            {
+                var g = AssetPathToGUID(p);
+                tar.WriteEntry(FullPath(p), g + "/asset");
+                if (File.Exists(FullPath(p) + ".meta")) tar.WriteEntry(FullPath(p) + ".meta", g + "/asset.meta");
+                tar.WriteEntry(new System.Formats.Tar.PaxTarEntry(System.Formats.Tar.TarEntryType.RegularFile, g + "/pathname")
+                    { DataStream = new MemoryStream(System.Text.Encoding.UTF8.GetBytes(p)) });
+            }
         }
         public static void ExportPackage(string assetPathName, string fileName) => ExportPackage(new[] { assetPathName }, fileName);
         public static void ExportPackage(string[] assetPathNames, string fileName, ExportPackageOptions flags) => ExportPackage(assetPathNames, fileName);
         public static void ImportPackage(string packagePath, bool interactive)
         {
-            using (var zip = System.IO.Compression.ZipFile.OpenRead(packagePath))
-                foreach (var e in zip.Entries)
-                {
-                    var target = FullPath(e.FullName);
-                    Directory.CreateDirectory(Path.GetDirectoryName(target));
-                    System.IO.Compression.ZipFileExtensions.ExtractToFile(e, target, true);
-                }
+            var files = new Dictionary<string, byte[]>();
+            using (var tar = new System.Formats.Tar.TarReader(new System.IO.Compression.GZipStream(File.OpenRead(packagePath), System.IO.Compression.CompressionMode.Decompress)))
+                for (System.Formats.Tar.TarEntry e; (e = tar.GetNextEntry(true)) != null;)
+                    if (e.DataStream != null) { var m = new MemoryStream(); e.DataStream.CopyTo(m); files[e.Name] = m.ToArray(); }
+            foreach (var name in files.Keys.Where(n => n.EndsWith("/pathname")))
+            {
+                var dir = name.Substring(0, name.Length - "pathname".Length);
+                var target = FullPath(System.Text.Encoding.UTF8.GetString(files[name]).Trim());
+                Directory.CreateDirectory(Path.GetDirectoryName(target));
+                if (files.TryGetValue(dir + "asset", out var a)) File.WriteAllBytes(target, a);
+                if (files.TryGetValue(dir + "asset.meta", out var meta)) File.WriteAllBytes(target + ".meta", meta);
+            }
         }
         public static void SaveAssetIfDirty(Object obj) { }
         public static void Refresh() { }

@@ -16,7 +16,7 @@ namespace Caffeine.Flow.Nodes.Actions
         public static BoolVariableSO CameraRotationOrPan;
 
         [Input(backingValue = ShowBackingValue.Unconnected, connectionType = ConnectionType.Override, typeConstraint = TypeConstraint.Strict)] public bool value;
-        public bool state;
+        [Output] public bool state;
         
         private Func<bool> _state;
 

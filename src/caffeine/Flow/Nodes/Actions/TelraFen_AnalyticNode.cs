@@ -27,8 +27,8 @@ namespace Caffeine.Flow.Nodes.Actions
         /// </summary>
         public static AnalyticDatumEvent AnalyticEvent;
 
-        public string analyticName;
-        public string analyticDescription;
+        [Output] public string analyticName;
+        [Output] public string analyticDescription;
 
         private System.Func<string> _getName;
         private System.Func<string> _getDescription;

@@ -11,8 +11,8 @@ namespace Caffeine.Flow.Nodes.Actions
 
         public Analytic analytic;
         
-        public string analyticName;
-        public string analyticDescription;
+        [Output] public string analyticName;
+        [Output] public string analyticDescription;
 
         private Func<string> _getName;
         private Func<string> _getDescription;

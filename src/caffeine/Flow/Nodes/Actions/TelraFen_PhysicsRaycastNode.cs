@@ -39,16 +39,16 @@ namespace Caffeine.Flow.Nodes.Actions
         /// <summary>
         /// Result fields are public and serialized so the editor can show the last hit.
         /// </summary>
-        public bool hit;
-        public Collider collider;
-        public float distance;
-        public Vector3 normal;
-        public Vector3 point;
-        public Rigidbody rigidBody;
-        public Transform hitTransform;
-        public Vector2 textureCoord;
-        public Vector2 textureCoord2;
-        public GameObject hitGameObject;
+        [Output] public bool hit;
+        [Output] public Collider collider;
+        [Output] public float distance;
+        [Output] public Vector3 normal;
+        [Output] public Vector3 point;
+        [Output] public Rigidbody rigidBody;
+        [Output] public Transform hitTransform;
+        [Output] public Vector2 textureCoord;
+        [Output] public Vector2 textureCoord2;
+        [Output] public GameObject hitGameObject;
 
         /// <summary>
         /// One cached delegate per output field, created on first request and reused afterwards.

@@ -15,7 +15,7 @@ namespace Caffeine.Flow.Nodes.Actions
         public static BoolVariableSO SideMenu;
 
         [Input(backingValue = ShowBackingValue.Unconnected, connectionType = ConnectionType.Override, typeConstraint = TypeConstraint.Strict)] public bool open;
-        public bool isOpen;
+        [Output] public bool isOpen;
         
         private Func<bool> _isOpen;
 

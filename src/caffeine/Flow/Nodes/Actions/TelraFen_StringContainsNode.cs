@@ -15,8 +15,8 @@ namespace Caffeine.Flow.Nodes.Actions
     [Node.Input(typeConstraint = TypeConstraint.Strict, backingValue = ShowBackingValue.Unconnected, connectionType = ConnectionType.Override)]
     public string inputString;
 
-    public string matchedString;
-    public bool contains;
+    [Output] public string matchedString;
+    [Output] public bool contains;
 
     public override void Main()
     {

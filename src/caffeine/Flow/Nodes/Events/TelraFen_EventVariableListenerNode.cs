@@ -11,16 +11,16 @@ namespace Caffeine.Flow.Nodes.Events
     {
         public NodeEventVariableSO flowVariableEvent;
 
-        public bool boolVariableValue;
-        public float floatVariableValue;
-        public string stringVariableValue;
-        public int intVariableValue;
-        public Vector2 vector2VariableValue;
-        public Vector3 vector3VariableValue;
-        public Vector4 vector4VariableValue;
-        public Quaternion quatVariableValue;
-        public Color colorVariableValue;
-        public long longVariableValue;
+        [Output] public bool boolVariableValue;
+        [Output] public float floatVariableValue;
+        [Output] public string stringVariableValue;
+        [Output] public int intVariableValue;
+        [Output] public Vector2 vector2VariableValue;
+        [Output] public Vector3 vector3VariableValue;
+        [Output] public Vector4 vector4VariableValue;
+        [Output] public Quaternion quatVariableValue;
+        [Output] public Color colorVariableValue;
+        [Output] public long longVariableValue;
 
         private Func<bool> boolVariableOutput;
         private Func<float> floatVariableOutput;

@@ -16,7 +16,7 @@ namespace Caffeine.Flow.Nodes.Paint
         [NodeEnum]
         public ChannelType channel;
 
-        public float percentage;
+        [Output] public float percentage;
 
         public Func<float> OutputValue;
         /// <summary>

@@ -40,7 +40,7 @@ namespace Caffeine.Flow.Nodes.Variables
 
         [Input(backingValue = ShowBackingValue.Unconnected,connectionType =ConnectionType.Override, typeConstraint = TypeConstraint.Strict)]
         public GameObject inputGameObjectVariable;
-        public GameObject outputGameObjectVariable;
+        [Output] public GameObject outputGameObjectVariable;
         private Func<GameObject> graphGameObjectVariableOutput;
 
         public void InitializeGraphGameObjectVariableNode(TelraFen_SceneGraph sceneGraph)
