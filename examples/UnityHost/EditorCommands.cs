@@ -1,0 +1,167 @@
+// The Unity editor's part for the package's editor tooling: the project folder, the package linked into it,
+// the start-up pass, menu items by path, the editor loop, and the open window's elements filled and clicked
+// by name. Given Unity's batch-mode arguments it is the child editor the builder code spawns: it runs the
+// -executeMethod method in the -projectPath project and exits with the code that method gave.
+using System.Reflection;
+using UnityEditor;
+using UnityEditor.AssetImporters;
+using UnityEngine;
+using UnityEngine.UIElements;
+
+namespace UnityHost
+{
+    public static class EditorCommands
+    {
+        static Assembly Package => Editor.Package;
+
+        public static int Run(string[] args)
+        {
+            if (args.Contains("-batchmode")) return RunBatch(args);
+
+            SetUpProject();
+            Application.isBatchMode = false;
+            Editor.Startup();
+            Pump(50);
+            foreach (var command in args)
+            {
+                Console.WriteLine("> " + command);
+                Execute(command);
+            }
+            return EditorApplication.exitCode ?? 0;
+        }
+
+        // The project folder is the current directory (the package uses project-relative paths), the package is
+        // linked into it as Unity installs it (Library/PackageCache, reachable as Packages/com.caffeine), and child
+        // editors are this host.
+        static void SetUpProject()
+        {
+            var root = Editor.UseProject();
+            Directory.SetCurrentDirectory(root);
+            var repository = AppContext.BaseDirectory;
+            while (!File.Exists(Path.Combine(repository, "Caffeine.slnx"))) repository = Path.GetDirectoryName(repository);
+            foreach (var link in new[] { Path.Combine(root, "Packages", "com.caffeine"), Path.Combine(root, "Library", "PackageCache", "com.caffeine@local") })
+            {
+                if (Directory.Exists(link)) continue;
+                Directory.CreateDirectory(Path.GetDirectoryName(link));
+                Directory.CreateSymbolicLink(link, Path.Combine(repository, "src", "caffeine"));
+            }
+            var launcher = Path.Combine(AppContext.BaseDirectory, "UnityHost");
+            EditorApplication.applicationPath = File.Exists(launcher) ? launcher : Environment.ProcessPath;
+        }
+
+        static int RunBatch(string[] args)
+        {
+            string Arg(string name)
+            {
+                var index = Array.IndexOf(args, name);
+                return index >= 0 && index + 1 < args.Length ? args[index + 1] : null;
+            }
+
+            var created = Arg("-createProject");
+            var root = Editor.UseProject(Path.GetFullPath(created ?? Arg("-projectPath") ?? Directory.GetCurrentDirectory()));
+            if (created != null) return 0;
+            Directory.SetCurrentDirectory(root);
+            Application.isBatchMode = true;
+            Editor.Startup();
+
+            var method = Arg("-executeMethod");
+            if (method != null)
+            {
+                var split = method.LastIndexOf('.');
+                var type = Package.GetType(method.Substring(0, split)) ?? throw new ArgumentException("no class " + method);
+                type.GetMethod(method.Substring(split + 1), BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic).Invoke(null, null);
+            }
+            Pump(10);
+            return EditorApplication.exitCode ?? 0;
+        }
+
+        static void Execute(string command)
+        {
+            var parts = command.Split(' ', 2);
+            var rest = parts.Length > 1 ? parts[1] : "";
+            var split = rest.Split(' ', 2);
+            switch (parts[0])
+            {
+                case "menu":
+                    MenuItemMethod(rest).Invoke(null, null);
+                    Pump(50);
+                    break;
+                case "pump":
+                    Pump(rest == "" ? 50 : int.Parse(rest));
+                    break;
+                case "set":
+                    SetValue(Element(split[0]), split.Length > 1 ? split[1] : "");
+                    Pump(10);
+                    break;
+                case "click":
+                    Element(rest).SendEvent(new ClickEvent());
+                    Pump(50);
+                    break;
+                case "wait":
+                    for (var i = 0; i < 1000 && !Text(Element(split[0])).Contains(split.Length > 1 ? split[1] : ""); i++) Pump(1);
+                    break;
+                case "show":
+                    Console.WriteLine(Text(Element(rest)));
+                    break;
+                case "dump":
+                    Dump(Window().rootVisualElement, 0);
+                    break;
+                case "import":
+                    Console.WriteLine(ScriptedImporter.Import(rest)?.GetType().Name ?? "no importer");
+                    break;
+                default:
+                    throw new ArgumentException("unknown command " + command);
+            }
+        }
+
+        static MethodInfo MenuItemMethod(string path)
+            => Package.GetTypes()
+                .SelectMany(t => t.GetMethods(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+                .FirstOrDefault(m => m.GetCustomAttributes<MenuItem>().Any(a => a.menuItem == path && !a.validate))
+               ?? throw new ArgumentException("no menu item " + path);
+
+        // The editor loop: updates and delayed calls, with time for async continuations between rounds.
+        static void Pump(int rounds)
+        {
+            for (var i = 0; i < rounds; i++)
+            {
+                EditorApplication.Tick();
+                Thread.Sleep(20);
+            }
+        }
+
+        static EditorWindow Window() => EditorWindow.focusedWindow ?? Resources.FindObjectsOfTypeAll<EditorWindow>().LastOrDefault()
+            ?? throw new InvalidOperationException("no window is open");
+
+        static VisualElement Element(string name) => Window().rootVisualElement.Q(name) ?? throw new ArgumentException("no element " + name);
+
+        static void SetValue(VisualElement element, string value)
+        {
+            switch (element)
+            {
+                case Toggle toggle: toggle.value = bool.Parse(value); break;
+                case INotifyValueChanged<string> field: field.value = value; break;
+                default: throw new ArgumentException(element.name + " takes no value");
+            }
+        }
+
+        static string Text(VisualElement element) => element switch
+        {
+            TextElement t => t.text,
+            INotifyValueChanged<string> f => f.value,
+            Toggle t => t.value.ToString(),
+            ProgressBar p => $"{p.title} {p.value}",
+            _ => ""
+        } ?? "";
+
+        // The visible elements with a name or a text, indented by depth.
+        static void Dump(VisualElement element, int depth)
+        {
+            if (element.style.display == DisplayStyle.None) return;
+            var text = Text(element);
+            if (element.name != "" || text != "")
+                Console.WriteLine($"{new string(' ', depth * 2)}{element.GetType().Name}#{element.name} {text}".TrimEnd());
+            foreach (var child in element.Children()) Dump(child, depth + 1);
+        }
+    }
+}
