@@ -209,5 +209,37 @@ namespace Caffeine.Unity.Tests
             Assert.Equal(45f, second.transform.eulerAngles.y, 3);
             Assert.Equal(0f, prefab.transform.eulerAngles.y, 3);
         }
+
+        [Fact]
+        public void AnEventsEnabledInputIsReadAgainOnEveryFire()
+        {
+            var graph = FlowScene.NewGraph();
+            var enabled = FlowScene.Add<TelraFen_Variable>(graph, n => { n.Type = SerializedType.Bool; n.value = new SerializedParameter(typeof(bool)) { Value = true }; });
+            var update = FlowScene.Add<TelraFen_UpdateNode>(graph);
+            FlowScene.Connect(enabled, "boolValue", update, "enabled");
+            FlowScene.Then(update, Log(graph, "tick"));
+            FlowScene.Attach(new GameObject("Host"), graph);
+
+            FlowScene.Play(1);
+            enabled.value.Value = false;
+            EditorApplication.Step();
+            enabled.value.Value = true;
+            EditorApplication.Step();
+
+            Assert.Equal(new[] { "tick", "tick" }, logs);
+        }
+
+        [Fact]
+        public void AGraphThatIsAnAssetIsNotRunBySceneObjects()
+        {
+            var graph = FlowScene.NewGraph();
+            FlowScene.Then(FlowScene.Add<TelraFen_AwakeNode>(graph), Log(graph, "awake"));
+            AssetDatabase.CreateAsset(graph, "Assets/Shared Graph.asset");
+            FlowScene.Attach(new GameObject("Host"), graph);
+
+            FlowScene.Play(1);
+
+            Assert.Empty(logs);
+        }
     }
 }

@@ -13,7 +13,7 @@ namespace Caffeine.Flow.Nodes.Actions
 	{	
 [Input(backingValue = ShowBackingValue.Never, typeConstraint = TypeConstraint.Strict, connectionType = ConnectionType.Override)] public UnityEngine.Animator animator;
 [Input(backingValue = ShowBackingValue.Unconnected, typeConstraint = TypeConstraint.Strict, connectionType = ConnectionType.Override)] public int id;
-public bool value;
+[Output] public bool value;
 public Func<bool> OutputValue;
 
 public override Delegate GetDelegate(string fieldName)
@@ -81,7 +81,7 @@ NodeEditorGUILayout.PropertyField(serializedObject.FindProperty("value"), true);
 	{	
 [Input(backingValue = ShowBackingValue.Never, typeConstraint = TypeConstraint.Strict, connectionType = ConnectionType.Override)] public UnityEngine.Animator animator;
 [Input(backingValue = ShowBackingValue.Unconnected, typeConstraint = TypeConstraint.Strict, connectionType = ConnectionType.Override)] public int layerIndex;
-public int value;
+[Output] public int value;
 public Func<int> OutputValue;
 
 public override Delegate GetDelegate(string fieldName)
@@ -149,7 +149,7 @@ NodeEditorGUILayout.PropertyField(serializedObject.FindProperty("value"), true);
 	{	
 [Input(backingValue = ShowBackingValue.Never, typeConstraint = TypeConstraint.Strict, connectionType = ConnectionType.Override)] public UnityEngine.Animator animator;
 [Input(backingValue = ShowBackingValue.Unconnected, typeConstraint = TypeConstraint.Strict, connectionType = ConnectionType.Override)] public string nName;
-public float value;
+[Output] public float value;
 public Func<float> OutputValue;
 
 public override Delegate GetDelegate(string fieldName)
@@ -217,7 +217,7 @@ NodeEditorGUILayout.PropertyField(serializedObject.FindProperty("value"), true);
 	{	
 [Input(backingValue = ShowBackingValue.Never, typeConstraint = TypeConstraint.Strict, connectionType = ConnectionType.Override)] public UnityEngine.Animator animator;
 [Input(backingValue = ShowBackingValue.Unconnected, typeConstraint = TypeConstraint.Strict, connectionType = ConnectionType.Override)] public int id;
-public float value;
+[Output] public float value;
 public Func<float> OutputValue;
 
 public override Delegate GetDelegate(string fieldName)
@@ -285,7 +285,7 @@ NodeEditorGUILayout.PropertyField(serializedObject.FindProperty("value"), true);
 	{	
 [Input(backingValue = ShowBackingValue.Never, typeConstraint = TypeConstraint.Strict, connectionType = ConnectionType.Override)] public UnityEngine.Animator animator;
 [NodeEnum] public UnityEngine.AvatarIKHint hint = default(UnityEngine.AvatarIKHint);
-public Vector3 value;
+[Output] public Vector3 value;
 public Func<Vector3> OutputValue;
 
 public override Delegate GetDelegate(string fieldName)
@@ -347,7 +347,7 @@ NodeEditorGUILayout.PropertyField(serializedObject.FindProperty("value"), true);
 	{	
 [Input(backingValue = ShowBackingValue.Never, typeConstraint = TypeConstraint.Strict, connectionType = ConnectionType.Override)] public UnityEngine.Animator animator;
 [NodeEnum] public UnityEngine.AvatarIKHint hint = default(UnityEngine.AvatarIKHint);
-public float value;
+[Output] public float value;
 public Func<float> OutputValue;
 
 public override Delegate GetDelegate(string fieldName)
@@ -409,7 +409,7 @@ NodeEditorGUILayout.PropertyField(serializedObject.FindProperty("value"), true);
 	{	
 [Input(backingValue = ShowBackingValue.Never, typeConstraint = TypeConstraint.Strict, connectionType = ConnectionType.Override)] public UnityEngine.Animator animator;
 [NodeEnum] public UnityEngine.AvatarIKGoal goal = default(UnityEngine.AvatarIKGoal);
-public Vector3 value;
+[Output] public Vector3 value;
 public Func<Vector3> OutputValue;
 
 public override Delegate GetDelegate(string fieldName)
@@ -471,7 +471,7 @@ NodeEditorGUILayout.PropertyField(serializedObject.FindProperty("value"), true);
 	{	
 [Input(backingValue = ShowBackingValue.Never, typeConstraint = TypeConstraint.Strict, connectionType = ConnectionType.Override)] public UnityEngine.Animator animator;
 [NodeEnum] public UnityEngine.AvatarIKGoal goal = default(UnityEngine.AvatarIKGoal);
-public float value;
+[Output] public float value;
 public Func<float> OutputValue;
 
 public override Delegate GetDelegate(string fieldName)
@@ -533,7 +533,7 @@ NodeEditorGUILayout.PropertyField(serializedObject.FindProperty("value"), true);
 	{	
 [Input(backingValue = ShowBackingValue.Never, typeConstraint = TypeConstraint.Strict, connectionType = ConnectionType.Override)] public UnityEngine.Animator animator;
 [NodeEnum] public UnityEngine.AvatarIKGoal goal = default(UnityEngine.AvatarIKGoal);
-public Quaternion value;
+[Output] public Quaternion value;
 public Func<Quaternion> OutputValue;
 
 public override Delegate GetDelegate(string fieldName)
@@ -595,7 +595,7 @@ NodeEditorGUILayout.PropertyField(serializedObject.FindProperty("value"), true);
 	{	
 [Input(backingValue = ShowBackingValue.Never, typeConstraint = TypeConstraint.Strict, connectionType = ConnectionType.Override)] public UnityEngine.Animator animator;
 [NodeEnum] public UnityEngine.AvatarIKGoal goal = default(UnityEngine.AvatarIKGoal);
-public float value;
+[Output] public float value;
 public Func<float> OutputValue;
 
 public override Delegate GetDelegate(string fieldName)
@@ -657,7 +657,7 @@ NodeEditorGUILayout.PropertyField(serializedObject.FindProperty("value"), true);
 	{	
 [Input(backingValue = ShowBackingValue.Never, typeConstraint = TypeConstraint.Strict, connectionType = ConnectionType.Override)] public UnityEngine.Animator animator;
 [Input(backingValue = ShowBackingValue.Unconnected, typeConstraint = TypeConstraint.Strict, connectionType = ConnectionType.Override)] public string nName;
-public int value;
+[Output] public int value;
 public Func<int> OutputValue;
 
 public override Delegate GetDelegate(string fieldName)
@@ -725,7 +725,7 @@ NodeEditorGUILayout.PropertyField(serializedObject.FindProperty("value"), true);
 	{	
 [Input(backingValue = ShowBackingValue.Never, typeConstraint = TypeConstraint.Strict, connectionType = ConnectionType.Override)] public UnityEngine.Animator animator;
 [Input(backingValue = ShowBackingValue.Unconnected, typeConstraint = TypeConstraint.Strict, connectionType = ConnectionType.Override)] public int id;
-public int value;
+[Output] public int value;
 public Func<int> OutputValue;
 
 public override Delegate GetDelegate(string fieldName)
