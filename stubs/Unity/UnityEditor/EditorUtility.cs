@@ -82,6 +82,27 @@ namespace UnityEditor
         public static void ClearAll() { }
     }
 
+    // The project settings assets the package reads through SerializedObject: the tag manager's 32 layers and the
+    // graphics settings' lightmap stripping mode.
+    internal class ProjectSettings : Object
+    {
+        public List<string> layers;
+        public List<string> tags;
+        public int m_LightmapStripping;
+        internal static ProjectSettings TagManager { get; } = new ProjectSettings
+        {
+            name = "TagManager",
+            layers = new[] { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI" }.Concat(Enumerable.Repeat("", 26)).ToList(),
+            tags = new List<string>()
+        };
+        internal static Object Create(string path)
+        {
+            if (path == "ProjectSettings/TagManager.asset") return TagManager;
+            if (path == "ProjectSettings/GraphicsSettings.asset") return new ProjectSettings { name = "GraphicsSettings" };
+            return null;
+        }
+    }
+
     public class AssetPostprocessor { public string assetPath { get; internal set; } }
 
     // Importers keep the settings the code sets on them, one per asset path.
@@ -162,7 +183,11 @@ namespace UnityEditor
             return loaded;
         }
         public static Object LoadMainAssetAtPath(string assetPath) => LoadAssetAtPath<Object>(assetPath);
-        public static Object[] LoadAllAssetsAtPath(string assetPath) => assets.TryGetValue(assetPath, out var l) ? l.ToArray() : new Object[0];
+        public static Object[] LoadAllAssetsAtPath(string assetPath)
+        {
+            if (!assets.ContainsKey(assetPath) && ProjectSettings.Create(assetPath) is Object settings) assets[assetPath] = new List<Object> { settings };
+            return assets.TryGetValue(assetPath, out var l) ? l.ToArray() : new Object[0];
+        }
         public static Object[] LoadAllAssetRepresentationsAtPath(string assetPath) => LoadAllAssetsAtPath(assetPath).Skip(1).ToArray();
 
         public static string AssetPathToGUID(string path)

@@ -1,6 +1,7 @@
 // Stand-in for UnityEditorInternal.ReorderableList: the list control keeps its callbacks and draws nothing; adding and
 // removing elements act on the serialized list.
 using System.Collections;
+using System.Linq;
 using UnityEditor;
 using UnityEngine;
 
@@ -77,7 +78,7 @@ namespace UnityEditorInternal
     public static class InternalEditorUtility
     {
         public static string[] tags { get; set; } = { "Untagged", "Respawn", "Finish", "EditorOnly", "MainCamera", "Player", "GameController" };
-        public static string[] layers { get; set; } = { "Default", "TransparentFX", "Ignore Raycast", "Water", "UI" };
+        public static string[] layers => UnityEditor.ProjectSettings.TagManager.layers.Where(l => !string.IsNullOrEmpty(l)).ToArray();
         public static bool isApplicationActive => true;
         public static bool HasFreeLicense() => true;
         public static void RepaintAllViews() { }
