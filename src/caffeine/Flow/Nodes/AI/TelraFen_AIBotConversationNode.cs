@@ -16,7 +16,7 @@ namespace Caffeine.Flow.Nodes.AI {
         /// Event.
         /// </summary>
         [Input(ShowBackingValue.Unconnected, ConnectionType.Multiple, typeConstraint = TypeConstraint.Strict, backingValue = ShowBackingValue.Unconnected, connectionType = ConnectionType.Override)] public string question;
-        public string answer;
+        [Output] public string answer;
 
         private System.Func<string> answerOutput;
 

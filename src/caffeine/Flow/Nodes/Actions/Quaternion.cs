@@ -21,7 +21,7 @@ namespace Caffeine.Flow.Nodes.Actions
         /// This is a plain field, not an output port. It holds the last result so the editor body
         /// can show it.
         /// </summary>
-        public float Value;
+        [Output] public float Value;
 
         /// <summary>
         /// The delegate is cached so the graph gets the same instance each time it asks.
@@ -99,7 +99,7 @@ namespace Caffeine.Flow.Nodes.Actions
         public Quaternion a;
         [Node.Input(typeConstraint = Node.TypeConstraint.Strict, backingValue = Node.ShowBackingValue.Unconnected, connectionType = Node.ConnectionType.Override)]
         public Quaternion b;
-        public float Value;
+        [Output] public float Value;
 
         public Func<float> OutputValue;
 

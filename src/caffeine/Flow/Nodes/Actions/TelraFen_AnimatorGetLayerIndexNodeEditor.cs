@@ -15,7 +15,7 @@ namespace Caffeine.Flow.Nodes.Actions
         /// </summary>
         [Input(ShowBackingValue.Never, ConnectionType.Override, TypeConstraint.Strict)] public Animator animator;
         [Input(ShowBackingValue.Unconnected, ConnectionType.Override, TypeConstraint.Strict)] public string layerName;
-        public int value;
+        [Output] public int value;
 
         public Func<int> OutputValue;
         

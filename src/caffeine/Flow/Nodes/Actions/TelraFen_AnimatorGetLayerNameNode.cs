@@ -11,7 +11,7 @@ namespace Caffeine.Flow.Nodes.Actions
     {
         [Input(ShowBackingValue.Never, ConnectionType.Override, TypeConstraint.Strict)] public Animator animator;
         [Input(ShowBackingValue.Unconnected, ConnectionType.Override, TypeConstraint.Strict)] public int layerIndex;
-        public string value;
+        [Output] public string value;
 
         /// <summary>
         /// Created once on first request and reused; GetValue is bound to this node instance.

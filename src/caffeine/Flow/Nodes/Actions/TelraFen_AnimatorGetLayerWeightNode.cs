@@ -11,7 +11,7 @@ namespace Caffeine.Flow.Nodes.Actions
     {
         [Input(ShowBackingValue.Never, ConnectionType.Override, TypeConstraint.Strict)] public Animator animator;
         [Input(ShowBackingValue.Unconnected, ConnectionType.Override, TypeConstraint.Strict)] public int layerIndex;
-        public float value;
+        [Output] public float value;
 
         /// <summary>
         /// Holds GetValue once it has been asked for; every field name maps to this one delegate.

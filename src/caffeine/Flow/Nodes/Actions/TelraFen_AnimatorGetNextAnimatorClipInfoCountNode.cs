@@ -11,7 +11,7 @@ namespace Caffeine.Flow.Nodes.Actions
     {
         [Input(ShowBackingValue.Never, ConnectionType.Override, TypeConstraint.Strict)] public Animator animator;
         [Input(ShowBackingValue.Unconnected, ConnectionType.Override, TypeConstraint.Strict)] public int layerIndex;
-        public int value;
+        [Output] public int value;
 
         /// <summary>
         /// Bound on first request and then reused for every output field name.

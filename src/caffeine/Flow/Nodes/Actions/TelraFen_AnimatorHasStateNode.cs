@@ -12,7 +12,7 @@ namespace Caffeine.Flow.Nodes.Actions
         [Input(ShowBackingValue.Never, ConnectionType.Override, TypeConstraint.Strict)] public Animator animator;
         [Input(ShowBackingValue.Unconnected, ConnectionType.Override, TypeConstraint.Strict)] public int layerIndex;
         [Input(ShowBackingValue.Unconnected, ConnectionType.Override, TypeConstraint.Strict)] public int stateID;
-        public bool value;
+        [Output] public bool value;
 
         /// <summary>
         /// One cached delegate serves all field names; it always calls GetValue on this node.

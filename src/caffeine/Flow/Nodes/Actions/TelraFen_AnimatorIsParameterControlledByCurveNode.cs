@@ -14,7 +14,7 @@ namespace Caffeine.Flow.Nodes.Actions
         /// Taken as typed or linked; a linked value is copied into this field and kept.
         /// </summary>
         [Input(ShowBackingValue.Unconnected, ConnectionType.Override, TypeConstraint.Strict)] public string nName;
-        public bool value;
+        [Output] public bool value;
 
         public Func<bool> OutputValue;
         

@@ -14,7 +14,7 @@ namespace Caffeine.Flow.Nodes.Actions
         /// Unconnected, the typed id is used; a linked id is copied into this field and persists.
         /// </summary>
         [Input(ShowBackingValue.Unconnected, ConnectionType.Override, TypeConstraint.Strict)] public int id;
-        public bool value;
+        [Output] public bool value;
 
         public Func<bool> OutputValue;
         

@@ -7,7 +7,7 @@ namespace Caffeine.Flow.Nodes.Actions
   public class TelraFen_CameraGetGateFittedFieldOfViewNode : TelraFen_UpdatableNode
   {
     [Input(ShowBackingValue.Never, ConnectionType.Override, TypeConstraint.Strict)] public UnityEngine.Camera camera;
-    public float Value;
+    [Output] public float Value;
     public System.Func<float> OutputValue;
     /// <summary>
     /// Creates the delegate once and reuses it for every field name asked for.

@@ -12,7 +12,7 @@ namespace Caffeine.Flow.Nodes.Actions
         [Input(backingValue = ShowBackingValue.Never, connectionType = ConnectionType.Override, typeConstraint = TypeConstraint.Strict)]
         public List<GameObject> list;
         
-        public int count;
+        [Output] public int count;
         
         public Func<int> OutputValue;
 

@@ -19,7 +19,7 @@ namespace Caffeine.Flow.Nodes.Actions
         [Input(backingValue = ShowBackingValue.Never, typeConstraint = TypeConstraint.Inherited, connectionType = ConnectionType.Override, dynamicPortList = true)]
         public object[] objects;
 
-        public string stringOutputValue;
+        [Output] public string stringOutputValue;
         
         private Func<string> _output;
 

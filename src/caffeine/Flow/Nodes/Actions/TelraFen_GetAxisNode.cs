@@ -11,7 +11,7 @@ namespace Caffeine.Flow.Nodes.Actions
         public VectorAxis axis;
         [Input(backingValue = ShowBackingValue.Never, typeConstraint = TypeConstraint.Strict, connectionType = ConnectionType.Override)]
         public Vector3 vector;
-        public float value;
+        [Output] public float value;
 
 
         public Func<float> OutputValue;

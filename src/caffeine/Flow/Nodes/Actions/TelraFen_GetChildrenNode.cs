@@ -10,7 +10,7 @@ namespace Caffeine.Flow.Nodes.Actions
     {
         [Input(typeConstraint = TypeConstraint.Strict, backingValue = ShowBackingValue.Unconnected, connectionType = ConnectionType.Override)]
         public GameObject parent;
-        public List<GameObject> children;
+        [Output] public List<GameObject> children;
 
         public Func<List<GameObject>> childrenOutput;
         /// <summary>

@@ -14,7 +14,7 @@ namespace Caffeine.Flow.Nodes.Actions
         [Input(backingValue = ShowBackingValue.Unconnected, connectionType = ConnectionType.Override, typeConstraint = TypeConstraint.Strict)]
         public int index;
 
-        public GameObject item;
+        [Output] public GameObject item;
 
         public Func<GameObject> OutputValue;
 

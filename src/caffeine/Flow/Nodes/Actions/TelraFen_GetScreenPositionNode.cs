@@ -10,7 +10,7 @@ namespace Caffeine.Flow.Nodes.Actions
     {
         [Input(backingValue = ShowBackingValue.Unconnected, connectionType = ConnectionType.Override, typeConstraint = TypeConstraint.Strict)]
         public GameObject gameObject;
-        public Vector3 pos;
+        [Output] public Vector3 pos;
         
         /// <summary>
         /// The property creates a new delegate each time it is read, not a cached one.

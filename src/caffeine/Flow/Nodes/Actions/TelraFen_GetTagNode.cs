@@ -13,7 +13,7 @@ namespace Caffeine.Flow.Nodes.Actions
         public GameObject gameObject;
     
     
-        public string tag;
+        [Output] public string tag;
 
         public Func<string> OutputTagValue;
 

@@ -13,7 +13,7 @@ namespace Caffeine.Flow.Nodes.Actions {
         /// <summary>
         /// This field is never set by the shown code, so it does not reflect the result.
         /// </summary>
-        public bool isBeingHeld;
+        [Output] public bool isBeingHeld;
 
         public override System.Delegate GetDelegate(string fieldName){
             // The delegate is cached on first request and reused after that.

@@ -9,7 +9,7 @@ namespace Caffeine.Flow.Nodes.Actions
     public class TelraFen_MathfClamp01Node : TelraFen_Node
     {
         [Input(ShowBackingValue.Unconnected, ConnectionType.Multiple, typeConstraint = TypeConstraint.Strict, backingValue = ShowBackingValue.Unconnected, connectionType = ConnectionType.Override)] public float value;
-        public float Value;
+        [Output] public float Value;
         public Func<float> OutputValue;
         public override Delegate GetDelegate(string fieldName)
         {

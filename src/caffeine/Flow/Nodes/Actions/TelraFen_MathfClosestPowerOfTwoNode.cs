@@ -9,7 +9,7 @@ namespace Caffeine.Flow.Nodes.Actions
     public class TelraFen_MathfClosestPowerOfTwoNode : TelraFen_Node
     {
         [Input(ShowBackingValue.Unconnected, ConnectionType.Multiple, typeConstraint = TypeConstraint.Strict, backingValue = ShowBackingValue.Unconnected, connectionType = ConnectionType.Override)] public int value;
-        public int Value;
+        [Output] public int Value;
         public Func<int> OutputValue;
         public override Delegate GetDelegate(string fieldName)
         {

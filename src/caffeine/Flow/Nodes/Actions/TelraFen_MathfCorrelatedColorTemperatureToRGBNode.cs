@@ -9,7 +9,7 @@ namespace Caffeine.Flow.Nodes.Actions
     public class TelraFen_MathfCorrelatedColorTemperatureToRGBNode : TelraFen_Node
     {
         [Input(ShowBackingValue.Unconnected, ConnectionType.Multiple, typeConstraint = TypeConstraint.Strict, backingValue = ShowBackingValue.Unconnected, connectionType = ConnectionType.Override)] public float kelvin;
-        public Color Value;
+        [Output] public Color Value;
         public Func<Color> OutputValue;
         public override Delegate GetDelegate(string fieldName)
         {

@@ -10,7 +10,7 @@ namespace Caffeine.Flow.Nodes.Actions
     {
         [Input(ShowBackingValue.Unconnected, ConnectionType.Multiple, typeConstraint = TypeConstraint.Strict, backingValue = ShowBackingValue.Unconnected, connectionType = ConnectionType.Override)] public float current;
         [Input(ShowBackingValue.Unconnected, ConnectionType.Multiple, typeConstraint = TypeConstraint.Strict, backingValue = ShowBackingValue.Unconnected, connectionType = ConnectionType.Override)] public float target;
-        public float Value;
+        [Output] public float Value;
         public Func<float> OutputValue;
         public override Delegate GetDelegate(string fieldName)
         {

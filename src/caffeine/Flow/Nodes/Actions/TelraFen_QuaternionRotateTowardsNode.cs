@@ -21,7 +21,7 @@ namespace Caffeine.Flow.Nodes.Actions
         [Node.Input(backingValue = Node.ShowBackingValue.Unconnected, typeConstraint = Node.TypeConstraint.Strict, connectionType = Node.ConnectionType.Override)] public Quaternion from;
         [Node.Input(backingValue = Node.ShowBackingValue.Unconnected, typeConstraint = Node.TypeConstraint.Strict, connectionType = Node.ConnectionType.Override)] public Quaternion to;
         [Node.Input(backingValue = Node.ShowBackingValue.Unconnected, typeConstraint = Node.TypeConstraint.Strict, connectionType = Node.ConnectionType.Override)] public float maxDegreesDelta;
-		public Quaternion Value;
+		[Output] public Quaternion Value;
 		public Func<Quaternion> OutputValue;
 		public override Delegate GetDelegate(string fieldName)
 		{

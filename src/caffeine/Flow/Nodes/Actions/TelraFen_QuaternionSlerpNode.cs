@@ -20,7 +20,7 @@ namespace Caffeine.Flow.Nodes.Actions
         [Node.Input(backingValue = Node.ShowBackingValue.Unconnected, typeConstraint = Node.TypeConstraint.Strict, connectionType = Node.ConnectionType.Override)] public Quaternion a;
         [Node.Input(backingValue = Node.ShowBackingValue.Unconnected, typeConstraint = Node.TypeConstraint.Strict, connectionType = Node.ConnectionType.Override)] public Quaternion b;
         [Node.Input(backingValue = Node.ShowBackingValue.Unconnected, typeConstraint = Node.TypeConstraint.Strict, connectionType = Node.ConnectionType.Override)] public float t;
-		public Quaternion Value;
+		[Output] public Quaternion Value;
 		public Func<Quaternion> OutputValue;
 		public override Delegate GetDelegate(string fieldName)
 		{

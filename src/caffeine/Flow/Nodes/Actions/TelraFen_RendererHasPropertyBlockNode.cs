@@ -18,7 +18,7 @@ namespace Caffeine.Flow.Nodes.Actions
     [Node.CreateNodeMenu("Flow/Actions/Renderer/Renderer HasPropertyBlock ()")]
     public class TelraFen_RendererHasPropertyBlockNode : TelraFen_UpdatableNode {
         [Node.Input(backingValue = Node.ShowBackingValue.Never, typeConstraint = Node.TypeConstraint.Strict, connectionType = Node.ConnectionType.Override)] public Renderer renderer;
-        public bool value;
+        [Output] public bool value;
 
 		public Func<bool> OutputValue;
 		public override Delegate GetDelegate(string fieldName)

@@ -11,7 +11,7 @@ namespace Caffeine.Flow.Nodes.Actions
     {
         [Input(backingValue = ShowBackingValue.Unconnected, connectionType = ConnectionType.Override, typeConstraint = TypeConstraint.Strict)]
         public string inputString;
-        public string lowerString;
+        [Output] public string lowerString;
         
         public Func<string> StringValue;
 

@@ -13,7 +13,7 @@ namespace Caffeine.Flow.Nodes.Actions
         public int startIndex;
         [Input(connectionType = ConnectionType.Override, typeConstraint = TypeConstraint.Strict)]
         public int length;
-        public string output;
+        [Output] public string output;
 
         private Func<string> _output;
         protected override void Init()

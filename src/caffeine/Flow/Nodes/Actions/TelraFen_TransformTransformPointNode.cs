@@ -9,7 +9,7 @@ namespace Caffeine.Flow.Nodes.Actions
     {
 		[Input(backingValue = ShowBackingValue.Never)] public Transform transform;
 		[Input(backingValue = ShowBackingValue.Unconnected)] public Vector3 nPosition;
-		public Vector3 value;
+		[Output] public Vector3 value;
 		public System.Func<Vector3> OutputValue;
 		
 		

@@ -11,7 +11,7 @@ namespace Caffeine.Flow.Nodes.Actions
 		[Input(backingValue = ShowBackingValue.Unconnected)] public float x;
 		[Input(backingValue = ShowBackingValue.Unconnected)] public float y;
 		[Input(backingValue = ShowBackingValue.Unconnected)] public float z;
-		public Vector3 value;
+		[Output] public Vector3 value;
 		public System.Func<Vector3> OutputValue;
 		
 		

@@ -13,7 +13,7 @@ namespace Caffeine.Flow.Nodes.Actions
     {
 		[Input(backingValue = ShowBackingValue.Unconnected)] public Vector2 from;
 		[Input(backingValue = ShowBackingValue.Unconnected)] public Vector2 to;
-		public float Value;
+		[Output] public float Value;
 		public System.Func<float> OutputValue;
 		
 		

@@ -32,7 +32,7 @@ namespace Caffeine.Flow.Nodes.Actions
         /// </summary>
         [Input(ShowBackingValue.Unconnected, ConnectionType.Multiple, TypeConstraint.Strict)] public Vector2 a;
         [Input(ShowBackingValue.Unconnected, ConnectionType.Multiple, TypeConstraint.Strict)] public Vector2 b;
-        public Vector2 Value;
+        [Output] public Vector2 Value;
         
         public Func<Vector2> OutputValue;
         public override Delegate GetDelegate(string fieldName)

@@ -28,7 +28,7 @@ namespace Caffeine.Flow.Nodes.Actions
         /// </summary>
         [Input(ShowBackingValue.Unconnected, ConnectionType.Override, TypeConstraint.Strict)] public Vector2 from;
         [Input(ShowBackingValue.Unconnected, ConnectionType.Override, TypeConstraint.Strict)] public Vector2 to;
-        public float Value;
+        [Output] public float Value;
         
         public Func<float> OutputValue;
         public override Delegate GetDelegate(string fieldName)

@@ -22,7 +22,7 @@ namespace Caffeine.Flow.Nodes.Actions
     public class TelraFen_Vector2SqrMagnitudeNode : TelraFen_Node
     {
         [Input(ShowBackingValue.Unconnected, ConnectionType.Override, TypeConstraint.Strict)] public Vector2 a;
-        public float Value;
+        [Output] public float Value;
         
         public Func<float> OutputValue;
         public override Delegate GetDelegate(string fieldName)

@@ -25,7 +25,7 @@ namespace Caffeine.Flow.Nodes.Actions
     {
         [Input(ShowBackingValue.Unconnected, ConnectionType.Override, TypeConstraint.Strict)] public Vector3 from;
         [Input(ShowBackingValue.Unconnected, ConnectionType.Override, TypeConstraint.Strict)] public Vector3 to;
-        public float Value;
+        [Output] public float Value;
         
         public Func<float> OutputValue;
         public override Delegate GetDelegate(string fieldName)

@@ -24,7 +24,7 @@ namespace Caffeine.Flow.Nodes.Actions
     {
         [Input(ShowBackingValue.Unconnected, ConnectionType.Override, TypeConstraint.Strict)] public Vector3 lhs;
         [Input(ShowBackingValue.Unconnected, ConnectionType.Override, TypeConstraint.Strict)] public Vector3 rhs;
-        public Vector3 Value;
+        [Output] public Vector3 Value;
         
         public Func<Vector3> OutputValue;
         public override Delegate GetDelegate(string fieldName)

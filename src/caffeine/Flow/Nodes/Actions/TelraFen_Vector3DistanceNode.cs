@@ -24,7 +24,7 @@ namespace Caffeine.Flow.Nodes.Actions
     {
         [Input(ShowBackingValue.Unconnected, ConnectionType.Override, TypeConstraint.Strict)] public Vector3 a;
         [Input(ShowBackingValue.Unconnected, ConnectionType.Override, TypeConstraint.Strict)] public Vector3 b;
-        public float Value;
+        [Output] public float Value;
         
         public Func<float> OutputValue;
         public override Delegate GetDelegate(string fieldName)

@@ -29,7 +29,7 @@ namespace Caffeine.Flow.Nodes.Actions
         /// This is a plain float; values outside 0 to 1 are accepted but clamped by Lerp.
         /// </summary>
         [Input(ShowBackingValue.Unconnected, ConnectionType.Override, TypeConstraint.Strict)] public float t;
-        public Vector3 Value;
+        [Output] public Vector3 Value;
         
         public Func<Vector3> OutputValue;
         public override Delegate GetDelegate(string fieldName)

@@ -29,7 +29,7 @@ namespace Caffeine.Flow.Nodes.Actions
         /// Any float is meaningful here, including negatives and values above 1.
         /// </summary>
         [Input(ShowBackingValue.Unconnected, ConnectionType.Override, TypeConstraint.Strict)] public float t;
-        public Vector3 Value;
+        [Output] public Vector3 Value;
         
         public Func<Vector3> OutputValue;
         public override Delegate GetDelegate(string fieldName)

@@ -9,7 +9,7 @@ namespace Caffeine.Flow.Nodes.Actions
         [Input(ShowBackingValue.Unconnected, ConnectionType.Override, TypeConstraint.Strict)] public Vector3 a;
         [Input(ShowBackingValue.Unconnected, ConnectionType.Override, TypeConstraint.Strict)] public Vector3 b;
         [Input(ShowBackingValue.Unconnected, ConnectionType.Override, TypeConstraint.Strict)] public float t;
-        public Vector3 Value;
+        [Output] public Vector3 Value;
 
         public override System.Delegate GetDelegate(string fieldName)
         {

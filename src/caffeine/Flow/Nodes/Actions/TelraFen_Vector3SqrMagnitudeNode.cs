@@ -7,7 +7,7 @@ namespace Caffeine.Flow.Nodes.Actions
     public class TelraFen_Vector3SqrMagnitudeNode : TelraFen_Node
     {
         [Input(ShowBackingValue.Unconnected, ConnectionType.Override, TypeConstraint.Strict)] public Vector3 vector;
-        public float Value;
+        [Output] public float Value;
 
         public override System.Delegate GetDelegate(string fieldName)
         {

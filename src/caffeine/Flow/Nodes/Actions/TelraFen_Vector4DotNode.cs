@@ -8,7 +8,7 @@ namespace Caffeine.Flow.Nodes.Actions
     {
         [Input(ShowBackingValue.Unconnected, ConnectionType.Override, TypeConstraint.Strict)] public Vector4 a;
         [Input(ShowBackingValue.Unconnected, ConnectionType.Override, TypeConstraint.Strict)] public Vector4 b;
-        public float Value;
+        [Output] public float Value;
 
         public override System.Delegate GetDelegate(string fieldName)
         {

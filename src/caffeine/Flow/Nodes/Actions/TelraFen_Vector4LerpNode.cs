@@ -9,7 +9,7 @@ namespace Caffeine.Flow.Nodes.Actions
         [Input(ShowBackingValue.Unconnected, ConnectionType.Override, TypeConstraint.Strict)] public Vector4 a;
         [Input(ShowBackingValue.Unconnected, ConnectionType.Override, TypeConstraint.Strict)] public Vector4 b;
         [Input(ShowBackingValue.Unconnected, ConnectionType.Override, TypeConstraint.Strict)] public float t;
-        public Vector4 Value;
+        [Output] public Vector4 Value;
 
         public override System.Delegate GetDelegate(string fieldName)
         {

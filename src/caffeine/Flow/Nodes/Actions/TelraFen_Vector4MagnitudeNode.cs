@@ -7,7 +7,7 @@ namespace Caffeine.Flow.Nodes.Actions
     public class TelraFen_Vector4MagnitudeNode : TelraFen_Node
     {
         [Input(ShowBackingValue.Unconnected, ConnectionType.Override, TypeConstraint.Strict)] public Vector4 a;
-        public float Value;
+        [Output] public float Value;
 
         public override System.Delegate GetDelegate(string fieldName)
         {

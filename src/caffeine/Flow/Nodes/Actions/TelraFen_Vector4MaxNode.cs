@@ -8,7 +8,7 @@ namespace Caffeine.Flow.Nodes.Actions
     {
         [Input(ShowBackingValue.Unconnected, ConnectionType.Override, TypeConstraint.Strict)] public Vector4 lhs;
         [Input(ShowBackingValue.Unconnected, ConnectionType.Override, TypeConstraint.Strict)] public Vector4 rhs;
-        public Vector4 Value;
+        [Output] public Vector4 Value;
 
         public override System.Delegate GetDelegate(string fieldName)
         {

@@ -9,7 +9,7 @@ namespace Caffeine.Flow.Nodes.Actions
         [Input(ShowBackingValue.Unconnected, ConnectionType.Override, TypeConstraint.Strict)] public Vector4 current;
         [Input(ShowBackingValue.Unconnected, ConnectionType.Override, TypeConstraint.Strict)] public Vector4 target;
         [Input(ShowBackingValue.Unconnected, ConnectionType.Override, TypeConstraint.Strict)] public float maxDistanceDelta;
-        public Vector4 Value;
+        [Output] public Vector4 Value;
 
         public override System.Delegate GetDelegate(string fieldName)
         {

@@ -7,7 +7,7 @@ namespace Caffeine.Flow.Nodes.Actions
     public class TelraFen_Vector4NormalizeNode : TelraFen_Node
     {
         [Input(ShowBackingValue.Unconnected, ConnectionType.Override, TypeConstraint.Strict)] public Vector4 a;
-        public Vector4 Value;
+        [Output] public Vector4 Value;
 
         public override System.Delegate GetDelegate(string fieldName)
         {

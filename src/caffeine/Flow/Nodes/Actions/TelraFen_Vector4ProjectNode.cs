@@ -11,7 +11,7 @@ namespace Caffeine.Flow.Nodes.Actions {
     public class TelraFen_Vector4ProjectNode : TelraFen_Node {
         [Input(ShowBackingValue.Unconnected, ConnectionType.Override, TypeConstraint.Strict)] public Vector4 a;
         [Input(ShowBackingValue.Unconnected, ConnectionType.Override, TypeConstraint.Strict)] public Vector4 b;
-        public Vector4 Value;
+        [Output] public Vector4 Value;
 
         public override System.Delegate GetDelegate(string fieldName){
             // The delegate is built once and cached, so repeated lookups return the same instance.

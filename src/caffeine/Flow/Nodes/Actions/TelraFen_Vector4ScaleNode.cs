@@ -11,7 +11,7 @@ namespace Caffeine.Flow.Nodes.Actions {
     public class TelraFen_Vector4ScaleNode : TelraFen_Node {
         [Input(ShowBackingValue.Unconnected, ConnectionType.Override, TypeConstraint.Strict)] public Vector4 a;
         [Input(ShowBackingValue.Unconnected, ConnectionType.Override, TypeConstraint.Strict)] public Vector4 b;
-        public Vector4 Value;
+        [Output] public Vector4 Value;
 
         public override System.Delegate GetDelegate(string fieldName){
             // The delegate is cached on first request and reused for every later evaluation.

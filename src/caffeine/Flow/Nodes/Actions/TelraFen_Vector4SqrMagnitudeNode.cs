@@ -10,7 +10,7 @@ namespace Caffeine.Flow.Nodes.Actions {
     [CreateNodeMenu("Flow/Actions/Vector4/Vector4 SqrMagnitude (a)")]
     public class TelraFen_Vector4SqrMagnitudeNode : TelraFen_Node {
         [Input(ShowBackingValue.Unconnected, ConnectionType.Override, TypeConstraint.Strict)] public Vector4 a;
-        public float Value;
+        [Output] public float Value;
 
         public override System.Delegate GetDelegate(string fieldName){
             // The delegate is created lazily and reused on later lookups.

@@ -61,7 +61,7 @@ namespace Caffeine.Flow.Nodes.Logic {
         /// <summary>
         /// Not written by Compare; results reach other nodes only through the delegate.
         /// </summary>
-        public bool result;
+        [Output] public bool result;
 
         Func<bool> _compare;
 

@@ -17,7 +17,7 @@ namespace Caffeine.Flow.Nodes.Pulse
 
         public float multiplier = 1;
 
-        public float value = 0;
+        [Output] public float value = 0;
 
         public Func<float> OutputValue;
         /// <summary>

@@ -6,7 +6,7 @@ namespace Caffeine.Flow.Nodes.Time {
     [CreateNodeMenu("Flow/System/Time/Simple Current Date")]
     public class TelraFen_CurrentDateSimpleNode : TelraFen_Node
     {
-        public string date;
+        [Output] public string date;
         private Func<string> getDate;
             
         /// <summary>

@@ -19,7 +19,7 @@ namespace Caffeine.Flow.Nodes.Variables
         [Input(backingValue = ShowBackingValue.Unconnected, connectionType = ConnectionType.Override, typeConstraint = TypeConstraint.Inherited)]
         public float inputHigherRange;
 
-        public float floatRandomValue;
+        [Output] public float floatRandomValue;
         private Func<float> floatRandomOutput;
 
         #region GetValues
