@@ -27,7 +27,6 @@ namespace Caffeine.Unity.Tests
 
         public FlowTests()
         {
-            UnityHost.Editor.UseProject();
             Application.logMessageReceived += Collect;
         }
 

@@ -177,6 +177,8 @@ namespace UnityEditor
             Object loaded = null;
             if (type.IsAssignableFrom(typeof(TextAsset))) loaded = new TextAsset(File.ReadAllText(full)) { bytesValue = File.ReadAllBytes(full) };
             else if (type.IsAssignableFrom(typeof(Texture2D))) loaded = new Texture2D(2, 2) { encoded = File.ReadAllBytes(full) };
+            else if (type.IsAssignableFrom(typeof(UnityEngine.UIElements.VisualTreeAsset)) && assetPath.EndsWith(".uxml", StringComparison.OrdinalIgnoreCase))
+                loaded = UnityEngine.UIElements.VisualTreeAsset.FromFile(full);
             if (loaded == null) return null;
             loaded.name = Path.GetFileNameWithoutExtension(assetPath);
             assets[assetPath] = new List<Object> { loaded };
@@ -251,13 +253,13 @@ namespace UnityEditor
         {
             if (File.Exists(fileName)) File.Delete(fileName);
             using var gz = new System.IO.Compression.GZipStream(File.Create(fileName), System.IO.Compression.CompressionLevel.Optimal);
-            using var tar = new System.Formats.Tar.TarWriter(gz, System.Formats.Tar.TarEntryFormat.Pax, false);
+            using var tar = new System.Formats.Tar.TarWriter(gz, System.Formats.Tar.TarEntryFormat.Ustar, false);
             foreach (var p in assetPathNames.Where(p => File.Exists(FullPath(p))))
             {
                 var g = AssetPathToGUID(p);
                 tar.WriteEntry(FullPath(p), g + "/asset");
                 if (File.Exists(FullPath(p) + ".meta")) tar.WriteEntry(FullPath(p) + ".meta", g + "/asset.meta");
-                tar.WriteEntry(new System.Formats.Tar.PaxTarEntry(System.Formats.Tar.TarEntryType.RegularFile, g + "/pathname")
+                tar.WriteEntry(new System.Formats.Tar.UstarTarEntry(System.Formats.Tar.TarEntryType.RegularFile, g + "/pathname")
                     { DataStream = new MemoryStream(System.Text.Encoding.UTF8.GetBytes(p)) });
             }
         }
@@ -281,8 +283,9 @@ namespace UnityEditor
         public static void SaveAssetIfDirty(Object obj) { }
         public static void Refresh() { }
         public static void Refresh(ImportAssetOptions options) { }
-        public static void ImportAsset(string path) { }
-        public static void ImportAsset(string path, ImportAssetOptions options) { }
+        // Importing runs the scripted importer that claims the file's extension, if any.
+        public static void ImportAsset(string path) => ImportAsset(path, ImportAssetOptions.Default);
+        public static void ImportAsset(string path, ImportAssetOptions options) => UnityEditor.AssetImporters.ScriptedImporter.Import(path);
         public static void StartAssetEditing() { }
         public static void StopAssetEditing() { }
         public static void ForceReserializeAssets() { }
