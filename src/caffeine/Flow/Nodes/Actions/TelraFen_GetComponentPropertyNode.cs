@@ -30,16 +30,16 @@ namespace Caffeine.Flow.Nodes.Actions
         /// These serialized fields are not read by the getters; values always come from the
         /// connected component at call time.
         /// </summary>
-        public bool boolValue;
-        public float floatValue;
-        public string stringValue;
-        public int intValue;
-        public Vector2 vector2Value;
-        public Vector3 vector3Value;
-        public Vector4 vector4Value;
-        public Quaternion quatValue;
-        public Color colorValue;
-        public long longValue;
+        [Output] public bool boolValue;
+        [Output] public float floatValue;
+        [Output] public string stringValue;
+        [Output] public int intValue;
+        [Output] public Vector2 vector2Value;
+        [Output] public Vector3 vector3Value;
+        [Output] public Vector4 vector4Value;
+        [Output] public Quaternion quatValue;
+        [Output] public Color colorValue;
+        [Output] public long longValue;
 
         private Func<bool> boolOutput;
         private Func<float> floatOutput;

@@ -24,16 +24,16 @@ namespace Caffeine.Flow.Nodes.Actions
         /// </summary>
         [Node.Input(typeConstraint = Node.TypeConstraint.Strict, connectionType = Node.ConnectionType.Override, backingValue = Node.ShowBackingValue.Never)]
         public GameObject inputGameObjectValue;
-        public bool boolValue;
-        public float floatValue;
-        public string stringValue;
-        public int intValue;
-        public Vector2 vector2Value;
-        public Vector3 vector3Value;
-        public Vector4 vector4Value;
-        public Quaternion quatValue;
-        public Color colorValue;
-        public long longValue;
+        [Output] public bool boolValue;
+        [Output] public float floatValue;
+        [Output] public string stringValue;
+        [Output] public int intValue;
+        [Output] public Vector2 vector2Value;
+        [Output] public Vector3 vector3Value;
+        [Output] public Vector4 vector4Value;
+        [Output] public Quaternion quatValue;
+        [Output] public Color colorValue;
+        [Output] public long longValue;
 
         Func<bool> boolOutput;
         Func<float> floatOutput;

@@ -20,15 +20,15 @@ namespace Caffeine.Flow.Nodes.Actions
         public GameObject targetObj;
         [SerializeField] public SerializedObjProperty serializedObjProperty;
 
-        public bool boolValue;
-        public float floatValue;
-        public string stringValue;
-        public int intValue;
-        public Vector2 vector2Value;
-        public Vector3 vector3Value;
-        public Vector4 vector4Value;
-        public Quaternion quatValue;
-        public Color colorValue;
+        [Output] public bool boolValue;
+        [Output] public float floatValue;
+        [Output] public string stringValue;
+        [Output] public int intValue;
+        [Output] public Vector2 vector2Value;
+        [Output] public Vector3 vector3Value;
+        [Output] public Vector4 vector4Value;
+        [Output] public Quaternion quatValue;
+        [Output] public Color colorValue;
 
         #region Functions
         private Func<bool> boolOutput;

@@ -44,15 +44,15 @@ namespace Caffeine.Flow.Nodes.Actions
         /// These fields are drawn in the editor body for the chosen Type but are never read by the
         /// output getters.
         /// </summary>
-        public bool boolValue;
-        public float floatValue;
-        public string stringValue;
-        public int intValue;
-        public Vector2 vector2Value;
-        public Vector3 vector3Value;
-        public Vector4 vector4Value;
-        public Quaternion quatValue;
-        public Color colorValue;
+        [Output] public bool boolValue;
+        [Output] public float floatValue;
+        [Output] public string stringValue;
+        [Output] public int intValue;
+        [Output] public Vector2 vector2Value;
+        [Output] public Vector3 vector3Value;
+        [Output] public Vector4 vector4Value;
+        [Output] public Quaternion quatValue;
+        [Output] public Color colorValue;
 
         /// <summary>
         /// fieldName is ignored, so every output port of this node gets the delegate for the

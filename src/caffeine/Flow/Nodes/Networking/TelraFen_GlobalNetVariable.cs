@@ -32,16 +32,16 @@ namespace Caffeine.Flow.Nodes.Networking
         /// One backing input per supported type; only the field matching globalVariable.Type is
         /// used.
         /// </summary>
-        public bool boolGlobalValue;
-        public float floatGlobalValue;
-        public string stringGlobalValue;
-        public int intGlobalValue;
-        public Vector2 vector2GlobalValue;
-        public Vector3 vector3GlobalValue;
-        public Vector4 vector4GlobalValue;
-        public Quaternion quatGlobalValue;
-        public Color colorGlobalValue;
-        public long longGlobalValue;
+        [Output] public bool boolGlobalValue;
+        [Output] public float floatGlobalValue;
+        [Output] public string stringGlobalValue;
+        [Output] public int intGlobalValue;
+        [Output] public Vector2 vector2GlobalValue;
+        [Output] public Vector3 vector3GlobalValue;
+        [Output] public Vector4 vector4GlobalValue;
+        [Output] public Quaternion quatGlobalValue;
+        [Output] public Color colorGlobalValue;
+        [Output] public long longGlobalValue;
         
         private Func<bool> boolGlobalOutput;
         private Func<float> floatGlobalOutput;

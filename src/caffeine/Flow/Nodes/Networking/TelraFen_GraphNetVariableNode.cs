@@ -50,16 +50,16 @@ namespace Caffeine.Flow.Nodes.Networking
         [Node.Input(Node.ShowBackingValue.Unconnected, backingValue = Node.ShowBackingValue.Unconnected, typeConstraint = Node.TypeConstraint.Strict, connectionType = Node.ConnectionType.Override)]
         public long inputGraphVariableLongValue;
 
-        public bool boolGraphVariableValue;
-        public float floatGraphVariableValue;
-        public string stringGraphVariableValue;
-        public int intGraphVariableValue;
-        public Vector2 vector2GraphVariableValue;
-        public Vector3 vector3GraphVariableValue;
-        public Vector4 vector4GraphVariableValue;
-        public Quaternion quatGraphVariableValue;
-        public Color colorGraphVariableValue;
-        public long longGraphVariableValue;
+        [Output] public bool boolGraphVariableValue;
+        [Output] public float floatGraphVariableValue;
+        [Output] public string stringGraphVariableValue;
+        [Output] public int intGraphVariableValue;
+        [Output] public Vector2 vector2GraphVariableValue;
+        [Output] public Vector3 vector3GraphVariableValue;
+        [Output] public Vector4 vector4GraphVariableValue;
+        [Output] public Quaternion quatGraphVariableValue;
+        [Output] public Color colorGraphVariableValue;
+        [Output] public long longGraphVariableValue;
 
         /// <summary>
         /// Cached output delegates, created once per type so repeated GetDelegate calls return the
