@@ -270,11 +270,13 @@ namespace Caffeine.Unity.Tests
             course.MetaData.IdString = AssetDatabase.AssetPathToGUID(scenePath);
             EditorSceneManager.OpenScene(scenePath);
             var loaded = new TaskCompletionSource();
-            Caffeine.Editor.Analytics.Cache.CacheInitialized = () => loaded.TrySetResult();
+            Action initialized = () => loaded.TrySetResult();
+            Caffeine.Editor.Analytics.Cache.CacheInitialized += initialized;
 
             Caffeine.Editor.Analytics.Cache.Refresh();
 
             await loaded.Task.WaitAsync(TimeSpan.FromSeconds(10));
+            Caffeine.Editor.Analytics.Cache.CacheInitialized -= initialized;
             Assert.Equal("Vitals", Caffeine.Editor.Analytics.Cache.Topics.Single().Name);
             Assert.Equal("Heart rate", Caffeine.Editor.Analytics.Cache.Analytics.Single().Name);
             var folder = Path.Combine(Application.persistentDataPath, "Analytics", Session.JwtClaims.OrganizationId.ToString(), "100");
