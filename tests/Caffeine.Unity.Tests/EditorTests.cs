@@ -1,0 +1,200 @@
+using System.Reflection;
+using Caffeine.Auth.Tools;
+using Caffeine.Editor;
+using Caffeine.Editor.Nodes;
+using Caffeine.Editor.Views.Courses;
+using Caffeine.Editor.Windows;
+using Caffeine.Editor.Utilities;
+using Caffeine.Runtime.Assets;
+using Caffeine.Runtime.Core.Models;
+using Caffeine.Scriptables.Cache;
+using UnityEditor;
+using UnityEngine.SceneManagement;
+using UnityEngine.UIElements;
+using Xunit;
+using Application = UnityEngine.Application;
+
+namespace Caffeine.Unity.Tests
+{
+    /// <summary>
+    /// The editor tooling's jobs, each started as the editor starts it (menu item, importer, window)
+    /// against the backend stand-in.
+    /// </summary>
+    [Collection("Services")]
+    public class EditorTests
+    {
+        readonly string projectRoot = Path.GetDirectoryName(Application.dataPath);
+        readonly ServicesServer server;
+
+        public EditorTests(ServicesServer server)
+        {
+            this.server = server;
+            Session.DeleteJwt();
+            Nodes.InitPaths();
+            TemplatesNodeUpdater.Init();
+            Directory.SetCurrentDirectory(projectRoot);
+        }
+
+        /// <summary>
+        /// Runs editor updates and delayed calls until the condition holds, as the editor loop does.
+        /// </summary>
+        static void PumpUntil(Func<bool> condition)
+        {
+            for (var i = 0; i < 500 && !condition(); i++)
+            {
+                EditorApplication.Tick();
+                Thread.Sleep(20);
+            }
+            Assert.True(condition());
+        }
+
+        /// <summary>
+        /// The package linked into the project as Unity installs it (Library/PackageCache, reachable as
+        /// Packages/com.caffeine), so the windows find their UXML, as examples/UnityHost does.
+        /// </summary>
+        void LinkPackage()
+        {
+            var repository = AppContext.BaseDirectory;
+            while (!File.Exists(Path.Combine(repository, "Caffeine.slnx"))) repository = Path.GetDirectoryName(repository);
+            foreach (var link in new[] { Path.Combine(projectRoot, "Packages", "com.caffeine"), Path.Combine(projectRoot, "Library", "PackageCache", "com.caffeine@local") })
+            {
+                if (Directory.Exists(link)) continue;
+                Directory.CreateDirectory(Path.GetDirectoryName(link));
+                Directory.CreateSymbolicLink(link, Path.Combine(repository, "src", "caffeine"));
+            }
+        }
+
+        static async Task SignIn() => Assert.True(await Session.LoginWithEmailAsync(ServicesServer.Email, ServicesServer.Password));
+
+        /// <summary>
+        /// Runs the method behind a menu item, as the editor does when the item is chosen.
+        /// </summary>
+        static void Menu(string path)
+        {
+            var method = typeof(Caffeine.Editor.Nodes.CourseNodeUpdater).Assembly.GetTypes()
+                .SelectMany(t => t.GetMethods(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+                .Single(m => m.GetCustomAttributes<MenuItem>().Any(a => a.menuItem == path && !a.validate));
+            method.Invoke(null, null);
+        }
+
+        /// <summary>
+        /// A course scene open in the editor: the scene file, and a course node of the organization
+        /// whose IdString is the scene's GUID, imported into its work folder.
+        /// </summary>
+        async Task<Node> OpenCourseScene(string name)
+        {
+            SceneManager.LoadScene(name);
+            var scenePath = SceneManager.GetActiveScene().path;
+            Directory.CreateDirectory(Path.GetDirectoryName(Path.Combine(projectRoot, scenePath)));
+            File.WriteAllText(Path.Combine(projectRoot, scenePath), "%YAML 1.1");
+
+            var node = await Nodes.CreateNewCourseNode(name, await Nodes.CreateNewCategoryNode("Cardiology", null), null);
+            node.MetaData.IdString = AssetDatabase.AssetPathToGUID(scenePath);
+            Nodes.CourseNodes.Add(node);
+            await LocalCourseNodeUpdater.WriteNodeLocally(node);
+            return node;
+        }
+
+        [Fact]
+        public async Task CaffeineWindowSignsInAndListsTheCourses()
+        {
+            var email = $"window{Guid.NewGuid():N}@example.com";
+            Assert.True(await Session.CreateAccountAsync(email, "Window", "Author", "password1", "Window Org"));
+            Assert.True(await Session.ValidateAccountAsync(email, server.Pin(email)));
+            Assert.True(await Session.LoginWithEmailAsync(email, "password1"));
+            var course = await Nodes.CreateNewCourseNode("Lungs", await Nodes.CreateNewCategoryNode("Respiratory", null), null);
+            Session.DeleteJwt();
+            LinkPackage();
+
+            Menu("Caffeine/Windows/Caffeine Window");
+            var root = EditorWindow.GetWindow<Caffeine.Editor.Windows.CaffeineWindow>().rootVisualElement;
+            PumpUntil(() => root.Q<TextField>("UserPassword") is { } password && password.style.display == DisplayStyle.None);
+            root.Q<TextField>("UserEmail").value = email;
+            root.Q<Button>("Next").SendEvent(new ClickEvent());
+            PumpUntil(() => root.Q<TextField>("UserPassword").style.display == DisplayStyle.Flex);
+            root.Q<TextField>("UserPassword").value = "password1";
+            root.Q<Button>("Next").SendEvent(new ClickEvent());
+
+            PumpUntil(() => root.Q<Label>("EmailValue").text == email);
+            root.Q<Button>("Courses").SendEvent(new ClickEvent());
+
+            PumpUntil(() => root.Q("CoursesView").QueryAll<Label>().Any(l => l.name == "NodeName" && l.text == "Respiratory"));
+            Assert.Contains(Nodes.CourseNodes, n => n.Id == course.Id);
+        }
+
+        [Fact]
+        public void BuildSettingsChangedInProjectSettingsAreSavedAndReloaded()
+        {
+            LinkPackage();
+            var provider = (SettingsProvider)typeof(BuilderSettings).GetMethod(nameof(BuilderSettings.CreateMyCustomSettingsProvider)).Invoke(null, null);
+            var page = new VisualElement();
+            provider.OnActivate("", page);
+            var parallel = page.Q<Toggle>("ParallelBuild");
+            var before = BuilderSettings.Instance.SerializedData.ParallelBuild;
+            Assert.Equal(before, parallel.value);
+            EditorApplication.Tick();
+
+            parallel.value = !before;
+
+            BuilderSettings.Instance.LoadState();
+            Assert.Equal(!before, BuilderSettings.Instance.SerializedData.ParallelBuild);
+        }
+
+        [Fact]
+        public async Task CloudBackupOfACourseSceneIsImportedBack()
+        {
+            await SignIn();
+            var node = await OpenCourseScene("liver");
+            var scenePath = Path.Combine(projectRoot, SceneManager.GetActiveScene().path);
+            File.WriteAllText(scenePath, "%YAML 1.1\n--- !u!1 &1\nGameObject: Liver");
+
+            var backup = new CloudBackup(new VisualElement(), new PublishNode(new VisualElement(), null, node));
+            await backup.StartArchiveForExport();
+            await backup.StartCloudBackup(CancellationToken.None);
+            File.Delete(scenePath);
+
+            var imported = new TaskCompletionSource<bool>();
+            Import.NewImport(node, () => imported.TrySetResult(true));
+            PumpUntil(() => File.Exists(scenePath));
+
+            Assert.Contains("GameObject: Liver", File.ReadAllText(scenePath));
+            Assert.Contains((await node.GetNodeAssets()), a => a.MetaData.DataType == "SCENE_ZIP");
+        }
+
+        [Fact]
+        public void DroppedPdfBecomesAPdfAsset()
+        {
+            var bytes = new byte[] { 0x25, 0x50, 0x44, 0x46, 0x2d, 0x31, 0x2e, 0x34 };
+            Directory.CreateDirectory(Path.Combine(Application.dataPath, "Docs"));
+            File.WriteAllBytes(Path.Combine(Application.dataPath, "Docs", "manual.pdf"), bytes);
+
+            AssetDatabase.ImportAsset("Assets/Docs/manual.pdf");
+
+            Assert.Equal(bytes, AssetDatabase.LoadAssetAtPath<PDFAsset>("Assets/Docs/manual.pdf").Bytes);
+        }
+
+        [Fact]
+        public async Task BuildAndRunCopiesTheBundleAndNodeForTheViewer()
+        {
+            await SignIn();
+            var node = await OpenCourseScene("heart");
+            var workPath = Path.Combine(projectRoot, LocalCourseNodeUpdater.COURSES_NODE_PATH, node.Id.ToString());
+            File.WriteAllText(Path.Combine(workPath, "heart_standalonewindows64.bundle"), "bundle");
+            var home = Directory.CreateTempSubdirectory("caffeine-home-").FullName;
+            var previousHome = Environment.GetEnvironmentVariable("HOME");
+            Environment.SetEnvironmentVariable("HOME", home);
+            try
+            {
+                Menu("Caffeine/Build/2D/Run");
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("HOME", previousHome);
+            }
+
+            var viewerBuild = Path.Combine(home, "AppData", "LocalLow", "Bratator", "BriraDor", "Build");
+            Assert.Equal("bundle", File.ReadAllText(Path.Combine(viewerBuild, "bundle.bundle")));
+            Assert.Contains($"\"Id\":{node.Id}", File.ReadAllText(Path.Combine(viewerBuild, "node.node_data~")).Replace(" ", ""));
+        }
+    }
+}
