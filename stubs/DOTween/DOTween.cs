@@ -19,7 +19,6 @@ namespace DG.Tweening
         internal bool active = true;
         internal abstract bool Advance(float deltaTime);
         internal abstract void Finish();
-        public bool IsActive() => active;
         public void Kill(bool complete = false)
         {
             if (!active) return;
@@ -85,7 +84,6 @@ namespace DG.Tweening.Core
         public T1 startValue;
         public T2 endValue;
         public float duration;
-        public TPlugOptions plugOptions;
         float elapsed;
         bool started;
 

@@ -139,7 +139,6 @@ namespace Sirenix.OdinInspector
     {
         public bool ShowFoldout, ShowIndexLabels, DraggableItems = true, HideAddButton, HideRemoveButton, IsReadOnly, Expanded, ShowPaging;
         public string ListElementLabelName, OnBeginListElementGUI, OnEndListElementGUI, CustomAddFunction, OnTitleBarGUI;
-        public int NumberOfItemsPerPage;
     }
     public class TitleAttribute : Attribute
     {

@@ -26,7 +26,6 @@ namespace Sirenix.OdinInspector.Editor
         protected virtual void OnEndDrawEditors() { }
         protected virtual object GetTarget() => this;
         public void UpdateEditors() => Repaint();
-        public static OdinEditorWindow InspectObject(object obj) => CreateInstance<OdinEditorWindow>();
     }
     public class OdinEditor : UnityEditor.Editor
     {

@@ -83,7 +83,6 @@ namespace UnityEditor
         public static bool ToggleLeft(GUIContent label, bool value, params GUILayoutOption[] options) => value;
         public static bool BeginToggleGroup(string label, bool toggle) => toggle;
         public static bool BeginToggleGroup(GUIContent label, bool toggle) => toggle;
-        public static void EndToggleGroup() { }
         public static Color ColorField(Color value, params GUILayoutOption[] options) => value;
         public static Color ColorField(string label, Color value, params GUILayoutOption[] options) => value;
         public static Color ColorField(GUIContent label, Color value, params GUILayoutOption[] options) => value;
@@ -94,8 +93,6 @@ namespace UnityEditor
         public static Vector3 Vector3Field(GUIContent label, Vector3 value, params GUILayoutOption[] options) => value;
         public static Vector4 Vector4Field(string label, Vector4 value, params GUILayoutOption[] options) => value;
         public static Vector4 Vector4Field(GUIContent label, Vector4 value, params GUILayoutOption[] options) => value;
-        public static Vector2Int Vector2IntField(string label, Vector2Int value, params GUILayoutOption[] options) => value;
-        public static Vector3Int Vector3IntField(string label, Vector3Int value, params GUILayoutOption[] options) => value;
         public static Rect RectField(Rect value, params GUILayoutOption[] options) => value;
         public static Rect RectField(string label, Rect value, params GUILayoutOption[] options) => value;
         public static Bounds BoundsField(Bounds value, params GUILayoutOption[] options) => value;
@@ -117,7 +114,6 @@ namespace UnityEditor
         public static Enum EnumFlagsField(Enum enumValue, params GUILayoutOption[] options) => enumValue;
         public static Enum EnumFlagsField(string label, Enum enumValue, params GUILayoutOption[] options) => enumValue;
         public static Enum EnumFlagsField(GUIContent label, Enum enumValue, params GUILayoutOption[] options) => enumValue;
-        public static Enum EnumMaskField(string label, Enum enumValue, params GUILayoutOption[] options) => enumValue;
         public static int Popup(int selectedIndex, string[] displayedOptions, params GUILayoutOption[] options) => selectedIndex;
         public static int Popup(int selectedIndex, string[] displayedOptions, GUIStyle style, params GUILayoutOption[] options) => selectedIndex;
         public static int Popup(int selectedIndex, GUIContent[] displayedOptions, params GUILayoutOption[] options) => selectedIndex;
@@ -151,8 +147,6 @@ namespace UnityEditor
         public static bool Foldout(bool foldout, GUIContent content, bool toggleOnLabelClick, GUIStyle style) => foldout;
         public static bool BeginFoldoutHeaderGroup(bool foldout, string content, GUIStyle style = null, Action<Rect> menuAction = null, GUIStyle menuIcon = null) => foldout;
         public static bool BeginFoldoutHeaderGroup(bool foldout, GUIContent content, GUIStyle style = null, Action<Rect> menuAction = null, GUIStyle menuIcon = null) => foldout;
-        public static void EndFoldoutHeaderGroup() { }
-        public static bool InspectorTitlebar(bool foldout, Object targetObj) => foldout;
         public static Rect BeginHorizontal(params GUILayoutOption[] options) => new Rect();
         public static Rect BeginHorizontal(GUIStyle style, params GUILayoutOption[] options) => new Rect();
         public static void EndHorizontal() { }
@@ -164,8 +158,6 @@ namespace UnityEditor
         public static Vector2 BeginScrollView(Vector2 scrollPosition, bool alwaysShowHorizontal, bool alwaysShowVertical, params GUILayoutOption[] options) => scrollPosition;
         public static Vector2 BeginScrollView(Vector2 scrollPosition, GUIStyle horizontalScrollbar, GUIStyle verticalScrollbar, params GUILayoutOption[] options) => scrollPosition;
         public static void EndScrollView() { }
-        public static bool BeginFadeGroup(float value) => value > 0;
-        public static void EndFadeGroup() { }
         public static Rect GetControlRect(params GUILayoutOption[] options) => new Rect(0, 0, 100, EditorGUIUtility.singleLineHeight);
         public static Rect GetControlRect(bool hasLabel, params GUILayoutOption[] options) => new Rect(0, 0, 100, EditorGUIUtility.singleLineHeight);
         public static Rect GetControlRect(bool hasLabel, float height, params GUILayoutOption[] options) => new Rect(0, 0, 100, height);
@@ -184,8 +176,6 @@ namespace UnityEditor
     public static class EditorGUI
     {
         public static int indentLevel { get; set; }
-        public static bool showMixedValue { get; set; }
-        public static bool actionKey => false;
         public static void BeginChangeCheck() => changeStack.Push(GUI.changed);
         public static bool EndChangeCheck()
         {
@@ -198,8 +188,6 @@ namespace UnityEditor
         public static void EndDisabledGroup() { }
         public static GUIContent BeginProperty(Rect totalPosition, GUIContent label, SerializedProperty property) => label;
         public static void EndProperty() { }
-        public static void FocusTextInControl(string name) { }
-        public static Rect IndentedRect(Rect source) => source;
         public static Rect PrefixLabel(Rect totalPosition, GUIContent label) => totalPosition;
         public static Rect PrefixLabel(Rect totalPosition, int id, GUIContent label) => totalPosition;
         public static void LabelField(Rect position, string label) { }
@@ -209,9 +197,7 @@ namespace UnityEditor
         public static void LabelField(Rect position, GUIContent label, GUIStyle style) { }
         public static void LabelField(Rect position, GUIContent label, GUIContent label2) { }
         public static void HelpBox(Rect position, string message, MessageType type) { }
-        public static void DrawRect(Rect rect, Color color) { }
         public static void DrawPreviewTexture(Rect position, Texture image) { }
-        public static void DropShadowLabel(Rect position, string text) { }
         public static string TextField(Rect position, string text) => text;
         public static string TextField(Rect position, string text, GUIStyle style) => text;
         public static string TextField(Rect position, string label, string text) => text;
@@ -305,35 +291,20 @@ namespace UnityEditor
     public static class EditorGUIUtility
     {
         public static float singleLineHeight => 18f;
-        public static float standardVerticalSpacing => 2f;
         public static float labelWidth { get; set; } = 150f;
-        public static float fieldWidth { get; set; } = 50f;
-        public static float currentViewWidth => 400f;
         public static bool isProSkin => true;
         public static bool wideMode { get; set; }
-        public static bool hierarchyMode { get; set; }
-        public static bool editingTextField { get; set; }
         public static string systemCopyBuffer { get => GUIUtility.systemCopyBuffer; set => GUIUtility.systemCopyBuffer = value; }
         public static GUIContent IconContent(string name) => new GUIContent(Texture2D.whiteTexture);
         public static GUIContent IconContent(string name, string text) => new GUIContent(text, Texture2D.whiteTexture);
-        public static GUIContent TrTextContent(string text, string tooltip = null, Texture icon = null) => new GUIContent(text, icon, tooltip);
-        public static GUIContent TrTempContent(string t) => new GUIContent(t);
         public static GUIContent TrIconContent(string iconName, string tooltip = null) => new GUIContent(Texture2D.whiteTexture, tooltip);
         public static GUIContent TrIconContent(Texture icon, string tooltip = null) => new GUIContent(icon, tooltip);
-        public static Texture2D FindTexture(string name) => Texture2D.whiteTexture;
         public static Object Load(string path) => AssetDatabase.LoadAssetAtPath<Object>(path);
-        public static Object LoadRequired(string path) => AssetDatabase.LoadAssetAtPath<Object>(path);
         public static void PingObject(Object obj) { }
         public static void PingObject(int instanceID) { }
-        public static void SetIconSize(Vector2 size) { }
-        public static Vector2 GetIconSize() => new Vector2(16, 16);
         public static void AddCursorRect(Rect position, MouseCursor mouse) { }
         public static void ShowObjectPicker<T>(Object obj, bool allowSceneObjects, string searchFilter, int controlID) where T : Object { }
-        public static Object GetObjectPickerObject() => null;
-        public static int GetObjectPickerControlID() => 0;
         public static Texture2D whiteTexture => Texture2D.whiteTexture;
-        public static void SetWantsMouseJumping(int wantz) { }
-        public static float pixelsPerPoint => 1f;
     }
 
     public enum MouseCursor { Arrow, Text, ResizeVertical, ResizeHorizontal, Link, SlideArrow, ResizeUpRight, ResizeUpLeft, MoveArrow, RotateArrow, ScaleArrow, ArrowPlus, ArrowMinus, Pan, Orbit, Zoom, FPS, CustomCursor, SplitResizeUpDown, SplitResizeLeftRight }
@@ -380,10 +351,6 @@ namespace UnityEditor
         public static GUIStyle colorField => S("colorField");
         public static GUIStyle layerMaskField => S("layerMaskField");
         public static GUIStyle iconButton => S("iconButton");
-        public static Font standardFont => new Font("standard");
-        public static Font boldFont => new Font("bold");
-        public static Font miniFont => new Font("mini");
-        public static Font miniBoldFont => new Font("miniBold");
     }
 }
 
@@ -395,8 +362,6 @@ namespace UnityEngine
         public AnimationCurve() { }
         public AnimationCurve(params Keyframe[] keys) { this.keys = keys; }
         public int length => keys.Length;
-        public WrapMode preWrapMode { get; set; }
-        public WrapMode postWrapMode { get; set; }
         public int AddKey(float time, float value) => AddKey(new Keyframe(time, value));
         public int AddKey(Keyframe key)
         {
@@ -421,8 +386,6 @@ namespace UnityEngine
         }
         public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd)
             => new AnimationCurve(new Keyframe(timeStart, valueStart), new Keyframe(timeEnd, valueEnd));
-        public static AnimationCurve Constant(float timeStart, float timeEnd, float value) => Linear(timeStart, value, timeEnd, value);
-        public static AnimationCurve EaseInOut(float timeStart, float valueStart, float timeEnd, float valueEnd) => Linear(timeStart, valueStart, timeEnd, valueEnd);
     }
     [Serializable]
     public struct Keyframe
@@ -437,7 +400,6 @@ namespace UnityEngine
     {
         public GradientColorKey[] colorKeys { get; set; } = { new GradientColorKey(Color.white, 0), new GradientColorKey(Color.white, 1) };
         public GradientAlphaKey[] alphaKeys { get; set; } = { new GradientAlphaKey(1, 0), new GradientAlphaKey(1, 1) };
-        public void SetKeys(GradientColorKey[] colorKeys, GradientAlphaKey[] alphaKeys) { this.colorKeys = colorKeys; this.alphaKeys = alphaKeys; }
         public Color Evaluate(float time)
         {
             Color c = Color.white; float a = 1;

@@ -16,9 +16,6 @@ namespace UnityEditor
         // The answer the stand-in's dialogs give; the host sets it for the user.
         public static bool dialogAnswer { get; set; }
         public static void SetDirty(Object target) { if (target) dirty.Add(target); }
-        public static bool IsDirty(Object target) => dirty.Contains(target);
-        public static void ClearDirty(Object target) => dirty.Remove(target);
-        public static bool IsPersistent(Object target) => AssetDatabase.Contains(target);
         public static bool DisplayDialog(string title, string message, string ok) { Console.WriteLine($"[Dialog] {title}: {message}"); return true; }
         public static bool DisplayDialog(string title, string message, string ok, string cancel)
         {
@@ -31,26 +28,15 @@ namespace UnityEditor
             return dialogAnswer ? 0 : 1;
         }
         public static void DisplayProgressBar(string title, string info, float progress) { }
-        public static bool DisplayCancelableProgressBar(string title, string info, float progress) => false;
         public static void ClearProgressBar() { }
         // Panels answer the path the host sets, or nothing (the user cancelled).
         public static string panelAnswer { get; set; } = "";
         public static string OpenFilePanel(string title, string directory, string extension) => panelAnswer;
-        public static string OpenFilePanelWithFilters(string title, string directory, string[] filters) => panelAnswer;
-        public static string OpenFolderPanel(string title, string folder, string defaultName) => panelAnswer;
         public static string SaveFilePanel(string title, string directory, string defaultName, string extension) => panelAnswer;
         public static string SaveFilePanelInProject(string title, string defaultName, string extension, string message) => panelAnswer;
         public static string SaveFilePanelInProject(string title, string defaultName, string extension, string message, string path) => panelAnswer;
-        public static string SaveFolderPanel(string title, string folder, string defaultName) => panelAnswer;
-        public static void RevealInFinder(string path) { }
-        public static void FocusProjectWindow() { }
-        public static void CopySerialized(Object source, Object dest) => Cloner.CopySerializedFields(source, dest, null);
         public static Object InstanceIDToObject(int instanceID) => Object.FromInstanceID(instanceID);
         public static T[] CollectDeepHierarchy<T>(T[] roots) => roots;
-        public static void UnloadUnusedAssetsImmediate() { }
-        public static string FormatBytes(long bytes) => bytes < 1024 ? $"{bytes} B" : bytes < 1 << 20 ? $"{bytes / 1024.0:0.0} KB" : $"{bytes / 1048576.0:0.0} MB";
-        public static void RequestScriptReload() { }
-        public static bool scriptCompilationFailed => false;
     }
 
     public static class Undo
@@ -58,13 +44,10 @@ namespace UnityEditor
         public delegate void UndoRedoCallback();
         public static UndoRedoCallback undoRedoPerformed;
         public static void RecordObject(Object objectToUndo, string name) { }
-        public static void RecordObjects(Object[] objectsToUndo, string name) { }
-        public static void RegisterCompleteObjectUndo(Object objectToUndo, string name) { }
         public static void RegisterCreatedObjectUndo(Object objectToUndo, string name)
         {
             if (objectToUndo is GameObject go) ObjectChangeEvents.Record(ObjectChangeKind.CreateGameObjectHierarchy, go, go.transform.parent?.gameObject);
         }
-        public static void RegisterFullObjectHierarchyUndo(Object objectToUndo, string name) { }
         public static void DestroyObjectImmediate(Object objectToUndo)
         {
             if (objectToUndo is GameObject go) ObjectChangeEvents.Record(ObjectChangeKind.DestroyGameObjectHierarchy, go, go.transform.parent?.gameObject);
@@ -72,14 +55,6 @@ namespace UnityEditor
         }
         public static T AddComponent<T>(GameObject gameObject) where T : Component => gameObject.AddComponent<T>();
         public static Component AddComponent(GameObject gameObject, Type type) => gameObject.AddComponent(type);
-        public static void SetTransformParent(Transform transform, Transform newParent, string name) => transform.SetParent(newParent);
-        public static void SetCurrentGroupName(string name) { }
-        public static int GetCurrentGroup() => 0;
-        public static void CollapseUndoOperations(int groupIndex) { }
-        public static void IncrementCurrentGroup() { }
-        public static void PerformUndo() { }
-        public static void PerformRedo() { }
-        public static void ClearAll() { }
     }
 
     // The project settings assets the package reads through SerializedObject: the tag manager's 32 layers and the
@@ -120,14 +95,10 @@ namespace UnityEditor
             importer.assetPath = path;
             return importer;
         }
-        public void SaveAndReimport() { }
     }
     public class ModelImporter : AssetImporter
     {
         public bool isReadable { get; set; }
-        public bool importAnimation { get; set; } = true;
-        public bool importBlendShapes { get; set; } = true;
-        public float globalScale { get; set; } = 1;
     }
 
     [Flags] public enum ExportPackageOptions { Default = 0, Interactive = 1, Recurse = 2, IncludeDependencies = 4, IncludeLibraryAssets = 8 }
@@ -146,11 +117,6 @@ namespace UnityEditor
         public static bool Contains(int instanceID) => assets.Values.Any(l => l.Any(o => o.GetInstanceID() == instanceID));
         public static string GetAssetPath(Object assetObject) => PathOf(assetObject) ?? "";
         public static string GetAssetPath(int instanceID) => assets.FirstOrDefault(p => p.Value.Any(o => o.GetInstanceID() == instanceID)).Key ?? "";
-        public static bool IsMainAsset(Object obj) => assets.Values.Any(l => l.Count > 0 && l[0] == obj);
-        public static bool IsSubAsset(Object obj) => Contains(obj) && !IsMainAsset(obj);
-        public static bool IsNativeAsset(Object obj) => Contains(obj);
-        public static bool IsForeignAsset(Object obj) => false;
-        public static bool IsOpenForEdit(Object assetObject) => true;
 
         public static void CreateAsset(Object asset, string path)
         {
@@ -160,7 +126,6 @@ namespace UnityEditor
         }
         public static void AddObjectToAsset(Object objectToAdd, string path) { if (assets.TryGetValue(path, out var l)) l.Add(objectToAdd); }
         public static void AddObjectToAsset(Object objectToAdd, Object assetObject) { var p = PathOf(assetObject); if (p != null) assets[p].Add(objectToAdd); }
-        public static void RemoveObjectFromAsset(Object objectToRemove) { foreach (var l in assets.Values) l.Remove(objectToRemove); }
         public static void SetMainObject(Object mainObject, string assetPath)
         {
             if (!assets.TryGetValue(assetPath, out var l)) return;
@@ -190,7 +155,6 @@ namespace UnityEditor
             if (!assets.ContainsKey(assetPath) && ProjectSettings.Create(assetPath) is Object settings) assets[assetPath] = new List<Object> { settings };
             return assets.TryGetValue(assetPath, out var l) ? l.ToArray() : new Object[0];
         }
-        public static Object[] LoadAllAssetRepresentationsAtPath(string assetPath) => LoadAllAssetsAtPath(assetPath).Skip(1).ToArray();
 
         public static string AssetPathToGUID(string path)
         {
@@ -280,7 +244,6 @@ namespace UnityEditor
                 if (files.TryGetValue(dir + "asset.meta", out var meta)) File.WriteAllBytes(target + ".meta", meta);
             }
         }
-        public static void SaveAssetIfDirty(Object obj) { }
         public static void Refresh() { }
         public static void Refresh(ImportAssetOptions options) { }
         // Importing runs the scripted importer that claims the file's extension, if any.
@@ -288,7 +251,6 @@ namespace UnityEditor
         public static void ImportAsset(string path, ImportAssetOptions options) => UnityEditor.AssetImporters.ScriptedImporter.Import(path);
         public static void StartAssetEditing() { }
         public static void StopAssetEditing() { }
-        public static void ForceReserializeAssets() { }
         public static bool DeleteAsset(string path)
         {
             bool had = assets.Remove(path);
@@ -323,12 +285,10 @@ namespace UnityEditor
             Directory.CreateDirectory(FullPath(path));
             return AssetPathToGUID(path);
         }
-        public static bool IsValidFolder(string path) => Directory.Exists(FullPath(path));
         public static string[] GetSubFolders(string path)
             => Directory.Exists(FullPath(path)) ? Directory.GetDirectories(FullPath(path)).Select(d => path + "/" + Path.GetFileName(d)).ToArray() : new string[0];
         public static string[] GetDependencies(string pathName) => new[] { pathName };
         public static string[] GetDependencies(string pathName, bool recursive) => new[] { pathName };
-        public static string[] GetAllAssetPaths() => assets.Keys.ToArray();
         public static Type GetMainAssetTypeAtPath(string assetPath) => assets.TryGetValue(assetPath, out var l) ? l.FirstOrDefault()?.GetType() : null;
         public static string GenerateUniqueAssetPath(string path)
         {
@@ -348,31 +308,20 @@ namespace UnityEditor
         public static CallbackFunction update;
         public static CallbackFunction delayCall;
         public static event Action hierarchyChanged;
-        public static event Action projectChanged;
         public static event Action<PlayModeStateChange> playModeStateChanged;
-        public static event Action<PauseState> pauseStateChanged;
         public static event Func<bool> wantsToQuit;
         public static event Action quitting;
         public delegate void HierarchyWindowItemCallback(int instanceID, Rect selectionRect);
         public static HierarchyWindowItemCallback hierarchyWindowItemOnGUI;
         public static void OpenProject(string projectPath, params string[] args) => Console.WriteLine($"[EditorApplication.OpenProject] {projectPath}");
-        public static CallbackFunction projectWindowChanged;
-        public static CallbackFunction hierarchyWindowChanged;
-        public static CallbackFunction modifierKeysChanged;
         public static bool isPlaying { get => Application.isPlaying; set => Application.isPlaying = value; }
         public static bool isPlayingOrWillChangePlaymode => Application.isPlaying;
         public static bool isPaused { get; set; }
         public static bool isCompiling => false;
-        public static bool isUpdating => false;
         public static double timeSinceStartup => Time.realtimeSinceStartup;
         public static string applicationPath { get; set; } = "/opt/unity/Editor/Unity";
-        public static string applicationContentsPath => "/opt/unity/Editor/Data";
-        public static void RaisePlayModeStateChanged(PlayModeStateChange change) => playModeStateChanged?.Invoke(change);
-        public static void QueuePlayerLoopUpdate() { }
-        public static void RepaintProjectWindow() { }
         public static void RepaintHierarchyWindow() { }
         public static void DirtyHierarchyWindowSorting() { }
-        public static void Beep() { }
         public static int? exitCode { get; private set; }
         public static void Exit(int returnValue) { exitCode = returnValue; quitting?.Invoke(); }
         // Play mode runs on the open scene itself: entering sends Awake/OnEnable, Step() runs one frame, and
@@ -392,7 +341,6 @@ namespace UnityEditor
             UnityEngine.PlayerLoop.Exit();
             playModeStateChanged?.Invoke(PlayModeStateChange.EnteredEditMode);
         }
-        public static bool ExecuteMenuItem(string menuItemPath) => MenuItems.Execute(menuItemPath);
 
         // Runs the pending delayCall callbacks, then one update: what the editor does once per tick.
         public static void Tick()
@@ -453,9 +401,6 @@ namespace UnityEditor
         }
         static void Set(string key, string value) { Values[key] = value; Save(); }
         static string Get(string key) => Values.TryGetValue(key, out var v) ? v : null;
-        public static bool HasKey(string key) => Values.ContainsKey(key);
-        public static void DeleteKey(string key) { if (Values.Remove(key)) Save(); }
-        public static void DeleteAll() { Values.Clear(); Save(); }
         public static void SetString(string key, string value) => Set(key, value ?? "");
         public static string GetString(string key) => GetString(key, "");
         public static string GetString(string key, string defaultValue) => Get(key) ?? defaultValue;
@@ -483,16 +428,7 @@ namespace UnityEditor
         public static float GetFloat(string key, float defaultValue) => Get(key, defaultValue);
         public static void SetString(string key, string value) => values[key] = value;
         public static string GetString(string key, string defaultValue) => Get(key, defaultValue);
-        public static void SetVector3(string key, Vector3 value) => values[key] = value;
-        public static Vector3 GetVector3(string key, Vector3 defaultValue) => Get(key, defaultValue);
-        public static void SetIntArray(string key, int[] value) => values[key] = value;
-        public static int[] GetIntArray(string key, int[] defaultValue) => Get(key, defaultValue);
-        public static void EraseBool(string key) => values.Remove(key);
         public static void EraseInt(string key) => values.Remove(key);
-        public static void EraseFloat(string key) => values.Remove(key);
-        public static void EraseString(string key) => values.Remove(key);
-        public static void EraseVector3(string key) => values.Remove(key);
-        public static void EraseIntArray(string key) => values.Remove(key);
     }
 }
 
@@ -506,7 +442,6 @@ namespace UnityEngine
         public TextAsset(string text) { textValue = text; bytesValue = System.Text.Encoding.UTF8.GetBytes(text); }
         public string text => textValue;
         public byte[] bytes => bytesValue;
-        public long dataSize => bytesValue.Length;
         public override string ToString() => text;
     }
 }

@@ -82,18 +82,14 @@ namespace UnityEditor
 
         public static T GetCorrespondingObjectFromSource<T>(T componentOrGameObject) where T : Object
             => source.TryGetValue(componentOrGameObject, out var s) ? (T)s : null;
-        public static Object GetPrefabInstanceHandle(Object instanceComponentOrGameObject) => GetNearestPrefabInstanceRoot(instanceComponentOrGameObject);
 
         public static bool IsPartOfPrefabAsset(Object componentOrGameObject) => componentOrGameObject != null && IsAssetObject(componentOrGameObject);
         public static bool IsPartOfPrefabInstance(Object componentOrGameObject) => GetNearestPrefabInstanceRoot(componentOrGameObject) != null;
         public static bool IsPartOfNonAssetPrefabInstance(Object componentOrGameObject) => IsPartOfPrefabInstance(componentOrGameObject) && !IsPartOfPrefabAsset(componentOrGameObject);
         public static bool IsPartOfAnyPrefab(Object componentOrGameObject) => IsPartOfPrefabAsset(componentOrGameObject) || IsPartOfPrefabInstance(componentOrGameObject);
-        public static bool IsPartOfRegularPrefab(Object componentOrGameObject) => IsPartOfAnyPrefab(componentOrGameObject);
         public static bool IsAnyPrefabInstanceRoot(GameObject gameObject) => gameObject != null && instanceRoots.Contains(gameObject);
-        public static bool IsOutermostPrefabInstanceRoot(GameObject gameObject) => IsAnyPrefabInstanceRoot(gameObject) && GetOutermostPrefabInstanceRoot(gameObject) == gameObject;
         public static bool IsAddedGameObjectOverride(GameObject gameObject)
             => gameObject != null && !source.ContainsKey(gameObject) && gameObject.transform.parent != null && IsPartOfPrefabInstance(gameObject.transform.parent);
-        public static bool IsAddedComponentOverride(Object component) => component is Component c && !source.ContainsKey(c) && IsPartOfPrefabInstance(c.gameObject);
 
         public static GameObject GetNearestPrefabInstanceRoot(Object componentOrGameObject)
         {
@@ -113,7 +109,6 @@ namespace UnityEditor
             var root = GetNearestPrefabInstanceRoot(instance);
             return root != null && source.TryGetValue(root, out var asset) ? AssetDatabase.GetAssetPath(asset) : "";
         }
-        public static PrefabAssetType GetPrefabAssetType(Object componentOrGameObject) => IsPartOfAnyPrefab(componentOrGameObject) ? PrefabAssetType.Regular : PrefabAssetType.NotAPrefab;
 
         public static List<AddedGameObject> GetAddedGameObjects(GameObject prefabInstance)
             => prefabInstance.SelfAndDescendants().Where(IsAddedGameObjectOverride).Select(g => new AddedGameObject { instanceGameObject = g }).ToList();
@@ -145,8 +140,6 @@ namespace UnityEditor
             foreach (var go in instanceRoot.SelfAndDescendants()) { source.Remove(go); instanceRoots.Remove(go); foreach (var c in go.components) source.Remove(c); }
             prefabInstanceUnpacked?.Invoke(instanceRoot, unpackMode);
         }
-        public static GameObject LoadPrefabContents(string assetPath) => (GameObject)InstantiatePrefab(AssetDatabase.LoadAssetAtPath<GameObject>(assetPath));
-        public static void UnloadPrefabContents(GameObject contentsRoot) => Object.DestroyImmediate(contentsRoot);
     }
 
     public static class Selection
@@ -156,10 +149,8 @@ namespace UnityEditor
         public static Object[] objects { get => selected; set { selected = value ?? new Object[0]; selectionChanged?.Invoke(); } }
         public static Object activeObject { get => selected.FirstOrDefault(); set => objects = value == null ? new Object[0] : new[] { value }; }
         public static GameObject activeGameObject { get => activeObject as GameObject ?? (activeObject as Component)?.gameObject; set => activeObject = value; }
-        public static Transform activeTransform => activeGameObject?.transform;
         public static GameObject[] gameObjects => selected.OfType<GameObject>().ToArray();
         public static Transform[] transforms => gameObjects.Select(g => g.transform).ToArray();
-        public static int activeInstanceID => activeObject?.GetInstanceID() ?? 0;
         public static bool Contains(Object obj) => selected.Contains(obj);
     }
 
@@ -174,26 +165,18 @@ namespace UnityEditor
         public Quaternion rotation { get; set; } = Quaternion.identity;
         public float size { get; set; } = 10;
         public bool orthographic { get; set; }
-        public bool in2DMode { get; set; }
         public CameraSettings cameraSettings { get; set; } = new CameraSettings();
         public void LookAt(Vector3 point) => pivot = point;
         public void LookAt(Vector3 point, Quaternion direction) { pivot = point; rotation = direction; }
         public void LookAt(Vector3 point, Quaternion direction, float newSize) { pivot = point; rotation = direction; size = newSize; }
         public void LookAt(Vector3 point, Quaternion direction, float newSize, bool ortho) { LookAt(point, direction, newSize); orthographic = ortho; }
         public void LookAt(Vector3 point, Quaternion direction, float newSize, bool ortho, bool instant) => LookAt(point, direction, newSize, ortho);
-        public void FrameSelected() { }
         public class CameraSettings
         {
             public float speed { get; set; } = 1;
             public float fieldOfView { get; set; } = 60;
             public float nearClip { get; set; } = 0.03f;
             public float farClip { get; set; } = 10000;
-            public bool dynamicClip { get; set; } = true;
-            public bool occlusionCulling { get; set; }
-            public bool easingEnabled { get; set; } = true;
-            public bool accelerationEnabled { get; set; } = true;
-            public float speedMin { get; set; } = 0.01f;
-            public float speedMax { get; set; } = 2;
         }
     }
 
@@ -212,7 +195,6 @@ namespace UnityEditor
         public delegate DragAndDropVisualMode ProjectBrowserDropHandler(int dragInstanceId, string dropUponPath, bool perform);
         public static readonly List<ProjectBrowserDropHandler> projectBrowserDropHandlers = new List<ProjectBrowserDropHandler>();
         public static void AddDropHandler(ProjectBrowserDropHandler handler) => projectBrowserDropHandlers.Add(handler);
-        public static void RemoveDropHandler(ProjectBrowserDropHandler handler) => projectBrowserDropHandlers.Remove(handler);
     }
 }
 
@@ -270,8 +252,6 @@ namespace UnityEditor.SceneManagement
         }
         public static SceneSetup[] GetSceneManagerSetup()
             => new[] { new SceneSetup { path = SceneManager.GetActiveScene().path, isLoaded = true, isActive = true } };
-        public static void RestoreSceneManagerSetup(SceneSetup[] value) { }
-        public static bool SaveCurrentModifiedScenesIfUserWantsTo() => true;
     }
 
     public class PrefabStage : Stage

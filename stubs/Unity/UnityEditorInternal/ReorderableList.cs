@@ -20,13 +20,6 @@ namespace UnityEditorInternal
 
         public HeaderCallbackDelegate drawHeaderCallback;
         public ElementCallbackDelegate drawElementCallback;
-        public ElementCallbackDelegate drawElementBackgroundCallback;
-        public ElementHeightCallbackDelegate elementHeightCallback;
-        public AddCallbackDelegate onAddCallback;
-        public RemoveCallbackDelegate onRemoveCallback;
-        public ReorderCallbackDelegate onReorderCallback;
-        public SelectCallbackDelegate onSelectCallback;
-        public ChangedCallbackDelegate onChangedCallback;
 
         public SerializedObject serializedObject { get; }
         public SerializedProperty serializedProperty { get; set; }
@@ -79,8 +72,6 @@ namespace UnityEditorInternal
     {
         public static string[] tags { get; set; } = { "Untagged", "Respawn", "Finish", "EditorOnly", "MainCamera", "Player", "GameController" };
         public static string[] layers => UnityEditor.ProjectSettings.TagManager.layers.Where(l => !string.IsNullOrEmpty(l)).ToArray();
-        public static bool isApplicationActive => true;
         public static bool HasFreeLicense() => true;
-        public static void RepaintAllViews() { }
     }
 }

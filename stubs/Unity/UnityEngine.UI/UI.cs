@@ -12,7 +12,6 @@ namespace UnityEngine.Events
 
     public abstract class UnityEventBase
     {
-        public int GetPersistentEventCount() => 0;
     }
     [Serializable]
     public class UnityEvent : UnityEventBase
@@ -65,13 +64,11 @@ namespace UnityEngine.EventSystems
         public enum InputButton { Left = 0, Right = 1, Middle = 2 }
         public InputButton button { get; set; }
         public RaycastResult pointerCurrentRaycast { get; set; }
-        public RaycastResult pointerPressRaycast { get; set; }
         public bool dragging { get; set; }
         public Vector2 position { get; set; }
         public Vector2 delta { get; set; }
         public int clickCount { get; set; }
         public GameObject pointerPress { get; set; }
-        public GameObject pointerEnter { get; set; }
         public PointerEventData(EventSystem eventSystem) { }
     }
     public class EventSystem : UIBehaviour
@@ -79,7 +76,6 @@ namespace UnityEngine.EventSystems
         public static EventSystem current { get; set; }
         public GameObject currentSelectedGameObject { get; private set; }
         public void SetSelectedGameObject(GameObject selected) => currentSelectedGameObject = selected;
-        public bool IsPointerOverGameObject() => false;
     }
     public abstract class UIBehaviour : MonoBehaviour { }
 }
@@ -92,20 +88,14 @@ namespace UnityEngine.UI
     public abstract class Graphic : UIBehaviour
     {
         public virtual Color color { get; set; } = Color.white;
-        public bool raycastTarget { get; set; } = true;
         public virtual Material material { get; set; }
         public RectTransform rectTransform => GetComponent<RectTransform>();
-        public void SetAllDirty() { }
-        public void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale) => color = new Color(color.r, color.g, color.b, alpha);
     }
     public abstract class MaskableGraphic : Graphic { }
     public class Image : MaskableGraphic
     {
         public enum Type { Simple, Sliced, Tiled, Filled }
-        public Sprite sprite { get; set; }
         public Type type { get; set; }
-        public float fillAmount { get; set; } = 1;
-        public bool preserveAspect { get; set; }
     }
     public class RawImage : MaskableGraphic { public Texture texture { get; set; } }
     public class Text : MaskableGraphic
@@ -129,8 +119,6 @@ namespace UnityEngine.UI
         public class ToggleEvent : UnityEvent<bool> { }
         bool on;
         public ToggleEvent onValueChanged { get; set; } = new ToggleEvent();
-        public bool isOn { get => on; set { if (on == value) return; on = value; onValueChanged.Invoke(value); } }
-        public void SetIsOnWithoutNotify(bool value) => on = value;
     }
     public class Slider : Selectable
     {
@@ -156,17 +144,11 @@ namespace UnityEngine.UI
     public class LayoutElement : UIBehaviour
     {
         public float preferredHeight { get; set; } = -1;
-        public float preferredWidth { get; set; } = -1;
         public float minHeight { get; set; } = -1;
         public float minWidth { get; set; } = -1;
-        public float flexibleHeight { get; set; } = -1;
-        public float flexibleWidth { get; set; } = -1;
-        public bool ignoreLayout { get; set; }
     }
     public static class LayoutRebuilder
     {
-        public static void ForceRebuildLayoutImmediate(RectTransform layoutRoot) { }
-        public static void MarkLayoutForRebuild(RectTransform rect) { }
     }
 }
 
@@ -177,7 +159,6 @@ namespace TMPro
     {
         public virtual string text { get; set; } = "";
         public float fontSize { get; set; } = 36;
-        public void SetText(string sourceText) => text = sourceText;
     }
     public class TextMeshProUGUI : TMP_Text { }
     public class TextMeshPro : TMP_Text { }
@@ -188,7 +169,6 @@ namespace TMPro
         string current = "";
         public OnChangeEvent onValueChanged { get; set; } = new OnChangeEvent();
         public SubmitEvent onEndEdit { get; set; } = new SubmitEvent();
-        public SubmitEvent onSubmit { get; set; } = new SubmitEvent();
         public string text { get => current; set { if (current == value) return; current = value ?? ""; onValueChanged.Invoke(current); } }
         public void SetTextWithoutNotify(string input) => current = input;
     }

@@ -21,7 +21,6 @@ namespace UnityEngine.UIElements
         public VisualElement this[int index] => children[index];
         public IEnumerable<VisualElement> Children() => children;
         public VisualElement hierarchy => this;
-        public virtual VisualElement contentContainer => this;
         public void SetEnabled(bool value) => enabledSelf = value;
         public void Add(VisualElement child)
         {
@@ -43,11 +42,7 @@ namespace UnityEngine.UIElements
         public bool Contains(VisualElement child) { for (var e = child; e != null; e = e.parent) if (e == this) return true; return false; }
         public void AddToClassList(string className) => classes.Add(className);
         public void RemoveFromClassList(string className) => classes.Remove(className);
-        public void ClearClassList() => classes.Clear();
         public bool ClassListContains(string cls) => classes.Contains(cls);
-        public void EnableInClassList(string className, bool enable) { if (enable) classes.Add(className); else classes.Remove(className); }
-        public void ToggleInClassList(string className) => EnableInClassList(className, !classes.Contains(className));
-        public IEnumerable<string> GetClasses() => classes;
 
         internal IEnumerable<VisualElement> Descendants()
         {

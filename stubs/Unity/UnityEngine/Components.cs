@@ -11,10 +11,7 @@ namespace UnityEngine
         // Unity hands each renderer its own copies the first time materials are read.
         public Material[] materials { get { mats = System.Array.ConvertAll(mats, m => m == null ? null : new Material(m)); return mats; } set => sharedMaterials = value; }
         public Material material { get => materials.Length > 0 ? mats[0] : null; set => sharedMaterial = value; }
-        public UnityEngine.Rendering.ShadowCastingMode shadowCastingMode { get; set; } = UnityEngine.Rendering.ShadowCastingMode.On;
         public bool HasPropertyBlock() => hasBlock;
-        public void SetPropertyBlock(MaterialPropertyBlock block) => hasBlock = block != null;
-        public bool isVisible => enabled && gameObject.activeInHierarchy;
         public Bounds bounds => new Bounds(transform.position, transform.lossyScale);
     }
     public class MeshRenderer : Renderer { }
@@ -35,7 +32,6 @@ namespace UnityEngine
             return Vector3.Max(b.min, Vector3.Min(b.max, position));
         }
         public Vector3 ClosestPoint(Vector3 position) => ClosestPointOnBounds(position);
-        public Rigidbody attachedRigidbody => GetComponentInParent<Rigidbody>();
     }
     public class BoxCollider : Collider
     {

@@ -16,13 +16,10 @@ namespace UnityEngine
         readonly Dictionary<HumanBodyBones, Quaternion> boneRotations = new Dictionary<HumanBodyBones, Quaternion>();
         public string currentState { get; private set; }
         public float speed { get; set; } = 1;
-        public bool applyRootMotion { get; set; }
         public bool isPlayingBack { get; private set; }
         public bool isRecording { get; private set; }
         public Vector3 lookAtPosition { get; private set; }
         public float lookAtWeight { get; private set; }
-        public int layerCount => Math.Max(1, layerWeights.Count);
-        public RuntimeAnimatorController runtimeAnimatorController { get; set; }
         public Avatar avatar { get; set; }
         public bool isHuman => avatar != null;
         public static int StringToHash(string name) { unchecked { int h = 0; foreach (var c in name) h = h * 31 + c; return h; } }
@@ -87,7 +84,6 @@ namespace UnityEngine
         public void SetLookAtWeight(float weight, float bodyWeight, float headWeight, float eyesWeight) => lookAtWeight = weight;
         public void SetLookAtWeight(float weight, float bodyWeight, float headWeight, float eyesWeight, float clampWeight) => lookAtWeight = weight;
         public void SetBoneLocalRotation(HumanBodyBones humanBoneId, Quaternion rotation) => boneRotations[humanBoneId] = rotation;
-        public Transform GetBoneTransform(HumanBodyBones humanBoneId) => null;
         public void SetTarget(AvatarTarget targetIndex, float targetNormalizedTime) { }
         public void InterruptMatchTarget() { }
         public void InterruptMatchTarget(bool completeMatch) { }
@@ -124,19 +120,15 @@ namespace UnityEngine
         public bool orthographic { get; set; }
         public float orthographicSize { get; set; } = 5;
         public float depth { get; set; }
-        public int cullingMask { get; set; } = -1;
         public Color backgroundColor { get; set; } = new Color(0.19f, 0.3f, 0.47f, 0);
-        public CameraClearFlags clearFlags { get; set; } = CameraClearFlags.Skybox;
         public Rect rect { get; set; } = new Rect(0, 0, 1, 1);
         public RenderTexture targetTexture { get; set; }
-        public int scaledPixelWidth => pixelWidth;
         public int scaledPixelHeight => pixelHeight;
         public int pixelWidth => targetTexture != null ? targetTexture.width : Screen.width;
         public int pixelHeight => targetTexture != null ? targetTexture.height : Screen.height;
         float? aspectValue;
         public float aspect { get => aspectValue ?? (float)pixelWidth / pixelHeight; set => aspectValue = value; }
         public void ResetAspect() => aspectValue = null;
-        public Matrix4x4 worldToCameraMatrix => Matrix4x4.Scale(new Vector3(1, 1, -1)) * transform.worldToLocalMatrix;
         public Matrix4x4 projectionMatrix
         {
             get
@@ -187,7 +179,6 @@ namespace UnityEngine
             var near = ScreenToWorldPoint(new Vector3(pos.x, pos.y, nearClipPlane));
             return new Ray(near, far - near);
         }
-        public Ray ViewportPointToRay(Vector3 pos) => ScreenPointToRay(ViewportToScreenPoint(pos));
         public static float VerticalToHorizontalFieldOfView(float verticalFieldOfView, float aspectRatio)
             => 2 * Mathf.Atan(Mathf.Tan(verticalFieldOfView * Mathf.Deg2Rad / 2) * aspectRatio) * Mathf.Rad2Deg;
         public static float HorizontalToVerticalFieldOfView(float horizontalFieldOfView, float aspectRatio)
@@ -218,7 +209,6 @@ namespace UnityEngine
         public Vector3 origin { get; set; }
         public Vector3 direction { get => dir; set => dir = value.normalized; }
         public Ray(Vector3 origin, Vector3 direction) { this.origin = origin; dir = direction.normalized; }
-        public Vector3 GetPoint(float distance) => origin + dir * distance;
     }
 
     public enum RigidbodyConstraints { None = 0, FreezePositionX = 2, FreezePositionY = 4, FreezePositionZ = 8, FreezeRotationX = 16, FreezeRotationY = 32, FreezeRotationZ = 64, FreezePosition = 14, FreezeRotation = 112, FreezeAll = 126 }
@@ -229,10 +219,7 @@ namespace UnityEngine
     {
         public float mass { get; set; } = 1;
         public float drag { get; set; }
-        public float angularDrag { get; set; } = 0.05f;
-        public bool useGravity { get; set; } = true;
         public bool isKinematic { get; set; }
-        public bool detectCollisions { get; set; } = true;
         public Vector3 velocity { get; set; }
         public Vector3 angularVelocity { get; set; }
         public Vector3 centerOfMass { get; set; }
@@ -240,7 +227,6 @@ namespace UnityEngine
         public Vector3 inertiaTensor { get; set; } = Vector3.one;
         public RigidbodyInterpolation interpolation { get; set; }
         public RigidbodyConstraints constraints { get; set; }
-        public CollisionDetectionMode collisionDetectionMode { get; set; }
         public Vector3 position { get => transform.position; set => transform.position = value; }
         public Quaternion rotation { get => transform.rotation; set => transform.rotation = value; }
         bool sleeping;
@@ -300,8 +286,6 @@ namespace UnityEngine
     {
         public bool isPlaying { get; private set; }
         public bool isPaused { get; private set; }
-        public bool isStopped => !isPlaying && !isPaused;
-        public bool isEmitting => isPlaying;
         public int particleCount { get; private set; }
         public float time { get; set; }
         public void Play() => Play(true);
@@ -335,27 +319,21 @@ namespace UnityEngine
         readonly Dictionary<int, float> spatializer = new Dictionary<int, float>(), ambisonic = new Dictionary<int, float>();
         public AudioClip clip { get; set; }
         public float volume { get; set; } = 1;
-        public float pitch { get; set; } = 1;
         public bool loop { get; set; }
-        public bool mute { get; set; }
         public bool playOnAwake { get; set; } = true;
-        public float spatialBlend { get; set; }
         public float time { get; set; }
         public bool isPlaying { get; private set; }
         bool paused;
         public void Play() { isPlaying = true; paused = false; time = 0; }
         public void Play(ulong delay) => Play();
         public void PlayDelayed(float delay) => Play();
-        public void PlayScheduled(double time) => Play();
         public void PlayOneShot(AudioClip clip) { }
         public void PlayOneShot(AudioClip clip, float volumeScale) { }
         public void Pause() { if (isPlaying) { isPlaying = false; paused = true; } }
         public void UnPause() { if (paused) { isPlaying = true; paused = false; } }
         public void Stop() { isPlaying = false; paused = false; time = 0; }
         public bool SetSpatializerFloat(int index, float value) { spatializer[index] = value; return true; }
-        public bool GetSpatializerFloat(int index, out float value) => spatializer.TryGetValue(index, out value);
         public bool SetAmbisonicDecoderFloat(int index, float value) { ambisonic[index] = value; return true; }
-        public bool GetAmbisonicDecoderFloat(int index, out float value) => ambisonic.TryGetValue(index, out value);
     }
 
     public enum LightType { Spot, Directional, Point, Area, Rectangle = 3, Disc }
@@ -378,9 +356,6 @@ namespace UnityEngine
 
     public class Canvas : Behaviour
     {
-        public RenderMode renderMode { get; set; }
-        public Camera worldCamera { get; set; }
-        public int sortingOrder { get; set; }
     }
     public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera, WorldSpace }
 }
@@ -391,7 +366,6 @@ namespace UnityEngine.Video
     public class VideoClip : Object
     {
         public double length { get; set; }
-        public string originalPath { get; set; }
     }
     public class VideoPlayer : Behaviour
     {
@@ -400,14 +374,12 @@ namespace UnityEngine.Video
         public VideoSource source { get; set; }
         public VideoClip clip { get; set; }
         public string url { get; set; }
-        public bool isLooping { get; set; }
         public bool playOnAwake { get; set; } = true;
         public bool isPrepared { get; private set; }
         public bool isPlaying { get; private set; }
         public bool isPaused { get; private set; }
         public double time { get; set; }
         public long frame { get; set; } = -1;
-        public float playbackSpeed { get; set; } = 1;
         public RenderTexture targetTexture { get; set; }
         public void Prepare() { isPrepared = true; prepareCompleted?.Invoke(this); }
         public void Play() { if (!isPrepared) Prepare(); isPlaying = true; isPaused = false; started?.Invoke(this); }

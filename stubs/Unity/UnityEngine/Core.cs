@@ -10,19 +10,13 @@ namespace UnityEngine
     public static class Time
     {
         public static float deltaTime { get; set; } = 1f / 60f;
-        public static float unscaledDeltaTime { get; set; } = 1f / 60f;
         public static float fixedDeltaTime { get; set; } = 0.02f;
-        public static float fixedUnscaledDeltaTime => fixedDeltaTime;
-        public static float smoothDeltaTime => deltaTime;
         public static float time { get; set; }
         public static float unscaledTime { get; set; }
-        public static float timeSinceLevelLoad => time;
         public static float fixedTime { get; set; }
         public static float timeScale { get; set; } = 1f;
         public static int frameCount { get; set; }
         public static float realtimeSinceStartup => (float)(DateTime.Now - start).TotalSeconds;
-        public static double timeAsDouble => time;
-        public static float maximumDeltaTime { get; set; } = 0.3333333f;
         static readonly DateTime start = DateTime.Now;
     }
 
@@ -30,7 +24,6 @@ namespace UnityEngine
 
     public static class Debug
     {
-        public static bool isDebugBuild => true;
         static void Write(LogType type, object message)
         {
             var text = message?.ToString() ?? "Null";
@@ -51,7 +44,6 @@ namespace UnityEngine
         public static void LogErrorFormat(Object context, string format, params object[] args) => Write(LogType.Error, string.Format(format, args));
         public static void LogException(Exception exception) => Write(LogType.Exception, exception);
         public static void LogException(Exception exception, Object context) => Write(LogType.Exception, exception);
-        public static void LogAssertion(object message) => Write(LogType.Assert, message);
         public static void Assert(bool condition) { if (!condition) Write(LogType.Assert, "Assertion failed"); }
         public static void Assert(bool condition, object message) { if (!condition) Write(LogType.Assert, message); }
         public static void Assert(bool condition, string message) { if (!condition) Write(LogType.Assert, message); }
@@ -64,7 +56,6 @@ namespace UnityEngine
         public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration) { }
         public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration, bool depthTest) { }
         public static void Break() { }
-        public static void ClearDeveloperConsole() { }
     }
 
     public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, LinuxEditor = 16, WebGLPlayer = 17 }
@@ -95,29 +86,17 @@ namespace UnityEngine
             set => root = value;
         }
         public static bool isPlaying { get; set; }
-        public static bool isEditor => true;
         public static bool isFocused => true;
         public static bool isBatchMode { get; set; } = true;
-        public static bool isMobilePlatform => false;
-        public static bool isConsolePlatform => false;
-        public static bool runInBackground { get; set; }
-        public static int targetFrameRate { get; set; } = -1;
         public static RuntimePlatform platform => RuntimePlatform.LinuxEditor;
-        public static NetworkReachability internetReachability => NetworkReachability.ReachableViaLocalAreaNetwork;
-        public static SystemLanguage systemLanguage => SystemLanguage.English;
         public static string dataPath => Path.Combine(root, "Assets");
         public static string persistentDataPath => Dir(Path.Combine(root, "Persistent"));
         public static string temporaryCachePath => Dir(Path.Combine(root, "Temp"));
         public static string streamingAssetsPath => Path.Combine(dataPath, "StreamingAssets");
-        public static string consoleLogPath => Path.Combine(root, "Editor.log");
-        public static string productName { get; set; } = "Caffeine";
         public static string companyName { get; set; } = "Caffeine";
         public static string identifier { get; set; } = "com.caffeine.unity";
         public static string version { get; set; } = "1.0";
         public static string unityVersion => "2022.3.0f1";
-        public static string buildGUID => "";
-        public static string absoluteURL => "";
-        public static string[] openedUrls = new string[0];
         public static void OpenURL(string url) => Console.WriteLine($"[Application.OpenURL] {url}");
         public static void Quit() => Quit(0);
         public static void Quit(int exitCode) { quitting?.Invoke(); isPlaying = false; }
@@ -203,15 +182,10 @@ namespace UnityEngine
     public static class Random
     {
         static System.Random rng = new System.Random();
-        public static void InitState(int seed) => rng = new System.Random(seed);
         public static float value => (float)rng.NextDouble();
         public static float Range(float min, float max) => min + (float)rng.NextDouble() * (max - min);
         public static int Range(int min, int max) => max <= min ? min : rng.Next(min, max);
-        public static Vector3 insideUnitSphere { get { Vector3 v; do v = new Vector3(Range(-1f, 1f), Range(-1f, 1f), Range(-1f, 1f)); while (v.sqrMagnitude > 1); return v; } }
-        public static Vector3 onUnitSphere => insideUnitSphere.normalized;
-        public static Vector2 insideUnitCircle { get { Vector2 v; do v = new Vector2(Range(-1f, 1f), Range(-1f, 1f)); while (v.sqrMagnitude > 1); return v; } }
         public static Quaternion rotation => Quaternion.Euler(Range(0f, 360f), Range(0f, 360f), Range(0f, 360f));
-        public static Color ColorHSV() => Color.HSVToRGB(value, value, value);
     }
 }
 

@@ -43,7 +43,6 @@ namespace UnityEngine
     public class AnimationClip : Object
     {
         public float length { get; set; }
-        public float frameRate { get; set; } = 60;
         public bool legacy { get; set; }
         public WrapMode wrapMode { get; set; }
         // No curves are kept, so sampling poses nothing.
@@ -71,7 +70,6 @@ namespace UnityEngine
         public int blendShapeCount { get; set; }
         public int[] GetTriangles(int submesh) => submesh == 0 ? triangles : new int[0];
         public void Clear() { vertices = new Vector3[0]; triangles = new int[0]; normals = new Vector3[0]; uv = new Vector2[0]; }
-        public void RecalculateNormals() { }
         public void RecalculateBounds()
         {
             if (vertices.Length == 0) { bounds = new Bounds(); return; }
@@ -84,9 +82,7 @@ namespace UnityEngine
     {
         readonly Dictionary<int, float> weights = new Dictionary<int, float>();
         public Mesh sharedMesh { get; set; }
-        public Transform rootBone { get; set; }
         public Transform[] bones { get; set; } = new Transform[0];
-        public float GetBlendShapeWeight(int index) => weights.TryGetValue(index, out var w) ? w : 0;
         public void SetBlendShapeWeight(int index, float value) => weights[index] = value;
     }
 
@@ -96,8 +92,6 @@ namespace UnityEngine
         public GameObject gameObject => collider?.gameObject;
         public Transform transform => collider?.transform;
         public Rigidbody rigidbody => collider?.GetComponent<Rigidbody>();
-        public Vector3 relativeVelocity { get; internal set; }
-        public Vector3 impulse { get; internal set; }
         public Collision() { }
         public Collision(Collider other) { collider = other; }
     }

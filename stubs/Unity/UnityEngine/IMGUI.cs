@@ -30,7 +30,6 @@ namespace UnityEngine
     {
         public Color textColor { get; set; } = Color.black;
         public Texture2D background { get; set; }
-        public Texture2D[] scaledBackgrounds { get; set; }
     }
 
     public class GUIStyle
@@ -72,13 +71,8 @@ namespace UnityEngine
         public GUIStyleState active { get; set; } = new GUIStyleState();
         public GUIStyleState focused { get; set; } = new GUIStyleState();
         public GUIStyleState onNormal { get; set; } = new GUIStyleState();
-        public GUIStyleState onHover { get; set; } = new GUIStyleState();
-        public GUIStyleState onActive { get; set; } = new GUIStyleState();
-        public GUIStyleState onFocused { get; set; } = new GUIStyleState();
         public float lineHeight => fontSize == 0 ? 16 : fontSize * 1.2f;
-        public Vector2 CalcSize(GUIContent content) => new Vector2((content?.text?.Length ?? 0) * 7 + padding.horizontal, lineHeight + padding.vertical);
         public float CalcHeight(GUIContent content, float width) => lineHeight + padding.vertical;
-        public void CalcMinMaxWidth(GUIContent content, out float minWidth, out float maxWidth) { minWidth = maxWidth = CalcSize(content).x; }
         public void Draw(Rect position, GUIContent content, bool isHover, bool isActive, bool on, bool hasKeyboardFocus) { }
         public void Draw(Rect position, bool isHover, bool isActive, bool on, bool hasKeyboardFocus) { }
     }
@@ -93,12 +87,10 @@ namespace UnityEngine
         public GUIStyle toggle { get; set; } = new GUIStyle();
         public GUIStyle window { get; set; } = new GUIStyle();
         public GUIStyle horizontalSlider { get; set; } = new GUIStyle();
-        public GUIStyle horizontalSliderThumb { get; set; } = new GUIStyle();
         public GUIStyle verticalScrollbar { get; set; } = new GUIStyle();
         public GUIStyle scrollView { get; set; } = new GUIStyle();
         public Font font { get; set; }
         public GUIStyle GetStyle(string styleName) => new GUIStyle { name = styleName };
-        public GUIStyle FindStyle(string styleName) => new GUIStyle { name = styleName };
     }
 
     public sealed class GUILayoutOption
@@ -137,7 +129,6 @@ namespace UnityEngine
         public static bool Button(GUIContent content, GUIStyle style, params GUILayoutOption[] options) => false;
         public static bool Button(Texture image, params GUILayoutOption[] options) => false;
         public static bool Button(Texture image, GUIStyle style, params GUILayoutOption[] options) => false;
-        public static bool RepeatButton(string text, params GUILayoutOption[] options) => false;
         public static bool Toggle(bool value, string text, params GUILayoutOption[] options) => value;
         public static bool Toggle(bool value, string text, GUIStyle style, params GUILayoutOption[] options) => value;
         public static bool Toggle(bool value, GUIContent content, params GUILayoutOption[] options) => value;
@@ -151,7 +142,6 @@ namespace UnityEngine
         public static string TextArea(string text, GUIStyle style, params GUILayoutOption[] options) => text;
         public static string PasswordField(string password, char maskChar, params GUILayoutOption[] options) => password;
         public static float HorizontalSlider(float value, float left, float right, params GUILayoutOption[] options) => value;
-        public static float VerticalSlider(float value, float top, float bottom, params GUILayoutOption[] options) => value;
         public static int Toolbar(int selected, string[] texts, params GUILayoutOption[] options) => selected;
         public static int Toolbar(int selected, string[] texts, GUIStyle style, params GUILayoutOption[] options) => selected;
         public static int Toolbar(int selected, GUIContent[] contents, params GUILayoutOption[] options) => selected;
@@ -241,18 +231,11 @@ namespace UnityEngine
         public static void DrawTexture(Rect position, Texture image, ScaleMode scaleMode) { }
         public static void DrawTexture(Rect position, Texture image, ScaleMode scaleMode, bool alphaBlend) { }
         public static void DrawTexture(Rect position, Texture image, ScaleMode scaleMode, bool alphaBlend, float imageAspect) { }
-        public static void DrawTextureWithTexCoords(Rect position, Texture image, Rect texCoords) { }
-        public static void SetNextControlName(string name) { }
-        public static string GetNameOfFocusedControl() => "";
-        public static void FocusControl(string name) { }
-        public static void FocusWindow(int windowID) { }
         public static void DragWindow() { }
         public static void DragWindow(Rect position) { }
         public static void BeginGroup(Rect position) { }
         public static void BeginGroup(Rect position, GUIStyle style) { }
         public static void EndGroup() { }
-        public static void BeginClip(Rect position) { }
-        public static void EndClip() { }
         public static Vector2 BeginScrollView(Rect position, Vector2 scrollPosition, Rect viewRect) => scrollPosition;
         public static Vector2 BeginScrollView(Rect position, Vector2 scrollPosition, Rect viewRect, bool alwaysShowHorizontal, bool alwaysShowVertical) => scrollPosition;
         public static void EndScrollView() { }
@@ -263,17 +246,11 @@ namespace UnityEngine
     public static class GUIUtility
     {
         public static int hotControl { get; set; }
-        public static int keyboardControl { get; set; }
         public static string systemCopyBuffer { get; set; } = "";
         public static int GetControlID(FocusType focus) => 0;
         public static int GetControlID(int hint, FocusType focus) => 0;
         public static int GetControlID(FocusType focus, Rect position) => 0;
-        public static void ExitGUI() { }
-        public static Vector2 GUIToScreenPoint(Vector2 guiPoint) => guiPoint;
         public static Rect GUIToScreenRect(Rect guiRect) => guiRect;
-        public static Vector2 ScreenToGUIPoint(Vector2 screenPoint) => screenPoint;
-        public static void RotateAroundPivot(float angle, Vector2 pivotPoint) { }
-        public static void ScaleAroundPivot(Vector2 scale, Vector2 pivotPoint) { }
     }
     public enum FocusType { Native, Keyboard, Passive }
 
@@ -301,11 +278,8 @@ namespace UnityEngine
         public bool control => (modifiers & EventModifiers.Control) != 0;
         public bool alt => (modifiers & EventModifiers.Alt) != 0;
         public bool command => (modifiers & EventModifiers.Command) != 0;
-        public bool isKey => type == EventType.KeyDown || type == EventType.KeyUp;
-        public bool isMouse => type <= EventType.MouseDrag;
         public string commandName { get; set; } = "";
         public void Use() => type = EventType.Used;
-        public static Event KeyboardEvent(string key) => new Event { type = EventType.KeyDown };
     }
 
     public enum KeyCode
@@ -323,7 +297,6 @@ namespace UnityEngine
     {
         public virtual int width { get; set; }
         public virtual int height { get; set; }
-        public FilterMode filterMode { get; set; }
         public TextureWrapMode wrapMode { get; set; }
     }
     public enum FilterMode { Point, Bilinear, Trilinear }
@@ -338,7 +311,6 @@ namespace UnityEngine
         public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain) { Resize(width, height); format = textureFormat; }
         public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain, bool linear) : this(width, height, textureFormat, mipChain) { }
         public static Texture2D whiteTexture => Filled(Color.white);
-        public static Texture2D blackTexture => Filled(Color.black);
         static Texture2D Filled(Color c) { var t = new Texture2D(4, 4); t.SetPixels(new[] { c, c, c, c, c, c, c, c, c, c, c, c, c, c, c, c }); return t; }
         public bool Reinitialize(int width, int height) { Resize(width, height); return true; }
         public bool Resize(int width, int height) { this.width = width; this.height = height; pixels = new Color[width * height]; return true; }
@@ -358,8 +330,6 @@ namespace UnityEngine
                 for (int i = 0; i < blockWidth; i++) result[j * blockWidth + i] = GetPixel(x + i, y + j);
             return result;
         }
-        public Color32[] GetPixels32() => Array.ConvertAll(pixels, c => (Color32)c);
-        public void SetPixels32(Color32[] colors) => SetPixels(Array.ConvertAll(colors, c => (Color)c));
         // Copies from the active render texture, which holds no image in the stand-in: the pixels become clear.
         public void ReadPixels(Rect source, int destX, int destY)
         {
@@ -371,7 +341,6 @@ namespace UnityEngine
         public void Apply(bool updateMipmaps) { }
         public void Apply(bool updateMipmaps, bool makeNoLongerReadable) { }
         internal byte[] encoded;
-        public byte[] EncodeToPNG() => encoded ?? new byte[0];
         public byte[] EncodeToJPG() => encoded ?? new byte[0];
         public byte[] EncodeToJPG(int quality) => encoded ?? new byte[0];
     }

@@ -201,14 +201,11 @@ namespace UnityEngine
                 Messages.Send(this, value ? "OnEnable" : "OnDisable");
             }
         }
-        public bool isActiveAndEnabled => isEnabled && owner != null && owner.activeInHierarchy;
     }
 
     public class MonoBehaviour : Behaviour
     {
         internal readonly List<Coroutine> coroutines = new List<Coroutine>();
-        public bool useGUILayout { get; set; } = true;
-        public bool runInEditMode { get; set; }
 
         public Coroutine StartCoroutine(IEnumerator routine)
         {
@@ -223,7 +220,6 @@ namespace UnityEngine
         public void StopCoroutine(string methodName) { }
         public void StopAllCoroutines() => coroutines.ToList().ForEach(StopCoroutine);
         public void Invoke(string methodName, float time) => StartCoroutine(InvokeLater(methodName, time, -1));
-        public void InvokeRepeating(string methodName, float time, float repeatRate) => StartCoroutine(InvokeLater(methodName, time, repeatRate));
         public void CancelInvoke() => StopAllCoroutines();
         public void CancelInvoke(string methodName) => StopAllCoroutines();
         IEnumerator InvokeLater(string methodName, float time, float repeatRate)
@@ -231,7 +227,6 @@ namespace UnityEngine
             yield return new WaitForSeconds(time);
             do { Messages.Send(this, methodName); if (repeatRate >= 0) yield return new WaitForSeconds(repeatRate); } while (repeatRate >= 0);
         }
-        public static void print(object message) => Debug.Log(message);
     }
 
     // Calls Unity's messages (Awake, OnEnable, Update, ...) by name, public or not, as the engine does.

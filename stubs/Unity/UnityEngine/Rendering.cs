@@ -7,10 +7,7 @@ namespace UnityEngine
 {
     public class RectTransform : Transform
     {
-        public Vector2 anchoredPosition { get; set; }
         public Vector2 sizeDelta { get; set; }
-        public Vector2 anchorMin { get; set; }
-        public Vector2 anchorMax { get; set; }
         public Vector2 pivot { get; set; } = new Vector2(0.5f, 0.5f);
         public Rect rect => new Rect(-sizeDelta.x * pivot.x, -sizeDelta.y * pivot.y, sizeDelta.x, sizeDelta.y);
     }
@@ -23,7 +20,6 @@ namespace UnityEngine
     public class Shader : Object
     {
         public static Shader Find(string name) => new Shader { name = name };
-        public static int PropertyToID(string name) => name.GetHashCode();
     }
     public class Material : Object
     {
@@ -32,7 +28,6 @@ namespace UnityEngine
         public Material(Shader shader) { this.shader = shader; }
         public Material(Material source) { shader = source.shader; foreach (var p in source.properties) properties[p.Key] = p.Value; }
         public Color color { get => GetColor("_Color"); set => SetColor("_Color", value); }
-        public Texture mainTexture { get => GetTexture("_MainTex"); set => SetTexture("_MainTex", value); }
         T Get<T>(string n) => properties.TryGetValue(n, out var v) && v is T t ? t : default;
         public bool HasProperty(string name) => properties.ContainsKey(name);
         public void SetColor(string name, Color value) => properties[name] = value;
@@ -67,8 +62,5 @@ namespace UnityEngine
         public Vector2 GetTextureOffset(string name) => Get<Vector2>(name + "_ST.offset");
         public void SetTextureScale(string name, Vector2 value) => properties[name + "_ST.scale"] = value;
         public Vector2 GetTextureScale(string name) => properties.TryGetValue(name + "_ST.scale", out var v) ? (Vector2)v : Vector2.one;
-        public void EnableKeyword(string keyword) => properties["keyword:" + keyword] = true;
-        public void DisableKeyword(string keyword) => properties.Remove("keyword:" + keyword);
-        public bool IsKeywordEnabled(string keyword) => properties.ContainsKey("keyword:" + keyword);
     }
 }

@@ -9,10 +9,8 @@ namespace UnityEngine.SceneManagement
         internal string sceneName;
         public string name => sceneName ?? "SampleScene";
         public string path => $"Assets/Scenes/{name}.unity";
-        public int buildIndex => 0;
         public bool isLoaded => true;
         public bool isDirty => false;
-        public int rootCount => GameObject.all.Count(g => g.transform.parent == null);
         public bool IsValid() => true;
         public GameObject[] GetRootGameObjects() => GameObject.all.Where(g => g.transform.parent == null).ToArray();
         public static bool operator ==(Scene a, Scene b) => a.name == b.name;
@@ -27,16 +25,13 @@ namespace UnityEngine.SceneManagement
     {
         static Scene active;
         public static int sceneCount => 1;
-        public static int sceneCountInBuildSettings => 1;
         public static event Action<Scene, LoadSceneMode> sceneLoaded;
         public static event Action<Scene> sceneUnloaded;
         public static event Action<Scene, Scene> activeSceneChanged;
         public static Scene GetActiveScene() => active;
         public static Scene GetSceneAt(int index) => active;
-        public static Scene GetSceneByName(string name) => active;
         public static Scene GetSceneByPath(string scenePath) => active.path == scenePath ? active : new Scene { sceneName = System.IO.Path.GetFileNameWithoutExtension(scenePath) };
         public static void MoveGameObjectToScene(GameObject go, Scene scene) => go.transform.SetParent(null);
-        public static bool SetActiveScene(Scene scene) => true;
         public static void LoadScene(string sceneName) => LoadScene(sceneName, LoadSceneMode.Single);
         public static void LoadScene(int sceneBuildIndex) => LoadScene(active.name, LoadSceneMode.Single);
         public static void LoadScene(string sceneName, LoadSceneMode mode)
@@ -59,7 +54,6 @@ namespace UnityEngine
     {
         public bool isDone { get; internal set; } = true;
         public float progress => isDone ? 1 : 0;
-        public bool allowSceneActivation { get; set; } = true;
         public int priority { get; set; }
         public event Action<AsyncOperation> completed { add => value(this); remove { } }
     }

@@ -20,18 +20,14 @@ namespace UnityEngine
         public static bool fullScreen { get; set; }
         public static ScreenOrientation orientation { get; set; } = ScreenOrientation.LandscapeLeft;
         public static Resolution currentResolution => new Resolution { width = width, height = height, refreshRate = 60 };
-        public static void SetResolution(int w, int h, bool full) { width = w; height = h; fullScreen = full; }
     }
 
     public struct Resolution { public int width, height, refreshRate; }
 
     public struct Touch
     {
-        public int fingerId { get; set; }
         public Vector2 position { get; set; }
-        public Vector2 deltaPosition { get; set; }
         public TouchPhase phase { get; set; }
-        public int tapCount { get; set; }
     }
 
     // Input state as the host feeds it in; "held" keys and buttons stay down until released.
@@ -41,9 +37,7 @@ namespace UnityEngine
         public static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
         public static readonly List<Touch> touches = new List<Touch>();
         public static Vector3 mousePosition { get; set; }
-        public static Vector2 mouseScrollDelta { get; set; }
         public static int touchCount => touches.Count;
-        public static bool anyKey => held.Count > 0;
         public static bool GetKey(KeyCode key) => held.Contains(key);
         public static bool GetKeyDown(KeyCode key) => down.Contains(key);
         public static bool GetKeyUp(KeyCode key) => up.Contains(key);
@@ -54,7 +48,6 @@ namespace UnityEngine
         public static bool GetMouseButtonDown(int button) => GetKeyDown(KeyCode.Mouse0 + button);
         public static bool GetMouseButtonUp(int button) => GetKeyUp(KeyCode.Mouse0 + button);
         public static float GetAxis(string axisName) => axes.TryGetValue(axisName, out var v) ? v : 0;
-        public static float GetAxisRaw(string axisName) => Mathf.Round(GetAxis(axisName));
         public static bool GetButton(string buttonName) => GetAxis(buttonName) != 0;
         public static Touch GetTouch(int index) => touches[index];
     }
@@ -74,7 +67,6 @@ namespace UnityEngine
         public static string operatingSystem => Environment.OSVersion.ToString();
         public static int systemMemorySize => 8192;
         public static int processorCount => Environment.ProcessorCount;
-        public static string graphicsDeviceName => "none";
     }
 
     // Resources: objects registered under a path by the host, else text and images from the project's Resources folders.
@@ -100,7 +92,6 @@ namespace UnityEngine
         }
         public static T[] LoadAll<T>(string path) where T : Object => registered.Where(p => p.Key.StartsWith(path)).Select(p => p.Value).OfType<T>().ToArray();
         public static T[] FindObjectsOfTypeAll<T>() where T : Object => Object.FindObjectsOfType<T>(true);
-        public static void UnloadUnusedAssets() { }
     }
 
     public struct RaycastHit
@@ -119,8 +110,6 @@ namespace UnityEngine
     public static class Physics
     {
         public const int DefaultRaycastLayers = -5;
-        public const int AllLayers = -1;
-        public static Vector3 gravity { get; set; } = new Vector3(0, -9.81f, 0);
         public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction q = QueryTriggerInteraction.UseGlobal)
             => Raycast(ray.origin, ray.direction, out hitInfo, maxDistance, layerMask, q);
         public static bool Raycast(Ray ray, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) => Raycast(ray, out _, maxDistance, layerMask);
@@ -160,10 +149,6 @@ namespace UnityEngine
         public static Matrix4x4 matrix { get; set; } = Matrix4x4.identity;
         public static void DrawLine(Vector3 from, Vector3 to) { }
         public static void DrawRay(Vector3 from, Vector3 direction) { }
-        public static void DrawSphere(Vector3 center, float radius) { }
-        public static void DrawWireSphere(Vector3 center, float radius) { }
-        public static void DrawCube(Vector3 center, Vector3 size) { }
-        public static void DrawWireCube(Vector3 center, Vector3 size) { }
         public static void DrawIcon(Vector3 center, string name) { }
     }
 
@@ -177,8 +162,6 @@ namespace UnityEngine
         public RenderTexture(int width, int height, int depth, RenderTextureFormat format) : this(width, height, depth) { this.format = format; }
         public bool Create() => true;
         public void Release() { }
-        public static RenderTexture GetTemporary(int width, int height, int depthBuffer = 0) => new RenderTexture(width, height, depthBuffer);
-        public static void ReleaseTemporary(RenderTexture temp) { }
     }
 }
 
