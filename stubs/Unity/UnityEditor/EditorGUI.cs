@@ -32,17 +32,17 @@ namespace UnityEditor
         public static void Space(float width, bool expand) { }
         public static void Separator() { }
 
-        public static string TextField(string text, params GUILayoutOption[] options) => text;
-        public static string TextField(string text, GUIStyle style, params GUILayoutOption[] options) => text;
-        public static string TextField(string label, string text, params GUILayoutOption[] options) => text;
-        public static string TextField(string label, string text, GUIStyle style, params GUILayoutOption[] options) => text;
-        public static string TextField(GUIContent label, string text, params GUILayoutOption[] options) => text;
-        public static string TextField(GUIContent label, string text, GUIStyle style, params GUILayoutOption[] options) => text;
-        public static string DelayedTextField(string text, params GUILayoutOption[] options) => text;
-        public static string DelayedTextField(string label, string text, params GUILayoutOption[] options) => text;
-        public static string DelayedTextField(GUIContent label, string text, params GUILayoutOption[] options) => text;
-        public static string TextArea(string text, params GUILayoutOption[] options) => text;
-        public static string TextArea(string text, GUIStyle style, params GUILayoutOption[] options) => text;
+        public static string TextField(string text, params GUILayoutOption[] options) => GUIUtility.Typed(text);
+        public static string TextField(string text, GUIStyle style, params GUILayoutOption[] options) => GUIUtility.Typed(text);
+        public static string TextField(string label, string text, params GUILayoutOption[] options) => GUIUtility.Typed(text);
+        public static string TextField(string label, string text, GUIStyle style, params GUILayoutOption[] options) => GUIUtility.Typed(text);
+        public static string TextField(GUIContent label, string text, params GUILayoutOption[] options) => GUIUtility.Typed(text);
+        public static string TextField(GUIContent label, string text, GUIStyle style, params GUILayoutOption[] options) => GUIUtility.Typed(text);
+        public static string DelayedTextField(string text, params GUILayoutOption[] options) => GUIUtility.Typed(text);
+        public static string DelayedTextField(string label, string text, params GUILayoutOption[] options) => GUIUtility.Typed(text);
+        public static string DelayedTextField(GUIContent label, string text, params GUILayoutOption[] options) => GUIUtility.Typed(text);
+        public static string TextArea(string text, params GUILayoutOption[] options) => GUIUtility.Typed(text);
+        public static string TextArea(string text, GUIStyle style, params GUILayoutOption[] options) => GUIUtility.Typed(text);
         public static string PasswordField(string password, params GUILayoutOption[] options) => password;
         public static string PasswordField(string label, string password, params GUILayoutOption[] options) => password;
         public static string PasswordField(GUIContent label, string password, params GUILayoutOption[] options) => password;
@@ -198,14 +198,14 @@ namespace UnityEditor
         public static void LabelField(Rect position, GUIContent label, GUIContent label2) { }
         public static void HelpBox(Rect position, string message, MessageType type) { }
         public static void DrawPreviewTexture(Rect position, Texture image) { }
-        public static string TextField(Rect position, string text) => text;
-        public static string TextField(Rect position, string text, GUIStyle style) => text;
-        public static string TextField(Rect position, string label, string text) => text;
-        public static string TextField(Rect position, GUIContent label, string text) => text;
-        public static string DelayedTextField(Rect position, string text) => text;
-        public static string DelayedTextField(Rect position, GUIContent label, string text) => text;
-        public static string TextArea(Rect position, string text) => text;
-        public static string TextArea(Rect position, string text, GUIStyle style) => text;
+        public static string TextField(Rect position, string text) => GUIUtility.Typed(text);
+        public static string TextField(Rect position, string text, GUIStyle style) => GUIUtility.Typed(text);
+        public static string TextField(Rect position, string label, string text) => GUIUtility.Typed(text);
+        public static string TextField(Rect position, GUIContent label, string text) => GUIUtility.Typed(text);
+        public static string DelayedTextField(Rect position, string text) => GUIUtility.Typed(text);
+        public static string DelayedTextField(Rect position, GUIContent label, string text) => GUIUtility.Typed(text);
+        public static string TextArea(Rect position, string text) => GUIUtility.Typed(text);
+        public static string TextArea(Rect position, string text, GUIStyle style) => GUIUtility.Typed(text);
         public static int IntField(Rect position, int value) => value;
         public static int IntField(Rect position, string label, int value) => value;
         public static int IntField(Rect position, GUIContent label, int value) => value;

@@ -350,6 +350,7 @@ namespace UnityEditor
             delayCall = null;
             calls?.Invoke();
             update?.Invoke();
+            UnityEngine.PlayerLoop.EditModeTick();
         }
     }
 

@@ -86,7 +86,7 @@ namespace UnityEngine
                     if (t != null && GetComponent(t) == null) AddComponent(t);
             var c = (Component)Activator.CreateInstance(componentType, true);
             AttachComponent(c);
-            if (Application.isPlaying && activeInHierarchy && c is Behaviour b)
+            if ((Application.isPlaying || PlayerLoop.RunsInEditMode(componentType)) && activeInHierarchy && c is Behaviour b)
             {
                 b.awoken = true;
                 Messages.Send(b, "Awake");

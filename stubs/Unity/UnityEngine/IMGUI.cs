@@ -1,6 +1,7 @@
 // Stand-in for UnityEngine's immediate-mode GUI (GUI, GUILayout, GUIContent, GUIStyle, Event, textures): nothing is
 // drawn and no input arrives, so each control hands back the value it was given and buttons are not pressed.
 using System;
+using System.Collections.Generic;
 
 namespace UnityEngine
 {
@@ -123,10 +124,10 @@ namespace UnityEngine
         public static void Box(GUIContent content, GUIStyle style, params GUILayoutOption[] options) { }
         public static void Box(Texture image, params GUILayoutOption[] options) { }
         public static void Box(Texture image, GUIStyle style, params GUILayoutOption[] options) { }
-        public static bool Button(string text, params GUILayoutOption[] options) => false;
-        public static bool Button(string text, GUIStyle style, params GUILayoutOption[] options) => false;
-        public static bool Button(GUIContent content, params GUILayoutOption[] options) => false;
-        public static bool Button(GUIContent content, GUIStyle style, params GUILayoutOption[] options) => false;
+        public static bool Button(string text, params GUILayoutOption[] options) => GUIUtility.Pressed(text);
+        public static bool Button(string text, GUIStyle style, params GUILayoutOption[] options) => GUIUtility.Pressed(text);
+        public static bool Button(GUIContent content, params GUILayoutOption[] options) => GUIUtility.Pressed(content?.text);
+        public static bool Button(GUIContent content, GUIStyle style, params GUILayoutOption[] options) => GUIUtility.Pressed(content?.text);
         public static bool Button(Texture image, params GUILayoutOption[] options) => false;
         public static bool Button(Texture image, GUIStyle style, params GUILayoutOption[] options) => false;
         public static bool Toggle(bool value, string text, params GUILayoutOption[] options) => value;
@@ -134,12 +135,12 @@ namespace UnityEngine
         public static bool Toggle(bool value, GUIContent content, params GUILayoutOption[] options) => value;
         public static bool Toggle(bool value, GUIContent content, GUIStyle style, params GUILayoutOption[] options) => value;
         public static bool Toggle(bool value, Texture image, params GUILayoutOption[] options) => value;
-        public static string TextField(string text, params GUILayoutOption[] options) => text;
-        public static string TextField(string text, GUIStyle style, params GUILayoutOption[] options) => text;
-        public static string TextField(string text, int maxLength, params GUILayoutOption[] options) => text;
-        public static string TextField(string text, int maxLength, GUIStyle style, params GUILayoutOption[] options) => text;
-        public static string TextArea(string text, params GUILayoutOption[] options) => text;
-        public static string TextArea(string text, GUIStyle style, params GUILayoutOption[] options) => text;
+        public static string TextField(string text, params GUILayoutOption[] options) => GUIUtility.Typed(text);
+        public static string TextField(string text, GUIStyle style, params GUILayoutOption[] options) => GUIUtility.Typed(text);
+        public static string TextField(string text, int maxLength, params GUILayoutOption[] options) => GUIUtility.Typed(text);
+        public static string TextField(string text, int maxLength, GUIStyle style, params GUILayoutOption[] options) => GUIUtility.Typed(text);
+        public static string TextArea(string text, params GUILayoutOption[] options) => GUIUtility.Typed(text);
+        public static string TextArea(string text, GUIStyle style, params GUILayoutOption[] options) => GUIUtility.Typed(text);
         public static string PasswordField(string password, char maskChar, params GUILayoutOption[] options) => password;
         public static float HorizontalSlider(float value, float left, float right, params GUILayoutOption[] options) => value;
         public static int Toolbar(int selected, string[] texts, params GUILayoutOption[] options) => selected;
@@ -214,18 +215,18 @@ namespace UnityEngine
         public static void Box(Rect position, GUIContent content) { }
         public static void Box(Rect position, GUIContent content, GUIStyle style) { }
         public static void Box(Rect position, Texture image) { }
-        public static bool Button(Rect position, string text) => false;
-        public static bool Button(Rect position, string text, GUIStyle style) => false;
-        public static bool Button(Rect position, GUIContent content) => false;
-        public static bool Button(Rect position, GUIContent content, GUIStyle style) => false;
+        public static bool Button(Rect position, string text) => GUIUtility.Pressed(text);
+        public static bool Button(Rect position, string text, GUIStyle style) => GUIUtility.Pressed(text);
+        public static bool Button(Rect position, GUIContent content) => GUIUtility.Pressed(content?.text);
+        public static bool Button(Rect position, GUIContent content, GUIStyle style) => GUIUtility.Pressed(content?.text);
         public static bool Button(Rect position, Texture image) => false;
         public static bool Button(Rect position, Texture image, GUIStyle style) => false;
         public static bool Toggle(Rect position, bool value, string text) => value;
         public static bool Toggle(Rect position, bool value, GUIContent content) => value;
         public static bool Toggle(Rect position, bool value, string text, GUIStyle style) => value;
-        public static string TextField(Rect position, string text) => text;
-        public static string TextField(Rect position, string text, GUIStyle style) => text;
-        public static string TextArea(Rect position, string text) => text;
+        public static string TextField(Rect position, string text) => GUIUtility.Typed(text);
+        public static string TextField(Rect position, string text, GUIStyle style) => GUIUtility.Typed(text);
+        public static string TextArea(Rect position, string text) => GUIUtility.Typed(text);
         public static float HorizontalSlider(Rect position, float value, float leftValue, float rightValue) => value;
         public static void DrawTexture(Rect position, Texture image) { }
         public static void DrawTexture(Rect position, Texture image, ScaleMode scaleMode) { }
@@ -245,6 +246,24 @@ namespace UnityEngine
 
     public static class GUIUtility
     {
+        // The user's part, set by the host: a button press waits for the next button drawn with that label, typed
+        // texts go, first in first out, to the next text fields drawn.
+        static readonly List<string> presses = new List<string>();
+        static readonly Queue<string> texts = new Queue<string>();
+        public static void PressButton(string label) => presses.Add(label);
+        public static void QueueText(string value) => texts.Enqueue(value);
+        internal static bool Pressed(string label)
+        {
+            if (label == null || !presses.Remove(label)) return false;
+            GUI.changed = true;
+            return true;
+        }
+        internal static string Typed(string text)
+        {
+            if (texts.Count == 0) return text;
+            GUI.changed = true;
+            return texts.Dequeue();
+        }
         public static int hotControl { get; set; }
         public static string systemCopyBuffer { get; set; } = "";
         public static int GetControlID(FocusType focus) => 0;

@@ -10,8 +10,26 @@ namespace UnityEngine
         static Behaviour[] Live() => GameObject.all.ToArray().Where(g => !g.destroyed && g.activeInHierarchy)
             .SelectMany(g => g.components.OfType<Behaviour>()).Where(b => !b.destroyed && b.enabled).ToArray();
 
+        internal static bool RunsInEditMode(System.Type type)
+            => type.IsDefined(typeof(ExecuteAlways), true) || type.IsDefined(typeof(ExecuteInEditMode), true);
+
+        // The editor's loop for [ExecuteAlways]/[ExecuteInEditMode] behaviours outside play mode: Awake and OnEnable
+        // once, Start once, then Update on every tick.
+        internal static void EditModeTick()
+        {
+            if (Application.isPlaying) return;
+            foreach (var b in Live().Where(b => RunsInEditMode(b.GetType())))
+            {
+                if (!b.awoken) { b.awoken = true; Messages.Send(b, "Awake"); Messages.Send(b, "OnEnable"); }
+                if (!b.started) { b.started = true; Messages.Send(b, "Start"); }
+                Messages.Send(b, "Update");
+            }
+        }
+
+        // Entering play mode reloads the scene in Unity, so every behaviour gets Awake and Start again.
         internal static void Enter()
         {
+            foreach (var b in GameObject.all.SelectMany(g => g.components.OfType<Behaviour>())) b.awoken = b.started = false;
             Application.isPlaying = true;
             Time.time = Time.unscaledTime = Time.fixedTime = 0;
             Time.frameCount = 0;
