@@ -31,9 +31,9 @@ namespace XNode
             _node = node;
         }
 
-        public string fieldName => _fieldName;
-        public IO direction => _direction;
-        public Node.ConnectionType connectionType => _connectionType;
+        internal string fieldName => _fieldName;
+        internal IO direction => _direction;
+        internal Node.ConnectionType connectionType => _connectionType;
 
         public Node node
         {
