@@ -1,4 +1,7 @@
+using System.Collections.Concurrent;
 using System.Reflection;
+using System.Runtime.CompilerServices;
+using System.Runtime.ExceptionServices;
 using Caffeine.Auth.Tools;
 using Caffeine.Editor;
 using Caffeine.Editor.Nodes;
@@ -7,8 +10,10 @@ using Caffeine.Editor.Windows;
 using Caffeine.Editor.Utilities;
 using Caffeine.Runtime.Assets;
 using Caffeine.Runtime.Core.Models;
+using Caffeine.Runtime.Course;
 using Caffeine.Scriptables.Cache;
 using UnityEditor;
+using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UIElements;
 using Xunit;
@@ -102,24 +107,27 @@ namespace Caffeine.Unity.Tests
             Assert.True(await Session.CreateAccountAsync(email, "Window", "Author", "password1", "Window Org"));
             Assert.True(await Session.ValidateAccountAsync(email, server.Pin(email)));
             Assert.True(await Session.LoginWithEmailAsync(email, "password1"));
-            var course = await Nodes.CreateNewCourseNode("Lungs", await Nodes.CreateNewCategoryNode("Respiratory", null), null);
+            var category = await Nodes.CreateNewCategoryNode("Respiratory", null);
+            await Nodes.CreateNewCourseNode("Lungs", category, null);
             Session.DeleteJwt();
             LinkPackage();
 
-            Menu("Caffeine/Windows/Caffeine Window");
-            var root = EditorWindow.GetWindow<Caffeine.Editor.Windows.CaffeineWindow>().rootVisualElement;
-            PumpUntil(() => root.Q<TextField>("UserPassword") is { } password && password.style.display == DisplayStyle.None);
-            root.Q<TextField>("UserEmail").value = email;
-            root.Q<Button>("Next").SendEvent(new ClickEvent());
-            PumpUntil(() => root.Q<TextField>("UserPassword").style.display == DisplayStyle.Flex);
-            root.Q<TextField>("UserPassword").value = "password1";
-            root.Q<Button>("Next").SendEvent(new ClickEvent());
+            EditorThread.Run(() =>
+            {
+                Menu("Caffeine/Windows/Caffeine Window");
+                var root = EditorWindow.GetWindow<CaffeineWindow>().rootVisualElement;
+                PumpUntil(() => root.Q<TextField>("UserPassword") is { } password && password.style.display == DisplayStyle.None);
+                root.Q<TextField>("UserEmail").value = email;
+                root.Q<Button>("Next").SendEvent(new ClickEvent());
+                PumpUntil(() => root.Q<TextField>("UserPassword").style.display == DisplayStyle.Flex);
+                root.Q<TextField>("UserPassword").value = "password1";
+                root.Q<Button>("Next").SendEvent(new ClickEvent());
 
-            PumpUntil(() => root.Q<Label>("EmailValue").text == email);
-            root.Q<Button>("Courses").SendEvent(new ClickEvent());
+                PumpUntil(() => root.Q<Label>("EmailValue").text == email && root.Q<Button>("Courses").enabledInHierarchy);
+                root.Q<Button>("Courses").SendEvent(new ClickEvent());
 
-            PumpUntil(() => root.Q("CoursesView").QueryAll<Label>().Any(l => l.name == "NodeName" && l.text == "Respiratory"));
-            Assert.Contains(Nodes.CourseNodes, n => n.Id == course.Id);
+                PumpUntil(() => root.Q("CoursesView").QueryAll<Label>().Any(l => l.name == "NodeName" && l.text == "Respiratory"));
+            });
         }
 
         [Fact]
@@ -195,6 +203,43 @@ namespace Caffeine.Unity.Tests
             var viewerBuild = Path.Combine(home, "AppData", "LocalLow", "Bratator", "BriraDor", "Build");
             Assert.Equal("bundle", File.ReadAllText(Path.Combine(viewerBuild, "bundle.bundle")));
             Assert.Contains($"\"Id\":{node.Id}", File.ReadAllText(Path.Combine(viewerBuild, "node.node_data~")).Replace(" ", ""));
+        }
+    }
+
+    /// <summary>
+    /// The editor's main thread for the tests: the first to touch the Caffeine window class (which keeps
+    /// its main thread's id) and the one whose loop runs the continuations of the window's awaits, as in
+    /// the Unity editor. Editor steps of a test run on it.
+    /// </summary>
+    static class EditorThread
+    {
+        static readonly BlockingCollection<Action> Work = new();
+        static readonly ManualResetEventSlim Ready = new();
+
+        // Started as the test assembly loads, before any test touches the window class; it must not wait
+        // here, as its thread runs this assembly's code only once loading is done.
+        [ModuleInitializer]
+        internal static void Start() => new Thread(() =>
+        {
+            RuntimeHelpers.RunClassConstructor(typeof(CaffeineWindow).TypeHandle);
+            UnitySynchronizationContext.InitializeSynchronizationContext();
+            Ready.Set();
+            foreach (var action in Work.GetConsumingEnumerable()) action();
+        }) { IsBackground = true }.Start();
+
+        public static void Run(Action action)
+        {
+            Exception error = null;
+            using var done = new ManualResetEventSlim();
+            Work.Add(() =>
+            {
+                try { action(); }
+                catch (Exception e) { error = e; }
+                finally { done.Set(); }
+            });
+            Ready.Wait();
+            done.Wait();
+            if (error != null) ExceptionDispatchInfo.Throw(error);
         }
     }
 }

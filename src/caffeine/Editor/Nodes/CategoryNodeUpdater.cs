@@ -1,7 +1,5 @@
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using Caffeine.Auth.Tools;
-using Caffeine.Runtime.Core.Config;
 using Caffeine.Runtime.Core.Models;
 using UnityEditor;
 using UnityEngine;
@@ -19,18 +17,7 @@ namespace Caffeine.Editor.Nodes {
 
         //Runs when Editor GUI Loaded
         [InitializeOnLoadMethod]
-        public static void Init() {
-            if (!Session.Active || Application.isBatchMode) return;
-            if (Config.IsInitialized) {
-                _ = Folder.LoadAsync();
-            }
-            else {
-                Config.OnInitializeFinished -= Initialize;
-                Config.OnInitializeFinished += Initialize;
-            }
-        }
-
-        private static void Initialize() => _ = Folder.LoadAsync();
+        public static void Init() => Folder.LoadOnEditorStart();
 
         public static Task UpdateCategoryNodesAsync(List<Node> categories) => Folder.SyncAsync(categories);
 

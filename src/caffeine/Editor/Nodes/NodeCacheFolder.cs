@@ -7,6 +7,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using Caffeine.Auth.Tools;
 using Caffeine.Editor.Utilities;
+using Caffeine.Runtime.Core.Config;
 using Caffeine.Runtime.Core.Models;
 using Newtonsoft.Json;
 using UnityEngine;
@@ -53,6 +54,23 @@ namespace Caffeine.Editor.Nodes {
 
         private bool Keeps(Node node) => node?.MetaData?.DataType != null && node.MetaData.DataType.ToLower() == _dataType &&
                                          node.OrganizationId == Session.JwtClaims?.OrganizationId;
+
+        /// <summary>
+        /// Loads the list from disk once the editor has a session and its config, as
+        /// TemplatesNodeUpdater.Init does.
+        /// </summary>
+        public void LoadOnEditorStart() {
+            if (!Session.Active || Application.isBatchMode) return;
+            if (Config.IsInitialized) {
+                _ = LoadAsync();
+            }
+            else {
+                Config.OnInitializeFinished -= Load;
+                Config.OnInitializeFinished += Load;
+            }
+        }
+
+        private void Load() => _ = LoadAsync();
 
         public async Task LoadAsync() {
             await _loadLock.WaitAsync();
