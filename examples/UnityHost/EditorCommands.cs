@@ -16,6 +16,8 @@ namespace UnityHost
 
         public static int Run(string[] args)
         {
+            // This thread is the editor's main thread: await continuations come back to it through the loop.
+            UnitySynchronizationContext.InitializeSynchronizationContext();
             if (args.Contains("-batchmode")) return RunBatch(args);
 
             SetUpProject();
