@@ -5,6 +5,7 @@ using System.Runtime.ExceptionServices;
 using Caffeine.Auth.Tools;
 using Caffeine.Editor;
 using Caffeine.Editor.Nodes;
+using Caffeine.Editor.Views;
 using Caffeine.Editor.Views.Courses;
 using Caffeine.Editor.Windows;
 using Caffeine.Editor.Utilities;
@@ -167,6 +168,22 @@ namespace Caffeine.Unity.Tests
 
             Assert.Contains("GameObject: Liver", File.ReadAllText(scenePath));
             Assert.Contains((await node.GetNodeAssets()), a => a.MetaData.DataType == "SCENE_ZIP");
+        }
+
+        [Fact]
+        public async Task CategoryCreatedFromItsWindowIsAddedToTheCatalogue()
+        {
+            await SignIn();
+            var created = new TaskCompletionSource<bool>();
+            var window = CategoryCreate.NewCategoryCreate(null, () => created.TrySetResult(true));
+
+            GUIUtility.QueueText("Neurology");
+            GUIUtility.PressButton("Create");
+            window.GetType().GetMethod("OnGUI", BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.FlattenHierarchy).Invoke(window, null);
+            PumpUntil(() => created.Task.IsCompleted);
+
+            var category = Assert.Single(Nodes.CategoryNodes, n => n.Name == "Neurology" && n.Id == window.NewNode.Id);
+            Assert.True(File.Exists(Path.Combine(CategoryNodeUpdater.CATEGORIES_NODE_PATH, category.Id + Nodes.NODE_EXT)));
         }
 
         [Fact]
