@@ -1,0 +1,95 @@
+using System.Reflection;
+using Caffeine.Auth.Tools;
+using Caffeine.Editor.Nodes;
+using Caffeine.Editor.Utilities;
+using Caffeine.Editor.Views;
+using Caffeine.Flow.Graphs;
+using Caffeine.Flow.Graphs.SceneGraphs;
+using UnityEditor;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+using Application = UnityEngine.Application;
+
+namespace Caffeine.Unity.Tests
+{
+    /// <summary>
+    /// More of the editor tooling's jobs, each started from the package's own window or inspector.
+    /// </summary>
+    [Collection("Services")]
+    public class EditorJobsTests
+    {
+        public EditorJobsTests(ServicesServer server)
+        {
+            Session.DeleteJwt();
+            Nodes.InitPaths();
+            TemplatesNodeUpdater.Init();
+            Directory.SetCurrentDirectory(Path.GetDirectoryName(Application.dataPath));
+        }
+
+        static void PumpUntil(Func<bool> condition)
+        {
+            for (var i = 0; i < 500 && !condition(); i++)
+            {
+                EditorApplication.Tick();
+                Thread.Sleep(20);
+            }
+            Assert.True(condition());
+        }
+
+        static void Draw(EditorWindow window) =>
+            window.GetType().GetMethod("OnGUI", BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.FlattenHierarchy).Invoke(window, null);
+
+        [Fact]
+        public async Task CourseCreatedFromItsWindowIsAddedToTheCatalogue()
+        {
+            Assert.True(await Session.LoginWithEmailAsync(ServicesServer.Email, ServicesServer.Password));
+            var category = await Nodes.CreateNewCategoryNode("Oncology", null);
+            var created = new TaskCompletionSource<bool>();
+            var window = CourseCreate.NewCourseCreate(category, () => created.TrySetResult(true));
+
+            GUIUtility.QueueText("Tumours/Intro");
+            GUIUtility.PressButton("Create");
+            Draw(window);
+            PumpUntil(() => created.Task.IsCompleted);
+
+            var course = Assert.Single(Nodes.CourseNodes, n => n.Id == window.NewNode.Id);
+            Assert.Equal("TumoursIntro", course.MetaData.SceneName);
+            Assert.True(File.Exists(Path.Combine(LocalCourseNodeUpdater.COURSES_NODE_PATH, course.Id.ToString(), course.Id + Nodes.NODE_EXT)));
+        }
+
+        [Fact]
+        public async Task TemplateCreatedFromItsWindowIsAddedToTheCatalogue()
+        {
+            Assert.True(await Session.LoginWithEmailAsync(ServicesServer.Email, ServicesServer.Password));
+            var name = $"Ward {Guid.NewGuid():N}";
+            EditorThread.Run(() =>
+            {
+                SceneManager.LoadScene("ward");
+                TemplateCreate.NewTemplateCreate();
+                var window = EditorWindow.GetWindow<TemplateCreate>();
+                GUIUtility.QueueText(name);
+                GUIUtility.PressButton("Create");
+                Draw(window);
+                PumpUntil(() => Nodes.LoadedTemplateNodes.Any(n => n.Name == name && n.MetaData.SceneName == name));
+            });
+
+            var template = Nodes.LoadedTemplateNodes.Single(n => n.Name == name);
+            Assert.True(File.Exists(Path.Combine(LocalTemplateNodeUpdater.TEMPLATES_NODE_PATH, template.Id.ToString(), template.Id + Nodes.NODE_EXT)));
+        }
+
+        [Fact]
+        public void NewGraphButtonOfTheSceneGraphInspectorCreatesAFlowGraph()
+        {
+            var sceneGraph = new GameObject("Doors").AddComponent<TelraFen_SceneGraph>();
+            var inspector = UnityEditor.Editor.CreateEditor(sceneGraph);
+            Assert.IsType<TelraFen_SceneGraphEditor>(inspector);
+
+            GUIUtility.PressButton("New graph");
+            inspector.OnInspectorGUI();
+
+            var graph = Assert.IsType<TelraFen_Graph>(sceneGraph.graph);
+            Assert.Equal("Doors-graph", graph.name);
+        }
+    }
+}
