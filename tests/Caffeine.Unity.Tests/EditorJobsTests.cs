@@ -1,10 +1,13 @@
 using System.Reflection;
 using Caffeine.Auth.Tools;
+using Caffeine.Editor;
 using Caffeine.Editor.Nodes;
 using Caffeine.Editor.Utilities;
 using Caffeine.Editor.Views;
 using Caffeine.Flow.Graphs;
 using Caffeine.Flow.Graphs.SceneGraphs;
+using Caffeine.Runtime.Course;
+using Caffeine.Runtime.Tools;
 using UnityEditor;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -90,6 +93,40 @@ namespace Caffeine.Unity.Tests
 
             var graph = Assert.IsType<TelraFen_Graph>(sceneGraph.graph);
             Assert.Equal("Doors-graph", graph.name);
+        }
+        [Fact]
+        public void StepOverlayOfTheCachedStateSystemMovesBetweenStepsAndLoadsTheirCachedStates()
+        {
+            SceneManager.LoadScene("steps");
+            var courseObject = new GameObject("Course");
+            var course = courseObject.AddComponent<Course>();
+            course.steps = new List<Step> { new Step { idString = "first", stepIndex = 0, cameraSettings = new CameraStepSettings() }, new Step { idString = "second", stepIndex = 1, cameraSettings = new CameraStepSettings() } };
+            var system = courseObject.AddComponent<CachedStateSystem>();
+            new GameObject("Details").AddComponent<StepDetailsEditor>();
+            var scalpel = new GameObject("Scalpel").AddComponent<CachedState>().transform;
+            // Blank placeholders for the overlay's button skins.
+            foreach (var skin in new[] { "CameraButton", "CopyButton", "EnableARButton" })
+                Resources.Register("EditorAssets/EditorButtons/" + skin, ScriptableObject.CreateInstance<GUISkin>());
+            CachedStateSystemEditor.loaded = false;
+            UnityEditor.Editor.CreateEditor(system);
+            var sceneView = ScriptableObject.CreateInstance<SceneView>();
+            void Press(string button)
+            {
+                GUIUtility.PressButton(button);
+                Draw(sceneView);
+            }
+
+            Press("Next");
+            Assert.Equal(("second", 1), (CachedStateSystem.currentStepId, CachedStateSystem.currentStepIndex));
+            scalpel.localPosition = new Vector3(1, 2, 3);
+            Press("Prev");
+            Assert.Equal(("first", 0), (CachedStateSystem.currentStepId, CachedStateSystem.currentStepIndex));
+            Assert.Equal(Vector3.zero, scalpel.localPosition);
+            Press("Next");
+            Assert.Equal(new Vector3(1, 2, 3), scalpel.localPosition);
+            Press("Go to Step");
+            Assert.Equal(("first", 0), (CachedStateSystem.currentStepId, CachedStateSystem.currentStepIndex));
+            Assert.Equal(Vector3.zero, scalpel.localPosition);
         }
     }
 }

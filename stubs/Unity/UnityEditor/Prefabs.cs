@@ -160,6 +160,8 @@ namespace UnityEditor
         public static SceneView currentDrawingSceneView => lastActiveSceneView;
         public static event Action<SceneView> duringSceneGui;
         public static void RepaintAll() { }
+        // The editor's repaint of this scene view: the overlays subscribed to duringSceneGui draw over it.
+        void OnGUI() { lastActiveSceneView = this; duringSceneGui?.Invoke(this); }
         public Camera camera { get; } = new GameObject("SceneCamera").AddComponent<Camera>();
         public Vector3 pivot { get; set; }
         public Quaternion rotation { get; set; } = Quaternion.identity;
