@@ -22,8 +22,11 @@ namespace Caffeine.Unity.Tests
     [Collection("Services")]
     public class EditorJobsTests
     {
+        readonly ServicesServer server;
+
         public EditorJobsTests(ServicesServer server)
         {
+            this.server = server;
             Session.DeleteJwt();
             Nodes.InitPaths();
             TemplatesNodeUpdater.Init();
@@ -97,6 +100,8 @@ namespace Caffeine.Unity.Tests
         [Fact]
         public void StepOverlayOfTheCachedStateSystemMovesBetweenStepsAndLoadsTheirCachedStates()
         {
+            // The overlay's skins and settings are the package's own placeholder assets.
+            new EditorTests(server).LinkPackage();
             SceneManager.LoadScene("steps");
             var courseObject = new GameObject("Course");
             var course = courseObject.AddComponent<Course>();
@@ -104,9 +109,6 @@ namespace Caffeine.Unity.Tests
             var system = courseObject.AddComponent<CachedStateSystem>();
             new GameObject("Details").AddComponent<StepDetailsEditor>();
             var scalpel = new GameObject("Scalpel").AddComponent<CachedState>().transform;
-            // Blank placeholders for the overlay's button skins.
-            foreach (var skin in new[] { "CameraButton", "CopyButton", "EnableARButton" })
-                Resources.Register("EditorAssets/EditorButtons/" + skin, ScriptableObject.CreateInstance<GUISkin>());
             CachedStateSystemEditor.loaded = false;
             UnityEditor.Editor.CreateEditor(system);
             var sceneView = ScriptableObject.CreateInstance<SceneView>();
@@ -127,6 +129,29 @@ namespace Caffeine.Unity.Tests
             Press("Go to Step");
             Assert.Equal(("first", 0), (CachedStateSystem.currentStepId, CachedStateSystem.currentStepIndex));
             Assert.Equal(Vector3.zero, scalpel.localPosition);
+        }
+
+        [Fact]
+        public void StepWindowOpenedFromItsMenuInspectsTheCurrentStep()
+        {
+            SceneManager.LoadScene("step-window");
+            var course = new GameObject("Course").AddComponent<Course>();
+            course.steps = new List<Step> { new Step { idString = "first" }, new Step { idString = "second" } };
+            CachedStateSystem.currentStepId = "second";
+
+            EditorTests.Menu("Caffeine/Windows/Step Window");
+
+            Assert.True(EditorWindow.HasOpenInstances<StepWindow>());
+            var window = EditorWindow.GetWindow<StepWindow>();
+            Assert.Equal("Current Step", window.titleContent.text);
+            object Target() => typeof(StepWindow).GetMethod("GetTarget", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(window, null);
+            Draw(window);
+            Assert.Same(course.steps[1], Target());
+            CachedStateSystem.currentStepId = "first";
+            StepWindow.Redraw();
+            Assert.Same(course.steps[0], Target());
+            window.Close();
+            UnityEngine.Object.DestroyImmediate(course.gameObject);
         }
     }
 }

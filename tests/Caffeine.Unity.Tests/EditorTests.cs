@@ -58,7 +58,7 @@ namespace Caffeine.Unity.Tests
         /// The package linked into the project as Unity installs it (Library/PackageCache, reachable as
         /// Packages/com.caffeine), so the windows find their UXML, as examples/UnityHost does.
         /// </summary>
-        void LinkPackage()
+        internal void LinkPackage()
         {
             var repository = AppContext.BaseDirectory;
             while (!File.Exists(Path.Combine(repository, "Caffeine.slnx"))) repository = Path.GetDirectoryName(repository);
@@ -75,7 +75,7 @@ namespace Caffeine.Unity.Tests
         /// <summary>
         /// Runs the method behind a menu item, as the editor does when the item is chosen.
         /// </summary>
-        static void Menu(string path)
+        internal static void Menu(string path)
         {
             var method = typeof(Caffeine.Editor.Nodes.CourseNodeUpdater).Assembly.GetTypes()
                 .SelectMany(t => t.GetMethods(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))

@@ -1,6 +1,6 @@
 // Stand-in for UnityEngine's static services (Screen, Input, Cursor, Resources, SystemInfo, Physics, Gizmos) and the
 // rendering namespace: the screen has a size the host may set, input holds the state the host feeds in, Resources loads
-// what was registered under a path or the project's Resources folders, physics casts against collider bounds.
+// what was registered under a path or the Resources folders of the project and its packages, physics casts against collider bounds.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -69,7 +69,8 @@ namespace UnityEngine
         public static int processorCount => Environment.ProcessorCount;
     }
 
-    // Resources: objects registered under a path by the host, else text and images from the project's Resources folders.
+    // Resources: objects registered under a path by the host, else text and images from the Resources folders of the
+    // project's Assets and of its packages under Packages/.
     public static class Resources
     {
         static readonly Dictionary<string, Object> registered = new Dictionary<string, Object>();
@@ -79,14 +80,20 @@ namespace UnityEngine
         public static Object Load(string path, Type systemTypeInstance)
         {
             if (registered.TryGetValue(path, out var o) && systemTypeInstance.IsInstanceOfType(o)) return o;
-            if (!Directory.Exists(Application.dataPath)) return null;
-            foreach (var dir in Directory.GetDirectories(Application.dataPath, "Resources", SearchOption.AllDirectories))
+            var root = Path.GetDirectoryName(Application.dataPath);
+            var folders = new[] { Application.dataPath, Path.Combine(root, "Packages") }.Where(Directory.Exists)
+                .SelectMany(f => Directory.GetDirectories(f, "Resources", new EnumerationOptions { RecurseSubdirectories = true, AttributesToSkip = 0 }));
+            foreach (var dir in folders)
             {
-                var file = Directory.GetFiles(Path.GetDirectoryName(Path.Combine(dir, path)) ?? dir, Path.GetFileName(path) + ".*").FirstOrDefault();
+                var folder = Path.GetDirectoryName(Path.Combine(dir, path)) ?? dir;
+                var file = Directory.Exists(folder) ? Directory.GetFiles(folder, Path.GetFileName(path) + ".*").FirstOrDefault() : null;
                 if (file == null) continue;
-                var rel = "Assets" + file.Substring(Application.dataPath.Length).Replace('\\', '/');
+                var rel = Path.GetRelativePath(root, file).Replace('\\', '/');
                 var loaded = UnityEditor.AssetDatabase.LoadAssetAtPath(rel, systemTypeInstance);
                 if (loaded != null) return loaded;
+                // A placeholder settings or skin asset loads as a blank one of the asked type.
+                if (Path.GetExtension(file) is ".asset" or ".guiskin" && typeof(ScriptableObject).IsAssignableFrom(systemTypeInstance) && !systemTypeInstance.IsAbstract)
+                    return registered[path] = ScriptableObject.CreateInstance(systemTypeInstance);
             }
             return null;
         }
