@@ -61,7 +61,13 @@ namespace UnityHost
 
             var created = Arg("-createProject");
             var root = Editor.UseProject(Path.GetFullPath(created ?? Arg("-projectPath") ?? Directory.GetCurrentDirectory()));
-            if (created != null) return 0;
+            if (created != null)
+            {
+                // A new project as Unity creates it: its folders and the editor version it was made with.
+                foreach (var folder in new[] { "Library", "Packages", "ProjectSettings" }) Directory.CreateDirectory(Path.Combine(root, folder));
+                File.WriteAllText(Path.Combine(root, "ProjectSettings", "ProjectVersion.txt"), "m_EditorVersion: " + Application.unityVersion + "\n");
+                return 0;
+            }
             Directory.SetCurrentDirectory(root);
             Application.isBatchMode = true;
             Editor.Startup();
@@ -74,6 +80,8 @@ namespace UnityHost
                 type.GetMethod(method.Substring(split + 1), BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic).Invoke(null, null);
             }
             Pump(10);
+            // Without -quit the editor stays open until the method calls EditorApplication.Exit, as Unity does.
+            while (!args.Contains("-quit") && EditorApplication.exitCode == null) Pump(1);
             return EditorApplication.exitCode ?? 0;
         }
 

@@ -4,6 +4,7 @@ using System.Runtime.CompilerServices;
 using System.Runtime.ExceptionServices;
 using Caffeine.Auth.Tools;
 using Caffeine.Editor;
+using Caffeine.Editor.Management;
 using Caffeine.Editor.Nodes;
 using Caffeine.Editor.Views;
 using Caffeine.Editor.Views.Courses;
@@ -168,6 +169,52 @@ namespace Caffeine.Unity.Tests
 
             Assert.Contains("GameObject: Liver", File.ReadAllText(scenePath));
             Assert.Contains((await node.GetNodeAssets()), a => a.MetaData.DataType == "SCENE_ZIP");
+        }
+
+        [Fact]
+        public async Task PublishUploadsTheCloudBackupAndTheWindowsBuildOfTheCourse()
+        {
+            await SignIn();
+            var node = await OpenCourseScene("kidney");
+            File.WriteAllText(Path.Combine(projectRoot, SceneManager.GetActiveScene().path), "%YAML 1.1\n--- !u!1 &1\nGameObject: Kidney");
+            LinkPackage();
+            // The editor is examples/UnityHost, laid out as a Unity installation with its build modules.
+            var build = Path.GetDirectoryName(AppContext.BaseDirectory.TrimEnd('/'));
+            var repository = build;
+            while (!File.Exists(Path.Combine(repository, "Caffeine.slnx"))) repository = Path.GetDirectoryName(repository);
+            EditorApplication.applicationPath = Path.Combine(repository, "examples", "UnityHost", "bin", Path.GetFileName(build), "Editor", "UnityHost");
+            BuilderSettings.Instance.SerializedData.EnableWindows = true;
+            BuilderSettings.Instance.SerializedData.BuildOptions = new Caffeine.Scriptables.Cache.Builder.BuildOptions { Win = true };
+            BuilderProjectManager.ProjectRoot = projectRoot;
+
+            // The Platforms view's Fix: the Windows builder project is created by a child editor. The package
+            // is linked into it as SymlinkUtility does on macOS; it links nothing on Linux.
+            Assert.True(await BuilderProjectManager.CheckForAndEnableBuildSupportFor(BuilderProjectManager.Platforms.Win));
+            var link = Path.Combine(BuilderProjectManager.WinBuildProjectPath, "Packages", "caffeine");
+            if (!Directory.Exists(link)) Directory.CreateSymbolicLink(link, PackageManager.GetCaffeinePackagePath());
+            Assert.Equal(BuilderProjectManager.BuildAvailabilityReason.Available, BuilderProjectManager.IsWindowsBuildProjectAvailable());
+
+            EditorThread.Run(() =>
+            {
+                var finished = false;
+                PublishNode.PublishInProgress += running => finished |= !running;
+                var tree = AssetDatabase.LoadAssetAtPath<VisualTreeAsset>("Packages/com.caffeine/Editor/Windows/CaffeineWindow/CaffeineWindow.uxml").CloneTree();
+                new PublishView(tree.Q("PublishView"), null).NodeSelectedForPublish(node);
+                tree.Q<Button>("StartButton").SendEvent(new ClickEvent());
+                for (var i = 0; i < 3000 && !finished; i++)
+                {
+                    EditorApplication.Tick();
+                    Thread.Sleep(20);
+                }
+                Assert.True(finished);
+            });
+
+            var workPath = Path.Combine(projectRoot, LocalCourseNodeUpdater.COURSES_NODE_PATH, node.Id.ToString());
+            var bundle = new FileInfo(Path.Combine(workPath, "kidney_standalonewindows64.bundle"));
+            Assert.True(bundle.Exists);
+            var assets = await node.GetNodeAssets();
+            Assert.Contains(assets, a => a.MetaData.DataType == "SCENE_ZIP");
+            Assert.Contains(assets, a => a.MetaData.DataType == BundleStandaloneWinMetaData.DataType && a.Length == bundle.Length);
         }
 
         [Fact]
