@@ -107,6 +107,20 @@ namespace UnityHost
                     Element(rest).SendEvent(new ClickEvent());
                     Pump(50);
                     break;
+                case "window":
+                    // Clicking an open window's tab: it becomes the focused window the other commands use.
+                    (Resources.FindObjectsOfTypeAll<EditorWindow>().LastOrDefault(w => w.GetType().Name == rest || w.titleContent.text == rest)
+                        ?? throw new ArgumentException("no open window " + rest)).Focus();
+                    break;
+                case "type":
+                    GUIUtility.QueueText(rest);
+                    break;
+                case "press":
+                    // An IMGUI button of the open window: its OnGUI is drawn with the button pressed.
+                    GUIUtility.PressButton(rest);
+                    Window().GetType().GetMethod("OnGUI", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.FlattenHierarchy, null, Type.EmptyTypes, null)?.Invoke(Window(), null);
+                    Pump(50);
+                    break;
                 case "wait":
                     for (var i = 0; i < 1000 && !Text(Element(split[0])).Contains(split.Length > 1 ? split[1] : ""); i++) Pump(1);
                     break;
@@ -143,7 +157,11 @@ namespace UnityHost
         static EditorWindow Window() => EditorWindow.focusedWindow ?? Resources.FindObjectsOfTypeAll<EditorWindow>().LastOrDefault()
             ?? throw new InvalidOperationException("no window is open");
 
-        static VisualElement Element(string name) => Window().rootVisualElement.Q(name) ?? throw new ArgumentException("no element " + name);
+        // The first element of that name that is shown (as the user sees it), else the first of that name.
+        static VisualElement Element(string name) => Window().rootVisualElement.QueryAll<VisualElement>(name).FirstOrDefault(Shown)
+            ?? Window().rootVisualElement.Q(name) ?? throw new ArgumentException("no element " + name);
+
+        static bool Shown(VisualElement element) => element == null || element.style.display != DisplayStyle.None && Shown(element.parent);
 
         static void SetValue(VisualElement element, string value)
         {

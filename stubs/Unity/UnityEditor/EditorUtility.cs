@@ -156,12 +156,16 @@ namespace UnityEditor
             return assets.TryGetValue(assetPath, out var l) ? l.ToArray() : new Object[0];
         }
 
+        // As in Unity, an asset's GUID is kept in the .meta file beside it, written when the asset is imported.
         public static string AssetPathToGUID(string path)
         {
             if (string.IsNullOrEmpty(path)) return "";
+            var meta = FullPath(path) + ".meta";
+            if (File.Exists(meta) && MetaGuid(meta) is string kept) return guids[path] = kept;
             if (!guids.TryGetValue(path, out var g)) guids[path] = g = Guid.NewGuid().ToString("N");
             return g;
         }
+        static string MetaGuid(string metaFile) => File.ReadLines(metaFile).FirstOrDefault(l => l.StartsWith("guid:"))?.Substring(5).Trim();
         public static GUID GUIDFromAssetPath(string path)
         {
             if (string.IsNullOrEmpty(path) || !assets.ContainsKey(path) && !File.Exists(FullPath(path)) && !Directory.Exists(FullPath(path))) return new GUID();
@@ -175,7 +179,13 @@ namespace UnityEditor
             foreach (var p in paths) if (!DeleteAsset(p)) { all = false; outFailedPaths?.Add(p); }
             return all;
         }
-        public static string GUIDToAssetPath(string guid) => guids.FirstOrDefault(p => p.Value == guid).Key ?? "";
+        public static string GUIDToAssetPath(string guid)
+        {
+            var known = guids.FirstOrDefault(p => p.Value == guid).Key;
+            if (known != null || !Directory.Exists(Application.dataPath)) return known ?? "";
+            var meta = Directory.EnumerateFiles(Application.dataPath, "*.meta", SearchOption.AllDirectories).FirstOrDefault(f => MetaGuid(f) == guid);
+            return meta == null ? "" : Path.GetRelativePath(Path.GetDirectoryName(Application.dataPath), meta[..^5]).Replace('\\', '/');
+        }
         public static bool TryGetGUIDAndLocalFileIdentifier(Object obj, out string guid, out long localId)
         {
             var p = PathOf(obj);
@@ -244,8 +254,19 @@ namespace UnityEditor
                 if (files.TryGetValue(dir + "asset.meta", out var meta)) File.WriteAllBytes(target + ".meta", meta);
             }
         }
-        public static void Refresh() { }
-        public static void Refresh(ImportAssetOptions options) { }
+        // Files new under Assets (not in hidden or ~ folders) get their .meta.
+        public static void Refresh()
+        {
+            if (!Directory.Exists(Application.dataPath)) return;
+            var root = Path.GetDirectoryName(Application.dataPath);
+            foreach (var file in Directory.EnumerateFiles(Application.dataPath, "*", SearchOption.AllDirectories))
+            {
+                var path = Path.GetRelativePath(root, file).Replace('\\', '/');
+                if (file.EndsWith(".meta") || File.Exists(file + ".meta") || path.Split('/').Any(p => p.StartsWith(".") || p.EndsWith("~"))) continue;
+                File.WriteAllText(file + ".meta", "fileFormatVersion: 2\nguid: " + AssetPathToGUID(path) + "\n");
+            }
+        }
+        public static void Refresh(ImportAssetOptions options) => Refresh();
         // Importing runs the scripted importer that claims the file's extension, if any.
         public static void ImportAsset(string path) => ImportAsset(path, ImportAssetOptions.Default);
         public static void ImportAsset(string path, ImportAssetOptions options) => UnityEditor.AssetImporters.ScriptedImporter.Import(path);
@@ -289,7 +310,8 @@ namespace UnityEditor
             => Directory.Exists(FullPath(path)) ? Directory.GetDirectories(FullPath(path)).Select(d => path + "/" + Path.GetFileName(d)).ToArray() : new string[0];
         public static string[] GetDependencies(string pathName) => new[] { pathName };
         public static string[] GetDependencies(string pathName, bool recursive) => new[] { pathName };
-        public static Type GetMainAssetTypeAtPath(string assetPath) => assets.TryGetValue(assetPath, out var l) ? l.FirstOrDefault()?.GetType() : null;
+        public static Type GetMainAssetTypeAtPath(string assetPath) => assets.TryGetValue(assetPath, out var l) ? l.FirstOrDefault()?.GetType()
+            : assetPath != null && assetPath.EndsWith(".unity") && File.Exists(FullPath(assetPath)) ? typeof(SceneAsset) : null;
         public static string GenerateUniqueAssetPath(string path)
         {
             if (!assets.ContainsKey(path) && !File.Exists(FullPath(path))) return path;

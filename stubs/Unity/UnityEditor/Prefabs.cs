@@ -241,7 +241,7 @@ namespace UnityEditor.SceneManagement
         {
             sceneOpening?.Invoke(scenePath, mode);
             sceneClosing?.Invoke(SceneManager.GetActiveScene(), mode != OpenSceneMode.Single);
-            SceneManager.LoadScene(System.IO.Path.GetFileNameWithoutExtension(scenePath));
+            SceneManager.Load(new Scene { sceneName = System.IO.Path.GetFileNameWithoutExtension(scenePath), scenePath = scenePath }, LoadSceneMode.Single);
             var scene = SceneManager.GetActiveScene();
             sceneOpened?.Invoke(scene, mode);
             return scene;

@@ -1,4 +1,5 @@
-// Stand-in for UnityEngine.SceneManagement: one open scene holding every GameObject; loading keeps the name only.
+// Stand-in for UnityEngine.SceneManagement: one open scene holding every GameObject; loading keeps the name only,
+// and opening a scene file in the editor its path.
 using System;
 using System.Linq;
 
@@ -6,9 +7,9 @@ namespace UnityEngine.SceneManagement
 {
     public struct Scene
     {
-        internal string sceneName;
+        internal string sceneName, scenePath;
         public string name => sceneName ?? "SampleScene";
-        public string path => $"Assets/Scenes/{name}.unity";
+        public string path => scenePath ?? $"Assets/Scenes/{name}.unity";
         public bool isLoaded => true;
         public bool isDirty => false;
         public bool IsValid() => true;
@@ -34,10 +35,11 @@ namespace UnityEngine.SceneManagement
         public static void MoveGameObjectToScene(GameObject go, Scene scene) => go.transform.SetParent(null);
         public static void LoadScene(string sceneName) => LoadScene(sceneName, LoadSceneMode.Single);
         public static void LoadScene(int sceneBuildIndex) => LoadScene(active.name, LoadSceneMode.Single);
-        public static void LoadScene(string sceneName, LoadSceneMode mode)
+        public static void LoadScene(string sceneName, LoadSceneMode mode) => Load(new Scene { sceneName = sceneName }, mode);
+        internal static void Load(Scene scene, LoadSceneMode mode)
         {
             var old = active;
-            active = new Scene { sceneName = sceneName };
+            active = scene;
             sceneLoaded?.Invoke(active, mode);
             activeSceneChanged?.Invoke(old, active);
         }

@@ -1,5 +1,6 @@
 using System.Threading.Tasks;
 using Caffeine.Runtime.Core.Models;
+using UnityEditor;
 
 namespace Caffeine.Editor.Nodes {
     /// <summary>
@@ -11,6 +12,10 @@ namespace Caffeine.Editor.Nodes {
             () => "Assets/.Templates", "course_template", () => Utilities.Nodes.LoadedTemplateNodes, true);
 
         public static string TEMPLATES_NODE_PATH => Folder.NodePath;
+
+        //Runs when Editor GUI Loaded: the imported ones are read back from their work folders
+        [InitializeOnLoadMethod]
+        public static void Init() => Folder.LoadOnEditorStart();
 
         public static void UpdateNode(Node node) => Folder.UpdateNode(node);
 
