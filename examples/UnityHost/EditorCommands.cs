@@ -112,6 +112,15 @@ namespace UnityHost
                     (Resources.FindObjectsOfTypeAll<EditorWindow>().LastOrDefault(w => w.GetType().Name == rest || w.titleContent.text == rest)
                         ?? throw new ArgumentException("no open window " + rest)).Focus();
                     break;
+                case "open":
+                    // A scene opened from the Project window.
+                    UnityEditor.SceneManagement.EditorSceneManager.OpenScene(rest);
+                    Pump(10);
+                    break;
+                case "answer":
+                    // How the user answers the dialogs that follow: yes (their OK button) or no.
+                    EditorUtility.dialogAnswer = rest == "yes";
+                    break;
                 case "type":
                     GUIUtility.QueueText(rest);
                     break;

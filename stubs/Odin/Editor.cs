@@ -18,7 +18,19 @@ namespace Sirenix.OdinInspector.Editor
     public class OdinEditorWindow : UnityEditor.EditorWindow
     {
         protected virtual void OnEnable() { }
-        protected virtual void OnGUI() => OnImGUI();
+        bool inspectorInitialized;
+        // Before the first draw the window's [OnInspectorInit] methods run, as Odin's property tree does.
+        protected virtual void OnGUI()
+        {
+            if (!inspectorInitialized)
+            {
+                inspectorInitialized = true;
+                for (var t = GetType(); t != null; t = t.BaseType)
+                    foreach (var m in t.GetMethods(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly))
+                        if (m.GetParameters().Length == 0 && Attribute.IsDefined(m, typeof(OnInspectorInitAttribute))) m.Invoke(GetTarget(), null);
+            }
+            OnImGUI();
+        }
         protected virtual void OnImGUI() => DrawEditors();
         protected virtual void OnDestroy() { }
         protected virtual void DrawEditors() { }

@@ -6,8 +6,10 @@ using Caffeine.Editor.Utilities;
 using Caffeine.Editor.Views;
 using Caffeine.Flow.Graphs;
 using Caffeine.Flow.Graphs.SceneGraphs;
+using Caffeine.Runtime.Core.Models;
 using Caffeine.Runtime.Course;
 using Caffeine.Runtime.Tools;
+using Caffeine.Runtime.Transfers;
 using UnityEditor;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -62,6 +64,38 @@ namespace Caffeine.Unity.Tests
             var course = Assert.Single(Nodes.CourseNodes, n => n.Id == window.NewNode.Id);
             Assert.Equal("TumoursIntro", course.MetaData.SceneName);
             Assert.True(File.Exists(Path.Combine(LocalCourseNodeUpdater.COURSES_NODE_PATH, course.Id.ToString(), course.Id + Nodes.NODE_EXT)));
+        }
+
+        [Fact]
+        public async Task CourseCreatedFromATemplateGetsCopiesOfTheTemplatesAssets()
+        {
+            Assert.True(await Session.LoginWithEmailAsync(ServicesServer.Email, ServicesServer.Password));
+            var category = await Nodes.CreateNewCategoryNode($"Renal {Guid.NewGuid():N}", null);
+            Nodes.CategoryNodes.Add(category);
+            var template = await Nodes.CreateNewTemplateNode("Ward");
+            var layout = Path.GetTempFileName();
+            File.WriteAllText(layout, "ward layout");
+            var asset = await new AssetCreate((int)template.Id, "layout.txt", new FileInfo(layout).Length, new AssetMetaData { DataType = "OTHER" }).CreateAssetAsync();
+            await new Upload(asset.Key, layout).Start(t => { });
+
+            CourseCreateWithTemplate window = null;
+            var created = new TaskCompletionSource<bool>();
+            EditorThread.Run(() =>
+            {
+                window = CourseCreateWithTemplate.NewCourseCreate(template, () => created.TrySetResult(true));
+                GUIUtility.QueueText("Ureter");
+                GUIUtility.PressButton(category.Name);
+                GUIUtility.PressButton("Create");
+                Draw(window);
+                PumpUntil(() => created.Task.IsCompleted);
+            });
+
+            Assert.Equal(category.Id, window.NewNode.ParentId);
+            var copy = Assert.Single(await window.NewNode.GetNodeAssets());
+            Assert.NotEqual(asset.Key, copy.Key);
+            var downloaded = Path.GetTempFileName();
+            await new Download((await Caffeine.Runtime.Transfers.API.GetPresignedDownload(copy.Key)).url, downloaded).Start(t => { });
+            Assert.Equal("ward layout", File.ReadAllText(downloaded));
         }
 
         [Fact]

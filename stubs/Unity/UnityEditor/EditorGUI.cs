@@ -114,11 +114,11 @@ namespace UnityEditor
         public static Enum EnumFlagsField(Enum enumValue, params GUILayoutOption[] options) => enumValue;
         public static Enum EnumFlagsField(string label, Enum enumValue, params GUILayoutOption[] options) => enumValue;
         public static Enum EnumFlagsField(GUIContent label, Enum enumValue, params GUILayoutOption[] options) => enumValue;
-        public static int Popup(int selectedIndex, string[] displayedOptions, params GUILayoutOption[] options) => selectedIndex;
-        public static int Popup(int selectedIndex, string[] displayedOptions, GUIStyle style, params GUILayoutOption[] options) => selectedIndex;
+        public static int Popup(int selectedIndex, string[] displayedOptions, params GUILayoutOption[] options) => GUIUtility.Chosen(selectedIndex, displayedOptions);
+        public static int Popup(int selectedIndex, string[] displayedOptions, GUIStyle style, params GUILayoutOption[] options) => GUIUtility.Chosen(selectedIndex, displayedOptions);
         public static int Popup(int selectedIndex, GUIContent[] displayedOptions, params GUILayoutOption[] options) => selectedIndex;
-        public static int Popup(string label, int selectedIndex, string[] displayedOptions, params GUILayoutOption[] options) => selectedIndex;
-        public static int Popup(string label, int selectedIndex, string[] displayedOptions, GUIStyle style, params GUILayoutOption[] options) => selectedIndex;
+        public static int Popup(string label, int selectedIndex, string[] displayedOptions, params GUILayoutOption[] options) => GUIUtility.Chosen(selectedIndex, displayedOptions);
+        public static int Popup(string label, int selectedIndex, string[] displayedOptions, GUIStyle style, params GUILayoutOption[] options) => GUIUtility.Chosen(selectedIndex, displayedOptions);
         public static int Popup(GUIContent label, int selectedIndex, GUIContent[] displayedOptions, params GUILayoutOption[] options) => selectedIndex;
         public static int Popup(GUIContent label, int selectedIndex, string[] displayedOptions, params GUILayoutOption[] options) => selectedIndex;
         public static int IntPopup(int selectedValue, string[] displayedOptions, int[] optionValues, params GUILayoutOption[] options) => selectedValue;
@@ -244,8 +244,8 @@ namespace UnityEditor
         public static Enum EnumPopup(Rect position, GUIContent label, Enum selected) => selected;
         public static Enum EnumFlagsField(Rect position, Enum enumValue) => enumValue;
         public static Enum EnumFlagsField(Rect position, GUIContent label, Enum enumValue) => enumValue;
-        public static int Popup(Rect position, int selectedIndex, string[] displayedOptions) => selectedIndex;
-        public static int Popup(Rect position, string label, int selectedIndex, string[] displayedOptions) => selectedIndex;
+        public static int Popup(Rect position, int selectedIndex, string[] displayedOptions) => GUIUtility.Chosen(selectedIndex, displayedOptions);
+        public static int Popup(Rect position, string label, int selectedIndex, string[] displayedOptions) => GUIUtility.Chosen(selectedIndex, displayedOptions);
         public static int Popup(Rect position, int selectedIndex, GUIContent[] displayedOptions) => selectedIndex;
         public static int Popup(Rect position, GUIContent label, int selectedIndex, GUIContent[] displayedOptions) => selectedIndex;
         public static int MaskField(Rect position, int mask, string[] displayedOptions) => mask;

@@ -258,6 +258,13 @@ namespace UnityEngine
             GUI.changed = true;
             return true;
         }
+        // A popup: the option the user pressed, by its text or the text after its icon, else the one selected.
+        internal static int Chosen(int selectedIndex, string[] options)
+        {
+            for (var i = 0; options != null && i < options.Length; i++)
+                if (Pressed(options[i]) || Pressed(options[i].Substring(options[i].IndexOf(' ') + 1))) return i;
+            return selectedIndex;
+        }
         internal static string Typed(string text)
         {
             if (texts.Count == 0) return text;

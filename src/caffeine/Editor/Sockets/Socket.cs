@@ -13,11 +13,15 @@ namespace Caffeine.Sockets
     /// <summary>
     /// Runs a node copy and reports it to the window that asked: each asset of the source node is
     /// downloaded through its presigned URL and uploaded as a new asset of the destination node.
-    /// copyProgress and copyTaskFinished are set from this task, because the window spins on them.
+    /// copyProgress and copyTaskFinished are set from this task, because the window spins on them; so
+    /// the copy runs off the editor's main thread, which is busy spinning.
     /// </summary>
     public static class Socket
     {
-        public static async Task OpenSocketForNodeCopy(NodeCopy request, CourseCreateWithTemplate window, Action<string> onMessage, SynchronizationContext context)
+        public static Task OpenSocketForNodeCopy(NodeCopy request, CourseCreateWithTemplate window, Action<string> onMessage, SynchronizationContext context)
+            => Task.Run(() => CopyNode(request, window, onMessage, context));
+
+        private static async Task CopyNode(NodeCopy request, CourseCreateWithTemplate window, Action<string> onMessage, SynchronizationContext context)
         {
             string workFolder = Path.Combine(Application.temporaryCachePath, "NodeCopy", request.destNodeID.ToString());
             try
