@@ -112,6 +112,11 @@ namespace UnityHost
                     (Resources.FindObjectsOfTypeAll<EditorWindow>().LastOrDefault(w => w.GetType().Name == rest || w.titleContent.text == rest)
                         ?? throw new ArgumentException("no open window " + rest)).Focus();
                     break;
+                case "settings":
+                    // Edit > Project Settings, at the page with that path.
+                    SettingsService.OpenProjectSettings(rest);
+                    Pump(10);
+                    break;
                 case "open":
                     // A scene opened from the Project window.
                     UnityEditor.SceneManagement.EditorSceneManager.OpenScene(rest);

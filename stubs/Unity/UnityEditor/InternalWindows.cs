@@ -1,5 +1,6 @@
 // Stand-in for the Unity editor: its editor and engine assemblies are this one, so a type named by its
-// assembly ("UnityEditor.GameView,UnityEditor") is found here; the Game view is a plain window.
+// assembly ("UnityEditor.GameView,UnityEditor") is found here; the Game view and the Project Settings window are plain
+// windows.
 using System;
 using System.Reflection;
 using System.Runtime.CompilerServices;
@@ -7,6 +8,7 @@ using System.Runtime.CompilerServices;
 namespace UnityEditor
 {
     internal class GameView : EditorWindow { }
+    internal class SettingsWindow : EditorWindow { }
 
     internal static class UnityAssemblies
     {
