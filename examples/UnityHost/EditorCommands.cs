@@ -93,6 +93,7 @@ namespace UnityHost
             switch (parts[0])
             {
                 case "menu":
+                    inspectors = null;
                     MenuItemMethod(rest).Invoke(null, null);
                     Pump(50);
                     break;
@@ -107,7 +108,18 @@ namespace UnityHost
                     Element(rest).SendEvent(new ClickEvent());
                     Pump(50);
                     break;
+                case "add":
+                    // GameObject > Create Empty (unless the scene has one of that name), then Add Component.
+                    (GameObject.Find(split[0]) ?? new GameObject(split[0])).AddComponent(Package.GetTypes().Concat(typeof(GameObject).Assembly.GetTypes())
+                        .First(t => t.Name == split[1] && typeof(Component).IsAssignableFrom(t)));
+                    break;
+                case "inspect":
+                    // The object selected in the Hierarchy: 'press' and 'dump' go to its inspectors until a window is used.
+                    Selection.activeGameObject = GameObject.Find(rest) ?? throw new ArgumentException("no object " + rest);
+                    inspectors = Selection.activeGameObject.GetComponents<Component>().Select(c => UnityEditor.Editor.CreateEditor(c)).Where(e => e != null).ToList();
+                    break;
                 case "window":
+                    inspectors = null;
                     // Clicking an open window's tab: it becomes the focused window the other commands use.
                     (Resources.FindObjectsOfTypeAll<EditorWindow>().LastOrDefault(w => w.GetType().Name == rest || w.titleContent.text == rest)
                         ?? throw new ArgumentException("no open window " + rest)).Focus();
@@ -132,7 +144,8 @@ namespace UnityHost
                 case "press":
                     // An IMGUI button of the open window: its OnGUI is drawn with the button pressed.
                     GUIUtility.PressButton(rest);
-                    Window().GetType().GetMethod("OnGUI", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.FlattenHierarchy, null, Type.EmptyTypes, null)?.Invoke(Window(), null);
+                    if (inspectors != null) inspectors.ForEach(inspector => inspector.OnInspectorGUI());
+                    else Window().GetType().GetMethod("OnGUI", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.FlattenHierarchy, null, Type.EmptyTypes, null)?.Invoke(Window(), null);
                     Pump(50);
                     break;
                 case "wait":
@@ -140,6 +153,12 @@ namespace UnityHost
                     break;
                 case "show":
                     Console.WriteLine(Text(Element(rest)));
+                    break;
+                case "dump" when inspectors != null:
+                    // The inspected object's components with their public fields.
+                    foreach (var component in Selection.activeGameObject.GetComponents<Component>())
+                        Console.WriteLine(component.GetType().Name + string.Concat(component.GetType().GetFields().Where(f => f.DeclaringType != typeof(Component))
+                            .Select(f => $"\n  {f.Name}: {f.GetValue(component)}")));
                     break;
                 case "dump":
                     Dump(Window().rootVisualElement, 0);
@@ -167,6 +186,8 @@ namespace UnityHost
                 Thread.Sleep(20);
             }
         }
+
+        static List<UnityEditor.Editor> inspectors;
 
         static EditorWindow Window() => EditorWindow.focusedWindow ?? Resources.FindObjectsOfTypeAll<EditorWindow>().LastOrDefault()
             ?? throw new InvalidOperationException("no window is open");
