@@ -113,6 +113,12 @@ namespace UnityHost
                     (GameObject.Find(split[0]) ?? new GameObject(split[0])).AddComponent(Package.GetTypes().Concat(typeof(GameObject).Assembly.GetTypes())
                         .First(t => t.Name == split[1] && typeof(Component).IsAssignableFrom(t)));
                     break;
+                case "paste":
+                    // The component's context menu > Paste Component Values, from JSON of its fields.
+                    var target = (GameObject.Find(split[0]) ?? throw new ArgumentException("no object " + split[0])).GetComponents<Component>()
+                        .First(c => c.GetType().Name == split[1].Split(' ')[0]);
+                    EditorJsonUtility.FromJsonOverwrite(split[1].Substring(split[1].IndexOf(' ') + 1), target);
+                    break;
                 case "inspect":
                     // The object selected in the Hierarchy: 'press' and 'dump' go to its inspectors until a window is used.
                     Selection.activeGameObject = GameObject.Find(rest) ?? throw new ArgumentException("no object " + rest);
@@ -121,8 +127,10 @@ namespace UnityHost
                 case "window":
                     inspectors = null;
                     // Clicking an open window's tab: it becomes the focused window the other commands use.
+                    // A window that is not open is opened from the Window menu.
                     (Resources.FindObjectsOfTypeAll<EditorWindow>().LastOrDefault(w => w.GetType().Name == rest || w.titleContent.text == rest)
-                        ?? throw new ArgumentException("no open window " + rest)).Focus();
+                        ?? EditorWindow.GetWindow(typeof(EditorWindow).Assembly.GetTypes().Concat(Package.GetTypes())
+                            .FirstOrDefault(t => t.Name == rest && typeof(EditorWindow).IsAssignableFrom(t)) ?? throw new ArgumentException("no window " + rest))).Focus();
                     break;
                 case "settings":
                     // Edit > Project Settings, at the page with that path.
