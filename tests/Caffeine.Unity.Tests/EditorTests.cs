@@ -13,6 +13,7 @@ using Caffeine.Editor.Utilities;
 using Caffeine.Runtime.Assets;
 using Caffeine.Runtime.Core.Models;
 using Caffeine.Runtime.Course;
+using Caffeine.Runtime.Tools;
 using Caffeine.Scriptables.Cache;
 using UnityEditor;
 using UnityEngine;
@@ -196,6 +197,10 @@ namespace Caffeine.Unity.Tests
 
             EditorThread.Run(() =>
             {
+                // The course's first step, whose view becomes the thumbnail.
+                var course = new GameObject("Course").AddComponent<Course>();
+                course.steps = new List<Step> { new Step { idString = "first", cameraSettings = new CameraStepSettings() } };
+                UnityEditor.Editor.CreateEditor(course.gameObject.AddComponent<CachedStateSystem>());
                 var finished = false;
                 PublishNode.PublishInProgress += running => finished |= !running;
                 var tree = AssetDatabase.LoadAssetAtPath<VisualTreeAsset>("Packages/com.caffeine/Editor/Windows/CaffeineWindow/CaffeineWindow.uxml").CloneTree();
@@ -206,6 +211,7 @@ namespace Caffeine.Unity.Tests
                     EditorApplication.Tick();
                     Thread.Sleep(20);
                 }
+                UnityEngine.Object.DestroyImmediate(course.gameObject);
                 Assert.True(finished);
             });
 
@@ -214,6 +220,7 @@ namespace Caffeine.Unity.Tests
             Assert.True(bundle.Exists);
             var assets = await node.GetNodeAssets();
             Assert.Contains(assets, a => a.MetaData.DataType == "SCENE_ZIP");
+            Assert.Contains(assets, a => a.MetaData.DataType == "THUMBNAIL");
             Assert.Contains(assets, a => a.MetaData.DataType == BundleStandaloneWinMetaData.DataType && a.Length == bundle.Length);
         }
 
