@@ -200,7 +200,7 @@ namespace Caffeine.Unity.Tests
                 // The course's first step, whose view becomes the thumbnail.
                 var course = new GameObject("Course").AddComponent<Course>();
                 course.steps = new List<Step> { new Step { idString = "first", cameraSettings = new CameraStepSettings() } };
-                UnityEditor.Editor.CreateEditor(course.gameObject.AddComponent<CachedStateSystem>());
+                var inspector = UnityEditor.Editor.CreateEditor(course.gameObject.AddComponent<CachedStateSystem>());
                 var finished = false;
                 PublishNode.PublishInProgress += running => finished |= !running;
                 var tree = AssetDatabase.LoadAssetAtPath<VisualTreeAsset>("Packages/com.caffeine/Editor/Windows/CaffeineWindow/CaffeineWindow.uxml").CloneTree();
@@ -211,6 +211,8 @@ namespace Caffeine.Unity.Tests
                     EditorApplication.Tick();
                     Thread.Sleep(20);
                 }
+                // Its scene view overlay goes with the course, as when the system is destroyed in play.
+                inspector.GetType().GetMethod("UnregisterSceneUI", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(inspector, null);
                 UnityEngine.Object.DestroyImmediate(course.gameObject);
                 Assert.True(finished);
             });
