@@ -19,15 +19,16 @@ namespace Sirenix.OdinInspector.Editor
     {
         protected virtual void OnEnable() { }
         bool inspectorInitialized;
-        // Before the first draw the window's [OnInspectorInit] methods run, as Odin's property tree does.
+        // Before the first draw the drawn target's [OnInspectorInit] methods run, as Odin's property tree does.
         protected virtual void OnGUI()
         {
             if (!inspectorInitialized)
             {
                 inspectorInitialized = true;
-                for (var t = GetType(); t != null; t = t.BaseType)
+                var target = GetTarget();
+                for (var t = target?.GetType(); t != null; t = t.BaseType)
                     foreach (var m in t.GetMethods(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly))
-                        if (m.GetParameters().Length == 0 && Attribute.IsDefined(m, typeof(OnInspectorInitAttribute))) m.Invoke(GetTarget(), null);
+                        if (m.GetParameters().Length == 0 && Attribute.IsDefined(m, typeof(OnInspectorInitAttribute))) m.Invoke(target, null);
             }
             OnImGUI();
         }
