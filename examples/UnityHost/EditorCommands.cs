@@ -94,7 +94,7 @@ namespace UnityHost
             {
                 case "menu":
                     inspectors = null;
-                    MenuItemMethod(rest).Invoke(null, null);
+                    if (!EditorApplication.ExecuteMenuItem(rest)) throw new ArgumentException("no menu item " + rest);
                     Pump(50);
                     break;
                 case "pump":
@@ -110,8 +110,7 @@ namespace UnityHost
                     break;
                 case "add":
                     // GameObject > Create Empty (unless the scene has one of that name), then Add Component.
-                    (GameObject.Find(split[0]) ?? new GameObject(split[0])).AddComponent(Package.GetTypes().Concat(typeof(GameObject).Assembly.GetTypes())
-                        .First(t => t.Name == split[1] && typeof(Component).IsAssignableFrom(t)));
+                    (GameObject.Find(split[0]) ?? new GameObject(split[0])).AddComponent(TypeNamed(split[1], typeof(Component)));
                     break;
                 case "paste":
                     // The component's context menu > Paste Component Values, from JSON of its fields.
@@ -129,8 +128,7 @@ namespace UnityHost
                     // Clicking an open window's tab: it becomes the focused window the other commands use.
                     // A window that is not open is opened from the Window menu.
                     (Resources.FindObjectsOfTypeAll<EditorWindow>().LastOrDefault(w => w.GetType().Name == rest || w.titleContent.text == rest)
-                        ?? EditorWindow.GetWindow(typeof(EditorWindow).Assembly.GetTypes().Concat(Package.GetTypes())
-                            .FirstOrDefault(t => t.Name == rest && typeof(EditorWindow).IsAssignableFrom(t)) ?? throw new ArgumentException("no window " + rest))).Focus();
+                        ?? EditorWindow.GetWindow(TypeNamed(rest, typeof(EditorWindow)))).Focus();
                     break;
                 case "settings":
                     // Edit > Project Settings, at the page with that path.
@@ -150,7 +148,8 @@ namespace UnityHost
                     GUIUtility.QueueText(rest);
                     break;
                 case "press":
-                    // An IMGUI button of the open window: its OnGUI is drawn with the button pressed.
+                    // An IMGUI button or popup option of the focused window, or of the inspected object's inspectors:
+                    // they are drawn with it pressed.
                     GUIUtility.PressButton(rest);
                     if (inspectors != null) inspectors.ForEach(inspector => inspector.OnInspectorGUI());
                     else Window().GetType().GetMethod("OnGUI", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.FlattenHierarchy, null, Type.EmptyTypes, null)?.Invoke(Window(), null);
@@ -179,12 +178,6 @@ namespace UnityHost
             }
         }
 
-        static MethodInfo MenuItemMethod(string path)
-            => Package.GetTypes()
-                .SelectMany(t => t.GetMethods(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
-                .FirstOrDefault(m => m.GetCustomAttributes<MenuItem>().Any(a => a.menuItem == path && !a.validate))
-               ?? throw new ArgumentException("no menu item " + path);
-
         // The editor loop: updates and delayed calls, with time for async continuations between rounds.
         static void Pump(int rounds)
         {
@@ -196,6 +189,10 @@ namespace UnityHost
         }
 
         static List<UnityEditor.Editor> inspectors;
+
+        // A type of the package or of the editor, by its name.
+        static Type TypeNamed(string name, Type baseType) => Package.GetTypes().Concat(typeof(EditorWindow).Assembly.GetTypes())
+            .FirstOrDefault(t => t.Name == name && baseType.IsAssignableFrom(t)) ?? throw new ArgumentException("no " + baseType.Name + " " + name);
 
         static EditorWindow Window() => EditorWindow.focusedWindow ?? Resources.FindObjectsOfTypeAll<EditorWindow>().LastOrDefault()
             ?? throw new InvalidOperationException("no window is open");

@@ -77,13 +77,7 @@ namespace Caffeine.Unity.Tests
         /// <summary>
         /// Runs the method behind a menu item, as the editor does when the item is chosen.
         /// </summary>
-        internal static void Menu(string path)
-        {
-            var method = typeof(Caffeine.Editor.Nodes.CourseNodeUpdater).Assembly.GetTypes()
-                .SelectMany(t => t.GetMethods(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
-                .Single(m => m.GetCustomAttributes<MenuItem>().Any(a => a.menuItem == path && !a.validate));
-            method.Invoke(null, null);
-        }
+        internal static void Menu(string path) => Assert.True(EditorApplication.ExecuteMenuItem(path));
 
         /// <summary>
         /// A course scene open in the editor: the scene file, and a course node of the organization

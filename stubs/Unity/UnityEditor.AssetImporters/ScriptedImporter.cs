@@ -37,8 +37,7 @@ namespace UnityEditor.AssetImporters
         public static UnityEngine.Object Import(string path)
         {
             var ext = Path.GetExtension(path).TrimStart('.').ToLowerInvariant();
-            var type = AppDomain.CurrentDomain.GetAssemblies().SelectMany(a => { try { return a.GetTypes(); } catch { return Type.EmptyTypes; } })
-                .FirstOrDefault(t => typeof(ScriptedImporter).IsAssignableFrom(t) && !t.IsAbstract &&
+            var type = UnityAssemblies.LoadedTypes().FirstOrDefault(t => typeof(ScriptedImporter).IsAssignableFrom(t) && !t.IsAbstract &&
                     t.GetCustomAttributes(typeof(ScriptedImporterAttribute), false).Cast<ScriptedImporterAttribute>().Any(a => a.fileExtensions.Contains(ext)));
             if (type == null) return null;
             var importer = (ScriptedImporter)Activator.CreateInstance(type);

@@ -326,6 +326,7 @@ namespace UnityEditor
 
     public static class EditorApplication
     {
+        public static bool ExecuteMenuItem(string menuItemPath) => MenuItems.Execute(menuItemPath);
         public delegate void CallbackFunction();
         public static CallbackFunction update;
         public static CallbackFunction delayCall;
@@ -379,16 +380,15 @@ namespace UnityEditor
     public enum PlayModeStateChange { EnteredEditMode, ExitingEditMode, EnteredPlayMode, ExitingPlayMode }
     public enum PauseState { Paused, Unpaused }
 
-    // The [MenuItem] methods of the loaded assemblies, called by their path.
-    public static class MenuItems
+    // The [MenuItem] methods of the loaded assemblies, called by their path (EditorApplication.ExecuteMenuItem).
+    internal static class MenuItems
     {
-        public static IEnumerable<(string path, System.Reflection.MethodInfo method)> All()
-            => AppDomain.CurrentDomain.GetAssemblies().SelectMany(a => { try { return a.GetTypes(); } catch { return new Type[0]; } })
-                .SelectMany(t => t.GetMethods(System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic))
+        static IEnumerable<(string path, System.Reflection.MethodInfo method)> All()
+            => UnityAssemblies.LoadedTypes().SelectMany(t => t.GetMethods(System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic))
                 .SelectMany(m => m.GetCustomAttributes(typeof(MenuItem), false).Cast<MenuItem>().Where(a => !a.validate).Select(a => (a.menuItem, m)));
         public static bool Execute(string path)
         {
-            var item = All().FirstOrDefault(i => i.path == path || i.path.Split(' ')[0] == path || StripShortcut(i.path) == path);
+            var item = All().FirstOrDefault(i => i.path == path || StripShortcut(i.path) == path);
             if (item.method == null) return false;
             var args = item.method.GetParameters().Length == 1 ? new object[] { new MenuCommand(null) } : null;
             item.method.Invoke(null, args);

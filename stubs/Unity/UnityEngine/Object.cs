@@ -127,8 +127,7 @@ namespace UnityEngine
         public static ScriptableObject CreateInstance(string className)
         {
             var type = AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(className)).FirstOrDefault(t => t != null)
-                ?? AppDomain.CurrentDomain.GetAssemblies().SelectMany(a => { try { return a.GetTypes(); } catch { return new Type[0]; } })
-                    .FirstOrDefault(t => t.Name == className && typeof(ScriptableObject).IsAssignableFrom(t));
+                ?? UnityEditor.UnityAssemblies.LoadedTypes().FirstOrDefault(t => t.Name == className && typeof(ScriptableObject).IsAssignableFrom(t));
             return type == null ? null : CreateInstance(type);
         }
         public static ScriptableObject CreateInstance(Type type)
