@@ -20,6 +20,38 @@ namespace UnityHost
             return root;
         }
 
+        // The checkout this host was built in (the folder of Caffeine.slnx).
+        public static string Repository()
+        {
+            var repository = AppContext.BaseDirectory;
+            while (!File.Exists(Path.Combine(repository, "Caffeine.slnx"))) repository = Path.GetDirectoryName(repository);
+            return repository;
+        }
+
+        // The package linked into the project as Unity installs it (Library/PackageCache, reachable as
+        // Packages/com.caffeine), so the windows find their UXML and the package's resources.
+        public static void LinkPackage(string root)
+        {
+            foreach (var link in new[] { Path.Combine(root, "Packages", "com.caffeine"), Path.Combine(root, "Library", "PackageCache", "com.caffeine@local") })
+            {
+                if (Directory.Exists(link)) continue;
+                Directory.CreateDirectory(Path.GetDirectoryName(link));
+                Directory.CreateSymbolicLink(link, Path.Combine(Repository(), "src", "caffeine"));
+            }
+        }
+
+        // The editor loop: updates and delayed calls, with time for await continuations between rounds, for the
+        // given rounds or until the condition holds; tells whether it holds.
+        public static bool Pump(int rounds, Func<bool> until = null)
+        {
+            for (var i = 0; i < rounds && until?.Invoke() != true; i++)
+            {
+                EditorApplication.Tick();
+                Thread.Sleep(20);
+            }
+            return until?.Invoke() ?? true;
+        }
+
         static bool started;
         public static void Startup()
         {

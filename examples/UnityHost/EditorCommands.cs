@@ -23,7 +23,7 @@ namespace UnityHost
             SetUpProject();
             Application.isBatchMode = false;
             Editor.Startup();
-            Pump(50);
+            Editor.Pump(50);
             foreach (var command in args)
             {
                 Console.WriteLine("> " + command);
@@ -39,14 +39,7 @@ namespace UnityHost
         {
             var root = Editor.UseProject();
             Directory.SetCurrentDirectory(root);
-            var repository = AppContext.BaseDirectory;
-            while (!File.Exists(Path.Combine(repository, "Caffeine.slnx"))) repository = Path.GetDirectoryName(repository);
-            foreach (var link in new[] { Path.Combine(root, "Packages", "com.caffeine"), Path.Combine(root, "Library", "PackageCache", "com.caffeine@local") })
-            {
-                if (Directory.Exists(link)) continue;
-                Directory.CreateDirectory(Path.GetDirectoryName(link));
-                Directory.CreateSymbolicLink(link, Path.Combine(repository, "src", "caffeine"));
-            }
+            Editor.LinkPackage(root);
             var launcher = Path.Combine(AppContext.BaseDirectory, "UnityHost");
             EditorApplication.applicationPath = File.Exists(launcher) ? launcher : Environment.ProcessPath;
         }
@@ -79,9 +72,9 @@ namespace UnityHost
                 var type = Package.GetType(method.Substring(0, split)) ?? throw new ArgumentException("no class " + method);
                 type.GetMethod(method.Substring(split + 1), BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic).Invoke(null, null);
             }
-            Pump(10);
+            Editor.Pump(10);
             // Without -quit the editor stays open until the method calls EditorApplication.Exit, as Unity does.
-            while (!args.Contains("-quit") && EditorApplication.exitCode == null) Pump(1);
+            while (!args.Contains("-quit") && EditorApplication.exitCode == null) Editor.Pump(1);
             return EditorApplication.exitCode ?? 0;
         }
 
@@ -95,18 +88,18 @@ namespace UnityHost
                 case "menu":
                     inspectors = null;
                     if (!EditorApplication.ExecuteMenuItem(rest)) throw new ArgumentException("no menu item " + rest);
-                    Pump(50);
+                    Editor.Pump(50);
                     break;
                 case "pump":
-                    Pump(rest == "" ? 50 : int.Parse(rest));
+                    Editor.Pump(rest == "" ? 50 : int.Parse(rest));
                     break;
                 case "set":
                     SetValue(Element(split[0]), split.Length > 1 ? split[1] : "");
-                    Pump(10);
+                    Editor.Pump(10);
                     break;
                 case "click":
                     Element(rest).SendEvent(new ClickEvent());
-                    Pump(50);
+                    Editor.Pump(50);
                     break;
                 case "add":
                     // GameObject > Create Empty (unless the scene has one of that name), then Add Component.
@@ -133,12 +126,12 @@ namespace UnityHost
                 case "settings":
                     // Edit > Project Settings, at the page with that path.
                     SettingsService.OpenProjectSettings(rest);
-                    Pump(10);
+                    Editor.Pump(10);
                     break;
                 case "open":
                     // A scene opened from the Project window.
                     UnityEditor.SceneManagement.EditorSceneManager.OpenScene(rest);
-                    Pump(10);
+                    Editor.Pump(10);
                     break;
                 case "answer":
                     // How the user answers the dialogs that follow: yes (their OK button) or no.
@@ -153,10 +146,10 @@ namespace UnityHost
                     GUIUtility.PressButton(rest);
                     if (inspectors != null) inspectors.ForEach(inspector => inspector.OnInspectorGUI());
                     else Window().GetType().GetMethod("OnGUI", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.FlattenHierarchy, null, Type.EmptyTypes, null)?.Invoke(Window(), null);
-                    Pump(50);
+                    Editor.Pump(50);
                     break;
                 case "wait":
-                    for (var i = 0; i < 1000 && !Text(Element(split[0])).Contains(split.Length > 1 ? split[1] : ""); i++) Pump(1);
+                    Editor.Pump(1000, () => Text(Element(split[0])).Contains(split.Length > 1 ? split[1] : ""));
                     break;
                 case "show":
                     Console.WriteLine(Text(Element(rest)));
@@ -175,16 +168,6 @@ namespace UnityHost
                     break;
                 default:
                     throw new ArgumentException("unknown command " + command);
-            }
-        }
-
-        // The editor loop: updates and delayed calls, with time for async continuations between rounds.
-        static void Pump(int rounds)
-        {
-            for (var i = 0; i < rounds; i++)
-            {
-                EditorApplication.Tick();
-                Thread.Sleep(20);
             }
         }
 

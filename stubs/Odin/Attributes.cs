@@ -120,7 +120,6 @@ namespace Sirenix.OdinInspector
     public class ValueDropdownAttribute : Attribute
     {
         public string ValuesGetter;
-        public bool IsUniqueList, ExpandAllMenuItems, DrawDropdownForListElements = true;
         public ValueDropdownAttribute(string valuesGetter) { ValuesGetter = valuesGetter; }
     }
     [AttributeUsage(AttributeTargets.Method)]
@@ -137,8 +136,8 @@ namespace Sirenix.OdinInspector
     }
     public class ListDrawerSettingsAttribute : Attribute
     {
-        public bool ShowFoldout, ShowIndexLabels, DraggableItems = true, HideAddButton, HideRemoveButton, IsReadOnly, Expanded, ShowPaging;
-        public string ListElementLabelName, OnBeginListElementGUI, OnEndListElementGUI, CustomAddFunction, OnTitleBarGUI;
+        public bool ShowFoldout, ShowIndexLabels, Expanded;
+        public string ListElementLabelName, OnBeginListElementGUI;
     }
     public class TitleAttribute : Attribute
     {

@@ -9,7 +9,7 @@ namespace Sirenix.OdinInspector
     {
         public CollectionChangeType ChangeType;
         public object Key, Value;
-        public int Index, SelectionIndex;
+        public int Index;
     }
 }
 
@@ -35,8 +35,6 @@ namespace Sirenix.OdinInspector.Editor
         protected virtual void OnImGUI() => DrawEditors();
         protected virtual void OnDestroy() { }
         protected virtual void DrawEditors() { }
-        protected virtual void OnBeginDrawEditors() { }
-        protected virtual void OnEndDrawEditors() { }
         protected virtual object GetTarget() => this;
         public void UpdateEditors() => Repaint();
     }

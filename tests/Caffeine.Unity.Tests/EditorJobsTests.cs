@@ -14,6 +14,7 @@ using UnityEditor;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
+using static Caffeine.Unity.Tests.EditorTests;
 using Application = UnityEngine.Application;
 
 namespace Caffeine.Unity.Tests
@@ -33,16 +34,6 @@ namespace Caffeine.Unity.Tests
             Nodes.InitPaths();
             TemplatesNodeUpdater.Init();
             Directory.SetCurrentDirectory(Path.GetDirectoryName(Application.dataPath));
-        }
-
-        static void PumpUntil(Func<bool> condition)
-        {
-            for (var i = 0; i < 500 && !condition(); i++)
-            {
-                EditorApplication.Tick();
-                Thread.Sleep(20);
-            }
-            Assert.True(condition());
         }
 
         static void Draw(EditorWindow window) =>
@@ -135,7 +126,7 @@ namespace Caffeine.Unity.Tests
         public void StepOverlayOfTheCachedStateSystemMovesBetweenStepsAndLoadsTheirCachedStates()
         {
             // The overlay's skins and settings are the package's own placeholder assets.
-            new EditorTests(server).LinkPackage();
+            UnityHost.Editor.LinkPackage(Path.GetDirectoryName(Application.dataPath));
             SceneManager.LoadScene("steps");
             var courseObject = new GameObject("Course");
             var course = courseObject.AddComponent<Course>();

@@ -46,31 +46,7 @@ namespace Caffeine.Unity.Tests
         /// <summary>
         /// Runs editor updates and delayed calls until the condition holds, as the editor loop does.
         /// </summary>
-        static void PumpUntil(Func<bool> condition)
-        {
-            for (var i = 0; i < 500 && !condition(); i++)
-            {
-                EditorApplication.Tick();
-                Thread.Sleep(20);
-            }
-            Assert.True(condition());
-        }
-
-        /// <summary>
-        /// The package linked into the project as Unity installs it (Library/PackageCache, reachable as
-        /// Packages/com.caffeine), so the windows find their UXML, as examples/UnityHost does.
-        /// </summary>
-        internal void LinkPackage()
-        {
-            var repository = AppContext.BaseDirectory;
-            while (!File.Exists(Path.Combine(repository, "Caffeine.slnx"))) repository = Path.GetDirectoryName(repository);
-            foreach (var link in new[] { Path.Combine(projectRoot, "Packages", "com.caffeine"), Path.Combine(projectRoot, "Library", "PackageCache", "com.caffeine@local") })
-            {
-                if (Directory.Exists(link)) continue;
-                Directory.CreateDirectory(Path.GetDirectoryName(link));
-                Directory.CreateSymbolicLink(link, Path.Combine(repository, "src", "caffeine"));
-            }
-        }
+        internal static void PumpUntil(Func<bool> condition) => Assert.True(UnityHost.Editor.Pump(500, condition));
 
         static async Task SignIn() => Assert.True(await Session.LoginWithEmailAsync(ServicesServer.Email, ServicesServer.Password));
 
@@ -107,7 +83,7 @@ namespace Caffeine.Unity.Tests
             var category = await Nodes.CreateNewCategoryNode("Respiratory", null);
             await Nodes.CreateNewCourseNode("Lungs", category, null);
             Session.DeleteJwt();
-            LinkPackage();
+            UnityHost.Editor.LinkPackage(projectRoot);
 
             EditorThread.Run(() =>
             {
@@ -130,7 +106,7 @@ namespace Caffeine.Unity.Tests
         [Fact]
         public void BuildSettingsChangedInProjectSettingsAreSavedAndReloaded()
         {
-            LinkPackage();
+            UnityHost.Editor.LinkPackage(projectRoot);
             var provider = (SettingsProvider)typeof(BuilderSettings).GetMethod(nameof(BuilderSettings.CreateMyCustomSettingsProvider)).Invoke(null, null);
             var page = new VisualElement();
             provider.OnActivate("", page);
@@ -172,12 +148,10 @@ namespace Caffeine.Unity.Tests
             await SignIn();
             var node = await OpenCourseScene("kidney");
             File.WriteAllText(Path.Combine(projectRoot, SceneManager.GetActiveScene().path), "%YAML 1.1\n--- !u!1 &1\nGameObject: Kidney");
-            LinkPackage();
+            UnityHost.Editor.LinkPackage(projectRoot);
             // The editor is examples/UnityHost, laid out as a Unity installation with its build modules.
             var build = Path.GetDirectoryName(AppContext.BaseDirectory.TrimEnd('/'));
-            var repository = build;
-            while (!File.Exists(Path.Combine(repository, "Caffeine.slnx"))) repository = Path.GetDirectoryName(repository);
-            EditorApplication.applicationPath = Path.Combine(repository, "examples", "UnityHost", "bin", Path.GetFileName(build), "Editor", "UnityHost");
+            EditorApplication.applicationPath = Path.Combine(UnityHost.Editor.Repository(), "examples", "UnityHost", "bin", Path.GetFileName(build), "Editor", "UnityHost");
             BuilderSettings.Instance.SerializedData.EnableWindows = true;
             BuilderSettings.Instance.SerializedData.BuildOptions = new Caffeine.Scriptables.Cache.Builder.BuildOptions { Win = true };
             BuilderProjectManager.ProjectRoot = projectRoot;

@@ -24,6 +24,8 @@ namespace Caffeine.Unity.Tests
     public class FlowTests : IDisposable
     {
         readonly List<string> logs = new List<string>();
+        readonly List<string> exceptions = new List<string>();
+        (int thread, int frame) afterDelay;
 
         public FlowTests()
         {
@@ -39,6 +41,8 @@ namespace Caffeine.Unity.Tests
         void Collect(string message, string stack, LogType type)
         {
             if (message.StartsWith("FL01 ")) logs.Add(message.Substring(5));
+            if (message == "FL01 after delay") afterDelay = (Environment.CurrentManagedThreadId, Time.frameCount);
+            if (type == LogType.Exception) exceptions.Add(message);
         }
 
         static TelraFen_DebugLogNode Log(TelraFen_Graph graph, string text) => FlowScene.Add<TelraFen_DebugLogNode>(graph, n => n.messageStr = text);
@@ -70,11 +74,14 @@ namespace Caffeine.Unity.Tests
             FlowScene.Connect(inner, "Value", outer, "a");
             FlowScene.Connect(outer, "Value", log, "message");
             FlowScene.Then(FlowScene.Add<TelraFen_StartNode>(graph), log);
+            var angle = FlowScene.Add<TelraFen_QuaternionAngleNode>(graph, n => n.b = Quaternion.identity);
+            FlowScene.Connect(FlowScene.Add<TelraFen_QuaternionEulerNode>(graph, n => n.y = 90), "Value", angle, "a");
+            FlowScene.Then(log, FlowScene.Add<TelraFen_DebugLogNode>(graph, n => FlowScene.Connect(angle, "Value", n, "message")));
             FlowScene.Attach(new GameObject("Host"), graph);
 
             FlowScene.Play(1);
 
-            Assert.Equal(new[] { "(20.00, 0.00, 6.00)" }, logs);
+            Assert.Equal(new[] { "(20.00, 0.00, 6.00)", "90" }, logs);
         }
 
         [Fact]
@@ -103,19 +110,40 @@ namespace Caffeine.Unity.Tests
             var body = FlowScene.Add<TelraFen_DebugLogNode>(graph);
             FlowScene.Connect(loop, "body", body, "entry");
             FlowScene.Connect(loop, "index", body, "message");
-            // Delay: the chain goes on after the wait.
-            var delay = FlowScene.Add<TelraFen_DelayNode>(graph, n => n.delay = 0.05f);
-            FlowScene.Then(FlowScene.Add<TelraFen_OnEnableNode>(graph), delay);
-            FlowScene.Then(delay, Log(graph, "after delay"));
             FlowScene.Attach(new GameObject("Host"), graph);
 
             FlowScene.Play(1);
-            for (int i = 0; i < 100 && !logs.Contains("after delay"); i++) Thread.Sleep(20);
 
-            Assert.Equal(new[] { "1", "2", "3", "true", "case b" }, logs.Take(5));
-            Assert.Contains("after delay", logs);
+            Assert.Equal(new[] { "1", "2", "3", "true", "case b" }, logs);
             Assert.DoesNotContain("false", logs);
             Assert.DoesNotContain("default", logs);
+        }
+
+        [Fact]
+        public void ADelayedChainGoesOnOnTheMainThreadInALaterFrame()
+        {
+            var previous = UnitySynchronizationContext.InitializeSynchronizationContext();
+            try
+            {
+                var graph = FlowScene.NewGraph();
+                var delay = FlowScene.Add<TelraFen_DelayNode>(graph, n => n.delay = 0.05f);
+                FlowScene.Then(FlowScene.Add<TelraFen_OnEnableNode>(graph), delay);
+                FlowScene.Then(delay, Log(graph, "after delay"));
+                FlowScene.Attach(new GameObject("Host"), graph);
+
+                FlowScene.Play(1);
+                Assert.Empty(logs);
+                for (int i = 0; i < 100 && logs.Count == 0; i++)
+                {
+                    Thread.Sleep(20);
+                    EditorApplication.Step();
+                }
+
+                Assert.Equal(new[] { "after delay" }, logs);
+                Assert.Equal(Environment.CurrentManagedThreadId, afterDelay.thread);
+                Assert.True(afterDelay.frame > 0);
+            }
+            finally { SynchronizationContext.SetSynchronizationContext(previous); }
         }
 
         [Fact]
@@ -191,6 +219,7 @@ namespace Caffeine.Unity.Tests
             FlowScene.Then(FlowScene.Add<TelraFen_StartNode>(graph), rotate);
             FlowScene.Attach(template, graph);
             AssetDatabase.CreateAsset(graph, "Assets/Spinner Graph.asset");
+            foreach (var node in graph.nodes) AssetDatabase.AddObjectToAsset(node, graph);
             var prefab = PrefabUtility.SaveAsPrefabAsset(template, "Assets/Spinner.prefab");
             UnityEngine.Object.DestroyImmediate(template);
             rotate.transform = prefab.transform;
@@ -199,14 +228,22 @@ namespace Caffeine.Unity.Tests
             var first = (GameObject)PrefabUtility.InstantiatePrefab(prefab);
             var second = (GameObject)PrefabUtility.InstantiatePrefab(prefab);
             EditorApplication.Tick();
-            FlowScene.Play(1);
+            // And spawned in play mode by an Instantiate node.
+            var spawner = FlowScene.NewGraph();
+            FlowScene.Then(FlowScene.Add<TelraFen_StartNode>(spawner), FlowScene.Add<TelraFen_InstantiateNode>(spawner, n => n.prefab = prefab));
+            FlowScene.Attach(new GameObject("Spawner"), spawner);
+            FlowScene.Play(2);
+            var spawned = GameObject.Find("Spinner(Clone)");
 
             TelraFen_Graph GraphOf(GameObject go) => go.GetComponent<TelraFen_SceneGraph>().graph;
             Assert.NotSame(graph, GraphOf(first));
             Assert.NotSame(GraphOf(first), GraphOf(second));
+            Assert.NotSame(graph, GraphOf(spawned));
             Assert.Equal(45f, first.transform.eulerAngles.y, 3);
             Assert.Equal(45f, second.transform.eulerAngles.y, 3);
+            Assert.Equal(45f, spawned.transform.eulerAngles.y, 3);
             Assert.Equal(0f, prefab.transform.eulerAngles.y, 3);
+            Assert.Empty(exceptions);
         }
 
         [Fact]
@@ -235,10 +272,14 @@ namespace Caffeine.Unity.Tests
             FlowScene.Then(FlowScene.Add<TelraFen_AwakeNode>(graph), Log(graph, "awake"));
             AssetDatabase.CreateAsset(graph, "Assets/Shared Graph.asset");
             FlowScene.Attach(new GameObject("Host"), graph);
+            var local = FlowScene.NewGraph();
+            FlowScene.Then(FlowScene.Add<TelraFen_StartNode>(local), Log(local, "scene graph started"));
+            FlowScene.Attach(new GameObject("Other"), local);
 
             FlowScene.Play(1);
 
-            Assert.Empty(logs);
+            Assert.Equal(new[] { "scene graph started" }, logs);
+            Assert.Empty(exceptions);
         }
     }
 }

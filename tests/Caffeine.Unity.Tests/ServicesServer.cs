@@ -27,10 +27,8 @@ namespace Caffeine.Unity.Tests
         public ServicesServer()
         {
             var testFolder = Path.GetDirectoryName(typeof(ServicesServer).Assembly.Location);
-            var repository = testFolder;
-            while (!File.Exists(Path.Combine(repository, "Caffeine.slnx"))) repository = Path.GetDirectoryName(repository);
             var configuration = new DirectoryInfo(testFolder).Parent.Name;
-            var server = Path.Combine(repository, "stubs", "Server", "bin", configuration, "net10.0", "Server.dll");
+            var server = Path.Combine(UnityHost.Editor.Repository(), "stubs", "Server", "bin", configuration, "net10.0", "Server.dll");
             var start = new ProcessStartInfo(Environment.GetEnvironmentVariable("DOTNET_HOST_PATH") ?? "dotnet")
             {
                 RedirectStandardOutput = true, UseShellExecute = false, WorkingDirectory = Path.GetDirectoryName(server)

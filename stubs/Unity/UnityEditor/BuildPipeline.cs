@@ -9,9 +9,7 @@ namespace UnityEditor
     public struct AssetBundleBuild
     {
         public string assetBundleName;
-        public string assetBundleVariant;
         public string[] assetNames;
-        public string[] addressableNames;
     }
     public enum BuildAssetBundleOptions { None = 0, UncompressedAssetBundle = 1, ChunkBasedCompression = 256 }
     public static class BuildPipeline
@@ -45,6 +43,5 @@ namespace UnityEngine
     public class AssetBundleManifest : Object
     {
         internal readonly System.Collections.Generic.List<string> bundles = new System.Collections.Generic.List<string>();
-        public string[] GetAllAssetBundles() => bundles.ToArray();
     }
 }

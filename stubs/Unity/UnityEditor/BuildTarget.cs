@@ -14,7 +14,6 @@ namespace UnityEditor
         static readonly System.Collections.Generic.Dictionary<BuildTargetGroup, ApiCompatibilityLevel> levels = new System.Collections.Generic.Dictionary<BuildTargetGroup, ApiCompatibilityLevel>();
         public static UnityEngine.ColorSpace colorSpace { get; set; } = UnityEngine.ColorSpace.Gamma;
         public static void SetApiCompatibilityLevel(BuildTargetGroup group, ApiCompatibilityLevel level) => levels[group] = level;
-        public static ApiCompatibilityLevel GetApiCompatibilityLevel(BuildTargetGroup group) => levels.TryGetValue(group, out var l) ? l : ApiCompatibilityLevel.NET_Standard_2_0;
     }
 }
 namespace UnityEngine

@@ -303,7 +303,6 @@ namespace UnityEditor
         public static void PingObject(Object obj) { }
         public static void PingObject(int instanceID) { }
         public static void AddCursorRect(Rect position, MouseCursor mouse) { }
-        public static void ShowObjectPicker<T>(Object obj, bool allowSceneObjects, string searchFilter, int controlID) where T : Object { }
         public static Texture2D whiteTexture => Texture2D.whiteTexture;
     }
 

@@ -36,7 +36,6 @@ namespace UnityEditor
         public static string SaveFilePanelInProject(string title, string defaultName, string extension, string message) => panelAnswer;
         public static string SaveFilePanelInProject(string title, string defaultName, string extension, string message, string path) => panelAnswer;
         public static Object InstanceIDToObject(int instanceID) => Object.FromInstanceID(instanceID);
-        public static T[] CollectDeepHierarchy<T>(T[] roots) => roots;
     }
 
     public static class Undo
@@ -44,15 +43,6 @@ namespace UnityEditor
         public delegate void UndoRedoCallback();
         public static UndoRedoCallback undoRedoPerformed;
         public static void RecordObject(Object objectToUndo, string name) { }
-        public static void RegisterCreatedObjectUndo(Object objectToUndo, string name)
-        {
-            if (objectToUndo is GameObject go) ObjectChangeEvents.Record(ObjectChangeKind.CreateGameObjectHierarchy, go, go.transform.parent?.gameObject);
-        }
-        public static void DestroyObjectImmediate(Object objectToUndo)
-        {
-            if (objectToUndo is GameObject go) ObjectChangeEvents.Record(ObjectChangeKind.DestroyGameObjectHierarchy, go, go.transform.parent?.gameObject);
-            Object.DestroyImmediate(objectToUndo);
-        }
         public static T AddComponent<T>(GameObject gameObject) where T : Component => gameObject.AddComponent<T>();
         public static Component AddComponent(GameObject gameObject, Type type) => gameObject.AddComponent(type);
     }
@@ -186,12 +176,6 @@ namespace UnityEditor
             var meta = Directory.EnumerateFiles(Application.dataPath, "*.meta", SearchOption.AllDirectories).FirstOrDefault(f => MetaGuid(f) == guid);
             return meta == null ? "" : Path.GetRelativePath(Path.GetDirectoryName(Application.dataPath), meta[..^5]).Replace('\\', '/');
         }
-        public static bool TryGetGUIDAndLocalFileIdentifier(Object obj, out string guid, out long localId)
-        {
-            var p = PathOf(obj);
-            guid = AssetPathToGUID(p); localId = obj?.GetInstanceID() ?? 0;
-            return p != null;
-        }
 
         // Finds assets by "t:Type" and name words, among the session's assets and the files under the given folders.
         public static string[] FindAssets(string filter) => FindAssets(filter, null);
@@ -300,28 +284,10 @@ namespace UnityEditor
         }
         public static string RenameAsset(string pathName, string newName)
             => MoveAsset(pathName, Path.Combine(Path.GetDirectoryName(pathName) ?? "", newName + Path.GetExtension(pathName)).Replace('\\', '/'));
-        public static string CreateFolder(string parentFolder, string newFolderName)
-        {
-            var path = parentFolder + "/" + newFolderName;
-            Directory.CreateDirectory(FullPath(path));
-            return AssetPathToGUID(path);
-        }
-        public static string[] GetSubFolders(string path)
-            => Directory.Exists(FullPath(path)) ? Directory.GetDirectories(FullPath(path)).Select(d => path + "/" + Path.GetFileName(d)).ToArray() : new string[0];
         public static string[] GetDependencies(string pathName) => new[] { pathName };
         public static string[] GetDependencies(string pathName, bool recursive) => new[] { pathName };
         public static Type GetMainAssetTypeAtPath(string assetPath) => assets.TryGetValue(assetPath, out var l) ? l.FirstOrDefault()?.GetType()
             : assetPath != null && assetPath.EndsWith(".unity") && File.Exists(FullPath(assetPath)) ? typeof(SceneAsset) : null;
-        public static string GenerateUniqueAssetPath(string path)
-        {
-            if (!assets.ContainsKey(path) && !File.Exists(FullPath(path))) return path;
-            var dir = Path.GetDirectoryName(path)?.Replace('\\', '/'); var name = Path.GetFileNameWithoutExtension(path); var ext = Path.GetExtension(path);
-            for (int i = 1; ; i++)
-            {
-                var p = $"{dir}/{name} {i}{ext}";
-                if (!assets.ContainsKey(p) && !File.Exists(FullPath(p))) return p;
-            }
-        }
     }
 
     public static class EditorApplication

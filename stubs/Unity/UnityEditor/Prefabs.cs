@@ -44,12 +44,6 @@ namespace UnityEditor
             asset.name = System.IO.Path.GetFileNameWithoutExtension(assetPath);
             return asset;
         }
-        public static GameObject SaveAsPrefabAssetAndConnect(GameObject instanceRoot, string assetPath, InteractionMode action)
-        {
-            var asset = SaveAsPrefabAsset(instanceRoot, assetPath);
-            Link(asset, instanceRoot);
-            return asset;
-        }
 
         public static Object InstantiatePrefab(Object assetComponentOrGameObject) => InstantiatePrefab(assetComponentOrGameObject, null);
         public static Object InstantiatePrefab(Object assetComponentOrGameObject, Transform parent)
@@ -80,8 +74,6 @@ namespace UnityEditor
             instanceRoots.Add(instanceRoot);
         }
 
-        public static T GetCorrespondingObjectFromSource<T>(T componentOrGameObject) where T : Object
-            => source.TryGetValue(componentOrGameObject, out var s) ? (T)s : null;
 
         public static bool IsPartOfPrefabAsset(Object componentOrGameObject) => componentOrGameObject != null && IsAssetObject(componentOrGameObject);
         public static bool IsPartOfPrefabInstance(Object componentOrGameObject) => GetNearestPrefabInstanceRoot(componentOrGameObject) != null;
@@ -134,11 +126,6 @@ namespace UnityEditor
             foreach (var go in instanceRoot.SelfAndDescendants())
                 foreach (var c in go.components)
                     if (source.TryGetValue(c, out var s)) Cloner.CopySerializedFields(s, c, null);
-        }
-        public static void UnpackPrefabInstance(GameObject instanceRoot, PrefabUnpackMode unpackMode, InteractionMode action)
-        {
-            foreach (var go in instanceRoot.SelfAndDescendants()) { source.Remove(go); instanceRoots.Remove(go); foreach (var c in go.components) source.Remove(c); }
-            prefabInstanceUnpacked?.Invoke(instanceRoot, unpackMode);
         }
     }
 

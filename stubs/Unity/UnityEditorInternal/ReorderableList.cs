@@ -50,22 +50,6 @@ namespace UnityEditorInternal
         }
         public float GetHeight() => headerHeight + footerHeight + count * elementHeight;
         public void Select(int i) => index = i;
-        public static class defaultBehaviours
-        {
-            public static void DoAddButton(ReorderableList list)
-            {
-                if (list.serializedProperty != null) list.serializedProperty.arraySize++;
-                else list.list?.Add(null);
-                list.index = list.count - 1;
-            }
-            public static void DoRemoveButton(ReorderableList list)
-            {
-                if (list.index < 0 || list.index >= list.count) return;
-                if (list.serializedProperty != null) list.serializedProperty.DeleteArrayElementAtIndex(list.index);
-                else list.list.RemoveAt(list.index);
-                list.index = list.count - 1;
-            }
-        }
     }
 
     public static class InternalEditorUtility

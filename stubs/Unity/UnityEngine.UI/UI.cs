@@ -55,7 +55,7 @@ namespace UnityEngine.EventSystems
     {
         public GameObject gameObject { get; set; }
         public float distance;
-        public Vector3 worldPosition, worldNormal;
+        public Vector3 worldPosition;
         public Vector2 screenPosition;
         public bool isValid => gameObject != null;
     }

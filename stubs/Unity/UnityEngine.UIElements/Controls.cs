@@ -70,9 +70,6 @@ namespace UnityEngine.UIElements
         public TextField(string label) : this() { this.label = label; }
         public string text { get => value; set => this.value = value; }
         public bool isPasswordField { get; set; }
-        public bool isReadOnly { get; set; }
-        public bool multiline { get; set; }
-        public bool isDelayed { get; set; }
         public char maskChar { get; set; } = '*';
         public int maxLength { get; set; } = -1;
     }
@@ -97,8 +94,6 @@ namespace UnityEngine.UIElements
     }
     public class ProgressBar : VisualElement
     {
-        public float lowValue { get; set; }
-        public float highValue { get; set; } = 100;
         public float value { get; set; }
         public string title { get; set; }
     }

@@ -9,7 +9,6 @@ namespace UnityEngine.UIElements
         public virtual bool bubbles => true;
         public bool isPropagationStopped { get; private set; }
         public void StopPropagation() => isPropagationStopped = true;
-        public void PreventDefault() { }
     }
     public class EventBase<T> : EventBase where T : EventBase<T>, new()
     {
@@ -43,12 +42,6 @@ namespace UnityEngine.UIElements
         {
             if (control is not VisualElement e) return false;
             e.RegisterCallback(callback);
-            return true;
-        }
-        public static bool UnregisterValueChangedCallback<T>(this INotifyValueChanged<T> control, EventCallback<ChangeEvent<T>> callback)
-        {
-            if (control is not VisualElement e) return false;
-            e.UnregisterCallback(callback);
             return true;
         }
     }

@@ -85,7 +85,7 @@ namespace UnityEngine.UIElements
         public StyleColor borderTopColor, borderRightColor, borderBottomColor, borderLeftColor;
         public StyleBackground backgroundImage;
         public StyleRotate rotate;
-        public StyleFloat opacity, flexGrow, flexShrink;
+        public StyleFloat opacity, flexGrow;
         public StyleEnum<TextAnchor> unityTextAlign;
     }
     public class IResolvedStyle

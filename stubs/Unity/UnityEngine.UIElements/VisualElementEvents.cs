@@ -52,7 +52,6 @@ namespace UnityEngine.UIElements
     public struct TimerState { public long start; public long now; public long deltaTime => now - start; }
     public class IVisualElementScheduledItem
     {
-        public IVisualElementScheduledItem StartingIn(long delayMs) => this;
         public IVisualElementScheduledItem Every(long intervalMs) => this;
     }
     public enum PickingMode { Position, Ignore }

@@ -1,6 +1,7 @@
 // Stand-in for Unity's serializer as Instantiate uses it: a new object of the same type receives a deep copy of the
 // serialized fields (public or [SerializeField], not [NonSerialized]); lists, arrays and [Serializable] classes are
 // copied, references to UnityEngine.Objects are kept, or pointed at their copies inside an instantiated hierarchy.
+// As Unity's serializer, it leaves no serialized string, list, array or [Serializable] class field null (FillDefaults).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -22,6 +23,7 @@ namespace UnityEngine
         {
             if (from is ISerializationCallbackReceiver before) before.OnBeforeSerialize();
             CopyFields(from, to, map, 0);
+            FillDefaults(to);
             if (to is ISerializationCallbackReceiver after) after.OnAfterDeserialize();
         }
 
@@ -39,13 +41,29 @@ namespace UnityEngine
                 }
         }
 
+        // A new or deserialized object as Unity's serializer leaves it: null strings become "", lists and arrays
+        // empty, [Serializable] classes new instances filled the same way; object references stay null.
+        public static void FillDefaults(object obj, int depth = 0)
+        {
+            if (depth > 10) return;
+            foreach (var f in SerializedFields(obj.GetType()))
+            {
+                var type = f.FieldType;
+                if (type.IsValueType || typeof(Object).IsAssignableFrom(type) || f.GetCustomAttribute<SerializeReference>() != null) continue;
+                var value = f.GetValue(obj);
+                if (value == null)
+                    f.SetValue(obj, value = type == typeof(string) ? "" : type.IsArray ? Array.CreateInstance(type.GetElementType(), 0) : New(type));
+                if (!(value is string) && !(value is IList)) FillDefaults(value, depth + 1);
+            }
+        }
+
         static bool IsSerializable(Type t)
         {
             if (t.IsPrimitive || t.IsEnum || t == typeof(string) || typeof(Object).IsAssignableFrom(t)) return true;
             if (t.IsArray) return t.GetArrayRank() == 1 && IsSerializable(t.GetElementType());
             if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return IsSerializable(t.GetGenericArguments()[0]);
             if (typeof(Delegate).IsAssignableFrom(t) || t.IsInterface || t.IsAbstract) return false;
-            return t.Namespace == "UnityEngine" && t.IsValueType || t.IsSerializable;
+            return t.Namespace == "UnityEngine" && t.IsValueType || t.IsSerializable && t.Assembly != typeof(object).Assembly;
         }
 
         static void CopyFields(object from, object to, Dictionary<Object, Object> map, int depth)

@@ -24,7 +24,6 @@ namespace UnityEngine
         public static Color gray => new Color(0.5f, 0.5f, 0.5f, 1);
         public static Color grey => gray;
         public static Color clear => new Color(0, 0, 0, 0);
-        public float maxColorComponent => Math.Max(r, Math.Max(g, b));
         public Color linear => new Color(Mathf.GammaToLinearSpace(r), Mathf.GammaToLinearSpace(g), Mathf.GammaToLinearSpace(b), a);
         public Color gamma => new Color(Mathf.LinearToGammaSpace(r), Mathf.LinearToGammaSpace(g), Mathf.LinearToGammaSpace(b), a);
         public static Color Lerp(Color a, Color b, float t) => LerpUnclamped(a, b, Mathf.Clamp01(t));
@@ -39,16 +38,6 @@ namespace UnityEngine
         public static bool operator !=(Color a, Color b) => !(a == b);
         public static implicit operator Vector4(Color c) => new Vector4(c.r, c.g, c.b, c.a);
         public static implicit operator Color(Vector4 v) => new Color(v.x, v.y, v.z, v.w);
-        public static void RGBToHSV(Color rgb, out float H, out float S, out float V)
-        {
-            float max = rgb.maxColorComponent, min = Math.Min(rgb.r, Math.Min(rgb.g, rgb.b)), d = max - min;
-            V = max; S = max == 0 ? 0 : d / max;
-            if (d == 0) { H = 0; return; }
-            if (max == rgb.r) H = (rgb.g - rgb.b) / d / 6f;
-            else if (max == rgb.g) H = (2 + (rgb.b - rgb.r) / d) / 6f;
-            else H = (4 + (rgb.r - rgb.g) / d) / 6f;
-            if (H < 0) H += 1;
-        }
         public static Color HSVToRGB(float H, float S, float V) => HSVToRGB(H, S, V, true);
         public static Color HSVToRGB(float H, float S, float V, bool hdr)
         {

@@ -173,12 +173,6 @@ namespace UnityEngine
         public Vector3 ScreenToWorldPoint(Vector3 position, MonoOrStereoscopicEye eye) => ViewportToWorldPoint(ScreenToViewportPoint(position), eye);
         public Vector3 ScreenToViewportPoint(Vector3 position) => new Vector3(position.x / pixelWidth, position.y / pixelHeight, position.z);
         public Vector3 ViewportToScreenPoint(Vector3 position) => new Vector3(position.x * pixelWidth, position.y * pixelHeight, position.z);
-        public Ray ScreenPointToRay(Vector3 pos)
-        {
-            var far = ScreenToWorldPoint(new Vector3(pos.x, pos.y, farClipPlane));
-            var near = ScreenToWorldPoint(new Vector3(pos.x, pos.y, nearClipPlane));
-            return new Ray(near, far - near);
-        }
         public static float VerticalToHorizontalFieldOfView(float verticalFieldOfView, float aspectRatio)
             => 2 * Mathf.Atan(Mathf.Tan(verticalFieldOfView * Mathf.Deg2Rad / 2) * aspectRatio) * Mathf.Rad2Deg;
         public static float HorizontalToVerticalFieldOfView(float horizontalFieldOfView, float aspectRatio)
@@ -369,8 +363,6 @@ namespace UnityEngine.Video
     }
     public class VideoPlayer : Behaviour
     {
-        public delegate void EventHandler(VideoPlayer source);
-        public event EventHandler prepareCompleted, started, loopPointReached;
         public VideoSource source { get; set; }
         public VideoClip clip { get; set; }
         public string url { get; set; }
@@ -381,8 +373,8 @@ namespace UnityEngine.Video
         public double time { get; set; }
         public long frame { get; set; } = -1;
         public RenderTexture targetTexture { get; set; }
-        public void Prepare() { isPrepared = true; prepareCompleted?.Invoke(this); }
-        public void Play() { if (!isPrepared) Prepare(); isPlaying = true; isPaused = false; started?.Invoke(this); }
+        public void Prepare() { isPrepared = true; }
+        public void Play() { if (!isPrepared) Prepare(); isPlaying = true; isPaused = false; }
         public void Pause() { if (isPlaying) { isPlaying = false; isPaused = true; } }
         public void Stop() { isPlaying = false; isPaused = false; isPrepared = false; time = 0; frame = -1; }
         public void StepForward() { frame++; isPaused = true; isPlaying = false; }

@@ -135,7 +135,6 @@ namespace UnityEngine
         public override bool keepWaiting => Time.realtimeSinceStartup < until;
     }
     public sealed class WaitForEndOfFrame : YieldInstruction { }
-    public sealed class WaitForFixedUpdate : YieldInstruction { }
     public sealed class WaitUntil : CustomYieldInstruction
     {
         readonly Func<bool> predicate;

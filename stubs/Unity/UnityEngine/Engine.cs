@@ -30,14 +30,7 @@ namespace UnityEngine
         public static implicit operator int(LayerMask m) => m.mask;
         public static implicit operator LayerMask(int i) => new LayerMask { mask = i };
         static System.Collections.Generic.List<string> names => UnityEditor.ProjectSettings.TagManager.layers;
-        public static int NameToLayer(string layerName) => string.IsNullOrEmpty(layerName) ? -1 : names.IndexOf(layerName);
         public static string LayerToName(int layer) => layer >= 0 && layer < names.Count ? names[layer] : "";
-        public static int GetMask(params string[] layerNames)
-        {
-            int m = 0;
-            foreach (var n in layerNames) { var i = NameToLayer(n); if (i >= 0) m |= 1 << i; }
-            return m;
-        }
     }
 
     public class AnimationClip : Object

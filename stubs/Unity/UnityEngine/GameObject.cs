@@ -85,6 +85,7 @@ namespace UnityEngine
                 foreach (var t in new[] { req.m_Type0, req.m_Type1, req.m_Type2 })
                     if (t != null && GetComponent(t) == null) AddComponent(t);
             var c = (Component)Activator.CreateInstance(componentType, true);
+            Cloner.FillDefaults(c);
             AttachComponent(c);
             if ((Application.isPlaying || PlayerLoop.RunsInEditMode(componentType)) && activeInHierarchy && c is Behaviour b)
             {
@@ -163,19 +164,6 @@ namespace UnityEngine
             return all.FirstOrDefault(g => g.name == name && g.activeInHierarchy);
         }
         public static GameObject[] FindGameObjectsWithTag(string tag) => all.Where(g => g.tag == tag && g.activeInHierarchy).ToArray();
-        public static GameObject CreatePrimitive(PrimitiveType type)
-        {
-            var go = new GameObject(type.ToString());
-            go.AddComponent<MeshFilter>();
-            go.AddComponent<MeshRenderer>();
-            switch (type)
-            {
-                case PrimitiveType.Sphere: go.AddComponent<SphereCollider>(); break;
-                case PrimitiveType.Capsule: go.AddComponent<CapsuleCollider>(); break;
-                default: go.AddComponent<BoxCollider>(); break;
-            }
-            return go;
-        }
 
         // A prefab asset lives in the asset database, not in the open scene.
         internal void RemoveFromScene() { foreach (var go in SelfAndDescendants()) all.Remove(go); }
@@ -216,8 +204,6 @@ namespace UnityEngine
             destroyed = true;
         }
     }
-
-    public enum PrimitiveType { Sphere, Capsule, Cylinder, Cube, Plane, Quad }
 
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public sealed class RequireComponent : Attribute

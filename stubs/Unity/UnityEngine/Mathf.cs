@@ -84,8 +84,6 @@ namespace UnityEngine
             if (originalTo - current > 0f == output > originalTo) { output = originalTo; currentVelocity = (output - originalTo) / deltaTime; }
             return output;
         }
-        public static float SmoothDampAngle(float current, float target, ref float currentVelocity, float smoothTime, float maxSpeed = Infinity)
-            => SmoothDamp(current, current + DeltaAngle(current, target), ref currentVelocity, smoothTime, maxSpeed, Time.deltaTime);
         public static float DeltaAngle(float current, float target)
         {
             float delta = Repeat(target - current, 360f);

@@ -43,6 +43,11 @@ namespace UnityEngine
         public static void DestroyImmediate(Object obj, bool allowDestroyingAssets)
         {
             if (IsNull(obj)) return;
+            if (!allowDestroyingAssets && UnityEditor.AssetDatabase.Contains(obj))
+            {
+                Debug.LogError("Destroying assets is not permitted to avoid data loss.");
+                return;
+            }
             switch (obj)
             {
                 case GameObject go: go.DestroyGameObject(); break;
@@ -103,8 +108,6 @@ namespace UnityEngine
         public static T[] FindObjectsByType<T>(FindObjectsSortMode sortMode) where T : Object => FindObjectsOfType<T>();
         public static T[] FindObjectsByType<T>(FindObjectsInactive findObjectsInactive, FindObjectsSortMode sortMode) where T : Object
             => FindObjectsOfType<T>(findObjectsInactive == FindObjectsInactive.Include);
-        public static T FindFirstObjectByType<T>() where T : Object => FindObjectOfType<T>();
-        public static T FindAnyObjectByType<T>() where T : Object => FindObjectOfType<T>();
         public static T[] FindObjectsOfType<T>() where T : Object => FindObjectsOfType(typeof(T)).Cast<T>().ToArray();
         public static T[] FindObjectsOfType<T>(bool includeInactive) where T : Object => FindObjectsOfType(typeof(T), includeInactive).Cast<T>().ToArray();
         public static Object[] FindObjectsOfType(Type type) => FindObjectsOfType(type, false);
@@ -133,6 +136,7 @@ namespace UnityEngine
         public static ScriptableObject CreateInstance(Type type)
         {
             var so = (ScriptableObject)Activator.CreateInstance(type, true);
+            Cloner.FillDefaults(so);
             Messages.Send(so, "Awake");
             Messages.Send(so, "OnEnable");
             return so;

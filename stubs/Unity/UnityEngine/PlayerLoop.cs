@@ -1,6 +1,7 @@
 // Stand-in for the Unity player loop as the editor runs it in play mode: entering play mode sends Awake and OnEnable to
-// the open scene's objects; each frame sends Start (once), FixedUpdate, Update, coroutine steps and LateUpdate, then
-// advances Time; leaving play mode sends OnDisable and OnDestroy.
+// the open scene's objects; each frame sends Start (once), FixedUpdate, Update, coroutine steps, the await continuations
+// posted to the main thread (UnitySynchronizationContext) and LateUpdate, then advances Time; leaving play mode sends
+// OnDisable and OnDestroy.
 using System.Linq;
 
 namespace UnityEngine
@@ -50,6 +51,8 @@ namespace UnityEngine
             foreach (var b in Live()) Messages.Send(b, "Update");
             foreach (var mb in Live().OfType<MonoBehaviour>())
                 foreach (var co in mb.coroutines.ToArray()) co.Step();
+            // The await continuations posted to the main thread's context run here, after the coroutines, as in Unity.
+            (System.Threading.SynchronizationContext.Current as UnitySynchronizationContext)?.ExecuteTasks();
             foreach (var b in Live()) Messages.Send(b, "LateUpdate");
             Time.time += dt * Time.timeScale;
             Time.unscaledTime += dt;

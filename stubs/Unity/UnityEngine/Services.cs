@@ -97,7 +97,6 @@ namespace UnityEngine
             }
             return null;
         }
-        public static T[] LoadAll<T>(string path) where T : Object => registered.Where(p => p.Key.StartsWith(path)).Select(p => p.Value).OfType<T>().ToArray();
         // The loaded objects: the scene's and the editor's open windows.
         public static T[] FindObjectsOfTypeAll<T>() where T : Object => Object.FindObjectsOfType<T>(true).Concat(UnityEditor.EditorWindow.open.OfType<T>()).ToArray();
     }

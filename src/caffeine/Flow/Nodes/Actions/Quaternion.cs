@@ -18,8 +18,7 @@ namespace Caffeine.Flow.Nodes.Actions
         [Node.Input(typeConstraint = Node.TypeConstraint.Strict, backingValue = Node.ShowBackingValue.Unconnected, connectionType = Node.ConnectionType.Override)]
         public Quaternion b;
         /// <summary>
-        /// This is a plain field, not an output port. It holds the last result so the editor body
-        /// can show it.
+        /// The output port. It holds the last result so the editor body can show it.
         /// </summary>
         [Output] public float Value;
 
@@ -163,7 +162,7 @@ namespace Caffeine.Flow.Nodes.Actions
         public float y;
         [Node.Input(typeConstraint = Node.TypeConstraint.Strict, backingValue = Node.ShowBackingValue.Unconnected, connectionType = Node.ConnectionType.Override)]
         public float z;
-        public Quaternion Value;
+        [Output] public Quaternion Value;
 
         public Func<Quaternion> OutputValue;
 
@@ -229,7 +228,7 @@ namespace Caffeine.Flow.Nodes.Actions
     {
         [Node.Input(typeConstraint = Node.TypeConstraint.Strict, backingValue = Node.ShowBackingValue.Unconnected, connectionType = Node.ConnectionType.Override)]
         public Vector3 euler;
-        public Quaternion Value;
+        [Output] public Quaternion Value;
 
         public Func<Quaternion> OutputValue;
 
@@ -281,7 +280,7 @@ namespace Caffeine.Flow.Nodes.Actions
         public Vector3 fromDirection;
         [Node.Input(typeConstraint = Node.TypeConstraint.Strict, backingValue = Node.ShowBackingValue.Unconnected, connectionType = Node.ConnectionType.Override)]
         public Vector3 toDirection;
-        public Quaternion Value;
+        [Output] public Quaternion Value;
 
         public Func<Quaternion> OutputValue;
 
@@ -337,7 +336,7 @@ namespace Caffeine.Flow.Nodes.Actions
     {
         [Node.Input(typeConstraint = Node.TypeConstraint.Strict, backingValue = Node.ShowBackingValue.Unconnected, connectionType = Node.ConnectionType.Override)]
         public Quaternion rotation;
-        public Quaternion Value;
+        [Output] public Quaternion Value;
 
         public Func<Quaternion> OutputValue;
 
@@ -391,7 +390,7 @@ namespace Caffeine.Flow.Nodes.Actions
         public Quaternion b;
         [Node.Input(typeConstraint = Node.TypeConstraint.Strict, backingValue = Node.ShowBackingValue.Unconnected, connectionType = Node.ConnectionType.Override)]
         public float t;
-        public Quaternion Value;
+        [Output] public Quaternion Value;
 
         public Func<Quaternion> OutputValue;
 
@@ -458,7 +457,7 @@ namespace Caffeine.Flow.Nodes.Actions
         public Quaternion b;
         [Node.Input(typeConstraint = Node.TypeConstraint.Strict, backingValue = Node.ShowBackingValue.Unconnected, connectionType = Node.ConnectionType.Override)]
         public float t;
-        public Quaternion Value;
+        [Output] public Quaternion Value;
 
         public Func<Quaternion> OutputValue;
 
@@ -522,7 +521,7 @@ namespace Caffeine.Flow.Nodes.Actions
         public Vector3 forward;
         [Node.Input(typeConstraint = Node.TypeConstraint.Strict, backingValue = Node.ShowBackingValue.Unconnected, connectionType = Node.ConnectionType.Override)]
         public Vector3 upwards;
-        public Quaternion Value;
+        [Output] public Quaternion Value;
 
         public Func<Quaternion> OutputValue;
 
@@ -582,7 +581,7 @@ namespace Caffeine.Flow.Nodes.Actions
     {
         [Node.Input(typeConstraint = Node.TypeConstraint.Strict, backingValue = Node.ShowBackingValue.Unconnected, connectionType = Node.ConnectionType.Override)]
         public Vector3 forward;
-        public Quaternion Value;
+        [Output] public Quaternion Value;
 
         public Func<Quaternion> OutputValue;
 
@@ -632,7 +631,7 @@ namespace Caffeine.Flow.Nodes.Actions
     {
         [Node.Input(typeConstraint = Node.TypeConstraint.Strict, backingValue = Node.ShowBackingValue.Unconnected, connectionType = Node.ConnectionType.Override)]
         public Quaternion q;
-        public Quaternion Value;
+        [Output] public Quaternion Value;
 
         public Func<Quaternion> OutputValue;
 

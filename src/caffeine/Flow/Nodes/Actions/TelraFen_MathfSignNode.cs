@@ -21,7 +21,7 @@ namespace Caffeine.Flow.Nodes.Actions {
     /// <summary>
     /// Last sign result, kept for display.
     /// </summary>
-    [Output] public float Value;
+    public float Value;
 
         public Func<float> OutputValue;
         /// <summary>

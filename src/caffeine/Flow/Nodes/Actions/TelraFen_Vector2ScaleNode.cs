@@ -15,7 +15,7 @@ public Vector2 a;
 		[Input(ShowBackingValue.Unconnected, ConnectionType.Override, TypeConstraint.Strict)] 
 public Vector2 b;
 
-		[Output] public Vector2 Value;
+		public Vector2 Value;
 
 		public override Delegate GetDelegate(string fieldName)
         {

@@ -55,7 +55,7 @@ namespace Caffeine.Flow.Nodes.Variables
         public long inputLongValue;
 
         /// <summary>
-        /// These plain fields are drawn beside the current value in the node editor; Main and the
+        /// These output ports are drawn beside the current value in the node editor; Main and the
         /// getters never read or write them.
         /// </summary>
         [Output] public bool boolValue;
