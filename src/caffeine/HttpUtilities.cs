@@ -112,13 +112,15 @@ namespace caffeine
 
         /// <summary>
         /// Replaces the scheme and host of url when AppConfig.EndpointHosts names its host, so the
-        /// app can be pointed at another server.
+        /// app can be pointed at another server. The rest of the text is kept as it is, unescaped,
+        /// so a placeholder such as {0} can still be filled in.
         /// </summary>
         public static string AdjustEndpoint(string url)
         {
             if (Uri.TryCreate(url, UriKind.Absolute, out Uri uri) && AppConfig.SharedInstance.EndpointHosts.TryGetValue(uri.Host, out string host))
             {
-                return host.TrimEnd('/') + uri.PathAndQuery;
+                int rest = url.IndexOfAny(new[] { '/', '?', '#' }, url.IndexOf("://") + 3);
+                return host.TrimEnd('/') + (rest < 0 ? string.Empty : url.Substring(rest));
             }
             return url;
         }

@@ -28,6 +28,9 @@ public class HttpUtilitiesTests
         shipped.EndpointHosts["api.service.example"] = "http://127.0.0.1:5080/";
         Assert.Equal("http://127.0.0.1:5080/v1/users/42?x=1", HttpUtilities.RoadhogURL("v1", "users/42?x=1"));
         Assert.Equal("https://images.service.example/a.png", HttpUtilities.AdjustEndpoint("https://images.service.example/a.png"));
+        // A mapped realtime URL keeps its placeholder for the stage id.
+        shipped.EndpointHosts["realtime.service.example"] = "ws://127.0.0.1:5081";
+        Assert.Equal("ws://127.0.0.1:5081/v2/viewers/{0}", shipped.URLForKey("RealtimeViewers"));
         AppConfig.SharedInstance = null;
     }
 
