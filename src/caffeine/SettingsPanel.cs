@@ -27,8 +27,12 @@ namespace caffeine
             panel.Children.Add(signOut);
             Content = panel;
 
-            _ShowDevices(AudioVisualDevices.CameraNames, AudioVisualDevices.MicrophoneNames);
-            AudioVisualDevices.AudioVisualDevicesDidRefresh += _DevicesDidRefresh;
+            // The main window reuses this panel, so it follows the devices each time it is shown.
+            Loaded += (s, e) =>
+            {
+                _ShowDevices(AudioVisualDevices.CameraNames, AudioVisualDevices.MicrophoneNames);
+                AudioVisualDevices.AudioVisualDevicesDidRefresh += _DevicesDidRefresh;
+            };
             Unloaded += (s, e) => AudioVisualDevices.AudioVisualDevicesDidRefresh -= _DevicesDidRefresh;
             _cameras.SelectionChanged += (s, e) =>
             {
