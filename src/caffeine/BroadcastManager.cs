@@ -1445,7 +1445,7 @@ namespace caffeine
                     new SoftwareUpdate().CheckForNewVersion(() =>
                     {
                         _IfGameProcessEvent(g, BroadcastEvent.StartGameBroadcast);
-                    });
+                    }, g);
                 }
                 else
                 {

@@ -7,11 +7,12 @@ namespace caffeine
     /// <summary>
     /// The check made before every broadcast start: the server's current client version
     /// (GET v1/version, a caffeine.Version). A newer one stops the start and shows the update
-    /// notice; otherwise, or when the server can't be asked, the start goes on.
+    /// notice, on the desktop and, when the start came from inside a game, in that game; otherwise,
+    /// or when the server can't be asked, the start goes on.
     /// </summary>
     public class SoftwareUpdate
     {
-        public async void CheckForNewVersion(Action continueStart)
+        public async void CheckForNewVersion(Action continueStart, InjectedGame game = null)
         {
             Version latest = null;
             try
@@ -37,6 +38,7 @@ namespace caffeine
                 Log.Info($"Version {latest} is required to stream");
                 solrarel.NotificationWindow.Warning(Properties.Resources.UpdateAvailable, $"{Properties.Resources.WindowTitle} {latest} {Properties.Resources.RequiredToStream}",
                     Properties.Resources.DownloadCaffeine, () => { if (latest.Location != null) HttpUtilities.LaunchBrowser(latest.Location); });
+                if (game != null) InstructionOverlayWindow.SoftwareUpdateNotification(game, latest);
                 return;
             }
             continueStart();
