@@ -23,7 +23,8 @@ namespace caffeine
     /// (InitializationTask tells the start-up checks whether it could be had) and follows the
     /// foreground window: a supported game that comes forward is injected once, its hook and its
     /// in-game requests (go live, stop, configuration checks, tweet, settings) are handed to
-    /// BroadcastManager, and its exit ends it.
+    /// BroadcastManager, its overlay toggle and auto-reaction switch to ReactionWindowSource, and its
+    /// exit ends it.
     /// </summary>
     public static class ApplicationMonitor
     {
@@ -123,6 +124,9 @@ namespace caffeine
             On(CaffeineStringConstant.kCaffeineEvtUnsupportedAspectRatio, () => BroadcastManager.AspectRatioIncorrect(game));
             On(CaffeineStringConstant.kCaffeineEvtTweetNow, BroadcastManager.TweetNow);
             On(CaffeineStringConstant.kCaffeineEvtSettings, CaffeineMainWindowController.ShowMainWindow);
+            On(CaffeineStringConstant.kCaffeineEvtToggleOverlay, () => ReactionWindowSource.ShowInGame(game, null));
+            On(CaffeineStringConstant.kCaffeineEvtEnableAutoReaction, () => ReactionWindowSource.AutoReaction = true);
+            On(CaffeineStringConstant.kCaffeineEvtDisableAutoReaction, () => ReactionWindowSource.AutoReaction = false);
             game.EventManager.MonitorEvents();
         }
 

@@ -286,13 +286,37 @@ namespace caffeine
             BroadcastDll.BroadcastOffline(g.Handle);
         }
 
+        /// <summary>
+        /// The reaction overlay: the broadcast's viewer count, how many messages were hidden since
+        /// the overlay was last open, and the message, if any. An open overlay is told that it is
+        /// ready; to a closed one the message pops up.
+        /// </summary>
+        public static void ReactionOverlay(InjectedGame g, IOverlayMessage message, int hiddenMessages, bool open)
+        {
+            RenderInstruction((InstructionOverlayWindow window, InjectedGame game) => {
+                var panel = new StackPanel();
+                var viewers = new ViewerCountPanel();
+                viewers.SetViewerCount(BroadcastManager.Broadcast.ViewerList.TotalViewerCount);
+                panel.Children.Add(viewers);
+                if (hiddenMessages > 0) { panel.Children.Add(new HiddenMessagesPanel(hiddenMessages)); }
+                if (message != null) { panel.Children.Add(message.BuildOverlayControl()); }
+                window.ContentContainer.Children.Add(new UserControl { Content = panel });
+                window.Show();
+
+                window.WriteMessage();
+
+                if (open) { game.OverlayReady(); }
+                else { BroadcastDll.BroadcastMessage((uint)game.Process.Id); }
+            }, g);
+        }
+
         public InstructionOverlayWindow()
         {
             InitializeComponent();
         }
 
         /// <summary>
-        /// Renders the first child, when it is a MessageOverlay, to 32-bit pixels and copies them
+        /// Renders the first child, when it is a UserControl, to 32-bit pixels and copies them
         /// into the shared map. With no map given, it opens the named shared map once and caches it
         /// in _memmap. If the map cannot be opened, it logs and returns, and retries on the next
         /// call.
@@ -301,7 +325,7 @@ namespace caffeine
         {
             if (ContentContainer.Children.Count > 0)
             {
-                if (ContentContainer.Children[0] is MessageOverlay mo)
+                if (ContentContainer.Children[0] is UserControl mo)
                 { 
                     // NaN clears any fixed size, so measuring sizes the control to its content.
                     mo.Width = Double.NaN;

@@ -9,7 +9,8 @@ namespace caffeine
     /// <summary>
     /// The stream of messages shown beside the broadcast: viewers' reactions from the realtime
     /// service while live, and the app's own notices. Defer holds messages back while an
-    /// instruction is on the overlay, then delivers them in order.
+    /// instruction is on the overlay, then delivers them in order. Each message goes to the reaction
+    /// panel and to the overlay of the game in the broadcast (ShowInGame).
     /// </summary>
     public static class ReactionWindowSource
     {
@@ -19,6 +20,13 @@ namespace caffeine
         private static RealtimeClient<Reaction> _reactions;
         private static readonly Queue<IOverlayMessage> _deferred = new Queue<IOverlayMessage>();
         private static DateTime _deferredUntil = DateTime.MinValue;
+        private static int _hiddenMessages;
+
+        /// <summary>
+        /// Whether a message pops up in the game while its overlay is closed; the game switches it
+        /// (kCaffeineEvtEnableAutoReaction, kCaffeineEvtDisableAutoReaction).
+        /// </summary>
+        public static bool AutoReaction { get; set; } = true;
 
         public static void StartProcessingReactions()
         {
@@ -35,7 +43,27 @@ namespace caffeine
             lock (_deferred)
             {
                 _deferred.Clear();
+                _hiddenMessages = 0;
             }
+        }
+
+        /// <summary>
+        /// Shows message in the overlay of game when game is in the broadcast: at once while the
+        /// overlay is open, as a pop-up while it is closed and AutoReaction is on, otherwise it is
+        /// counted as hidden. With no message (the overlay was toggled) an open overlay is redrawn,
+        /// with the count of the messages hidden meanwhile.
+        /// </summary>
+        public static void ShowInGame(InjectedGame game, IOverlayMessage message)
+        {
+            if (game == null || game != BroadcastManager.Broadcast.CapturedGame) return;
+            bool open = game.ShouldUpdateOverlay();
+            if (!open && (message == null || !AutoReaction))
+            {
+                if (message != null) _hiddenMessages++;
+                return;
+            }
+            InstructionOverlayWindow.ReactionOverlay(game, message, open ? _hiddenMessages : 0, open);
+            if (open) _hiddenMessages = 0;
         }
 
         public static void PostSimpleMessage(string message)
@@ -84,7 +112,11 @@ namespace caffeine
 
         private static void _Deliver(IOverlayMessage message)
         {
-            Application.Current.Dispatcher.BeginInvoke(new Action(() => MessageReceived?.Invoke(message)));
+            Application.Current.Dispatcher.BeginInvoke(new Action(() =>
+            {
+                MessageReceived?.Invoke(message);
+                ShowInGame(BroadcastManager.Broadcast.CapturedGame, message);
+            }));
         }
 
         /// <summary>
