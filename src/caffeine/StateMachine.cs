@@ -13,6 +13,8 @@ namespace caffeine
     public class StateMachine<TState, TEvent, TArg>
     {
         private readonly object _lock = new object();
+        private readonly Queue<(TEvent, TArg)> _pending = new Queue<(TEvent, TArg)>();
+        private bool _processing;
         private readonly Dictionary<(TState, TEvent), Func<TEvent, TArg, TState>> _handlers = new Dictionary<(TState, TEvent), Func<TEvent, TArg, TState>>();
         private readonly Dictionary<TEvent, Func<TEvent, TArg, TState>> _defaultHandlers = new Dictionary<TEvent, Func<TEvent, TArg, TState>>();
         private readonly Dictionary<TEvent, TState> _defaultTransitions = new Dictionary<TEvent, TState>();
@@ -36,22 +38,52 @@ namespace caffeine
         public void RegisterDefaultStateTransition(TEvent evt, TState toState) { _defaultTransitions[evt] = toState; }
         public void RegisterNotificationHandlerForState(TState state, Action<TState, TState> handler) { _notifications[state] = handler; }
 
+        /// <summary>
+        /// Events are handled one at a time, in the order they are sent. An event sent while another
+        /// is being handled (from a handler, or from another thread such as the UI thread that a
+        /// handler is waiting on) is queued, and the thread already handling handles it next; the
+        /// lock is never held while a handler or notification runs.
+        /// </summary>
         public void ProcessEvent(TEvent evt, TArg arg = default(TArg))
         {
-            TState fromState, toState;
             lock (_lock)
             {
-                fromState = CurrentState;
-                if (_handlers.TryGetValue((fromState, evt), out var handler) || _defaultHandlers.TryGetValue(evt, out handler))
-                {
-                    toState = handler(evt, arg);
-                }
-                else if (!_defaultTransitions.TryGetValue(evt, out toState))
-                {
-                    return;
-                }
-                CurrentState = toState;
+                _pending.Enqueue((evt, arg));
+                if (_processing) return;
+                _processing = true;
             }
+            try
+            {
+                while (true)
+                {
+                    (TEvent evt, TArg arg) next;
+                    lock (_lock)
+                    {
+                        if (_pending.Count == 0) { _processing = false; return; }
+                        next = _pending.Dequeue();
+                    }
+                    _Handle(next.evt, next.arg);
+                }
+            }
+            catch
+            {
+                lock (_lock) { _processing = false; }
+                throw;
+            }
+        }
+
+        private void _Handle(TEvent evt, TArg arg)
+        {
+            TState fromState = CurrentState, toState;
+            if (_handlers.TryGetValue((fromState, evt), out var handler) || _defaultHandlers.TryGetValue(evt, out handler))
+            {
+                toState = handler(evt, arg);
+            }
+            else if (!_defaultTransitions.TryGetValue(evt, out toState))
+            {
+                return;
+            }
+            CurrentState = toState;
             if (!EqualityComparer<TState>.Default.Equals(fromState, toState) && _notifications.TryGetValue(toState, out var notify))
             {
                 if (_notifyOnApplicationThread) { _NotifyOnApplicationThread(notify, fromState, toState); }

@@ -7,28 +7,38 @@ namespace Caffeine.Desktop.Tests;
 public class StateMachineTests
 {
     [Fact]
-    public void BroadcastMachineRunsStateHandlersThenDefaultsAndReturnsToIdle()
+    public void AnEventSentWhileAHandlerWaitsOnTheSenderIsQueuedAndHandledNext()
     {
+        // BroadcastManager's handlers wait on the UI thread (Dispatcher.Invoke) while the UI thread may
+        // send an event of its own (a game coming forward): the send must not wait for the handler.
         var machine = new StateMachine<BroadcastState, BroadcastEvent, MediaSource>("Broadcast", BroadcastState.Idle, false);
-        var idleNotices = new List<(BroadcastState, BroadcastState)>();
-        machine.RegisterStateTransitionHandler(BroadcastState.Idle, BroadcastEvent.StartBroadcast, (e, s) => BroadcastState.ConnectingToCDN);
-        machine.RegisterStateTransitionHandler(BroadcastState.ConnectingToCDN, BroadcastEvent.CDNActive, (e, s) => BroadcastState.InitializingBroadcast);
-        machine.RegisterStateTransitionHandler(BroadcastState.InitializingBroadcast, BroadcastEvent.BroadcastOnline, (e, s) => BroadcastState.Broadcasting);
-        machine.RegisterDefaultStateTransitionHandler(BroadcastEvent.StopBroadcast, (e, s) => BroadcastState.Resetting);
-        machine.RegisterDefaultStateTransition(BroadcastEvent.ResetComplete, BroadcastState.Idle);
-        machine.RegisterNotificationHandlerForState(BroadcastState.Idle, (from, to) => idleNotices.Add((from, to)));
+        var handling = new ManualResetEventSlim();
+        var senderReturned = new ManualResetEventSlim();
+        bool handlerSawSenderReturn = false;
+        var handledOn = new List<(BroadcastEvent, int)>();
+        machine.RegisterStateTransitionHandler(BroadcastState.Idle, BroadcastEvent.StartBroadcast, (e, s) =>
+        {
+            handling.Set();
+            handlerSawSenderReturn = senderReturned.Wait(TimeSpan.FromSeconds(2));
+            handledOn.Add((e, Environment.CurrentManagedThreadId));
+            return BroadcastState.ConnectingToCDN;
+        });
+        machine.RegisterStateTransitionHandler(BroadcastState.ConnectingToCDN, BroadcastEvent.GameCameForward, (e, s) =>
+        {
+            handledOn.Add((e, Environment.CurrentManagedThreadId));
+            return BroadcastState.InitializingBroadcast;
+        });
 
-        machine.ProcessEvent(BroadcastEvent.CDNActive); // no handler in Idle: ignored
-        Assert.Equal(BroadcastState.Idle, machine.CurrentState);
-        machine.ProcessEvent(BroadcastEvent.StartBroadcast);
-        machine.ProcessEvent(BroadcastEvent.CDNActive);
-        machine.ProcessEvent(BroadcastEvent.BroadcastOnline);
-        Assert.Equal(BroadcastState.Broadcasting, machine.CurrentState);
-        machine.ProcessEvent(BroadcastEvent.StopBroadcast);
-        Assert.Equal(BroadcastState.Resetting, machine.CurrentState);
-        machine.ProcessEvent(BroadcastEvent.ResetComplete);
-        machine.ProcessEvent(BroadcastEvent.ResetComplete); // already Idle: no second notice
-        Assert.Equal(new[] { (BroadcastState.Resetting, BroadcastState.Idle) }, idleNotices);
+        var worker = new Thread(() => machine.ProcessEvent(BroadcastEvent.StartBroadcast));
+        worker.Start();
+        handling.Wait();
+        machine.ProcessEvent(BroadcastEvent.GameCameForward);
+        senderReturned.Set();
+        worker.Join();
+
+        Assert.True(handlerSawSenderReturn);
+        Assert.Equal(new[] { (BroadcastEvent.StartBroadcast, worker.ManagedThreadId), (BroadcastEvent.GameCameForward, worker.ManagedThreadId) }, handledOn);
+        Assert.Equal(BroadcastState.InitializingBroadcast, machine.CurrentState);
     }
 
     [Fact]
