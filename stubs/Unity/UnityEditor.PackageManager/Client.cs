@@ -1,5 +1,6 @@
 // Stand-in for Unity's Package Manager client (UnityEditor.PackageManager): a package list kept in memory;
-// Add installs the named package at once, List returns what is installed. No registry is contacted.
+// Add installs the named package at once, and a package that is new or of another version is followed by the
+// editor's domain reload on the next update; List returns what is installed. No registry is contacted.
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
@@ -35,8 +36,10 @@ namespace UnityEditor.PackageManager
         {
             var parts = identifier.Split('@');
             var package = installed.FirstOrDefault(p => p.name == parts[0]);
+            var changed = package == null || parts.Length > 1 && parts[1] != package.version;
             if (package == null) installed.Add(package = new PackageInfo { name = parts[0] });
             package.version = parts.Length > 1 ? parts[1] : package.version;
+            if (changed) EditorApplication.delayCall += AssemblyReloadEvents.Reload;
             return new Requests.AddRequest { Status = StatusCode.Success, Result = package };
         }
         public static Requests.ListRequest List(bool offlineMode = false)

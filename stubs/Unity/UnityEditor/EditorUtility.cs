@@ -29,12 +29,19 @@ namespace UnityEditor
         }
         public static void DisplayProgressBar(string title, string info, float progress) { }
         public static void ClearProgressBar() { }
-        // Panels answer the path the host sets, or nothing (the user cancelled).
+        // The next panel answers the path the host sets, the others nothing (the user cancelled).
         public static string panelAnswer { get; set; } = "";
-        public static string OpenFilePanel(string title, string directory, string extension) => panelAnswer;
-        public static string SaveFilePanel(string title, string directory, string defaultName, string extension) => panelAnswer;
-        public static string SaveFilePanelInProject(string title, string defaultName, string extension, string message) => panelAnswer;
-        public static string SaveFilePanelInProject(string title, string defaultName, string extension, string message, string path) => panelAnswer;
+        static string Panel(string title)
+        {
+            var path = panelAnswer;
+            panelAnswer = "";
+            Console.WriteLine($"[Panel] {title} -> {(path == "" ? "Cancel" : path)}");
+            return path;
+        }
+        public static string OpenFilePanel(string title, string directory, string extension) => Panel(title);
+        public static string SaveFilePanel(string title, string directory, string defaultName, string extension) => Panel(title);
+        public static string SaveFilePanelInProject(string title, string defaultName, string extension, string message) => Panel(title);
+        public static string SaveFilePanelInProject(string title, string defaultName, string extension, string message, string path) => Panel(title);
         public static Object InstanceIDToObject(int instanceID) => Object.FromInstanceID(instanceID);
         public static T[] CollectDeepHierarchy<T>(T[] roots) => roots;
     }
@@ -144,10 +151,18 @@ namespace UnityEditor
             else if (type.IsAssignableFrom(typeof(Texture2D))) loaded = new Texture2D(2, 2) { encoded = File.ReadAllBytes(full) };
             else if (type.IsAssignableFrom(typeof(UnityEngine.UIElements.VisualTreeAsset)) && assetPath.EndsWith(".uxml", StringComparison.OrdinalIgnoreCase))
                 loaded = UnityEngine.UIElements.VisualTreeAsset.FromFile(full);
+            else if (assetPath.EndsWith(".asset", StringComparison.OrdinalIgnoreCase) && ScriptClass(full) is Type script && type.IsAssignableFrom(script))
+                loaded = ScriptableObject.CreateInstance(script);
             if (loaded == null) return null;
             loaded.name = Path.GetFileNameWithoutExtension(assetPath);
             assets[assetPath] = new List<Object> { loaded };
             return loaded;
+        }
+        // The class of a placeholder .asset as its YAML names it (m_EditorClassIdentifier: Assembly::Namespace.Class).
+        static Type ScriptClass(string file)
+        {
+            var name = File.ReadLines(file).Select(l => l.Trim()).FirstOrDefault(l => l.StartsWith("m_EditorClassIdentifier:"))?.Split("::").Last().Trim();
+            return UnityAssemblies.LoadedTypes().FirstOrDefault(t => t.FullName == name && typeof(ScriptableObject).IsAssignableFrom(t));
         }
         public static Object LoadMainAssetAtPath(string assetPath) => LoadAssetAtPath<Object>(assetPath);
         public static Object[] LoadAllAssetsAtPath(string assetPath)

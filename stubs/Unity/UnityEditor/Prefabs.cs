@@ -224,6 +224,14 @@ namespace UnityEditor.SceneManagement
         public static event SceneSavedCallback sceneSaved;
         static readonly HashSet<string> dirty = new HashSet<string>();
 
+        // Marked dirty, or holding an object changed in the editor (EditorUtility.SetDirty) since it was opened or saved.
+        internal static bool IsDirty(Scene scene) => dirty.Contains(scene.name) || EditorUtility.dirty.Any(InScene);
+        static bool InScene(Object o) => (o as GameObject ?? (o as Component)?.gameObject) is GameObject g && g && !AssetDatabase.Contains(g.transform.root.gameObject);
+        static void Clean(Scene scene)
+        {
+            dirty.Remove(scene.name);
+            EditorUtility.dirty.RemoveWhere(InScene);
+        }
         public static bool IsPreviewScene(Scene scene) => false;
         public static bool MarkSceneDirty(Scene scene) { dirty.Add(scene.name); return true; }
         public static void MarkAllScenesDirty() => dirty.Add(SceneManager.GetActiveScene().name);
@@ -232,7 +240,7 @@ namespace UnityEditor.SceneManagement
         public static bool SaveScene(Scene scene, string dstScenePath, bool saveAsCopy)
         {
             sceneSaving?.Invoke(scene, dstScenePath);
-            dirty.Remove(scene.name);
+            if (!saveAsCopy) Clean(scene);
             sceneSaved?.Invoke(scene);
             return true;
         }
@@ -243,6 +251,7 @@ namespace UnityEditor.SceneManagement
             sceneClosing?.Invoke(SceneManager.GetActiveScene(), mode != OpenSceneMode.Single);
             SceneManager.Load(new Scene { sceneName = System.IO.Path.GetFileNameWithoutExtension(scenePath), scenePath = scenePath }, LoadSceneMode.Single);
             var scene = SceneManager.GetActiveScene();
+            Clean(scene);
             sceneOpened?.Invoke(scene, mode);
             return scene;
         }

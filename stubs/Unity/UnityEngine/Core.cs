@@ -96,7 +96,7 @@ namespace UnityEngine
         public static string companyName { get; set; } = "Caffeine";
         public static string identifier { get; set; } = "com.caffeine.unity";
         public static string version { get; set; } = "1.0";
-        public static string unityVersion => "2022.3.0f1";
+        public static string unityVersion => "2022.3.54f1";
         public static void OpenURL(string url) => Console.WriteLine($"[Application.OpenURL] {url}");
         public static void Quit() => Quit(0);
         public static void Quit(int exitCode) { quitting?.Invoke(); isPlaying = false; }

@@ -1,5 +1,6 @@
 // Stand-in for UnityEngine.SceneManagement: one open scene holding every GameObject; loading keeps the name only,
-// and opening a scene file in the editor its path.
+// and opening a scene file in the editor its path. A scene that is not open is not valid; the open one is dirty
+// when changed in the editor since it was opened or saved.
 using System;
 using System.Linq;
 
@@ -10,9 +11,9 @@ namespace UnityEngine.SceneManagement
         internal string sceneName, scenePath;
         public string name => sceneName ?? "SampleScene";
         public string path => scenePath ?? $"Assets/Scenes/{name}.unity";
-        public bool isLoaded => true;
-        public bool isDirty => false;
-        public bool IsValid() => true;
+        public bool isLoaded => IsValid();
+        public bool isDirty => IsValid() && UnityEditor.SceneManagement.EditorSceneManager.IsDirty(this);
+        public bool IsValid() => this == SceneManager.GetActiveScene();
         public GameObject[] GetRootGameObjects() => GameObject.all.Where(g => g.transform.parent == null).ToArray();
         public static bool operator ==(Scene a, Scene b) => a.name == b.name;
         public static bool operator !=(Scene a, Scene b) => a.name != b.name;
@@ -31,7 +32,7 @@ namespace UnityEngine.SceneManagement
         public static event Action<Scene, Scene> activeSceneChanged;
         public static Scene GetActiveScene() => active;
         public static Scene GetSceneAt(int index) => active;
-        public static Scene GetSceneByPath(string scenePath) => active.path == scenePath ? active : new Scene { sceneName = System.IO.Path.GetFileNameWithoutExtension(scenePath) };
+        public static Scene GetSceneByPath(string scenePath) => active.path == scenePath ? active : new Scene { sceneName = "", scenePath = "" };
         public static void MoveGameObjectToScene(GameObject go, Scene scene) => go.transform.SetParent(null);
         public static void LoadScene(string sceneName) => LoadScene(sceneName, LoadSceneMode.Single);
         public static void LoadScene(int sceneBuildIndex) => LoadScene(active.name, LoadSceneMode.Single);

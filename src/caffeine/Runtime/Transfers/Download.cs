@@ -183,14 +183,14 @@ namespace Caffeine.Runtime.Transfers
             response.EnsureSuccessStatusCode(); // Throws if not 2xx
 
             long contentLength = response.Content.Headers.ContentLength.GetValueOrDefault();
-            // Rounded-up division: 10 bytes in 4-byte chunks gives 2 + 1 = 3 chunks.
-            long chunks = (contentLength / this.chunkSizeDownload) + (contentLength % this.chunkSizeDownload == 0 ? 0 : 1);
+            // Each part's range covers chunkSize + 1 bytes, so the parts are counted for that
+            // spacing, rounded up: 10 bytes in 4-byte chunks gives 2 parts (bytes 0-4 and 5-9).
+            long chunks = (contentLength / (this.chunkSizeDownload + 1)) + (contentLength % (this.chunkSizeDownload + 1) == 0 ? 0 : 1);
 
             DownloadTokenPart[] parts = new DownloadTokenPart[chunks];
             for (int i = 0; i < parts.Length; i++)
             {
-                // Each part start is i * (chunkSize + 1), so parts sit one byte further apart than
-                // chunkSize.
+                // Each part starts where the previous part's chunkSize + 1 bytes end.
                 long start = i * (this.chunkSizeDownload + 1);
                 parts[i] = new DownloadTokenPart() { start = start, size = start + this.chunkSizeDownload < contentLength ? this.chunkSizeDownload : contentLength - start, complete = false };
             }

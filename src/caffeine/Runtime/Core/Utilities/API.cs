@@ -12,7 +12,8 @@ namespace Caffeine.Runtime.Core.Utilities
 {
     /// <summary>
     /// HTTP transport behind Adapter: sends JSON with the session's bearer token (or the request's
-    /// own credential) and parses the body into Response.Value. Failed statuses raise ApiErrorOcurred.
+    /// own credential) and parses the body into Response.Value. Failed statuses of requests sent with the
+    /// session's token raise ApiErrorOcurred.
     /// </summary>
     public static class API
     {
@@ -59,7 +60,8 @@ namespace Caffeine.Runtime.Core.Utilities
             var response = new Response<T> { Result = result };
             if (!result.IsSuccessStatusCode)
             {
-                ApiErrorOcurred?.Invoke(uri, ErrorFor((int)result.StatusCode));
+                if (token != null && authentication == null)
+                    ApiErrorOcurred?.Invoke(uri, ErrorFor((int)result.StatusCode));
                 return response;
             }
             try
