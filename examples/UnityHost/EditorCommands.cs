@@ -24,12 +24,18 @@ namespace UnityHost
             Application.isBatchMode = false;
             Editor.Startup();
             Pump(50);
-            foreach (var command in args)
+            // "-" reads the commands that follow from standard input, one a line, as the user types them.
+            foreach (var command in args.SelectMany(arg => arg == "-" ? Lines() : new[] { arg }))
             {
                 Console.WriteLine("> " + command);
                 Execute(command);
             }
             return EditorApplication.exitCode ?? 0;
+        }
+
+        static IEnumerable<string> Lines()
+        {
+            for (string line; (line = Console.ReadLine()) != null;) yield return line;
         }
 
         // The project folder is the current directory (the package uses project-relative paths), the package is
@@ -109,19 +115,26 @@ namespace UnityHost
                     Pump(50);
                     break;
                 case "add":
-                    // GameObject > Create Empty (unless the scene has one of that name), then Add Component.
-                    (GameObject.Find(split[0]) ?? new GameObject(split[0])).AddComponent(TypeNamed(split[1], typeof(Component)));
+                    // GameObject > Create Empty (unless the scene has one of that name), then Add Component: the scene is changed.
+                    EditorUtility.SetDirty((GameObject.Find(split[0]) ?? new GameObject(split[0])).AddComponent(TypeNamed(split[1], typeof(Component))));
                     break;
                 case "paste":
                     // The component's context menu > Paste Component Values, from JSON of its fields.
                     var target = (GameObject.Find(split[0]) ?? throw new ArgumentException("no object " + split[0])).GetComponents<Component>()
                         .First(c => c.GetType().Name == split[1].Split(' ')[0]);
                     EditorJsonUtility.FromJsonOverwrite(split[1].Substring(split[1].IndexOf(' ') + 1), target);
+                    EditorUtility.SetDirty(target);
                     break;
                 case "inspect":
-                    // The object selected in the Hierarchy: 'press' and 'dump' go to its inspectors until a window is used.
-                    Selection.activeGameObject = GameObject.Find(rest) ?? throw new ArgumentException("no object " + rest);
-                    inspectors = Selection.activeGameObject.GetComponents<Component>().Select(c => UnityEditor.Editor.CreateEditor(c)).Where(e => e != null).ToList();
+                    // The object selected in the Hierarchy, or an asset selected in the Project window: 'press' and 'dump' go to
+                    // its inspectors until a window is used, and the other commands to their UI Toolkit elements, if any.
+                    Selection.activeObject = (UnityEngine.Object)GameObject.Find(rest) ?? AssetDatabase.LoadMainAssetAtPath(rest) ?? throw new ArgumentException("no object " + rest);
+                    inspectors = (Selection.activeGameObject?.GetComponents<Component>() ?? new[] { Selection.activeObject })
+                        .Select(c => UnityEditor.Editor.CreateEditor(c)).Where(e => e != null).ToList();
+                    var guis = inspectors.Select(inspector => inspector.CreateInspectorGUI()).Where(gui => gui != null).ToList();
+                    inspected = guis.Count == 0 ? null : new VisualElement();
+                    guis.ForEach(gui => inspected.Add(gui));
+                    Pump(10);
                     break;
                 case "window":
                     inspectors = null;
@@ -141,8 +154,10 @@ namespace UnityHost
                     Pump(10);
                     break;
                 case "answer":
-                    // How the user answers the dialogs that follow: yes (their OK button) or no.
-                    EditorUtility.dialogAnswer = rest == "yes";
+                    // How the user answers the dialogs that follow: yes (their OK button) or no; or the path the next
+                    // file panel returns.
+                    if (rest is "yes" or "no") EditorUtility.dialogAnswer = rest == "yes";
+                    else EditorUtility.panelAnswer = rest;
                     break;
                 case "type":
                     GUIUtility.QueueText(rest);
@@ -161,9 +176,12 @@ namespace UnityHost
                 case "show":
                     Console.WriteLine(Text(Element(rest)));
                     break;
+                case "dump" when inspectors != null && inspected != null:
+                    Dump(inspected, 0);
+                    break;
                 case "dump" when inspectors != null:
-                    // The inspected object's components with their public fields.
-                    foreach (var component in Selection.activeGameObject.GetComponents<Component>())
+                    // The inspected object's components (or the asset) with their public fields.
+                    foreach (var component in Selection.activeGameObject?.GetComponents<Component>() ?? new[] { Selection.activeObject })
                         Console.WriteLine(component.GetType().Name + string.Concat(component.GetType().GetFields().Where(f => f.DeclaringType != typeof(Component))
                             .Select(f => $"\n  {f.Name}: {f.GetValue(component)}")));
                     break;
@@ -189,6 +207,7 @@ namespace UnityHost
         }
 
         static List<UnityEditor.Editor> inspectors;
+        static VisualElement inspected;
 
         // A type of the package or of the editor, by its name.
         static Type TypeNamed(string name, Type baseType) => Package.GetTypes().Concat(typeof(EditorWindow).Assembly.GetTypes())
@@ -198,8 +217,11 @@ namespace UnityHost
             ?? throw new InvalidOperationException("no window is open");
 
         // The first element of that name that is shown (as the user sees it), else the first of that name.
-        static VisualElement Element(string name) => Window().rootVisualElement.QueryAll<VisualElement>(name).FirstOrDefault(Shown)
-            ?? Window().rootVisualElement.Q(name) ?? throw new ArgumentException("no element " + name);
+        static VisualElement Element(string name) => Root().QueryAll<VisualElement>(name).FirstOrDefault(Shown)
+            ?? Root().Q(name) ?? throw new ArgumentException("no element " + name);
+
+        // The inspected object's UI Toolkit inspectors, else the focused window.
+        static VisualElement Root() => inspectors != null && inspected != null ? inspected : Window().rootVisualElement;
 
         static bool Shown(VisualElement element) => element == null || element.style.display != DisplayStyle.None && Shown(element.parent);
 
