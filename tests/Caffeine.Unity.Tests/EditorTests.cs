@@ -6,15 +6,19 @@ using Caffeine.Auth.Tools;
 using Caffeine.Editor;
 using Caffeine.Editor.Management;
 using Caffeine.Editor.Nodes;
+using Caffeine.Editor.SO;
 using Caffeine.Editor.Views;
 using Caffeine.Editor.Views.Courses;
 using Caffeine.Editor.Windows;
 using Caffeine.Editor.Utilities;
+using Caffeine.Editor.Utilities.Errors;
 using Caffeine.Runtime.Assets;
 using Caffeine.Runtime.Core.Models;
 using Caffeine.Runtime.Course;
 using Caffeine.Runtime.Tools;
+using Caffeine.Runtime.Transfers;
 using Caffeine.Scriptables.Cache;
+using Newtonsoft.Json;
 using UnityEditor;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -127,6 +131,85 @@ namespace Caffeine.Unity.Tests
             });
         }
 
+        /// <summary>
+        /// The Caffeine window opened from its menu item, signed out, with the e-mail entered and Next
+        /// clicked: the step the account leads to comes next.
+        /// </summary>
+        static VisualElement EnterEmailInTheCaffeineWindow(string email)
+        {
+            if (EditorWindow.HasOpenInstances<CaffeineWindow>()) EditorWindow.GetWindow<CaffeineWindow>().Close();
+            Menu("Caffeine/Windows/Caffeine Window");
+            var root = EditorWindow.GetWindow<CaffeineWindow>().rootVisualElement;
+            PumpUntil(() => root.Q<TextField>("UserPassword") is { } password && password.style.display == DisplayStyle.None);
+            root.Q<TextField>("UserEmail").value = email;
+            root.Q<Button>("Next").SendEvent(new ClickEvent());
+            return root;
+        }
+
+        [Fact]
+        public void AWrongPasswordKeepsTheAuthorAtThePasswordStep()
+        {
+            LinkPackage();
+            ApiErrorHandler.Init();
+            SessionState.SetBool("AlreadyLoggedOut", false);
+            Application.isBatchMode = false;
+            var console = Console.Out;
+            var output = new StringWriter();
+            Console.SetOut(output);
+            try
+            {
+                EditorThread.Run(() =>
+                {
+                    var root = EnterEmailInTheCaffeineWindow(ServicesServer.Email);
+                    PumpUntil(() => root.Q<TextField>("UserPassword").style.display == DisplayStyle.Flex);
+                    root.Q<TextField>("UserPassword").value = "wrongpassword";
+                    root.Q<Button>("Next").SendEvent(new ClickEvent());
+                    PumpUntil(() => output.ToString().Contains("Invalid Login or Password"));
+                    for (var i = 0; i < 10; i++) EditorApplication.Tick();
+
+                    Assert.Equal(DisplayStyle.Flex, root.Q<TextField>("UserPassword").style.display);
+                    EditorWindow.GetWindow<CaffeineWindow>().Close();
+                });
+            }
+            finally
+            {
+                Console.SetOut(console);
+                Application.isBatchMode = true;
+            }
+            Assert.False(Session.Active);
+            Assert.DoesNotContain("session has expired", output.ToString());
+        }
+
+        [Fact]
+        public void ANewAuthorRegistersValidatesAndSignsInFromTheCaffeineWindow()
+        {
+            var email = $"registered{Guid.NewGuid():N}@example.com";
+            LinkPackage();
+
+            EditorThread.Run(() =>
+            {
+                var root = EnterEmailInTheCaffeineWindow(email);
+                var registration = root.Q("RegistrationView");
+                PumpUntil(() => registration.style.display == DisplayStyle.Flex);
+                registration.Q<TextField>("rFirstName").value = "Ann";
+                registration.Q<TextField>("rLastName").value = "Lee";
+                registration.Q<TextField>("rOrganization").value = "Ward 7";
+                registration.Q<TextField>("rPassword").value = "password2";
+                registration.Q<Button>("RegisterButton").SendEvent(new ClickEvent());
+
+                PumpUntil(() => root.Q<TextField>("PIN").style.display == DisplayStyle.Flex);
+                root.Q<TextField>("PIN").value = server.Pin(email);
+                root.Q<Button>("Next").SendEvent(new ClickEvent());
+                PumpUntil(() => root.Q<TextField>("UserPassword").style.display == DisplayStyle.Flex);
+                root.Q<TextField>("UserPassword").value = "password2";
+                root.Q<Button>("Next").SendEvent(new ClickEvent());
+
+                PumpUntil(() => root.Q<Label>("EmailValue").text == email);
+                EditorWindow.GetWindow<CaffeineWindow>().Close();
+            });
+            Assert.Equal("Ward 7", Session.JwtClaims.OrganizationName);
+        }
+
         [Fact]
         public void BuildSettingsChangedInProjectSettingsAreSavedAndReloaded()
         {
@@ -164,6 +247,25 @@ namespace Caffeine.Unity.Tests
 
             Assert.Contains("GameObject: Liver", File.ReadAllText(scenePath));
             Assert.Contains((await node.GetNodeAssets()), a => a.MetaData.DataType == "SCENE_ZIP");
+        }
+
+        [Fact]
+        public async Task ACloudBackupUploadTheServiceNoLongerKnowsIsNotContinued()
+        {
+            await SignIn();
+            var node = await OpenCourseScene("spleen");
+            var export = ScriptableObject.CreateInstance<Export>();
+            export.Init(ref node);
+            await export.ArchiveForExport();
+            // The resume point an earlier, interrupted backup of this package left.
+            var package = new FileInfo(SceneZip.PackageDestination).FullName;
+            var token = JsonConvert.SerializeObject(new UploadToken { Key = "gone", UploadId = "gone", Size = 1, Parts = new[] { new UploadTokenPart { partNumber = 1, size = 1 } } });
+            await TransferTokens.SaveTransferToken(token, package);
+
+            await export.StartArchiveExport(CancellationToken.None);
+
+            Assert.True(export.DidError());
+            Assert.Null(TransferTokens.GetTransferToken(package));
         }
 
         [Fact]

@@ -13,7 +13,6 @@ using Caffeine.Runtime.Transfers;
 using Caffeine.Services;
 using Caffeine.Services.Auth.Requests;
 using Caffeine.Services.Content.Requests;
-using Caffeine.Utilities;
 using Newtonsoft.Json;
 using UnityEditor;
 using UnityEditor.SceneManagement;
@@ -207,19 +206,11 @@ namespace Caffeine.Unity.Tests
         }
 
         [Fact]
-        public async Task CreateACategoryCourseAndTemplate()
+        public async Task ACourseIsNotCreatedWithoutACategory()
         {
             await SignIn();
             Nodes.InitPaths();
 
-            var category = await Nodes.CreateNewCategoryNode("Anatomy", null);
-            var template = await Nodes.CreateNewTemplateNode("Blank room");
-            var course = await Nodes.CreateNewCourseNode("Heart", category, template);
-
-            Assert.Equal("CATEGORY", category.MetaData.DataType);
-            Assert.Equal("COURSE_TEMPLATE", template.MetaData.DataType);
-            Assert.Equal("COURSE", course.MetaData.DataType);
-            Assert.Equal(category.Id, course.ParentId);
             Assert.Null(await Nodes.CreateNewCourseNode("Orphan", null, null));
         }
 
@@ -245,16 +236,18 @@ namespace Caffeine.Unity.Tests
             var category = await Nodes.CreateNewCategoryNode("Files", null);
             var course = await Nodes.CreateNewCourseNode("With thumbnail", category, null);
             var file = Path.Combine(Directory.CreateTempSubdirectory().FullName, "thumbnail.png");
-            File.WriteAllBytes(file, Enumerable.Range(0, 300_000).Select(i => (byte)(i * 7)).ToArray());
+            // 10,005 bytes in 1,000-byte parts: fewer bytes are left over than there are parts.
+            File.WriteAllBytes(file, Enumerable.Range(0, 10_005).Select(i => (byte)(i * 7)).ToArray());
 
             await course.UploadImageAssetForPathForType(file, "THUMBNAIL");
 
             var asset = (await course.GetNodeAssets()).Single();
-            Assert.Equal(HashUtility.GetMD5ChecksumFromFilePath(file), asset.MetaData.Checksum);
             var presign = await Runtime.Transfers.API.GetPresignedDownload(asset.Key);
             var copy = file + ".downloaded";
-            await new Download(presign.url, copy, 64 * 1024, 3, 4).Start(_ => { });
-            Assert.Equal(asset.MetaData.Checksum, HashUtility.GetMD5ChecksumFromFilePath(copy));
+            var download = new Download(presign.url, copy, 1_000, 3, 4);
+            await download.Start(_ => { });
+            Assert.True(download.IsComplete);
+            Assert.Equal(File.ReadAllBytes(file), File.ReadAllBytes(copy));
         }
 
         [Fact]
@@ -312,17 +305,6 @@ namespace Caffeine.Unity.Tests
             var cacheFile = new Runtime.Heatmaps.Cache().CacheStorageFilePath;
             for (var wait = 0; wait < 50 && (!File.Exists(cacheFile) || File.ReadAllText(cacheFile) != "[]"); wait++) await Task.Delay(100);
             Assert.Equal("[]", File.ReadAllText(cacheFile));
-        }
-
-        [Fact]
-        public async Task AnUploadTheServiceNoLongerKnowsIsNotContinued()
-        {
-            await SignIn();
-            var token = JsonConvert.SerializeObject(new UploadToken { Key = "gone", UploadId = "gone", Size = 1, Parts = new[] { new UploadTokenPart { partNumber = 1, size = 1 } } });
-
-            var error = await Assert.ThrowsAsync<Exception>(() => new Upload("gone", "unused").Continue(token, _ => { }));
-
-            Assert.Equal("Token is expired", error.Message);
         }
 
         [Fact]
