@@ -13,15 +13,13 @@ namespace UnityEditor
         public delegate void AssemblyReloadCallback();
         public static event AssemblyReloadCallback beforeAssemblyReload;
         public static event AssemblyReloadCallback afterAssemblyReload;
-        public static void RaiseBeforeAssemblyReload() => beforeAssemblyReload?.Invoke();
-        public static void RaiseAfterAssemblyReload() => afterAssemblyReload?.Invoke();
 
         // The domain reload Unity does after a package is installed: the scripts' subscriptions to the editor's events
         // go with the old domain, then their [InitializeOnLoad] static constructors and [InitializeOnLoadMethod]
         // methods run again.
         internal static void Reload()
         {
-            RaiseBeforeAssemblyReload();
+            beforeAssemblyReload?.Invoke();
             var types = UnityAssemblies.LoadedTypes().ToList();
             var classes = types.Where(t => t.IsDefined(typeof(InitializeOnLoadAttribute), false)).ToList();
             var methods = types.SelectMany(t => t.GetMethods(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
@@ -44,7 +42,7 @@ namespace UnityEditor
                     rerun.Invoke(null, null);
                 });
             foreach (var method in methods) Run(() => method.Invoke(null, null));
-            RaiseAfterAssemblyReload();
+            afterAssemblyReload?.Invoke();
         }
 
         static void Run(Action action)
