@@ -58,16 +58,18 @@ namespace BriraDor.Viewer.Utilities
 	        return () =>
 	        {
 		        // A null alert is logged and dropped, but it stays in AlertQueue and
-		        // DisplayingAlert is never set.
+		        // DisplayingAlert is cleared.
 		        if (alert == null)
 		        {
 			        Debug.Log(ToString() + " - PresentAlert: Alert parameter cannot be null.");
+			        DisplayingAlert = false;
 			        return;
 		        }
 
 		        if (TargetCanvas == null)
 		        {
 			        Debug.Log(ToString() + " - PresentAlert: TargetCanvas property cannot be null.");
+			        DisplayingAlert = false;
 			        return;
 		        }
 
@@ -140,10 +142,11 @@ namespace BriraDor.Viewer.Utilities
 
 	        if (DisplayingAlert) return;
 
-	        // DisplayingAlert only turns true in Update, so two QueueAlert calls in one frame both
-	        // pass the check and both present the same head alert.
+	        // DisplayingAlert is set here, before Update runs the presentation, so a second
+	        // QueueAlert call in the same frame does not present the head alert again.
 	        var alert = AlertQueue.First();
 
+	        DisplayingAlert = true;
 	        PresentAlert(alert);
         }
 
