@@ -88,8 +88,8 @@ namespace BriraDor.Viewer.Utilities
 		        // it.
 		        if (CurrentAlertUI == null) return;
 
-		        // These presenter handlers run alongside the listeners that AlertUI adds, so each
-		        // listener list is invoked twice per click.
+		        // These presenter handlers dismiss the alert and advance the queue; the listeners
+		        // that AlertUI adds after them invoke the alert's listeners once per click.
 		        CurrentAlertUI.CancelActionButton.onClick.AddListener(CancelActionButtonPressed);
 		        CurrentAlertUI.DefaultActionButton.onClick.AddListener(DefaultActionButtonPressed);
 
@@ -159,15 +159,7 @@ namespace BriraDor.Viewer.Utilities
 
         public void CancelActionButtonPressed()
         {
-	        // The alert is captured before DismissAlert clears CurrentAlert, so listeners still
-	        // receive it.
-	        Alert alert = CurrentAlert;
-
 	        DismissAlert();
-
-	        // Listeners run after the dialog is destroyed, so any alert they queue starts from a
-	        // clean state.
-	        alert.CancelActionListeners.ForEach(listener => listener.Invoke(alert));
 
 	        // Advances to the next alert; the presentation takes effect on the next Update.
 	        if (AlertQueue.Any())
@@ -176,12 +168,8 @@ namespace BriraDor.Viewer.Utilities
 
         public void DefaultActionButtonPressed()
         {
-	        Alert alert = CurrentAlert;
-
-	        // Same order as cancel: dismiss, notify, then advance.
+	        // Same order as cancel: dismiss, then advance.
 	        DismissAlert();
-
-	        alert.DefaultActionListeners.ForEach(listener => listener.Invoke(alert));
 
 	        if (AlertQueue.Any())
 		        RunAlertQueue();

@@ -91,8 +91,10 @@ namespace BriraDor.Viewer.Utilities
             CancelActionButton.gameObject.SetActive(alert.ShowCancelAction);
             DefaultActionButton.gameObject.SetActive(alert.ShowDefaultAction);
 
-            // Listeners are added on every call and never removed, so displaying more than once on
-            // the same UI stacks duplicate invocations.
+            // Any earlier registration is removed before adding, so displaying more than once on
+            // the same UI keeps a single invocation per click.
+            DefaultActionButton.onClick.RemoveListener(InvokeDefaultActions);
+            CancelActionButton.onClick.RemoveListener(InvokeCancelActions);
             DefaultActionButton.onClick.AddListener(InvokeDefaultActions);
             CancelActionButton.onClick.AddListener(InvokeCancelActions);
         }
