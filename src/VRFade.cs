@@ -32,5 +32,6 @@ public class VRFade : MonoBehaviour {
             t += Time.deltaTime;
             yield return null;
         }
+        if (fadetime > 0) mat.color = finalcolor;
     }
 }
