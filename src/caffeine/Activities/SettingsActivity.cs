@@ -24,6 +24,8 @@ public class SettingsActivity : AppCompatActivity
     private readonly ISharedPreferences sharedPreferences =
         PreferenceManager.GetDefaultSharedPreferences(Application.Context)!;
 
+    private EventHandler? batteryHelpClick;
+
     protected override void OnCreate(Bundle? savedInstanceState)
     {
         // Runs before base.OnCreate so the task is already hidden from recents when the preference
@@ -64,9 +66,10 @@ public class SettingsActivity : AppCompatActivity
             }
 
             var batteryOptimizationHelp = FindViewById<Button>(Resource.Id.battery_optimization_help)!;
-            // OnResume can run many times, so each pass adds another Click handler to the same
-            // button.
-            batteryOptimizationHelp.Click += (sender, e) =>
+            // OnResume can run many times, so the previous Click handler is removed before a new
+            // one is added.
+            batteryOptimizationHelp.Click -= batteryHelpClick;
+            batteryHelpClick = (sender, e) =>
             {
                 batteryOptimizationHelp.PerformHapticFeedback(Android.Views.FeedbackConstants.KeyboardTap);
                 var builder = Android.Net.Uri.Parse("https://lab.ixlalix.moe/caffeine/guide/config/#ignore-battery-optimization");
@@ -76,6 +79,7 @@ public class SettingsActivity : AppCompatActivity
                 intent.AddFlags(ActivityFlags.NewTask);
                 Application.Context.StartActivity(intent);
             };
+            batteryOptimizationHelp.Click += batteryHelpClick;
             batteryHintCardView.Visibility = Android.Views.ViewStates.Visible;
             var scrollView = FindViewById<NestedScrollView>(Resource.Id.scroll_view)!;
             // The delay lets the newly visible card lay out before scrolling back to the top, so
