@@ -55,8 +55,8 @@ namespace caffeine
 
             /// <summary>
             /// Decodes the middle dot-separated segment of the signed payload and is used only for
-            /// logging. Convert.FromBase64String throws on unpadded or URL-safe Base64, so callers
-            /// should not rely on this returning null for bad input.
+            /// logging. URL-safe Base64 characters are mapped and the padding restored before
+            /// decoding.
             /// </summary>
             public string ShepardEndpoints()
             {
@@ -65,7 +65,8 @@ namespace caffeine
                 String[] components = signedPayload.Split('.');
                 if (components.Length < 2)
                     return null;
-                var decodedBytes = Convert.FromBase64String(components[1]);
+                var segment = components[1].Replace('-', '+').Replace('_', '/');
+                var decodedBytes = Convert.FromBase64String(segment.PadRight(segment.Length + (4 - segment.Length % 4) % 4, '='));
                 return Encoding.UTF8.GetString(decodedBytes);
             }
         };

@@ -97,6 +97,19 @@ namespace Caffeine.Unity.Tests
         }
 
         [Fact]
+        public void ClaimsAreReadFromABase64UrlPayload()
+        {
+            // A JWT's payload is Base64url: this organization name gives it '-' and '_'.
+            var claims = JsonConvert.SerializeObject(new { LoginId = 7, OrganizationName = "Γενικό Νοσοκομείο", Exp = DateTimeOffset.UtcNow.ToUnixTimeSeconds() + 3600 });
+            var payload = Convert.ToBase64String(Encoding.UTF8.GetBytes(claims)).TrimEnd('=').Replace('+', '-').Replace('/', '_');
+            Assert.Matches("[-_]", payload);
+
+            Session.SaveJwt(new JwtToken { AccessToken = "eyJhbGciOiJIUzI1NiJ9." + payload + ".unsigned", RefreshToken = "r" });
+
+            Assert.Equal("Γενικό Νοσοκομείο", Session.JwtClaims.OrganizationName);
+        }
+
+        [Fact]
         public async Task TokenIsRefreshedBeforeItExpires()
         {
             await SignIn();

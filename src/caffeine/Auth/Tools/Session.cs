@@ -528,9 +528,9 @@ namespace Caffeine.Auth.Tools
                 }
 
                 // Takes the middle segment of the JWT and pads it to a multiple of 4, so a
-                // 22-character payload gets "==". Base64url characters '-' and '_' are not mapped,
-                // so such payloads throw here, outside the try.
-                var base64Payload = JwtToken.AccessToken.Split('.')[1];
+                // 22-character payload gets "==". Base64url characters '-' and '_' are mapped to
+                // '+' and '/' first.
+                var base64Payload = JwtToken.AccessToken.Split('.')[1].Replace('-', '+').Replace('_', '/');
                 int mod4 = base64Payload.Length % 4;
                 if (mod4 > 0)
                 {
