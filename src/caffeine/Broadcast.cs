@@ -272,6 +272,8 @@ namespace caffeine
 				return;
 			}
 
+			var gameImage = GameImage;
+			var cameraImage = CameraImage;
 			await HttpUtilities.OperationWithRetry(async () =>
 			{
 				// Once the broadcast is online, this upload is skipped and neither handler is
@@ -297,12 +299,12 @@ namespace caffeine
 					var encodedBroadcastId = HttpUtility.UrlEncode(Id);
 					var url = HttpUtilities.RoadhogURL("v1", "broadcasts/" + encodedBroadcastId);
 
-					UpdateMultipartFormDataWithBitmapFrame(multipart, gameStream, GameImage, "game_image");
+					UpdateMultipartFormDataWithBitmapFrame(multipart, gameStream, gameImage, "game_image");
 					// Clearing after encoding keeps the property setters from starting a second
 					// upload, because they only upload non-null frames.
 					GameImage = null;
 
-					UpdateMultipartFormDataWithBitmapFrame(multipart, cameraStream, CameraImage, "webcam_image");
+					UpdateMultipartFormDataWithBitmapFrame(multipart, cameraStream, cameraImage, "webcam_image");
 					CameraImage = null;
 
 					var response = await client.PutAsync(url, multipart);
