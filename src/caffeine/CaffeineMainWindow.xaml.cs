@@ -284,15 +284,17 @@ namespace caffeine
         }
 
         /// <summary>
-        /// A fresh SettingsPanel lets it reread state; it no longer raises SignOut since only the
-        /// field instance is subscribed.
+        /// A fresh SettingsPanel lets it reread state; its SignOut is subscribed like the field
+        /// instance's.
         /// </summary>
         public void RefreshSettingsTabPanel()
         {
             if (TabPanel.Children.Count > 0 && CurrentTabButton == SettingsTab)
             {
                 TabPanel.Children.RemoveAt(0);
-                TabPanel.Children.Add((new SettingsPanel()));
+                SettingsPanel refreshedPanel = new SettingsPanel();
+                refreshedPanel.SignOut += _settingsPanel_SignOut;
+                TabPanel.Children.Add(refreshedPanel);
             }
         }
 
