@@ -148,7 +148,7 @@ namespace caffeine
         {
             AccessToken = null;
             RefreshToken = null;
-            User.StopPolling();
+            User?.StopPolling();
             User = null;
         }
 
