@@ -68,13 +68,19 @@ namespace Caffeine.Editor.Analytics
             Task loadAnalyticsTask = LoadAnalytics(cachePath, loadedNode.Id);
 
             // Now, wait for data to be loaded from disk cache and from Caffeine CAPI
-            await Task.WhenAll(loadTopicsTask, loadAnalyticsTask);
+            try
+            {
+                await Task.WhenAll(loadTopicsTask, loadAnalyticsTask);
 
-            // Now, topic and analytic lists are loaded
-            CacheInitialized?.Invoke();
-            // Cleared only after listeners run, so a Refresh triggered from a CacheInitialized
-            // handler is ignored.
-            IsRefreshing = false;
+                // Now, topic and analytic lists are loaded
+                CacheInitialized?.Invoke();
+            }
+            finally
+            {
+                // Cleared only after listeners run, so a Refresh triggered from a CacheInitialized
+                // handler is ignored.
+                IsRefreshing = false;
+            }
         }
 
         private static async Task LoadTopics(string path, uint Id)
