@@ -72,11 +72,16 @@ namespace Caffeine.Editor.BuildAndRun
         private static bool LaunchVRValidation() => !RuntimeInformation.IsOSPlatform(OSPlatform.OSX) && IsLaunchAvailable();
 
         /// <summary>
-        /// Calls GetNodePaths, so a dialog can appear while Unity is only validating the menu when
-        /// no course module is open.
+        /// Checks the loaded node and work path before calling GetNodePaths, so no dialog appears
+        /// while Unity is only validating the menu.
         /// </summary>
         private static bool IsLaunchAvailable()
         {
+            Node loadedNode = CourseHelper.Instance.GetLoadedNode();
+            if (loadedNode == null) return false;
+            Node courseNode = Utilities.Nodes.GetLoadedCourseNodeFrom(loadedNode);
+            if (courseNode == null || string.IsNullOrEmpty(CourseHelper.Instance.GetWorkPathForNode(courseNode))) return false;
+
             (_, string bundlePath, string nodePath) = GetNodePaths();
 
             return !string.IsNullOrEmpty(bundlePath) && File.Exists(bundlePath) && File.Exists(nodePath);
