@@ -131,8 +131,15 @@ namespace Caffeine.Editor.BuildAndRun
                 RemoveExePathFromRegisteredViewers(marked);
             }
 
-            string json = JsonUtility.ToJson(_registeredViewers, true);
-            File.WriteAllText(_registeredConfigPath, json);
+            try
+            {
+                string json = JsonUtility.ToJson(_registeredViewers, true);
+                File.WriteAllText(_registeredConfigPath, json);
+            }
+            catch (Exception ex)
+            {
+                Debug.LogError($"Failed to write registered routes: {ex.Message}");
+            }
         }
 
         /// <summary>
