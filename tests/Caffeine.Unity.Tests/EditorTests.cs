@@ -293,6 +293,15 @@ namespace Caffeine.Unity.Tests
         }
 
         [Fact]
+        public void ABuilderProjectIsOpenedForItsOwnPlatformWhereverTheProjectLies()
+        {
+            // The user's folder "Winston" holds "Win".
+            var androidBuilder = Path.Combine("/home", "Winston", "Cardiology", "Builders", "Android");
+
+            Assert.Equal(BuildTarget.Android, BuilderProjectManager.GetBuildTargetForProjectPath(androidBuilder));
+        }
+
+        [Fact]
         public async Task CategoryCreatedFromItsWindowIsAddedToTheCatalogue()
         {
             await SignIn();

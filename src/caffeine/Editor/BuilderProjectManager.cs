@@ -617,6 +617,7 @@ namespace Caffeine.Editor
                                 RemovePreviousBuildAtPath(WinBuildProjectPath);
 
                                 await CreateProjectForPlatform(Platforms.Win);
+                                result = IsValidUnityProjectPath(WinBuildProjectPath);
 
                                 CheckCaffeineSymlinks();
                             }
@@ -642,6 +643,7 @@ namespace Caffeine.Editor
                                 RemovePreviousBuildAtPath(AndroidBuildProjectPath);
 
                                 await CreateProjectForPlatform(Platforms.Android);
+                                result = IsValidUnityProjectPath(AndroidBuildProjectPath);
 
                                 CheckCaffeineSymlinks();
                             }
@@ -667,6 +669,7 @@ namespace Caffeine.Editor
                                 RemovePreviousBuildAtPath(MacBuildProjectPath);
 
                                 await CreateProjectForPlatform(Platforms.Mac);
+                                result = IsValidUnityProjectPath(MacBuildProjectPath);
 
                                 CheckCaffeineSymlinks();
                             }
@@ -692,6 +695,7 @@ namespace Caffeine.Editor
                                 RemovePreviousBuildAtPath(IosBuildProjectPath);
 
                                 await CreateProjectForPlatform(Platforms.iOS);
+                                result = IsValidUnityProjectPath(IosBuildProjectPath);
 
                                 CheckCaffeineSymlinks();
                             }
@@ -717,6 +721,7 @@ namespace Caffeine.Editor
                                 RemovePreviousBuildAtPath(VisionOSBuildProjectPath);
 
                                 await CreateProjectForPlatform(Platforms.VisionOS);
+                                result = IsValidUnityProjectPath(VisionOSBuildProjectPath);
 
                                 CheckCaffeineSymlinks();
                             }
@@ -742,6 +747,7 @@ namespace Caffeine.Editor
                                 RemovePreviousBuildAtPath(StandaloneBuildProjectPath);
 
                                 await CreateProjectForPlatform(Platforms.Standalone);
+                                result = IsValidUnityProjectPath(StandaloneBuildProjectPath);
 
                                 CheckCaffeineSymlinks();
                             }
@@ -1726,22 +1732,24 @@ namespace Caffeine.Editor
         }
 
         /// <summary>
-        /// The substring test runs over the whole path, including ProjectRoot, and the first match
+        /// The substring test runs over the last folder name of the path only, and the first match
         /// wins in the order below: Win, Mac, iOS, Android, then Standalone. Standalone maps to the
         /// host's own desktop target.
         /// </summary>
         public static BuildTarget GetBuildTargetForProjectPath(string projectPath)
         {
-            if (projectPath.Contains("Win"))
+            string folderName = Path.GetFileName(projectPath.TrimEnd(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar));
+
+            if (folderName.Contains("Win"))
                 return BuildTarget.StandaloneWindows64;
-            if (projectPath.Contains("Mac"))
+            if (folderName.Contains("Mac"))
                 return BuildTarget.StandaloneOSX;
-            if (projectPath.Contains("iOS"))
+            if (folderName.Contains("iOS"))
                 return BuildTarget.iOS;
-            if (projectPath.Contains("Android"))
+            if (folderName.Contains("Android"))
                 return BuildTarget.Android;
 
-            if (projectPath.Contains("Standalone"))
+            if (folderName.Contains("Standalone"))
             {
                 if (RuntimeInformation.IsOSPlatform(OSPlatform.OSX))
                 {
