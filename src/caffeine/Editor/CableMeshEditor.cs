@@ -169,8 +169,8 @@ namespace Caffeine.Editor
             if (GUILayout.Button("Higher Quality"))
             {
                 Undo.RecordObject(target, "Quality");
-                // There is no floor on the decrement. Stacks and slices drop by one with each
-                // press of "Lower Quality".
+                // Stacks and slices drop by one with each press of "Lower Quality", down to a
+                // floor.
                 cable.stacks++;
                 cable.slices++;
                 
@@ -186,8 +186,11 @@ namespace Caffeine.Editor
             if (GUILayout.Button("Lower Quality"))
             {
                 Undo.RecordObject(target, "Quality");
-                cable.stacks--;
-                cable.slices--;
+                if (cable.stacks > 2 && cable.slices > 3)
+                {
+                    cable.stacks--;
+                    cable.slices--;
+                }
                 
                 
                 
