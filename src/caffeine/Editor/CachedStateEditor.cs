@@ -211,6 +211,14 @@ namespace Caffeine.Editor
             else
             {
                 ((CachedState)target).RemoveARObject(stepID: targetStepId);
+
+                // Remove for all children
+                var children = ((CachedState)target)
+                    .GetComponentsInChildren<CachedState>();
+                foreach (var child in children)
+                {
+                    child.RemoveARObject(stepID: targetStepId);
+                }
             }
 
             LoadCourseDataOnObject();
