@@ -504,8 +504,9 @@ namespace Caffeine.Editor
             system.LoadStep(CachedStateSystem.currentStepId);
             SceneCameraSetup(CachedStateSystem.currentStepId);
             SetUpPanel(CachedStateSystem.currentStepId);
-            // infoPanel comes from Init and is used without a null check.
-            infoPanel.UpdateHeight();
+            // infoPanel comes from Init and is skipped when the scene has none.
+            if (infoPanel != null)
+                infoPanel.UpdateHeight();
             if (Selection.activeGameObject != null && CachedStateEditor.currentCachedStateEditor != null)
             {
                 CachedStateEditor.currentCachedStateEditor.LoadCourseDataOnObject();
