@@ -91,9 +91,8 @@ namespace Caffeine.Editor
 
         public bool IsSceneLocalForNode(Node node)
         {
-            // Reads node.MetaData without a null check, so a node with no metadata throws here
-            // rather than returning false.
-            if (node == null || string.IsNullOrEmpty(node.MetaData.IdString)) return false;
+            // Returns false when the node, its metadata or the metadata id is missing.
+            if (node?.MetaData == null || string.IsNullOrEmpty(node.MetaData.IdString)) return false;
             var guidString = node?.MetaData?.IdString.Replace("-", "");
             var path = AssetDatabase.GUIDToAssetPath(guidString);
             // The asset database may still list a path whose file has been removed, so the file
