@@ -33,19 +33,21 @@ namespace Caffeine.Editor.Flow
         
         /// <summary>
         /// Hooks the instance-updated callback when a prefab is about to be created;
-        /// ObjectInstanceWrittenUpdate unhooks it again only when a graph was found.
+        /// ObjectInstanceWrittenUpdate unhooks it again on its first call.
         /// </summary>
         private static void OnWillCreateAsset(string assetName) {
             if (!assetName.Contains(".prefab") || assetName.Contains(".meta")) return;
             Debug.Log("Creating: " + assetName);
+            PrefabUtility.prefabInstanceUpdated -= ObjectInstanceWrittenUpdate;
             PrefabUtility.prefabInstanceUpdated += ObjectInstanceWrittenUpdate;
         }
         
         /// <summary>
-        /// Only records the path of a prefab dragged onto in the Project window; always returns
+        /// Only records the path of a prefab dropped onto in the Project window; always returns
         /// None, so it never accepts the drop itself.
         /// </summary>
         private static DragAndDropVisualMode ProjectHandler(int id, string path, bool perform) {
+            if (!perform) return DragAndDropVisualMode.None;
             if (path.EndsWith(".prefab")) {
                 pathOfPrefabToReplace = path;
             }
@@ -93,6 +95,7 @@ namespace Caffeine.Editor.Flow
         
         public static void ObjectInstanceWrittenUpdate(GameObject gO)
         {
+            PrefabUtility.prefabInstanceUpdated -= ObjectInstanceWrittenUpdate;
             var sceneGraphReferences = gO.GetComponentsInChildren<TelraFen_SceneGraph>(true);
             if (sceneGraphReferences.Length == 0) return;
 
