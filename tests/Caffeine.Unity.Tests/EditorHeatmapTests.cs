@@ -52,7 +52,7 @@ namespace Caffeine.Unity.Tests
             Session.DeleteJwt();
             Assert.False(Export(course));
             foreach (var index in new[] { 0, 1 })
-                Assert.Contains("f 1/1/1 2/2/2 3/3/3", File.ReadAllText(Path.Combine(heatmaps, index + ".obj")));
+                Assert.Contains("f 1//1 2//2 3//3", File.ReadAllText(Path.Combine(heatmaps, index + ".obj")));
 
             Assert.True(await Session.LoginWithEmailAsync(ServicesServer.Email, ServicesServer.Password));
             Assert.True(Export(course));

@@ -32,9 +32,6 @@ namespace Caffeine.Editor.Heatmaps
         /// </summary>
         public static String MeshToString(System.Object obj, Transform t)
         {
-            var curScale = t.localScale;
-            var curPos = t.localPosition;
-            var curRot = t.localRotation;
             Int32 faceIndexOffset = 0;
 
             Mesh mesh = null;
@@ -87,9 +84,8 @@ namespace Caffeine.Editor.Heatmaps
 
             foreach (var vx in mesh.normals)
             {
-                // Normals are rotated by the local rotation only, not the full parent transform as
-                // vertices are.
-                var v = curRot * vx;
+                // Normals are rotated by the full world transform, as vertices are.
+                var v = t.TransformDirection(vx);
                 sb.Append($"vn {-v.x} {-v.y} {v.z}\n");
             }
 
@@ -106,10 +102,10 @@ namespace Caffeine.Editor.Heatmaps
 
                 for (var i = 0; i < triangles.Length; i += 3)
                 {
-                    // OBJ indices are 1-based, and the same index is used for vertex, texcoord and
-                    // normal slots.
+                    // OBJ indices are 1-based, and the same index is used for vertex and normal
+                    // slots.
                     sb.Append(
-                        $"f {triangles[i] + 1 + StartIndex}/{triangles[i] + 1 + StartIndex}/{triangles[i] + 1 + StartIndex} {triangles[i + 1] + 1 + StartIndex}/{triangles[i + 1] + 1 + StartIndex}/{triangles[i + 1] + 1 + StartIndex} {triangles[i + 2] + 1 + StartIndex}/{triangles[i + 2] + 1 + StartIndex}/{triangles[i + 2] + 1 + StartIndex}\n");
+                        $"f {triangles[i] + 1 + StartIndex}//{triangles[i] + 1 + StartIndex} {triangles[i + 1] + 1 + StartIndex}//{triangles[i + 1] + 1 + StartIndex} {triangles[i + 2] + 1 + StartIndex}//{triangles[i + 2] + 1 + StartIndex}\n");
                 }
             }
 
