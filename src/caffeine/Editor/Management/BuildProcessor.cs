@@ -162,10 +162,13 @@ namespace Caffeine.Editor.Management
 					}
 					catch (OperationCanceledException)
 					{
-						// Cancellation stops the whole queue. The current entry is marked
-						// cancelled and all remaining queued builds are dropped.
+						// Cancellation stops the whole queue. The current entry and all remaining
+						// queued builds are marked cancelled and removed.
 						completionSource.SetCanceled();
-						_buildQueue.Clear();
+						while (_buildQueue.Count > 0)
+						{
+							_buildQueue.Dequeue().cts.SetCanceled();
+						}
 						break;
 					}
 					catch (Exception ex)
