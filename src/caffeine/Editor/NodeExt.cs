@@ -213,7 +213,7 @@ namespace Caffeine.Editor
                 if (remoteNode == null) return;
                 //if the latest remote node's current active scene (.unity) name does not match what local data says, we need to update to be the version specific and most recent remote node's
                 //specified scene we are probably trying to load
-                var sceneName = SceneUtility.SanitizePath(node.Name);
+                var sceneName = SceneUtility.SanitizePath(remoteNode.Name);
                 var currentPath = CourseHelper.Instance.GetScenePathForNode(node);
 
                 //if there is some discrepancy with if the currently loaded scene's GUID on disk doesnt match the scenename we get from remote data, rename the file on disk so it does.
