@@ -98,7 +98,7 @@ namespace Caffeine.Editor.SO
         /// </summary>
         public void CleanUp(Action onCompletion)
         {
-            if (!String.IsNullOrEmpty(_archiveCleanup))
+            if (!String.IsNullOrEmpty(_archiveCleanup) && Directory.Exists(_archiveCleanup))
             {
                 var files = Directory.GetFiles(_archiveCleanup);
                 foreach (var file in files)
