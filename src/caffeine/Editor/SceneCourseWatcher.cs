@@ -68,17 +68,27 @@ namespace Caffeine.Editor
                 // Replays the opening step for the first scene in the current setup only; other
                 // additively loaded scenes are not replayed.
                 SceneIsOpening(sceneSetup.path, OpenSceneMode.Single);
-                var scene = SceneManager.GetSceneByPath(sceneSetup.path);
-                // This loop has an empty body and yields nothing; it returns only if the scene is
-                // already loaded when reached.
-                while (!scene.isLoaded)
-                {
-                }
-
-                // Passed as Additive although the scene was opened in any mode; SceneIsOpened
-                // ignores the mode.
-                SceneIsOpened(scene, OpenSceneMode.Additive);
+                ReplayOpenedWhenLoaded(sceneSetup.path);
             };
+        }
+
+        // Waits across editor ticks, without blocking, until the scene is loaded, then replays
+        // the opened step; stops if the scene is no longer valid.
+        private static void ReplayOpenedWhenLoaded(string path)
+        {
+            var scene = SceneManager.GetSceneByPath(path);
+            if (!scene.IsValid())
+                return;
+
+            if (!scene.isLoaded)
+            {
+                EditorApplication.delayCall += () => ReplayOpenedWhenLoaded(path);
+                return;
+            }
+
+            // Passed as Additive although the scene was opened in any mode; SceneIsOpened
+            // ignores the mode.
+            SceneIsOpened(scene, OpenSceneMode.Additive);
         }
 
         private static void UnsetEventCallBacks()
@@ -411,9 +421,12 @@ namespace Caffeine.Editor
             if (courseRoom == null)
                 return;
 
-            // Reads modelManager although it may be null here.
-            var bounds = ModelManager.GetCollectedModelsBounds(modelManager.gameObject);
-            courseRoom.modelsBounds = bounds;
+            // Bounds are updated only when a model manager exists.
+            if (modelManager != null)
+            {
+                var bounds = ModelManager.GetCollectedModelsBounds(modelManager.gameObject);
+                courseRoom.modelsBounds = bounds;
+            }
 
 
             var patient = Object.FindObjectOfType<TelraFen_PulsePatient>(true);
