@@ -118,7 +118,7 @@ namespace Caffeine.Editor
                                         scriptsDetected = true;
                                     }
                                 }
-                                else
+                                else if (sceneScriptReferences.willCompile || !sceneScriptReferences.exceededMaxAttempts)
                                 {
                                     // The scene's own script references are used when compilation
                                     // succeeded.
