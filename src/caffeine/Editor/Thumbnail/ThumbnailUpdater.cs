@@ -180,6 +180,7 @@ namespace Caffeine.Editor.Thumbnail
         {
             if (nodeAsset == null) return null;
             
+            var downloaded = false;
             try
             {
                 // Takes a second slot of the same semaphore that ProcessQueueAsync already holds,
@@ -196,6 +197,7 @@ namespace Caffeine.Editor.Thumbnail
                 var presignDetails = await Runtime.Transfers.API.GetPresignedDownload(nodeAsset.Key);
                 var download = new Download(presignDetails.url, filePath);
                 await download.Start(_ => {});
+                downloaded = download.IsComplete;
                 return await LoadTextureFromFile(filePath);
             }
             catch (Exception)
@@ -203,20 +205,25 @@ namespace Caffeine.Editor.Thumbnail
             }
             finally
             {
-                // Runs even when the download fails: when the file on disk differs from the
-                // recorded checksum, the server metadata is changed to match the file.
-                if (File.Exists(filePath))
+                try
                 {
-                    var currentChecksum = HashUtility.GetMD5ChecksumFromFilePath(filePath);
-                    if (string.IsNullOrEmpty(currentChecksum) || currentChecksum != nodeAsset.MetaData.Checksum)
+                    // After a completed download: when the file on disk differs from the
+                    // recorded checksum, the server metadata is changed to match the file.
+                    if (downloaded && File.Exists(filePath))
                     {
-                        nodeAsset.MetaData.Checksum = currentChecksum;
-                        await nodeAsset.UpdateAssetAsync();
+                        var currentChecksum = HashUtility.GetMD5ChecksumFromFilePath(filePath);
+                        if (!string.IsNullOrEmpty(currentChecksum) && currentChecksum != nodeAsset.MetaData.Checksum)
+                        {
+                            nodeAsset.MetaData.Checksum = currentChecksum;
+                            await nodeAsset.UpdateAssetAsync();
+                        }
                     }
                 }
-                
-                // Released in finally so a failed download never leaves a slot taken.
-                _semaphoreSlim.Release();
+                finally
+                {
+                    // Released in finally so a failed download never leaves a slot taken.
+                    _semaphoreSlim.Release();
+                }
             }
 
             return null;
