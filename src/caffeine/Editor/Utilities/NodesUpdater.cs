@@ -132,6 +132,7 @@ namespace Caffeine.Editor.Utilities
 			}
 			finally
 			{
+				updateInProgress = false;
 				_updateSemaphore.Release();
 				// Runs after every Update, including throttled or inactive-session calls.
 				SceneCourseWatcher.CheckOpenedSceneForUpdates();
