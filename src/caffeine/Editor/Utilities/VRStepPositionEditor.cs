@@ -26,9 +26,19 @@ namespace Caffeine.Editor.Utilities
         {
             serializedObject.Update();
             VRStepPosition myTarget = (VRStepPosition)target;
-            // IndexOf returns -1 when the current step isn't in stepIDs, and
-            // GetArrayElementAtIndex then fails.
+            // IndexOf returns -1 when the current step isn't in stepIDs, so the
+            // step is cached first and nothing is drawn if it is still missing.
             int index = myTarget.stepIDs.IndexOf(CachedStateSystem.currentStepId);
+            if (index < 0)
+            {
+                myTarget.SaveStepCache(CachedStateSystem.currentStepId);
+                serializedObject.Update();
+                index = myTarget.stepIDs.IndexOf(CachedStateSystem.currentStepId);
+                if (index < 0)
+                {
+                    return;
+                }
+            }
             var currentStepElement = teleportParameters.GetArrayElementAtIndex(index);
             EditorGUILayout.PropertyField(currentStepElement);
             serializedObject.ApplyModifiedProperties();
