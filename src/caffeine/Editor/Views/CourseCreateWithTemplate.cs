@@ -256,10 +256,10 @@ namespace Caffeine.Editor.Views
 
         private async void Create()
         {
-            _creating = true;
+            _creating = _templateNode != null && _categoryNode != null;
             
-            // Nothing happens without both a template and a category, and _creating stays true,
-            // keeping the form disabled.
+            // Nothing happens without both a template and a category, and _creating stays false,
+            // keeping the form enabled.
             if (_templateNode != null && _categoryNode != null)
             {
                 EditorUtility.DisplayProgressBar("Course Creation", "Please wait while your course is created...", 0.5f);
@@ -293,11 +293,12 @@ namespace Caffeine.Editor.Views
                     },
                     _context).ConfigureAwait(true);
 
-                // Spins on the calling thread without yielding until the flag is set, redrawing
+                // Waits on the calling thread, yielding each pass until the flag is set, redrawing
                 // the progress bar each pass.
                 while (!copyTaskFinished)
                 {
                     EditorUtility.DisplayProgressBar("Copying", "Please wait while your assets are being copied", copyProgress);
+                    await Task.Yield();
                 }
                 
                 EditorUtility.ClearProgressBar();
