@@ -387,18 +387,29 @@ namespace Caffeine.Editor.Windows
             if (!Session.Active)
                 return;
             
-            // The progress bar is cleared only on the success path; an exception from either await
-            // leaves it on screen.
+            // The progress bar is cleared whether or not the switch succeeds; an exception from
+            // either await is logged.
             EditorUtility.DisplayProgressBar("Organizations", "Switching organization...", 0.25f);
-            // ConfigureAwait(true) resumes on the editor's main thread, which the UI and progress
-            // bar calls after each await require.
-            await Session.ChangeOrganizationAsync(selectedOrganization).ConfigureAwait(true);
+            try
+            {
+                // ConfigureAwait(true) resumes on the editor's main thread, which the UI and progress
+                // bar calls after each await require.
+                await Session.ChangeOrganizationAsync(selectedOrganization).ConfigureAwait(true);
 
-            await NodesUpdater.OrgSwitched().ConfigureAwait(true);
-            TextureUtility.Destroy();
+                await NodesUpdater.OrgSwitched().ConfigureAwait(true);
+                TextureUtility.Destroy();
 
-            EditorUtility.ClearProgressBar();
-            UpdateState(true);
+                EditorUtility.ClearProgressBar();
+                UpdateState(true);
+            }
+            catch (Exception e)
+            {
+                UnityEngine.Debug.LogException(e);
+            }
+            finally
+            {
+                EditorUtility.ClearProgressBar();
+            }
         }
 
         public void PublishInProgress(bool isPublishing)
