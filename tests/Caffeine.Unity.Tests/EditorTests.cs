@@ -103,6 +103,23 @@ namespace Caffeine.Unity.Tests
             });
         }
 
+        [Fact]
+        public void NewCategoryIsShownAgainWhenTheCourseSearchIsErased()
+        {
+            UnityHost.Editor.LinkPackage(projectRoot);
+            var tree = AssetDatabase.LoadAssetAtPath<VisualTreeAsset>("Packages/com.caffeine/Editor/Windows/CaffeineWindow/CaffeineWindow.uxml").CloneTree();
+            var view = new CoursesView(tree.Q("CoursesView"));
+            view.RefreshUI();
+            var newCategory = tree.Q<Button>("ButtonNewCategory");
+            Assert.Equal(DisplayStyle.Flex, newCategory.style.display.value);
+
+            tree.Q<TextField>("FilterInput").value = "lung";
+            Assert.Equal(DisplayStyle.None, newCategory.style.display.value);
+            tree.Q<TextField>("FilterInput").value = "";
+
+            Assert.Equal(DisplayStyle.Flex, newCategory.style.display.value);
+        }
+
         /// <summary>
         /// The Caffeine window opened from its menu item, signed out, with the e-mail entered and Next
         /// clicked: the step the account leads to comes next.

@@ -538,8 +538,8 @@ namespace Caffeine.Editor.Windows
             {
                 ShowHeaderLeftTopRow(false);
 
-                // The visible check covers an element that is not shown.
-                if (_newCategoryButton is { visible: false })
+                // The display check covers an element that is not shown.
+                if (_newCategoryButton != null && _newCategoryButton.style.display == DisplayStyle.None)
                 {
                     _newCategoryButton.style.display = DisplayStyle.Flex;
                 }
