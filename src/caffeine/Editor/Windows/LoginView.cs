@@ -551,7 +551,16 @@ namespace Caffeine.Editor.Windows
 
         private async Task Next()
         {
-            var host = new System.Net.Mail.MailAddress(_userEmail.value).Host;
+            string host;
+            try
+            {
+                host = new System.Net.Mail.MailAddress(_userEmail.value).Host;
+            }
+            catch (FormatException)
+            {
+                EditorUtility.DisplayDialog("Invalid Email", "Please enter a valid email address.", "OK");
+                return;
+            }
             
             privateSSOProviders = await Session.ListProvidersAsync(host);
             // Providers registered for the email's domain take precedence; the account lookup runs
