@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Threading.Tasks;
 using OpenBrowser = UnityEngine.Application;
 using Caffeine.Auth.Tools;
@@ -922,7 +923,7 @@ namespace Caffeine.Editor.Windows.UI
         {
             var parts = version.Split(new[] { '.' }, 3);
             if (parts.Length < 3) return new Version(0, 0, 0);
-            string revision = parts[2].Split('f')[0]; // Remove 'f' alpha part for comparison
+            string revision = new string(parts[2].TakeWhile(char.IsDigit).ToArray()); // Remove release type suffix for comparison
             return new Version(int.Parse(parts[0]), int.Parse(parts[1]), int.Parse(revision));
         }
 
