@@ -4,6 +4,7 @@ using Caffeine.Editor;
 using Caffeine.Editor.Nodes;
 using Caffeine.Editor.Utilities;
 using Caffeine.Editor.Views;
+using Caffeine.Editor.Windows;
 using Caffeine.Flow.Graphs;
 using Caffeine.Flow.Graphs.SceneGraphs;
 using Caffeine.Runtime.Core.Models;
@@ -13,6 +14,7 @@ using Caffeine.Runtime.Transfers;
 using UnityEditor;
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using UnityEngine.UIElements;
 using Xunit;
 using static Caffeine.Unity.Tests.EditorTests;
 using Application = UnityEngine.Application;
@@ -107,6 +109,24 @@ namespace Caffeine.Unity.Tests
 
             var template = Nodes.LoadedTemplateNodes.Single(n => n.Name == name);
             Assert.True(File.Exists(Path.Combine(LocalTemplateNodeUpdater.TEMPLATES_NODE_PATH, template.Id.ToString(), template.Id + Nodes.NODE_EXT)));
+        }
+
+        [Fact]
+        public async Task TemplatesViewIsRebuiltWhenACellAsksForARefresh()
+        {
+            Assert.True(await Session.LoginWithEmailAsync(ServicesServer.Email, ServicesServer.Password));
+            var template = await Nodes.CreateNewTemplateNode($"Ward {Guid.NewGuid():N}");
+            UnityHost.Editor.LinkPackage(Path.GetDirectoryName(Application.dataPath));
+            EditorThread.Run(() =>
+            {
+                var view = AssetDatabase.LoadAssetAtPath<VisualTreeAsset>("Packages/com.caffeine/Editor/Windows/CaffeineWindow/CaffeineWindow.uxml").CloneTree().Q("TemplatesView");
+                var templates = new TemplatesView(view, null);
+                Nodes.TemplateNodes.Add(template);
+
+                templates.RefreshUI();
+
+                PumpUntil(() => view.QueryAll<Label>().Any(l => l.name == "NodeName" && l.text == template.Name));
+            });
         }
 
         [Fact]

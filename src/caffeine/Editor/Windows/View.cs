@@ -572,7 +572,7 @@ namespace Caffeine.Editor.Windows
 
 		public void RefreshUI()
 		{
-			EditorApplication.delayCall += RefreshUI; //we have to wait for the nodes to load...
+			EditorApplication.delayCall += Update; //we have to wait for the nodes to load...
 		}
 
 		public void CategorySelected(Node categoryNode)
