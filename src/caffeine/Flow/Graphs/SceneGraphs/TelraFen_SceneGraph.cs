@@ -78,9 +78,9 @@ namespace Caffeine.Flow.Graphs.SceneGraphs
             if (graph != null && graph.isPartOfPrefab && !graphInstantiated)
             {
                 // The guard makes a prefab graph copy and re-link only once per component. The
-                // flag is also set inside the call, so setting it again here is harmless.
+                // flag is set only when both references are present and the copy was made.
                 FixPrefabInstanceandInitialize();
-                graphInstantiated = true;
+                if (prefabReference != null && rootPrefabInstace != null) graphInstantiated = true;
             }
             else
             {
