@@ -7,6 +7,8 @@ using Caffeine.Editor.Views;
 using Caffeine.Editor.Windows;
 using Caffeine.Flow.Graphs;
 using Caffeine.Flow.Graphs.SceneGraphs;
+using Caffeine.Flow.Nodes.Variables;
+using Caffeine.Flow.Serialization;
 using Caffeine.Runtime.Core.Models;
 using Caffeine.Runtime.Course;
 using Caffeine.Runtime.Tools;
@@ -141,6 +143,24 @@ namespace Caffeine.Unity.Tests
 
             var graph = Assert.IsType<TelraFen_Graph>(sceneGraph.graph);
             Assert.Equal("Doors-graph", graph.name);
+        }
+
+        [Fact]
+        public void SceneGraphInspectorDeletesVariablesOfAComponentWithoutAGraph()
+        {
+            var sceneGraph = new GameObject("Lights").AddComponent<TelraFen_SceneGraph>();
+            sceneGraph.graphVariables = new List<TelraFen_GraphVariable> { new TelraFen_GraphVariable { Name = "level", Type = SerializedType.Float, value = new SerializedParameter(typeof(float)) } };
+            sceneGraph.graphGameObjectVariables = new List<TelraFen_GraphGameObjectVariable> { new TelraFen_GraphGameObjectVariable { Name = "lamp" } };
+            var inspector = UnityEditor.Editor.CreateEditor(sceneGraph);
+
+            inspector.OnInspectorGUI();
+            GUIUtility.PressButton("Delete");
+            inspector.OnInspectorGUI();
+            GUIUtility.PressButton("Delete");
+            inspector.OnInspectorGUI();
+
+            Assert.Empty(sceneGraph.graphVariables);
+            Assert.Empty(sceneGraph.graphGameObjectVariables);
         }
         [Fact]
         public void StepOverlayOfTheCachedStateSystemMovesBetweenStepsAndLoadsTheirCachedStates()

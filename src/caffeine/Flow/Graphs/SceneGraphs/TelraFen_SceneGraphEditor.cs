@@ -276,7 +276,8 @@ namespace Caffeine.Flow.Graphs.SceneGraphs
                     GUI.backgroundColor = altCol;
                     GUI.Box(rect, "");
                     GUI.backgroundColor = bgColor;
-                    ((TelraFen_SceneGraph)target).graphVariables[i].Name = EditorGUILayout.TextField("Name", ((TelraFen_SceneGraph)target).graphVariables[i].Name);
+                    string newName = EditorGUILayout.TextField("Name", ((TelraFen_SceneGraph)target).graphVariables[i].Name);
+                    if (newName != ((TelraFen_SceneGraph)target).graphVariables[i].Name) { Undo.RecordObject(target, "Rename Graph Variable"); ((TelraFen_SceneGraph)target).graphVariables[i].Name = newName; }
                     EditorGUILayout.PropertyField(graphVariables.GetArrayElementAtIndex(i).FindPropertyRelative("Type"));
                     EditorGUILayout.PropertyField(graphVariables.GetArrayElementAtIndex(i).FindPropertyRelative("value"));
                     GUILayout.Space(3f);
@@ -288,7 +289,7 @@ namespace Caffeine.Flow.Graphs.SceneGraphs
                         return;
                     }
                     EditorGUILayout.EndHorizontal();
-                    DragDropGraphVariableGUI(((TelraFen_SceneGraph)target).graphVariables[i].idString, ((TelraFen_SceneGraph)target).GetInstanceID(), ((TelraFen_SceneGraph)target).graph.GetInstanceID());
+                    if (((TelraFen_SceneGraph)target).graph != null) DragDropGraphVariableGUI(((TelraFen_SceneGraph)target).graphVariables[i].idString, ((TelraFen_SceneGraph)target).GetInstanceID(), ((TelraFen_SceneGraph)target).graph.GetInstanceID());
                 }
                 EditorGUI.indentLevel--;
 
@@ -381,7 +382,8 @@ namespace Caffeine.Flow.Graphs.SceneGraphs
                     GUI.backgroundColor = altCol;
                     GUI.Box(rect, "");
                     GUI.backgroundColor = bgColor;
-                    ((TelraFen_SceneGraph)target).graphGameObjectVariables[i].Name = EditorGUILayout.TextField("Name", ((TelraFen_SceneGraph)target).graphGameObjectVariables[i].Name);
+                    string newName = EditorGUILayout.TextField("Name", ((TelraFen_SceneGraph)target).graphGameObjectVariables[i].Name);
+                    if (newName != ((TelraFen_SceneGraph)target).graphGameObjectVariables[i].Name) { Undo.RecordObject(target, "Rename Graph GameObject Variable"); ((TelraFen_SceneGraph)target).graphGameObjectVariables[i].Name = newName; }
                     EditorGUILayout.PropertyField(graphGameObjectVariables.GetArrayElementAtIndex(i).FindPropertyRelative("gameObjectVariable"));
                     GUILayout.Space(3f);
                     EditorGUILayout.EndVertical();
@@ -392,7 +394,7 @@ namespace Caffeine.Flow.Graphs.SceneGraphs
                         return;
                     }
                     EditorGUILayout.EndHorizontal();
-                    DragDropGraphGameObjectVariableGUI(((TelraFen_SceneGraph)target).graphGameObjectVariables[i].idString, ((TelraFen_SceneGraph)target).GetInstanceID(), ((TelraFen_SceneGraph)target).graph.GetInstanceID());
+                    if (((TelraFen_SceneGraph)target).graph != null) DragDropGraphGameObjectVariableGUI(((TelraFen_SceneGraph)target).graphGameObjectVariables[i].idString, ((TelraFen_SceneGraph)target).GetInstanceID(), ((TelraFen_SceneGraph)target).graph.GetInstanceID());
                 }
                 EditorGUI.indentLevel--;
 
@@ -423,7 +425,7 @@ namespace Caffeine.Flow.Graphs.SceneGraphs
             string id = graph.graphVariables[index].idString;
 
             graph.graphVariables.RemoveAt(index);
-            for (int i = graph.graph.nodes.Count - 1; i >= 0; i--)
+            for (int i = graph.graph != null ? graph.graph.nodes.Count - 1 : -1; i >= 0; i--)
             {
                 Node node = graph.graph.nodes[i];
                 if (node is TelraFen_GraphVariableNode && ((TelraFen_GraphVariableNode)node).graphVariableID == id)
@@ -448,7 +450,7 @@ namespace Caffeine.Flow.Graphs.SceneGraphs
             string id = graph.graphGameObjectVariables[index].idString;
 
             graph.graphGameObjectVariables.RemoveAt(index);
-            for (int i = graph.graph.nodes.Count - 1; i >= 0; i--)
+            for (int i = graph.graph != null ? graph.graph.nodes.Count - 1 : -1; i >= 0; i--)
             {
                 Node node = graph.graph.nodes[i];
                 if (node is TelraFen_GraphGameObjectVariableNode && ((TelraFen_GraphGameObjectVariableNode)node).graphGameObjectVariableID == id)
@@ -552,6 +554,7 @@ namespace Caffeine.Flow.Graphs.SceneGraphs
                                 TelraFen_SceneGraph g = (TelraFen_SceneGraph)target;
 
                                 TelraFen_Graph newGraph = (TelraFen_Graph)((TelraFen_Graph)dragged_object).CopyIntoGraph();
+                                Undo.RecordObject(g, "Drop graph");
                                 g.graph = newGraph;
                                 
 
