@@ -247,6 +247,23 @@ namespace Caffeine.Unity.Tests
         }
 
         [Fact]
+        public void CopiesOfAGraphLeaveItsCourseEventConnected()
+        {
+            var graph = FlowScene.NewGraph();
+            var click = FlowScene.Add<TelraFen_CourseClickInteractionNode>(graph);
+            var log = Log(graph, "clicked");
+            FlowScene.Then(click, log);
+
+            var dropped = (TelraFen_Graph)graph.CopyIntoGraph();
+            var saved = TelraFen_Graph.CopyToSave(graph);
+
+            Assert.Same(log, click.GetOutputPort("entry").Connection.node);
+            Assert.Equal(new Node[] { click, log }, graph.nodes);
+            Assert.IsType<TelraFen_DebugLogNode>(Assert.Single(dropped.nodes));
+            Assert.IsType<TelraFen_DebugLogNode>(Assert.Single(saved.nodes));
+        }
+
+        [Fact]
         public void AnEventsEnabledInputIsReadAgainOnEveryFire()
         {
             var graph = FlowScene.NewGraph();

@@ -107,7 +107,7 @@ namespace Caffeine.Flow.Graphs
             }
             for (int i = 0; i < sceneGraph.nodes.Count; i++)
             {
-                if(sceneGraph.nodes[i] == null)
+                if(sceneGraph.nodes[i] == null || sceneGraph.nodes[i] is TelraFen_CourseEvent || sceneGraph.nodes[i] is TelraFen_PulseActionNode)
                 {
                     continue;
                 }
@@ -116,7 +116,7 @@ namespace Caffeine.Flow.Graphs
                     port.Redirect(nodes, sceneGraph.nodes);
                 }
             }
-            // The loop runs backwards because RemoveNode and RemoveAt shrink the list. The
+            // The loop runs backwards because RemoveAt shrinks the list. The
             // continue statements skip the ID step for entries that were just removed.
             for (int i = sceneGraph.nodes.Count - 1; i >= 0; i--)
             {
@@ -124,11 +124,11 @@ namespace Caffeine.Flow.Graphs
                 {
                     if(sceneGraph.nodes[i] is TelraFen_CourseEvent)
                     {
-                        sceneGraph.RemoveNode(sceneGraph.nodes[i]);
+                        sceneGraph.nodes.RemoveAt(i);
                         continue;
                     } else if(sceneGraph.nodes[i] is TelraFen_PulseActionNode)
                     {
-                        sceneGraph.RemoveNode(sceneGraph.nodes[i]);
+                        sceneGraph.nodes.RemoveAt(i);
                         continue;
                     } else if(sceneGraph.nodes[i] == null)
                     {
@@ -196,7 +196,7 @@ namespace Caffeine.Flow.Graphs
             }
             for (int i = 0; i < sceneGraph.nodes.Count; i++)
             {
-                if(sceneGraph.nodes[i] == null)
+                if(sceneGraph.nodes[i] == null || sceneGraph.nodes[i] is TelraFen_CourseEvent || sceneGraph.nodes[i] is TelraFen_PulseActionNode)
                 {
                     continue;
                 }
@@ -214,7 +214,7 @@ namespace Caffeine.Flow.Graphs
                 {
                     if(sceneGraph.nodes[i] is TelraFen_CourseEvent)
                     {
-                        sceneGraph.RemoveNode(sceneGraph.nodes[i]);
+                        sceneGraph.nodes.RemoveAt(i);
                     } 
                     else if(sceneGraph.nodes[i] is TelraFen_GraphVariableNode)
                     {
@@ -230,7 +230,7 @@ namespace Caffeine.Flow.Graphs
                     }
                     else if(sceneGraph.nodes[i] is TelraFen_PulseActionNode)
                     {
-                        sceneGraph.RemoveNode(sceneGraph.nodes[i]);
+                        sceneGraph.nodes.RemoveAt(i);
                     }
                     else if(sceneGraph.nodes[i] == null)
                     {
