@@ -92,15 +92,23 @@ namespace Caffeine.Runtime.Interactions
 
                 RenderTexture renderTargetTexture = new RenderTexture(256, 256, 16, RenderTextureFormat.ARGB32);
                 renderTargetTexture.Create();
+                RenderTexture previousTarget = targetCamera.targetCamera.targetTexture;
                 targetCamera.targetCamera.targetTexture = renderTargetTexture;
                 targetCamera.targetCamera.Render();
 
                 Texture2D targetTexture = new Texture2D(256, 256, TextureFormat.RGBAHalf, false, false);
                 // ReadPixels copies from RenderTexture.active, so this assignment must precede it.
                 // Apply then uploads the pixels.
+                RenderTexture previousActive = RenderTexture.active;
                 RenderTexture.active = renderTargetTexture;
                 targetTexture.ReadPixels(new Rect(0, 0, 256, 256), 0, 0);
                 targetTexture.Apply();
+                RenderTexture.active = previousActive;
+                targetCamera.targetCamera.targetTexture = previousTarget;
+                renderTargetTexture.Release();
+                Object.DestroyImmediate(renderTargetTexture);
+                if (snapshot != null)
+                    Object.DestroyImmediate(snapshot);
 
                 snapshot = targetTexture;
             }

@@ -247,20 +247,28 @@ namespace Caffeine.Flow.Nodes.Actions
             if (preview)
             {
                 node.GoToCamera(false);
-                // A new RenderTexture is created on every call and stays assigned as the camera's
-                // target after the call.
+                // A new RenderTexture is created on every call and is assigned as the camera's
+                // target only while rendering.
                 RenderTexture rt = new RenderTexture(256, 256, 16);
                 rt.Create();
+                RenderTexture previousTarget = preview.targetCamera.targetTexture;
                 preview.targetCamera.targetTexture = rt;                
                 preview.targetCamera.Render();
                 var tex = new Texture2D(256, 256, TextureFormat.RGBAHalf, false);
 
                 // ReadPixels copies from the active RenderTexture, so rt has to be made active
                 // before the read.
+                RenderTexture previousActive = RenderTexture.active;
                 RenderTexture.active = rt;
                 Rect rect = new Rect(0, 0, 256, 256);
                 tex.ReadPixels(rect, 0, 0);
                 tex.Apply();
+                RenderTexture.active = previousActive;
+                preview.targetCamera.targetTexture = previousTarget;
+                rt.Release();
+                UnityEngine.Object.DestroyImmediate(rt);
+                if (snapshot != null)
+                    UnityEngine.Object.DestroyImmediate(snapshot);
 
                 snapshot = tex;
             }
