@@ -136,7 +136,7 @@ namespace Caffeine.Flow.Nodes.Actions
                     rigidbody = gameObject.AddComponent<Rigidbody>();
                     break;
                 case UnityComponents.Transform:
-                    transform = gameObject.AddComponent<Transform>();
+                    transform = gameObject.transform;
                     break;
                 case UnityComponents.Collider:
                     collider = gameObject.AddComponent<UnityEngine.Collider>();
