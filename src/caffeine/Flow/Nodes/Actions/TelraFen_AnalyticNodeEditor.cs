@@ -189,16 +189,20 @@ namespace Caffeine.Flow.Nodes.Actions
 
         private void SelectTopic(object topic)
         {
+            Undo.RecordObject(Node, "Select Topic");
             Node.topic = (Topic)topic;
             // Reset analytic selection to prevent a potential mismatch
             Node.analytic = new Analytic();
+            EditorUtility.SetDirty(Node);
             
             Validate();
         }
 
         private void SelectAnalytic(object analytic)
         {
+            Undo.RecordObject(Node, "Select Analytic");
             Node.analytic = (Analytic)analytic;
+            EditorUtility.SetDirty(Node);
             
             Validate();
         }

@@ -168,16 +168,20 @@ namespace Caffeine.Flow.Nodes.Actions
         
         private void SelectTopic(object topic)
         {
+            Undo.RecordObject(Node, "Select Topic");
             Node.topic = (Runtime.Analytics.Topic)topic;
 
             // Changing topic clears the analytic, since the old one belongs to a different topic.
             Node.analytic = new Runtime.Analytics.Analytic();
+            EditorUtility.SetDirty(Node);
             Validate();
         }
     
         private void SelectAnalytic(object analytic)
         {
+            Undo.RecordObject(Node, "Select Analytic");
             Node.analytic = (Runtime.Analytics.Analytic)analytic;
+            EditorUtility.SetDirty(Node);
             Validate();
         }
 
