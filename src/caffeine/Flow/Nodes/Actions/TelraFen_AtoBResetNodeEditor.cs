@@ -138,8 +138,10 @@ namespace Caffeine.Flow.Nodes.Actions
 			// step again keeps it.
 			if (((TelraFen_AtoBResetNode)target).stepID != course.steps[stepIndex].idString)
 			{
+				Undo.RecordObject(target, "Set Step");
 				((TelraFen_AtoBResetNode)target).stepID = course.steps[stepIndex].idString;
 				((TelraFen_AtoBResetNode)target).aToBIndex = -1;
+				EditorUtility.SetDirty(target);
 			}
 			step = course.steps.FirstOrDefault(step => step.idString == ((TelraFen_AtoBResetNode)target).stepID);
 			// The fields were set directly on the target, so the Apply/Update pair syncs the
@@ -150,7 +152,9 @@ namespace Caffeine.Flow.Nodes.Actions
 
 		public void SetAToB(int oIndex)
 		{
+			Undo.RecordObject(target, "Set A to B");
 			((TelraFen_AtoBResetNode)target).aToBIndex = oIndex;
+			EditorUtility.SetDirty(target);
 			serializedObject.ApplyModifiedProperties();
 			serializedObject.Update();
 		}
