@@ -264,6 +264,38 @@ namespace Caffeine.Unity.Tests
         }
 
         [Fact]
+        public void TypeCastToBoolTellsEmptyFromSet()
+        {
+            var graph = FlowScene.NewGraph();
+            TelraFen_CastNode Cast(SerializedType from, Node source, string output)
+            {
+                var cast = FlowScene.Add<TelraFen_CastNode>(graph, n => { n.InputType = from; n.OutputType = SerializedType.Bool; });
+                FlowScene.Connect(source, output, cast, from == SerializedType.String ? "inputStringValue" : "inputVector3Value");
+                return cast;
+            }
+            TelraFen_Variable Text(string value) => FlowScene.Add<TelraFen_Variable>(graph, n => { n.Type = SerializedType.String; n.value = new SerializedParameter(typeof(string)) { Value = value }; });
+            var casts = new[]
+            {
+                Cast(SerializedType.String, Text("yes"), "stringValue"),
+                Cast(SerializedType.String, Text(""), "stringValue"),
+                Cast(SerializedType.Vector3, FlowScene.Add<TelraFen_Vector3ScaleNode>(graph, n => { n.a = new Vector3(0, 2, 0); n.b = Vector3.one; }), "Value"),
+            };
+            Node last = FlowScene.Add<TelraFen_StartNode>(graph);
+            foreach (var cast in casts)
+            {
+                var log = FlowScene.Add<TelraFen_DebugLogNode>(graph);
+                FlowScene.Connect(cast, "boolValue", log, "message");
+                FlowScene.Then(last, log);
+                last = log;
+            }
+            FlowScene.Attach(new GameObject("Host"), graph);
+
+            FlowScene.Play(1);
+
+            Assert.Equal(new[] { "True", "False", "True" }, logs);
+        }
+
+        [Fact]
         public void AnEventsEnabledInputIsReadAgainOnEveryFire()
         {
             var graph = FlowScene.NewGraph();

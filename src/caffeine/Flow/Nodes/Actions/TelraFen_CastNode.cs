@@ -158,7 +158,7 @@ namespace Caffeine.Flow.Nodes.Actions
 
                 // String conversions
                 case SerializedType.String:
-                    return string.IsNullOrEmpty(GetInputValue<string>("inputStringValue"));
+                    return !string.IsNullOrEmpty(GetInputValue<string>("inputStringValue"));
 
                 // Int conversions
                 case SerializedType.Int:
@@ -166,23 +166,24 @@ namespace Caffeine.Flow.Nodes.Actions
 
                 // Vector2 conversions
                 case SerializedType.Vector2:
-                    return Convert.ToBoolean(GetInputValue<Vector2>("inputVector2Value"));
+                    return GetInputValue<Vector2>("inputVector2Value") != new Vector2();
 
                 // Vector3 conversions
                 case SerializedType.Vector3:
-                    return Convert.ToBoolean(GetInputValue<Vector3>("inputVector3Value"));
+                    return GetInputValue<Vector3>("inputVector3Value") != new Vector3();
 
                 // Vector4 conversions
                 case SerializedType.Vector4:
-                    return Convert.ToBoolean(GetInputValue<Vector4>("inputVector4Value"));
+                    return GetInputValue<Vector4>("inputVector4Value") != new Vector4();
 
                 // Quat conversions
                 case SerializedType.Quaternion:
-                    return Convert.ToBoolean(GetInputValue<Vector4>("inputQuatValue"));
+                    Quaternion q = GetInputValue<Quaternion>("inputQuatValue");
+                    return q.x != 0f || q.y != 0f || q.z != 0f || q.w != 0f;
 
                 // Color conversions
                 case SerializedType.Color:
-                    return Convert.ToBoolean(GetInputValue<Vector4>("inputColorValue"));
+                    return GetInputValue<Color>("inputColorValue") != new Color();
 
                 // Long conversions
                 case SerializedType.Long:
