@@ -134,19 +134,23 @@ namespace Caffeine.Flow.Nodes.Actions
 		public void SetStep(int stepIndex)
 		{
 			// Changing step invalidates the attachment index. Reselecting the same step keeps it.
+			Undo.RecordObject(target, "Set Step");
 			if (((TelraFen_CourseAnimationAttachmentNode)target).stepID != course.steps[stepIndex].idString)
 			{
 				((TelraFen_CourseAnimationAttachmentNode)target).stepID = course.steps[stepIndex].idString;
 				((TelraFen_CourseAnimationAttachmentNode)target).attachmentIndex = -1;
 			}
 			step = course.steps.FirstOrDefault(step => step.idString == ((TelraFen_CourseAnimationAttachmentNode)target).stepID);
+			EditorUtility.SetDirty(target);
 			serializedObject.ApplyModifiedProperties();
 			serializedObject.Update();
 		}
 
 		public void SetAttachment(int oIndex)
 		{
+			Undo.RecordObject(target, "Set Attachment");
 			((TelraFen_CourseAnimationAttachmentNode)target).attachmentIndex = oIndex;
+			EditorUtility.SetDirty(target);
 			// Pushes the direct field edit through the serialized object so the inspector state
 			// stays in sync.
 			serializedObject.ApplyModifiedProperties();

@@ -173,8 +173,10 @@ namespace Caffeine.Flow.Nodes.Actions
             // same step keeps it.
             if ((target as TelraFen_CourseMediaAttachmentNode).stepID != course.steps[stepIndex].idString)
             {
+                Undo.RecordObject(target, "Set Step");
                 (target as TelraFen_CourseMediaAttachmentNode).stepID = course.steps[stepIndex].idString;
                 (target as TelraFen_CourseMediaAttachmentNode).attachmentIndex = -1;
+                EditorUtility.SetDirty(target);
             }
              step = course.steps.FirstOrDefault(step => step.idString == (target as TelraFen_CourseMediaAttachmentNode).stepID);
 
@@ -188,7 +190,9 @@ namespace Caffeine.Flow.Nodes.Actions
         /// </summary>
         public void SetAttachment(int oIndex)
         {
+            Undo.RecordObject(target, "Set Attachment");
             (target as TelraFen_CourseMediaAttachmentNode).attachmentIndex = oIndex;
+            EditorUtility.SetDirty(target);
 
             serializedObject.ApplyModifiedProperties();
             serializedObject.Update();
