@@ -247,6 +247,32 @@ namespace Caffeine.Unity.Tests
         }
 
         [Fact]
+        public void SpawningAPrefabLeavesItsGraphWhole()
+        {
+            var template = new GameObject("Crate");
+            var graph = FlowScene.NewGraph();
+            FlowScene.Then(FlowScene.Add<TelraFen_StartNode>(graph), Log(graph, "crate started"));
+            FlowScene.Attach(template, graph);
+            graph.isPartOfPrefab = true;
+            AssetDatabase.CreateAsset(graph, "Assets/Crate Graph.asset");
+            foreach (var node in graph.nodes) AssetDatabase.AddObjectToAsset(node, graph);
+            var prefab = PrefabUtility.SaveAsPrefabAsset(template, "Assets/Crate.prefab");
+            UnityEngine.Object.DestroyImmediate(template);
+            var spawner = FlowScene.NewGraph();
+            FlowScene.Then(FlowScene.Add<TelraFen_StartNode>(spawner), FlowScene.Add<TelraFen_InstantiateNode>(spawner, n => n.prefab = prefab));
+            FlowScene.Attach(new GameObject("Spawner"), spawner);
+
+            FlowScene.Play(2);
+            var spawned = GameObject.Find("Crate(Clone)");
+            var copy = spawned.GetComponent<TelraFen_SceneGraph>().graph;
+            UnityEngine.Object.Destroy(spawned);
+
+            Assert.Equal(new[] { "crate started" }, logs);
+            Assert.All(graph.nodes, n => Assert.Same(graph, n.graph));
+            Assert.True(copy == null);
+        }
+
+        [Fact]
         public void CopiesOfAGraphLeaveItsCourseEventConnected()
         {
             var graph = FlowScene.NewGraph();

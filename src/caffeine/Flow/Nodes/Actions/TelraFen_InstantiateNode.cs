@@ -67,11 +67,17 @@ namespace Caffeine.Flow.Nodes.Actions
                         // copied graph.
                         newGraph.FixReferences(prefab, gameObject);
                         graph.graph = newGraph;
-                        // Clearing each old node's graph link leaves the original nodes pointing
-                        // at no graph after the swap; null entries are skipped.
-                        foreach (Node node in originalGraph.nodes)
-                            if (node)
-                                node.graph = null;
+                        graph.graphInstantiated = true;
+                        // When the old graph is not shared with the prefab, clearing each old
+                        // node's graph link leaves the original nodes pointing at no graph after
+                        // the swap; null entries are skipped.
+                        bool sharedWithPrefab = Array.Exists(
+                            prefab.GetComponentsInChildren<TelraFen_SceneGraph>(true),
+                            prefabGraph => prefabGraph.graph == originalGraph);
+                        if (!sharedWithPrefab)
+                            foreach (Node node in originalGraph.nodes)
+                                if (node)
+                                    node.graph = null;
 
                         // Runs after the swap, so initialization sees the copied graph.
                         graph.InitializeGraph();
