@@ -5,7 +5,7 @@ using XNodeEditor;
 
 namespace Caffeine.Flow.Nodes.Actions
 {
-    [CreateNodeMenu("Flow/Actions/Mathf/Mathf Clamp (value, min, max)")]
+    [CreateNodeMenu("Flow/Actions/Mathf/Mathf Clamp Int (value, min, max)")]
     public class TelraFen_MathfClampNode_v1 : TelraFen_Node
     {
         [Input(ShowBackingValue.Unconnected, ConnectionType.Multiple, typeConstraint = TypeConstraint.Strict, backingValue = ShowBackingValue.Unconnected, connectionType = ConnectionType.Override)] public int value;

@@ -9,7 +9,7 @@ namespace Caffeine.Flow.Nodes.Actions {
     /// Node that outputs the larger of two ints. An input wired from another node overwrites the
     /// typed-in field when the node is evaluated.
     /// </summary>
-    [CreateNodeMenu("Flow/Actions/Mathf/Mathf Max (a, b)")]
+    [CreateNodeMenu("Flow/Actions/Mathf/Mathf Max Int (a, b)")]
     public class TelraFen_MathfMaxNode_v1 : TelraFen_Node
     {
     /// <summary>
