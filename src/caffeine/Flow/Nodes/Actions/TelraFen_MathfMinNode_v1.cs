@@ -8,7 +8,7 @@ namespace Caffeine.Flow.Nodes.Actions {
     /// <summary>
     /// Int version of Min. For example, a = -3 and b = 2 gives -3.
     /// </summary>
-    [CreateNodeMenu("Flow/Actions/Mathf/Mathf Min (a, b)")]
+    [CreateNodeMenu("Flow/Actions/Mathf/Mathf Min Int (a, b)")]
     public class TelraFen_MathfMinNode_v1 : TelraFen_Node
     {
     /// <summary>
