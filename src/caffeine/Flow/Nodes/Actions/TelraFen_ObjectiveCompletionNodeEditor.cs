@@ -141,8 +141,10 @@ namespace Caffeine.Flow.Nodes.Actions
             // step's objectives is not reused.
             if ((target as TelraFen_ObjectiveCompletionNode).stepID != course.steps[stepIndex].idString)
             {
+                Undo.RecordObject(target, "Set Step");
                 (target as TelraFen_ObjectiveCompletionNode).stepID = course.steps[stepIndex].idString;
                 (target as TelraFen_ObjectiveCompletionNode).objectiveIndex = -1;
+                EditorUtility.SetDirty(target);
             }
              step = course.steps.FirstOrDefault(step => step.idString == (target as TelraFen_ObjectiveCompletionNode).stepID);
 
@@ -152,7 +154,9 @@ namespace Caffeine.Flow.Nodes.Actions
 
         public void SetObjective(int oIndex)
         {
+            Undo.RecordObject(target, "Set Objective");
             (target as TelraFen_ObjectiveCompletionNode).objectiveIndex = oIndex;
+            EditorUtility.SetDirty(target);
 
             serializedObject.ApplyModifiedProperties();
             serializedObject.Update();
