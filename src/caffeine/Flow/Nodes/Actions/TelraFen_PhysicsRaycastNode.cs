@@ -216,8 +216,8 @@ namespace Caffeine.Flow.Nodes.Actions
                 point = Vector3.zero;
                 hitTransform = null;
                 textureCoord = Vector2.zero;
-                // hitGameObject is not cleared here, so after a miss it still holds the object
-                // from the last hit.
+                // hitGameObject is cleared here as well, so after a miss it holds null.
+                hitGameObject = null;
                 textureCoord2 = Vector2.zero;
             }
         }
