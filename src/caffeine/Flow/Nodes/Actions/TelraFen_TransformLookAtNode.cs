@@ -49,7 +49,7 @@ namespace Caffeine.Flow.Nodes.Actions
             if (transform != null)
             {
                 // Changes the transform's rotation every time Main runs.
-                transform.LookAt(worldPosition, worldUp);
+                transform.LookAt(worldPosition, worldUp == Vector3.zero ? Vector3.up : worldUp);
             }
         }
     }
