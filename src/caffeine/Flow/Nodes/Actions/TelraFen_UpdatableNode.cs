@@ -22,9 +22,9 @@ namespace Caffeine.Flow.Nodes.Actions
 
         public virtual void Event()
         {
-            // The next node is looked up only once, on the first Event. Wiring changed after that
-            // is not picked up while initialized stays true.
-            if (!initialized) InitializeConnectedNodes();
+            // The next node is looked up on the first Event, and again while none is cached. Wiring
+            // changed after a next node is cached is not picked up while initialized stays true.
+            if (!initialized || _nextNode == null) InitializeConnectedNodes();
             Main();
             Next();
         }
