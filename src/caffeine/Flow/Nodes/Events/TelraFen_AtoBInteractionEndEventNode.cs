@@ -63,10 +63,8 @@ namespace Caffeine.Flow.Nodes.Events {
         /// When node gets deleted on the graph.
         /// </summary>
         void OnDestroy () {
-            // With -1 indices the checks still pass and the index is -1, so it throws for an
-            // unbound node.
             Course course = FindObjectOfType<Course> ();
-            if (course != null && course.steps.Count > stepIndex && course.steps[stepIndex].AtoBInteractions.Count > AtoBInteractionIndex && course.steps[stepIndex].AtoBInteractions[AtoBInteractionIndex].nodeEvents.Contains (this)) {
+            if (course != null && stepIndex >= 0 && AtoBInteractionIndex >= 0 && course.steps.Count > stepIndex && course.steps[stepIndex].AtoBInteractions.Count > AtoBInteractionIndex && course.steps[stepIndex].AtoBInteractions[AtoBInteractionIndex].nodeEvents.Contains (this)) {
                 course.steps[stepIndex].AtoBInteractions[AtoBInteractionIndex].nodeEvents.Remove (this);
             }
         }
@@ -100,7 +98,7 @@ namespace Caffeine.Flow.Nodes.Events {
                 course = Object.FindObjectOfType<Course> ();
             }
 
-            if (course == null || course.steps.Count <= Node.stepIndex || course.steps[Node.stepIndex].AtoBInteractions.Count <= Node.AtoBInteractionIndex) {
+            if (course == null || Node.stepIndex < 0 || Node.AtoBInteractionIndex < 0 || course.steps.Count <= Node.stepIndex || course.steps[Node.stepIndex].AtoBInteractions.Count <= Node.AtoBInteractionIndex) {
                 EditorGUILayout.LabelField ("CORRUPTED NODE");
                 Node.graph.RemoveNode(Node);
             } else {
