@@ -27,13 +27,14 @@ namespace Caffeine.Flow.Nodes.Events {
         }
 
         /// <summary>
-        /// Registers this node with its interaction once. If the course or the indexed step or
-        /// interaction is missing, the node removes itself from the graph.
+        /// Registers this node with its interaction once. If the indexed step or interaction is
+        /// missing, the node removes itself from the graph.
         /// </summary>
         public override void ValidateCourseNode () {
             if (stepIndex == -1 || AtoBInteractionIndex == -1) return;
             Course course = FindObjectOfType<Course> ();
-            if (course == null || course.steps.Count <= stepIndex || course.steps[stepIndex].AtoBInteractions.Count <= AtoBInteractionIndex) {
+            if (course == null) return;
+            if (course.steps.Count <= stepIndex || course.steps[stepIndex].AtoBInteractions.Count <= AtoBInteractionIndex) {
                 graph.RemoveNode(this);
             } else {
                 // Repeats the bounds already proven by the else branch. Contains keeps the node

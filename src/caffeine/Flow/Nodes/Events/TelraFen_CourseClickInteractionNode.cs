@@ -35,8 +35,8 @@ namespace Caffeine.Flow.Nodes.Events
             if (stepIndex == -1 || clickInteractionIndex == -1) return;
 
             var course = FindObjectOfType<Course.Course>();
-            if( course == null ||
-                course.steps.Count <= stepIndex ||
+            if (course == null) return;
+            if( course.steps.Count <= stepIndex ||
                 course.steps[stepIndex].clickInteractions.Count <= clickInteractionIndex)
             {
                 // The step or click it points at no longer exists in the scene's course, so the
@@ -76,7 +76,7 @@ namespace Caffeine.Flow.Nodes.Events
             var course = FindObjectOfType<Course.Course>();
             if (course == null) return;
 
-            if (course.steps.Count <= stepIndex || course.steps[stepIndex].clickInteractions.Count <= clickInteractionIndex) return;
+            if (stepIndex == -1 || clickInteractionIndex == -1 || course.steps.Count <= stepIndex || course.steps[stepIndex].clickInteractions.Count <= clickInteractionIndex) return;
             if (!course.steps[stepIndex].clickInteractions[clickInteractionIndex].nodeEvents.Contains(this)) return;
             course.steps[stepIndex].clickInteractions[clickInteractionIndex].nodeEvents.Remove(this);
         }
@@ -113,6 +113,8 @@ namespace Caffeine.Flow.Nodes.Events
                 Node.ValidateCourseNode();
                 course = FindObjectOfType<Course.Course>();
             }
+
+            if (Node.stepIndex == -1 || Node.clickInteractionIndex == -1) return;
 
             if (course == null || course.steps.Count <= Node.stepIndex || course.steps[Node.stepIndex].clickInteractions.Count <= Node.clickInteractionIndex)
             {

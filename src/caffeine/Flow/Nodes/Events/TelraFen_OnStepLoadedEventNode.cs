@@ -69,9 +69,10 @@ namespace Caffeine.Flow.Nodes.Events
             // A node with no step chosen yet is kept so the step can be picked.
             if (string.IsNullOrEmpty(stepID)) return;
             var course = FindObjectOfType<Course.Course>();
-            Course.Step step = course != null ? course.steps.FirstOrDefault(step => step.idString == stepID) : null;
+            if (course == null) return;
+            Course.Step step = course.steps.FirstOrDefault(step => step.idString == stepID);
 
-            if (course == null || step == null)
+            if (step == null)
             {
                 // The step id no longer matches any step in the scene course, so the node removes
                 // itself.
