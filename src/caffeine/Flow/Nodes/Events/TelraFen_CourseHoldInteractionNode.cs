@@ -41,8 +41,8 @@ namespace Caffeine.Flow.Nodes.Events
             if (stepIndex == -1 || holdInteractionIndex == -1) return;
 
             var course = FindObjectOfType<Course.Course>();
-            if( course == null ||
-                course.steps.Count <= stepIndex ||
+            if (course == null) return;
+            if( course.steps.Count <= stepIndex ||
                 course.steps[stepIndex].holdInteractions.Count <= holdInteractionIndex)
             {
                 // The referenced step or hold interaction is gone, so the node removes itself from
@@ -87,7 +87,7 @@ namespace Caffeine.Flow.Nodes.Events
             var course = FindObjectOfType<Course.Course>();
             if (course == null) return;
 
-            if (course.steps.Count <= stepIndex || course.steps[stepIndex].holdInteractions.Count <= holdInteractionIndex) return;
+            if (stepIndex == -1 || holdInteractionIndex == -1 || course.steps.Count <= stepIndex || course.steps[stepIndex].holdInteractions.Count <= holdInteractionIndex) return;
             if (!course.steps[stepIndex].holdInteractions[holdInteractionIndex].nodeEvents.Contains(this)) return;
             course.steps[stepIndex].holdInteractions[holdInteractionIndex].nodeEvents.Remove(this);
         }
@@ -124,6 +124,7 @@ namespace Caffeine.Flow.Nodes.Events
                 course = FindObjectOfType<Course.Course>();
             }
 
+            if (Node.stepIndex == -1 || Node.holdInteractionIndex == -1) return;
             if (course == null || course.steps.Count <= Node.stepIndex || course.steps[Node.stepIndex].holdInteractions.Count <= Node.holdInteractionIndex)
             {
                 EditorGUILayout.LabelField("CORRUPTED NODE");
