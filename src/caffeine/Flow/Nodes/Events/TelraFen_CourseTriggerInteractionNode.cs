@@ -41,8 +41,8 @@ namespace Caffeine.Flow.Nodes.Events
             if (stepIndex == -1 || triggerInteractionIndex == -1) return;
 
             var course = FindObjectOfType<Course.Course>();
-            if( course == null ||
-                course.steps.Count <= stepIndex ||
+            if (course == null) return;
+            if( course.steps.Count <= stepIndex ||
                 course.steps[stepIndex].triggerInteractions.Count <= triggerInteractionIndex)
             {
                 // The referenced step or trigger interaction is gone, so the node removes itself
@@ -89,7 +89,7 @@ namespace Caffeine.Flow.Nodes.Events
             var course = FindObjectOfType<Course.Course>();
             if (course == null) return;
 
-            if (course.steps.Count <= stepIndex || course.steps[stepIndex].triggerInteractions.Count <= triggerInteractionIndex) return;
+            if (stepIndex == -1 || triggerInteractionIndex == -1 || course.steps.Count <= stepIndex || course.steps[stepIndex].triggerInteractions.Count <= triggerInteractionIndex) return;
             if (!course.steps[stepIndex].triggerInteractions[triggerInteractionIndex].nodeEvents.Contains(this)) return;
             course.steps[stepIndex].triggerInteractions[triggerInteractionIndex].nodeEvents.Remove(this);
         }
@@ -125,6 +125,8 @@ namespace Caffeine.Flow.Nodes.Events
                 Node.ValidateCourseNode();
                 course = FindObjectOfType<Course.Course>();
             }
+
+            if (Node.stepIndex == -1 || Node.triggerInteractionIndex == -1) return;
 
             if (course == null || course.steps.Count <= Node.stepIndex || course.steps[Node.stepIndex].triggerInteractions.Count <= Node.triggerInteractionIndex)
             {
