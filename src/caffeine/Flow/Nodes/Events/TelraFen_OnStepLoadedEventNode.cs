@@ -208,7 +208,9 @@ namespace Caffeine.Flow.Nodes.Events
             // The id is written only when it changes.
             if (Node.stepID != course.steps[stepIndex].idString)
             {
+                Undo.RecordObject(Node, "Change Step");
                 Node.stepID = course.steps[stepIndex].idString;
+                EditorUtility.SetDirty(Node);
             }
 
             this.step = course.steps.FirstOrDefault(step => step.idString == Node.stepID);
