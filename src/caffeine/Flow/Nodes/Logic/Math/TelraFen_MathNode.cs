@@ -133,9 +133,9 @@ namespace Caffeine.Flow.Nodes.Logic.Math
                 case MathOperator.Multiplication:
                     return (intA * intB);
                 case MathOperator.Division:
-                    return (intA / intB);
+                    return (intB == 0 ? 0 : intA / intB);
                 case MathOperator.Modulo:
-                    return (intA % intB);
+                    return (intB == 0 ? 0 : intA % intB);
             }
             return -1;
         }
@@ -350,9 +350,9 @@ namespace Caffeine.Flow.Nodes.Logic.Math
                 case MathOperator.Multiplication:
                     return (longA * longB);
                 case MathOperator.Division:
-                    return (longA / longB);
+                    return (longB == 0 ? 0 : longA / longB);
                 case MathOperator.Modulo:
-                    return (longA % longB);
+                    return (longB == 0 ? 0 : longA % longB);
             }
             return -1;
         }
