@@ -2,7 +2,6 @@ using UnityEngine;
 using System;
 using XNode;
 
-#if UNITY_EDITOR
 namespace Caffeine.Flow.Nodes.Logic.Math
 {
     [CreateNodeMenu("Flow/Math/Quaternion Angle")]
@@ -23,4 +22,3 @@ namespace Caffeine.Flow.Nodes.Logic.Math
         }
     }
 }
-#endif
