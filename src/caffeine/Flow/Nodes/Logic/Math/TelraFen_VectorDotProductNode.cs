@@ -13,12 +13,12 @@ namespace Caffeine.Flow.Nodes.Logic.Math
         public Vector3 b;
     
         [Output(ShowBackingValue.Never, ConnectionType.Multiple)]
-        public Vector3 value;
+        public float value;
 
         private System.Func<float> outputValue;
         public override System.Delegate GetDelegate(string fieldName)
         {
-            // The delegate returns a float, though the output field is declared as Vector3.
+            // The delegate returns a float, matching the output field's declared type.
             return outputValue ??= DotProduct;
         }
 
