@@ -93,8 +93,13 @@ namespace Caffeine.Unity.Tests
             var branch = FlowScene.Add<TelraFen_BranchNode>(graph);
             FlowScene.Connect(FlowScene.Add<TelraFen_MathfIsPowerOfTwoNode>(graph, n => n.value = 8), "Value", branch, "condition");
             FlowScene.Then(start, branch);
-            FlowScene.Connect(branch, "True", Log(graph, "true"), "entry");
+            var onTrue = Log(graph, "true");
+            FlowScene.Connect(branch, "True", onTrue, "entry");
             FlowScene.Connect(branch, "False", Log(graph, "false"), "entry");
+            // Then a branch on its own unconnected condition, ticked on the node.
+            var ticked = FlowScene.Add<TelraFen_BranchNode>(graph, n => n.condition = true);
+            FlowScene.Then(onTrue, ticked);
+            FlowScene.Connect(ticked, "True", Log(graph, "ticked"), "entry");
             // Switch on a string: the case "b" runs, not the default.
             var update = FlowScene.Add<TelraFen_UpdateNode>(graph);
             var condition = FlowScene.Add<TelraFen_Variable>(graph, n => { n.Type = SerializedType.String; n.value = new SerializedParameter(typeof(string)) { Value = "b" }; });
@@ -114,7 +119,7 @@ namespace Caffeine.Unity.Tests
 
             FlowScene.Play(1);
 
-            Assert.Equal(new[] { "1", "2", "3", "true", "case b" }, logs);
+            Assert.Equal(new[] { "1", "2", "3", "true", "ticked", "case b" }, logs);
             Assert.DoesNotContain("false", logs);
             Assert.DoesNotContain("default", logs);
         }

@@ -55,7 +55,7 @@ namespace Caffeine.Flow.Nodes.Logic {
 
             // Only one side runs per event; if that side has no connection the flow stops here
             // without running the other.
-            if (GetInputValue<bool>("condition") == true) {
+            if (GetInputValue<bool>("condition", condition) == true) {
                 if (TrueNextNode != null) {
                     Main();
                     TrueNextNode.Event();
