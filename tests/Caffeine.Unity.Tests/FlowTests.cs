@@ -152,6 +152,32 @@ namespace Caffeine.Unity.Tests
         }
 
         [Fact]
+        public void ATimedKickRepeatingWithNoDelayKicksOncePerFrame()
+        {
+            var previous = UnitySynchronizationContext.InitializeSynchronizationContext();
+            var context = (UnitySynchronizationContext)SynchronizationContext.Current;
+            try
+            {
+                // A new Timed Kick node: Always, no delay; Update starts it every frame.
+                var graph = FlowScene.NewGraph();
+                var kick = FlowScene.Add<TelraFen_TimedKickNode>(graph);
+                FlowScene.Then(FlowScene.Add<TelraFen_UpdateNode>(graph), kick);
+                FlowScene.Connect(kick, "kick", Log(graph, "kick"), "entry");
+                FlowScene.Attach(new GameObject("Host"), graph);
+
+                FlowScene.Play(3);
+
+                Assert.Equal(new[] { "kick", "kick", "kick" }, logs);
+            }
+            finally
+            {
+                // The loop's next kick stays queued in this context, which no later test pumps.
+                EditorApplication.update -= context.ExecuteTasks;
+                SynchronizationContext.SetSynchronizationContext(previous);
+            }
+        }
+
+        [Fact]
         public void RelayComponentsAddedByEventNodesFireTheirChains()
         {
             var button = new GameObject("Button", typeof(BoxCollider));

@@ -33,9 +33,10 @@ namespace UnityEngine
             }
         }
 
+        // Runs what was queued before the call; what those callbacks queue waits for the next call, as in Unity.
         public void ExecuteTasks()
         {
-            while (queue.TryDequeue(out var work)) work.callback(work.state);
+            for (int n = queue.Count; n > 0 && queue.TryDequeue(out var work); n--) work.callback(work.state);
         }
     }
 }

@@ -19,6 +19,7 @@ namespace Caffeine.Flow.Nodes.Logic
 		[SerializeField][Output(connectionType = ConnectionType.Override, typeConstraint = TypeConstraint.Strict)] public EventPort kick;
 
 		private TelraFen_UpdatableNode _nextKickNode;
+		private bool _alwaysKicking;
 
 		private TelraFen_UpdatableNode NextKickNode
 		{
@@ -75,16 +76,21 @@ namespace Caffeine.Flow.Nodes.Logic
 
 			if (NextKickNode != null && repeat == Repeat.Always)
 			{
+				if (_alwaysKicking) return;
+				_alwaysKicking = true;
 				// Always mode repeats until play mode stops; there is no other exit.
 				while (Application.isPlaying)
 				{
 					// Seconds to milliseconds, for example 1.5 becomes 1500; the fraction is
 					// truncated.
-					await Task.Delay((int)(timeDelay * 1000));
+					int delayMs = (int)(timeDelay * 1000);
+					if (delayMs == 0) await Task.Yield();
+					else await Task.Delay(delayMs);
 
 					Main();
 					NextKickNode.Event();
 				}
+				_alwaysKicking = false;
 			}
 			else if (NextKickNode != null && repeat == Repeat.Number)
 			{
