@@ -81,11 +81,12 @@ namespace Caffeine.Flow.Nodes.Networking
 						// instance.
 						graph.graph.FixReferences(prefab, gameObject);
 						// The old nodes lose their graph link so they no longer point at the graph
-						// this instance now uses.
-						foreach (var node in parentGraph.nodes)
-						{
-							if (node) node.graph = null;
-						}
+						// this instance now uses, unless the old graph is still the prefab's.
+						if (!Array.Exists(prefab.GetComponentsInChildren<TelraFen_SceneGraph>(true), prefabGraph => prefabGraph.graph == parentGraph))
+							foreach (var node in parentGraph.nodes)
+							{
+								if (node) node.graph = null;
+							}
 						// The copy is initialized only after its references are fixed.
 						graph.InitializeGraph();
 					}
