@@ -44,8 +44,8 @@ namespace Caffeine.Flow.Nodes.Networking
         public override void Event()
         {
             if (!initialized) InitializeEvent();
-            // With no connected updatable node, _nextNode is null here and this call throws.
-            _nextNode.Event();
+            // With no connected updatable node, _nextNode is null here and nothing runs.
+            _nextNode?.Event();
         }
     }
     
