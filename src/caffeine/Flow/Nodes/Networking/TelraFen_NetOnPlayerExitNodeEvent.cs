@@ -43,8 +43,8 @@ namespace Caffeine.Flow.Nodes.Networking
         public override void Event()
         {
             if (!initialized) InitializeEvent();
-            // If the lookup still finds nothing, this dereference throws.
-            _nextNode.Event();
+            // If the lookup still finds nothing, there is no node to forward control to.
+            if (_nextNode != null) _nextNode.Event();
         }
     }
     
