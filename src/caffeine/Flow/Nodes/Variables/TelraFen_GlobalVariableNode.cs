@@ -93,15 +93,11 @@ namespace Caffeine.Flow.Nodes.Variables
         private Func<long> longOutput;
 
         /// <summary>
-        /// Copies the type and value onto the clone explicitly after the shallow member copy.
+        /// The shallow member copy shares the wrapped global variable, with its type and value.
         /// </summary>
         public object Clone()
         {
-            var _variable = (TelraFen_Variable)MemberwiseClone();
-            _variable.Type = globalVariable.Type;
-            _variable.value.Type = globalVariable.value.Type;
-            _variable.value.Value = globalVariable.value.Value;
-            return _variable;
+            return MemberwiseClone();
         }
 
         /// <summary>
