@@ -61,6 +61,9 @@ namespace Caffeine.Flow.Nodes.Networking
 
         public override void OnBodyGUI()
         {
+            // The title may already have removed and destroyed this node during the current draw.
+            if (target == null)
+                return;
             // Pulls the latest field values into serializedObject before any PropertyField reads
             // them; paired with ApplyModifiedProperties at the end.
             serializedObject.Update();

@@ -132,6 +132,11 @@ namespace Caffeine.Flow.Nodes.Variables
 
         public override void OnBodyGUI()
         {
+            // The title may already have removed and destroyed this node during the current draw.
+            if (target == null)
+            {
+                return;
+            }
             base.OnBodyGUI();
 
             serializedObject.Update();

@@ -58,6 +58,11 @@ namespace Caffeine.Flow.Nodes.Variables
 
         public override void OnBodyGUI()
         {
+            // The title may already have removed and destroyed this node during the current draw.
+            if (target == null)
+            {
+                return;
+            }
             base.OnBodyGUI();
             // Pulls the node's current field values into serializedObject before the fields are
             // drawn; ApplyModifiedProperties at the end writes edits back.
