@@ -70,13 +70,24 @@ namespace Caffeine.Flow.Nodes.Variables
         [Output] public long longValue;
 
         /// <summary>
-        /// MemberwiseClone copies the reference to value, so the clone and the original share one
-        /// SerializedParameter; the two assignments below then write into that shared object.
+        /// MemberwiseClone copies the reference to value, so the clone gets its own
+        /// SerializedParameter and drops the cached delegates bound to the original.
         /// </summary>
         public virtual object Clone()
         {
             TelraFen_Variable variable = (TelraFen_Variable)MemberwiseClone();
             variable.Type = Type;
+            variable.value = new SerializedParameter();
+            variable.boolOutput = null;
+            variable.floatOutput = null;
+            variable.intOutput = null;
+            variable.stringOutput = null;
+            variable.vector2Output = null;
+            variable.vector3Output = null;
+            variable.quatOutput = null;
+            variable.vector4Output = null;
+            variable.colorOutput = null;
+            variable.longOutput = null;
             variable.value.Type = value.Type;
             variable.value.Value = value.Value;
             return variable;
