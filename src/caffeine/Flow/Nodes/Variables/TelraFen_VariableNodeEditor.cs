@@ -68,9 +68,9 @@ namespace Caffeine.Flow.Nodes.Variables
             // changed through the property field.
             Variable.value.Type = Variable.Type;
             
-            // Returning here skips ApplyModifiedProperties, so with None a pending Type edit is
-            // not applied on this pass.
-            if(Variable.Type == SerializedType.None) return;
+            // With None the pending edits are applied before returning, so a Type edit made on
+            // this pass is kept.
+            if(Variable.Type == SerializedType.None) { serializedObject.ApplyModifiedProperties(); return; }
             
             switch (Variable.Type) {
                 case SerializedType.Bool:
