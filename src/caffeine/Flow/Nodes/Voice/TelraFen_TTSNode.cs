@@ -63,8 +63,9 @@ namespace Caffeine.Flow.Nodes.Voice
         {
             if( !voiceBot.initialized)
                 VoiceInit();
-            // Subscribes on every run. Overlapping runs add several handlers, and each finish
-            // removes only one of them.
+            // Subscribes on every run. Any earlier handler is removed first, so overlapping runs
+            // keep a single handler.
+            voiceBot.voiceImplementation.OnFinishTTS -= SpeakComplete;
             voiceBot.voiceImplementation.OnFinishTTS += SpeakComplete;
 
             var tts_connection = GetInputPort("textToSpeak").Connection;
