@@ -36,7 +36,8 @@ namespace Caffeine.Flow.Serialization
                 {
                     // Taking the first match means that, for overloaded names, whichever member
                     // reflection returns first is used.
-                    _MemberInfo = _Target.GetType().GetMember(_PropertyName)[0];
+                    MemberInfo[] members = _Target.GetType().GetMember(_PropertyName);
+                    _MemberInfo = members.Length > 0 ? members[0] : null;
                 }
                 return _MemberInfo;
             }
