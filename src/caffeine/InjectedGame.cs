@@ -67,9 +67,9 @@ namespace caffeine
             /// the more complex Quit flow it makes sense to protect this method from re-entrance.
 
             _StopHeartbeat();
-            // EventManager is null after a first Quit, so a second call on the same instance would
-            // throw here.
-            EventManager.Stop();
+            // EventManager is null after a first Quit, so a second call on the same instance skips
+            // the stop here.
+            EventManager?.Stop();
             EventManager = null;
 
             if (Handle != IntPtr.Zero)
