@@ -117,12 +117,22 @@ namespace caffeine
         public string Read()
         {
             int length = 0;
-            // ReadByte returns -1 at end of stream, which gives a negative length here.
-            length = _stream.ReadByte() * 256;
-            length += _stream.ReadByte();
+            // ReadByte returns -1 at end of stream.
+            int high = _stream.ReadByte();
+            int low = _stream.ReadByte();
+            if (high < 0 || low < 0)
+                throw new EndOfStreamException();
+            length = high * 256 + low;
             byte[] input = new byte[length];
             // A single Read may return fewer than length bytes.
-            _stream.Read(input, 0, length);
+            int offset = 0;
+            while (offset < length)
+            {
+                int count = _stream.Read(input, offset, length - offset);
+                if (count == 0)
+                    throw new EndOfStreamException();
+                offset += count;
+            }
             return _streamEncoding.GetString(input);
         }
 
@@ -160,6 +170,7 @@ namespace caffeine
         public void Listen()
         {
             _server = new Thread(_Server);
+            _server.Start();
         }
 
         // Spin down server thread
@@ -187,6 +198,8 @@ namespace caffeine
                     {
                         Console.WriteLine(input);
                     }
+
+                    pipe.Disconnect();
                 }
                 catch (IOException e)
                 {
