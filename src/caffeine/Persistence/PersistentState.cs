@@ -146,18 +146,23 @@ namespace Caffeine.Persistence
 
         protected async void SaveToDisk()
         {
+            // Ensure state is initialized first
+            if (_isInitialized == false)
+            {
+                // Waits before taking the semaphore, since the load needs that semaphore too.
+                if (_loadTask is null)
+                {
+                    return;
+                }
+
+                await _loadTask;
+            }
+
             // Takes the load semaphore as well, so a save waits for any load in progress.
             await _loadSemaphore.WaitAsync();
 
             try
             {
-                // Ensure state is initialized first
-                if (_isInitialized == false)
-                {
-                    // Waiting on an unfinished load while holding the semaphore that load needs
-                    // would deadlock.
-                    await _loadTask;
-                }
 
                 var filePath = Path.Combine(_cachePath, typeof(T).Name + ".dat");
 
