@@ -17,6 +17,7 @@ using Caffeine.Runtime.Core.Models;
 using Caffeine.Runtime.Course;
 using Caffeine.Runtime.Tools;
 using Caffeine.Runtime.Transfers;
+using Caffeine.RenderPipeline;
 using Caffeine.Scriptables.Cache;
 using Newtonsoft.Json;
 using UnityEditor;
@@ -215,6 +216,23 @@ namespace Caffeine.Unity.Tests
 
             BuilderSettings.Instance.LoadState();
             Assert.Equal(!before, BuilderSettings.Instance.SerializedData.ParallelBuild);
+        }
+
+        [Fact]
+        public void URPIsAppliedAgainAfterASwitchToBuiltIn()
+        {
+            UnityHost.Editor.LinkPackage(projectRoot);
+            var course = new GameObject("Course").AddComponent<Course>();
+            // Installing URP ends with the editor's reload, after which the package sets the pipeline up.
+            PipelineSetter.SetURPipeline();
+            PumpUntil(() => UnityEngine.Rendering.GraphicsSettings.renderPipelineAsset != null);
+
+            PipelineSetter.SetStandardPipeline();
+            PipelineSetter.SetURPipeline();
+
+            Assert.NotNull(UnityEngine.Rendering.GraphicsSettings.renderPipelineAsset);
+            PipelineSetter.SetStandardPipeline();
+            UnityEngine.Object.DestroyImmediate(course.gameObject);
         }
 
         [Fact]

@@ -126,13 +126,14 @@ namespace Caffeine.RenderPipeline
             string valid_project_path_RP = "Assets/CaffeineURP.asset";
             string valid_project_path_RP_Renderer = "Assets/CaffeineURP_Renderer.asset";
 
-            // CopyAsset fails if the target exists, so a second run after copies exist returns
-            // null here.
-            if (!AssetDatabase.CopyAsset(DefaultURPAssetPath, valid_project_path_RP))
+            // CopyAsset fails if the target exists, so copies already in Assets are reused.
+            if (AssetDatabase.LoadAssetAtPath<UnityEngine.Object>(valid_project_path_RP) == null &&
+                !AssetDatabase.CopyAsset(DefaultURPAssetPath, valid_project_path_RP))
                 return null;
 
             // If this copy fails, the pipeline asset copied above stays in Assets.
-            if (!AssetDatabase.CopyAsset(DefaultURPRendererAssetPath, valid_project_path_RP_Renderer))
+            if (AssetDatabase.LoadAssetAtPath<UnityEngine.Object>(valid_project_path_RP_Renderer) == null &&
+                !AssetDatabase.CopyAsset(DefaultURPRendererAssetPath, valid_project_path_RP_Renderer))
                 return null;
 
             RenderPipelineAsset asset_RP =
@@ -240,7 +241,8 @@ namespace Caffeine.RenderPipeline
             // Only the pipeline asset is copied; the HDRP renderer path is not used here.
             string valid_project_path_RP = "Assets/CaffeineHDP.asset";
 
-            if (AssetDatabase.CopyAsset(DefaultHDPAssetPath, valid_project_path_RP))
+            if (AssetDatabase.LoadAssetAtPath<UnityEngine.Object>(valid_project_path_RP) != null ||
+                AssetDatabase.CopyAsset(DefaultHDPAssetPath, valid_project_path_RP))
             {
                 var result = AssetDatabase.GUIDFromAssetPath(valid_project_path_RP);
                 // An all-zero GUID means no asset was imported at the copied path.

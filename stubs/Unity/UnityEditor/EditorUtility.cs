@@ -137,12 +137,12 @@ namespace UnityEditor
             var full = FullPath(assetPath);
             if (!File.Exists(full)) return null;
             Object loaded = null;
-            if (type.IsAssignableFrom(typeof(TextAsset))) loaded = new TextAsset(File.ReadAllText(full)) { bytesValue = File.ReadAllBytes(full) };
+            if (assetPath.EndsWith(".asset", StringComparison.OrdinalIgnoreCase) && ScriptClass(full) is Type script && type.IsAssignableFrom(script))
+                loaded = ScriptableObject.CreateInstance(script);
+            else if (type.IsAssignableFrom(typeof(TextAsset))) loaded = new TextAsset(File.ReadAllText(full)) { bytesValue = File.ReadAllBytes(full) };
             else if (type.IsAssignableFrom(typeof(Texture2D))) loaded = new Texture2D(2, 2) { encoded = File.ReadAllBytes(full) };
             else if (type.IsAssignableFrom(typeof(UnityEngine.UIElements.VisualTreeAsset)) && assetPath.EndsWith(".uxml", StringComparison.OrdinalIgnoreCase))
                 loaded = UnityEngine.UIElements.VisualTreeAsset.FromFile(full);
-            else if (assetPath.EndsWith(".asset", StringComparison.OrdinalIgnoreCase) && ScriptClass(full) is Type script && type.IsAssignableFrom(script))
-                loaded = ScriptableObject.CreateInstance(script);
             if (loaded == null) return null;
             loaded.name = Path.GetFileNameWithoutExtension(assetPath);
             assets[assetPath] = new List<Object> { loaded };
@@ -281,6 +281,8 @@ namespace UnityEditor
         }
         public static bool CopyAsset(string path, string newPath)
         {
+            // As in Unity, nothing is copied over an asset that exists.
+            if (assets.ContainsKey(newPath) || File.Exists(FullPath(newPath))) return false;
             if (assets.TryGetValue(path, out var l)) { assets[newPath] = l.Select(Object.Instantiate).ToList(); return true; }
             var full = FullPath(path);
             if (!File.Exists(full)) return false;
