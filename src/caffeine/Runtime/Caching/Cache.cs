@@ -89,11 +89,11 @@ namespace Caffeine.Runtime.Caching
             // Retrieve file content
             string jsonString = null;
 
-            // ReadStringFromPathAsync returns data decoded from a null array when the file is
-            // missing, and that throws inside the try, so a missing file ends up as
-            // CacheFileIoError.
+            // ReadStringFromPathAsync returns null when the file is missing, so a missing file
+            // ends up as CacheFileIoError.
             try { jsonString = await FileIO.ReadStringFromPathAsync( CacheStorageFilePath, cancellationToken ); }
             catch { return new CacheTaskResult<Cache<T>, bool>(this, false, new CacheFileIoError()); }
+            if (jsonString == null) return new CacheTaskResult<Cache<T>, bool>(this, false, new CacheFileIoError());
 
             // Cancellation is thrown rather than returned as an error result.
             cancellationToken.ThrowIfCancellationRequested();

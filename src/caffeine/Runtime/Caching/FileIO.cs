@@ -80,7 +80,9 @@ namespace Caffeine.Runtime.Caching
         public static async Task<string> ReadStringFromPathAsync(string filePath, CancellationToken cancellationToken)
         {
             var data = await FileIO.ReadDataFromPathAsync(filePath, cancellationToken);
-            // Throws when data is null, for example when the file is missing or the read failed.
+            // Returns null when data is null, for example when the file is missing or the read failed.
+            if (data == null)
+                return null;
             return UTF8Encoding.UTF8.GetString(data);
         }
 
