@@ -61,11 +61,11 @@ namespace Caffeine.Runtime.Core.Utilities
                 {
                     // Create truncates an existing file, so a failure after opening can leave it
                     // empty.
+                    UTF8Encoding encoding = new UTF8Encoding();
+                    string json = JsonConvert.SerializeObject(obj);
+                    byte[] data = encoding.GetBytes(json);
                     using (System.IO.FileStream fileStream = System.IO.File.Open(filePath, System.IO.FileMode.Create))
                     {
-                        UTF8Encoding encoding = new UTF8Encoding();
-                        string json = JsonConvert.SerializeObject(obj);
-                        byte[] data = encoding.GetBytes(json);
                         await fileStream.WriteAsync(data, 0, data.Length);
                         return true;
                     }
@@ -80,11 +80,11 @@ namespace Caffeine.Runtime.Core.Utilities
             {
                 try
                 {
+                    UTF8Encoding encoding = new UTF8Encoding();
+                    string json = JsonConvert.SerializeObject(obj);
+                    byte[] data = encoding.GetBytes(json);
                     using (System.IO.FileStream fileStream = System.IO.File.Open(filePath, System.IO.FileMode.Create))
                     {
-                        UTF8Encoding encoding = new UTF8Encoding();
-                        string json = JsonConvert.SerializeObject(obj);
-                        byte[] data = encoding.GetBytes(json);
                         fileStream.Write(data, 0, data.Length);
                         return true;
                     }
@@ -102,11 +102,11 @@ namespace Caffeine.Runtime.Core.Utilities
             {
                 try
                 {
+                    UTF8Encoding encoding = new UTF8Encoding();
+                    string json = JsonConvert.SerializeObject(obj);
+                    byte[] data = encoding.GetBytes(json);
                     using (System.IO.FileStream fileStream = System.IO.File.Open(filePath, System.IO.FileMode.Create))
                     {
-                        UTF8Encoding encoding = new UTF8Encoding();
-                        string json = JsonConvert.SerializeObject(obj);
-                        byte[] data = encoding.GetBytes(json);
                         await fileStream.WriteAsync(data, 0, data.Length);
                         return true;
                     }
@@ -146,6 +146,10 @@ namespace Caffeine.Runtime.Core.Utilities
                     MissingMemberHandling = MissingMemberHandling.Ignore
                 };
                 // Expects a string token; any other token fails the cast.
+                if (reader.TokenType == JsonToken.Null)
+                {
+                    return null;
+                }
                 string val = (string)reader.Value;
                 object result = JsonConvert.DeserializeObject(val, objectType, serializerSettings);
                 return result;
