@@ -36,11 +36,13 @@ namespace Caffeine.Runtime.Course
 
         public static Bounds GetCollectedModelsBounds(GameObject obj)
         {
-            // Starts from an empty box at the origin, so the result always contains the origin
-            // even when the models are far from it; with no renderers it is a zero box.
+            // Starts from the first renderer's bounds, so only the models are inside the result;
+            // with no renderers it is a zero box at the origin.
             var overallBounds = new Bounds();
 
             var renderers = obj.GetComponentsInChildren<Renderer>(true);
+            if (renderers.Length > 0)
+                overallBounds = renderers[0].bounds;
 
             foreach (var renderer in renderers)
             {

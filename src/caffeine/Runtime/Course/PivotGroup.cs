@@ -24,7 +24,7 @@ namespace Caffeine.Runtime.Course
 
 
         /// <summary>
-        /// Starts from a zero-size box at the world origin, so the origin is always inside the
+        /// Starts from the first renderer's bounds, so only the renderers are inside the
         /// result; with no renderers the result is centre (0,0,0), size 0. Inactive children count
         /// too.
         /// </summary>
@@ -33,6 +33,8 @@ namespace Caffeine.Runtime.Course
             Bounds bounds;
             bounds = new Bounds();
             Renderer[] renderers = obj.GetComponentsInChildren<Renderer>(true);
+            if (renderers.Length > 0)
+                bounds = renderers[0].bounds;
             foreach (Renderer child in renderers)
             {
                 bounds.Encapsulate(child.bounds);
