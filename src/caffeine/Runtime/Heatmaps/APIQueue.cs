@@ -55,6 +55,8 @@ namespace Caffeine.Runtime.Heatmaps
         public static async Task Run()
         {
 			if(!_isInitialized) { await Init(); }
+
+            if (_isRunning || _cache.Contents == null) return;
 			
             _isRunning = true;
             _failedCount = 0;
