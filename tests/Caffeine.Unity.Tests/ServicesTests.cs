@@ -321,6 +321,22 @@ namespace Caffeine.Unity.Tests
         }
 
         [Fact]
+        public void APausedHeatmapRecordingCanBeStoppedAndAnotherStarted()
+        {
+            var player = new UnityEngine.GameObject("player");
+            var recorder = player.AddComponent<Runtime.Heatmaps.Session>();
+            recorder.Initialize(new Runtime.Heatmaps.MetaData { NodeId = 7 }, Guid.NewGuid().ToString(), player.transform, "1");
+            recorder.StartRecording("scene", null);
+            recorder.PauseRecording();
+
+            recorder.StopRecording();
+            recorder.StartRecording("next scene", null);
+
+            Assert.Equal(Runtime.Heatmaps.SessionStatus.Recording, recorder.Status);
+            UnityEngine.Object.DestroyImmediate(player);
+        }
+
+        [Fact]
         public void StepRuntimeCachesAndLoadsTheStepsOfACourse()
         {
             var room = new UnityEngine.GameObject("course");

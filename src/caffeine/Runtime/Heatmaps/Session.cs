@@ -131,7 +131,7 @@ namespace Caffeine.Runtime.Heatmaps
                 StopRecording();
 
             // A session with no recordings is ended without queuing anything.
-            if (Series.Count < 1)
+            if (Series == null || Series.Count < 1)
             {
                 Debug.LogWarning("No data has been recorded, discarding session..");
                 SetStatus(SessionStatus.Ended);
@@ -196,7 +196,7 @@ namespace Caffeine.Runtime.Heatmaps
 
         public void StopRecording()
         {
-            if(_status != SessionStatus.Recording) { Debug.LogWarning("Not currently recording."); return; }
+            if(_status != SessionStatus.Recording && _status != SessionStatus.Paused) { Debug.LogWarning("Not currently recording."); return; }
 			
 			// The second check also catches Unity's fake-null objects.
 			if(_series != null && !_series.Equals(null))
