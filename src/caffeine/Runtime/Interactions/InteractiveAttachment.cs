@@ -122,6 +122,7 @@ namespace Caffeine.Runtime.Interactions
 		bool textAtt = false;
 
 		//Stores the Attachment Type to easily check for 
+		[SerializeField, HideInInspector]
 		Attachment_Type _previousType;
 
 		public override string ToString()
@@ -286,22 +287,22 @@ namespace Caffeine.Runtime.Interactions
 		//Accessor for checking if there is an Audio Attachment
 		public bool AudioCheck()
 		{
-			return audioAtt;
+			return type == Attachment_Type.AUDIO;
 		}
 		//Accessor for checking if there is a Video Attachment
 		public bool VideoCheck()
 		{
-			return videoAtt;
+			return type == Attachment_Type.VIDEO;
 		}
 		//Accessor for checking if there is an Image Attachment
 		public bool ImageCheck()
 		{
-			return imageAtt;
+			return type == Attachment_Type.IMAGE;
 		}
 		//Accessor for checking if there is a Text Attachment
 		public bool TextCheck()
 		{
-			return textAtt;
+			return type == Attachment_Type.TEXT;
 		}
 
 		/// <summary>
