@@ -58,7 +58,7 @@ namespace Caffeine.Runtime.Interactions
             // A range within 2 degrees of exactly 180 is narrowed by one degree at each end,
             // because RotationConstraint checks neither the below-180 nor the above-180 case at
             // exactly 180.
-            if (Mathf.Abs(axisHigherAngularLimit - axisLowerAngularLimit - 180) <= 2) {
+            if (Mathf.Abs(axisHigherAngularLimit - axisLowerAngularLimit - 180) < 2) {
                 axisHigherAngularLimit--;
                 axisLowerAngularLimit++;
             }
