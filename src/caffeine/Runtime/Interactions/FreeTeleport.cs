@@ -70,6 +70,7 @@ namespace Caffeine.Runtime.Interactions
 			yield return null;
 			while ( HMD == null )
 			{
+				if ( Camera.main == null ) { yield return null; continue; }
 				HMD = Camera.main.gameObject;
 				// VRPlayer stays null if the camera has no TelraFen_VR_Rig parent, and the later
 				// teleport needs it.

@@ -34,7 +34,9 @@ namespace Caffeine.Runtime.Interactions
             // TelraFen_VR_Rig lies above the camera.
             while (HMD == null)
             {
-                HMD = Camera.main.gameObject;
+                Camera cam = Camera.main;
+                if (cam == null) { yield return null; continue; }
+                HMD = cam.gameObject;
                 var VRrig = HMD.GetComponentInParent<TelraFen_VR_Rig>();
                 if (VRrig) VRPlayer = HMD.GetComponentInParent<TelraFen_VR_Rig>().transform;
                 yield return null;
