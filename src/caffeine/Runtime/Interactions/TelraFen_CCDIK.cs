@@ -92,9 +92,9 @@ namespace Caffeine.Runtime.Interactions
             float sqrDistance;
             do
             {
-                // With two or fewer bones nothing rotates. Pass i turns bones 1 to i+2; with 4
+                // With one bone nothing rotates. Pass i turns bones 1 to i+2; with 4
                 // bones, pass 0 turns bones 1 and 2, and pass 1 turns bones 1, 2 and 3.
-                for (var i = 0; i < Bones.Length - 2; i++)
+                for (var i = 0; i < Mathf.Max(1, Bones.Length - 2); i++)
                 {
                     for (int childBone = 1; childBone < i + 3 && childBone < Bones.Length; childBone++)
                     {
