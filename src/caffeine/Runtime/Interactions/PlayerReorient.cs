@@ -47,6 +47,7 @@ namespace Caffeine.Runtime.Interactions
 
         IEnumerator Teleport()
         {
+            if (VRPlayer == null) yield break;
             yield return new WaitForSeconds(waitime);
 
             if (fade)

@@ -93,9 +93,12 @@ namespace Caffeine.Runtime.Tools
             yield return null; //Waits a frame to make sure all game objects are loaded
             while (HMD == null)
             {
-                HMD = Camera.main.gameObject;
-                // VRPlayer stays null when the main camera has no TelraFen_VR_Rig above it.
-                VRPlayer = HMD.GetComponentInParent<TelraFen_VR_Rig>() != null ? HMD.GetComponentInParent<TelraFen_VR_Rig>().transform : null;
+                if (Camera.main != null)
+                {
+                    HMD = Camera.main.gameObject;
+                    // VRPlayer stays null when the main camera has no TelraFen_VR_Rig above it.
+                    VRPlayer = HMD.GetComponentInParent<TelraFen_VR_Rig>() != null ? HMD.GetComponentInParent<TelraFen_VR_Rig>().transform : null;
+                }
                 yield return null;
             }
 
@@ -137,9 +140,10 @@ namespace Caffeine.Runtime.Tools
         /// <returns></returns>
         private IEnumerator Teleport()
         {
+            if (VRPlayer == null || HMD == null) yield break;
             onTeleporStart?.Invoke();
             VRFade fader = FindObjectOfType<VRFade>();
-            if (fade)
+            if (fade && fader != null)
             {
                 fader.StartFade(Color.black, fadein);
                 // The wait equals the fade duration, so the move below happens on a black screen.
