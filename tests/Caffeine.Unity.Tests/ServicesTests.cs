@@ -363,5 +363,27 @@ namespace Caffeine.Unity.Tests
             UnityEngine.Object.DestroyImmediate(room);
             UnityEngine.Object.DestroyImmediate(box.gameObject);
         }
+
+        [Fact]
+        public void StepRuntimeKeepsEachStepsTeleportParametersWhenAStepIsRemoved()
+        {
+            var room = new UnityEngine.GameObject("course");
+            var system = room.AddComponent<CachedStateSystem>();
+            var course = room.AddComponent<Course>();
+            course.steps = new List<Step> { new Step { idString = "first", stepIndex = 0 }, new Step { idString = "second", stepIndex = 1 } };
+            var spot = new UnityEngine.GameObject("spot").AddComponent<VRStepPosition>();
+            system.UpdateSteps();
+            system.CacheStep("first");
+            system.CacheStep("second");
+            spot.teleportParameters[1] = new TeleportParameters { fade = true };
+
+            course.steps.RemoveAt(0);
+            system.RemoveEmptySteps();
+
+            Assert.Equal(new[] { "second" }, spot.stepIDs);
+            Assert.True(Assert.Single(spot.teleportParameters).fade);
+            UnityEngine.Object.DestroyImmediate(room);
+            UnityEngine.Object.DestroyImmediate(spot.gameObject);
+        }
     }
 }

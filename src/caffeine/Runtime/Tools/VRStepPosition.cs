@@ -80,6 +80,7 @@ namespace Caffeine.Runtime.Tools
             localpositionState.RemoveAt(i);
             localrotationState.RemoveAt(i);
             localScaleState.RemoveAt(i);
+            teleportParameters.RemoveAt(i);
             rePosition.RemoveAt(i);         
         }
        
