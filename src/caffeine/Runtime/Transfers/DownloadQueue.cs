@@ -245,6 +245,7 @@ namespace Caffeine.Runtime.Transfers
             catch (Exception e)
             {
                 Debug.Log("Error downloading Content asset due to " + e);
+                this.IsRunning = false;
             }
         }
     }
