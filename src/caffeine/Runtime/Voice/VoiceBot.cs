@@ -110,8 +110,14 @@ namespace Caffeine.Runtime.Voice
             // ApplyModifiedProperties below has no pending property edits to apply.
             if (EditorGUI.EndChangeCheck())
             {
-                ((VoiceBot)target).voice = voiceOptions[indexVoice];
-                ((VoiceBot)target).language = voiceBot.languages[indexLanguage];
+                if (indexVoice >= 0)
+                {
+                    ((VoiceBot)target).voice = voiceOptions[indexVoice];
+                }
+                if (indexLanguage >= 0)
+                {
+                    ((VoiceBot)target).language = voiceBot.languages[indexLanguage];
+                }
 
                 EditorUtility.SetDirty(voiceBot);
                 AssetDatabase.SaveAssets();
