@@ -31,7 +31,10 @@ namespace Caffeine.Scriptables.Cache
 
         public override VisualElement CreateInspectorGUI()
         {
-            return CreateUIElements();
+            // The Project Settings page binds the actions itself, one tick after building the UI.
+            var inspector = CreateUIElements();
+            BindActions();
+            return inspector;
         }
 
         public VisualElement CreateUIElements()
