@@ -24,6 +24,7 @@ namespace UnityEngine.UIElements
     public class MouseEnterEvent : EventBase<MouseEnterEvent> { public override bool bubbles => false; public Vector2 mousePosition { get; set; } }
     public class MouseLeaveEvent : EventBase<MouseLeaveEvent> { public override bool bubbles => false; public Vector2 mousePosition { get; set; } }
     public class GeometryChangedEvent : EventBase<GeometryChangedEvent> { public override bool bubbles => false; }
+    public class DetachFromPanelEvent : EventBase<DetachFromPanelEvent> { public override bool bubbles => false; }
     public class ClickEvent : EventBase<ClickEvent> { }
     public class KeyUpEvent : EventBase<KeyUpEvent>
     {

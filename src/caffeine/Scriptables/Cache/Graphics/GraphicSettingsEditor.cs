@@ -179,10 +179,11 @@ namespace Caffeine.Scriptables.Cache.Graphics
         
             // Create IMGUI editor
             // IMPORTANT, Larger height and width will result in rendering issues in the editor
+            UnityEditor.Editor editor = null;
             var imguiContainer = new IMGUIContainer(() =>
             {
-                // Create a new Editor for the pipeline asset
-                var editor = UnityEditor.Editor.CreateEditor(currentPipeline);
+                // Create the Editor for the pipeline asset once and reuse it
+                if (editor == null) editor = UnityEditor.Editor.CreateEditor(currentPipeline);
                 if (editor == null) return;
                 editor.OnInspectorGUI();
             })
@@ -194,6 +195,12 @@ namespace Caffeine.Scriptables.Cache.Graphics
                     width = new Length(100f, LengthUnit.Percent),
                 }
             };
+
+            imguiContainer.RegisterCallback<DetachFromPanelEvent>(_ =>
+            {
+                if (editor != null) UnityEngine.Object.DestroyImmediate(editor);
+                editor = null;
+            });
 
             // Add to the root
             scrollview.Add(imguiContainer);
