@@ -199,6 +199,7 @@ namespace Caffeine.Services
                 try
                 {
                     StartForegroundService(new Intent(this, cachedService));
+                    GlobalVariables.isCaffeineOn = true;
                 }
                 catch
                 {
@@ -223,6 +224,7 @@ namespace Caffeine.Services
             else
             {
                 StartService(new Intent(this, cachedService));
+                GlobalVariables.isCaffeineOn = true;
             }
 
             Tile qsTile = QsTile;
@@ -234,8 +236,8 @@ namespace Caffeine.Services
             tickAction = () =>
             {
                 GlobalVariables.isTimerActivated = true;
-                // isCaffeineOn is set by the service's OnCreate, which may run after this first
-                // post; the check then fails and, for a limited timer, stops right away.
+                // isCaffeineOn is set once the service start is accepted, before this first
+                // post runs, and again by the service's OnCreate.
                 if ((currentCountdown >= 1000) && GlobalVariables.isCaffeineOn)
                 {
                     currentCountdown -= 1000;
