@@ -186,12 +186,11 @@ namespace caffeine
                 HttpResponseMessage response = await _httpClient().PostAsync(this.GetHeartBeatURL(), content);
                 if (response.IsSuccessStatusCode)
                 {
-                    // The next round is scheduled before the body is parsed. An exception from
-                    // parsing or the quality check is caught below and counted as a failure too,
-                    // so one response can schedule two rounds.
-                    _heartbeatResult(true, heartbeatAction);
+                    // The next round is scheduled only after the body is handled, so an exception
+                    // here counts as a failure and schedules a single next round.
                     var heartbeatResponse = await HttpUtilities.DeserializeResponseContent<HeartbeatResponseData>(response);
-                    _heartbeatConnectionQuality(heartbeatResponse.ConnectionQuality);
+                    _heartbeatConnectionQuality(heartbeatResponse?.ConnectionQuality);
+                    _heartbeatResult(true, heartbeatAction);
                 }
                 else
                 {

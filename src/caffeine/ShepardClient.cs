@@ -276,11 +276,11 @@ namespace caffeine
 
                     if (response.IsSuccessStatusCode)
                     {
-                        // The next beat is scheduled before the body is parsed, so a parse failure
-                        // here also counts as a failure and can schedule a second chain.
-                        _heartbeatResult(true, heartbeatAction);
+                        // The next beat is scheduled only after the body is handled, so an
+                        // exception here counts as a failure and schedules a single next beat.
                         var responseData = await HttpUtilities.DeserializeResponseContent<HeartbeatResponseData>(response);
-                        _heartbeatConnectionQuality(responseData.connectionQuality);
+                        _heartbeatConnectionQuality(responseData?.connectionQuality);
+                        _heartbeatResult(true, heartbeatAction);
                     }
                     else
                     {
