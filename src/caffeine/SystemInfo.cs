@@ -342,17 +342,24 @@ namespace caffeine
                 {"version", App.Version},
             };
 
-            using (HttpClient client = HttpUtilities.GetAuthorizedHttpClient())
+            try
             {
-                var content = HttpUtilities.SerializeObject(report);
-
-                string roadhogUrl = HttpUtilities.RoadhogURL("v1", "problems");
-
-                var res = await client.PostAsync(roadhogUrl, content);
-                if (!res.IsSuccessStatusCode) // never try again
+                using (HttpClient client = HttpUtilities.GetAuthorizedHttpClient())
                 {
-                    Log.Error($"Failed to transmit error report, system report may still be uplaoded {res.ReasonPhrase}");
+                    var content = HttpUtilities.SerializeObject(report);
+
+                    string roadhogUrl = HttpUtilities.RoadhogURL("v1", "problems");
+
+                    var res = await client.PostAsync(roadhogUrl, content);
+                    if (!res.IsSuccessStatusCode) // never try again
+                    {
+                        Log.Error($"Failed to transmit error report, system report may still be uplaoded {res.ReasonPhrase}");
+                    }
                 }
+            }
+            catch (Exception ex)
+            {
+                Log.Error($"Failed to transmit error report [{ex.Message}]");
             }
         }
 
@@ -368,18 +375,25 @@ namespace caffeine
 
             var filename = Path.Combine(Path.GetTempPath(), kSystemInfoFilename);
 
-            if (File.Exists(filename))
+            try
             {
-                // The stream has to stay open until the upload has finished, because StreamContent
-                // reads from it while sending.
-                using (FileStream stream = File.Open(filename, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+                if (File.Exists(filename))
                 {
-                    var content = new StreamContent(stream);
-                    var key = "system_report_" + DateUtilities.AWSSafeDateString(DateTime.UtcNow);
-                    await FileUpload.UploadContent("system_report", key, content);
+                    // The stream has to stay open until the upload has finished, because StreamContent
+                    // reads from it while sending.
+                    using (FileStream stream = File.Open(filename, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+                    {
+                        var content = new StreamContent(stream);
+                        var key = "system_report_" + DateUtilities.AWSSafeDateString(DateTime.UtcNow);
+                        await FileUpload.UploadContent("system_report", key, content);
+                    }
+                    // The delete comes after the using block so the file handle is closed first.
+                    File.Delete(filename);
                 }
-                // The delete comes after the using block so the file handle is closed first.
-                File.Delete(filename);
+            }
+            catch (Exception ex)
+            {
+                Log.Error($"Failed to upload system report [{ex.Message}]");
             }
 
             SystemInformationReportComplete?.Invoke(new object(), EventArgs.Empty);
