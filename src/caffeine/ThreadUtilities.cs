@@ -41,9 +41,13 @@ namespace caffeine
             
             lock(_lock)
             {
-                // The indexer throws KeyNotFoundException if the thread is not in the map.
-                // SpawnThread adds it before Start to prevent that.
-                var possibleParentToken = _applicationThreads[Thread.CurrentThread]; // Parent will return null if this was a top-level thread (dispatch).
+                // If TerminateApplicationThreads swapped the map before this point, this thread
+                // was on its kill list, so it exits without running.
+                CancellationToken? possibleParentToken; // Parent will return null if this was a top-level thread (dispatch).
+                if (!_applicationThreads.TryGetValue(Thread.CurrentThread, out possibleParentToken))
+                {
+                    return;
+                }
                 if (possibleParentToken != null)
                 {
                     tokens.Add((CancellationToken)possibleParentToken);
@@ -97,7 +101,7 @@ namespace caffeine
             var t = new Thread(Spawn);
             lock(_lock)
             {
-                // Registered before Start, so Spawn can always find its own entry.
+                // Registered before Start, so Spawn finds its own entry unless the map is swapped first.
                 _applicationThreads.Add(t, cancelToken);
             }
             t.Start(start);
