@@ -142,7 +142,11 @@ namespace caffeine
         public void SetFollowed(string caid, bool isFollowed)
         {
             // Until the first successful poll assigns the followed set, _followedUsers is null, so
-            // this call throws.
+            // an empty set is created here.
+            if (_followedUsers == null)
+            {
+                _followedUsers = new HashSet<string>();
+            }
             bool wasFollowedCurrent = _followedUsers.Contains(caid);
             if (isFollowed && !wasFollowedCurrent)
             {
@@ -160,7 +164,11 @@ namespace caffeine
         public void SetIgnored(string caid, bool isIgnored)
         {
             // Until the first successful poll assigns the ignored set, _ignoredUsers is null, so
-            // this call throws.
+            // an empty set is created here.
+            if (_ignoredUsers == null)
+            {
+                _ignoredUsers = new HashSet<string>();
+            }
             bool wasIgnored = _ignoredUsers.Contains(caid);
             if (isIgnored && !wasIgnored)
             {

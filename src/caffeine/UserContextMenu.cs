@@ -94,7 +94,7 @@ namespace caffeine
             var cm = new ContextMenu();
 
             // Only one of Follow or Unfollow appears, chosen from the current follow list.
-            if (CaffeineUser.User.FollowedUsers.Contains(_caid))
+            if (CaffeineUser.User.FollowedUsers?.Contains(_caid) == true)
             {
                 AddMenuItem(cm, Resources.UnfollowUser, safeUsername, Unfollow_Click);
             } else

@@ -82,7 +82,7 @@ namespace caffeine
         private void UpdateFollowed()
         {
             // caid is set before the first call here, so the check uses the resolved viewer.
-            if (CaffeineUser.User.FollowedUsers.Contains(caid))
+            if (CaffeineUser.User.FollowedUsers?.Contains(caid) == true)
             {
                 Username.Foreground = (Brush)FindResource("CaffeineCyanBrush");
             } else

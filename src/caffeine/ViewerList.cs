@@ -101,7 +101,7 @@ namespace caffeine
 			    if (message.ViewerEvent != null)
 			    {
 			        string caid = message.ViewerEvent.CAID;
-			        bool isIgnored = CaffeineUser.User.IgnoredUsers.Contains(caid);
+			        bool isIgnored = CaffeineUser.User.IgnoredUsers?.Contains(caid) == true;
 			        // A viewer event first takes the caid out of both lists, so a repeated event
 			        // never leaves duplicates, and the existing user task is kept for reuse.
 			        if (Viewers.TryGetValue(caid, out Task<User> viewer))

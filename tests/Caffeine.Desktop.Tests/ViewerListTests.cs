@@ -23,4 +23,17 @@ public class ViewerListTests
         Assert.Equal(new[] { "c" }, viewers.Truncate(5));
         Assert.Equal(0, viewers.Count);
     }
+
+    [Fact]
+    public void FollowAndIgnoreBeforeTheFirstPollAreRecorded()
+    {
+        // A reacting viewer is un-ignored and the menu follows or ignores before the first poll fills the lists.
+        var user = new User { caid = "me" };
+        user.SetIgnored("a", false);
+        user.SetFollowed("b", true);
+        Assert.Equal(new[] { "b" }, user.FollowedUsers);
+        user.SetIgnored("b", true);
+        Assert.Empty(user.FollowedUsers);
+        Assert.Equal(new[] { "b" }, user.IgnoredUsers);
+    }
 }
