@@ -26,16 +26,25 @@ namespace caffeine
         /// </summary>
         private async void _ClickHelper(string function, bool isDelete = false)
         {
-            using (var client = HttpUtilities.GetAuthorizedHttpClient())
+            try
             {
-                string url = HttpUtilities.RoadhogURL("v1", $"users/{CaffeineUser.User.caid}/{function}/{_caid}");
-                if (isDelete)
+                using (var client = HttpUtilities.GetAuthorizedHttpClient())
                 {
-                    await client.DeleteAsync(url);
-                } else
-                {
-                    await client.PostAsync(url, null);
+                    string url = HttpUtilities.RoadhogURL("v1", $"users/{CaffeineUser.User.caid}/{function}/{_caid}");
+                    if (isDelete)
+                    {
+                        await client.DeleteAsync(url);
+                    } else
+                    {
+                        await client.PostAsync(url, null);
+                    }
                 }
+            }
+            catch (HttpRequestException)
+            {
+            }
+            catch (System.Threading.Tasks.TaskCanceledException)
+            {
             }
         }
 
