@@ -103,7 +103,7 @@ namespace caffeine
 
                     // Stride is width * 4 bytes, so bytes must hold at least width * height * 4
                     // bytes, e.g. 1920 * 1080 * 4 = 8,294,400.
-                    bitmap.WritePixels(rect, bytes, (int)rect.Width * kBpp, 0);
+                    bitmap.WritePixels(rect, bytes, rect.Width * kBpp, 0);
                 }
             }
             catch (Exception ex)

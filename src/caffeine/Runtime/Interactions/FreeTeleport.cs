@@ -81,7 +81,7 @@ namespace Caffeine.Runtime.Interactions
 
 			// The marker is spawned 100 units below the origin so it stays out of view until it is
 			// first placed.
-			currentSpot = Instantiate( hotSpot, Vector3.up * -100, Quaternion.identity ) as GameObject;
+			currentSpot = Instantiate( hotSpot, Vector3.up * -100, Quaternion.identity );
 			// Reading .material gives this marker its own material, so its colour changes don't
 			// touch the shared asset.
 			mat = currentSpot.GetComponent<Renderer>().material;

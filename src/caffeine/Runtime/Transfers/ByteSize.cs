@@ -47,7 +47,7 @@ namespace Caffeine.Runtime.Transfers
 
             // Rounding means a value of 512 or more counts as the next unit: 600 bytes yields
             // order 1 and "0.59 KB".
-            while (Math.Round(size / 1024) >= (decimal)1)
+            while (Math.Round(size / 1024) >= 1)
             {
                 size /= 1024;
                 order++;

@@ -33,20 +33,20 @@ namespace Caffeine.Flow.Nodes.Actions
             {
                 // The current field is the fallback, so a connection that yields no value keeps
                 // the old state name.
-                this.stateName = (string)GetInputValue("stateName", this.stateName);
+                this.stateName = GetInputValue("stateName", this.stateName);
             }
 
             var normalizedTransitionDuration_Port = GetInputPort("normalizedTransitionDuration");
             if(normalizedTransitionDuration_Port.Connection !=null)
             {
-                this.normalizedTransitionDuration = (float)GetInputValue("normalizedTransitionDuration", this.normalizedTransitionDuration);
+                this.normalizedTransitionDuration = GetInputValue("normalizedTransitionDuration", this.normalizedTransitionDuration);
             }
 
             // The animator is read last, after the other inputs it is used with.
             var animator_Port = GetInputPort("animator");
             if(animator_Port.Connection !=null)
             {
-                this.animator = (Animator)GetInputValue("animator", this.animator);
+                this.animator = GetInputValue("animator", this.animator);
             }
 
             // With no animator the node does nothing; no error is raised.

@@ -33,13 +33,13 @@ namespace Caffeine.Flow.Nodes.Actions
             var stateName_Port = GetInputPort("stateName");
             if(stateName_Port.Connection !=null)
             {
-                this.stateName = (string)GetInputValue("stateName", this.stateName);
+                this.stateName = GetInputValue("stateName", this.stateName);
             }
 
             var normalizedTransitionDuration_Port = GetInputPort("normalizedTransitionDuration");
             if(normalizedTransitionDuration_Port.Connection !=null)
             {
-                this.normalizedTransitionDuration = (float)GetInputValue("normalizedTransitionDuration", this.normalizedTransitionDuration);
+                this.normalizedTransitionDuration = GetInputValue("normalizedTransitionDuration", this.normalizedTransitionDuration);
             }
 
             // The layer is an int index into the animator's layers; the value is passed through
@@ -47,13 +47,13 @@ namespace Caffeine.Flow.Nodes.Actions
             var layer_Port = GetInputPort("layer");
             if(layer_Port.Connection !=null)
             {
-                this.layer = (int)GetInputValue("layer", this.layer);
+                this.layer = GetInputValue("layer", this.layer);
             }
 
             var normalizedTimeOffset_Port = GetInputPort("normalizedTimeOffset");
             if(normalizedTimeOffset_Port.Connection !=null)
             {
-                this.normalizedTimeOffset = (float)GetInputValue("normalizedTimeOffset", this.normalizedTimeOffset);
+                this.normalizedTimeOffset = GetInputValue("normalizedTimeOffset", this.normalizedTimeOffset);
             }
 
             // The transition time is given in normalized units, like the duration and offset, as
@@ -61,13 +61,13 @@ namespace Caffeine.Flow.Nodes.Actions
             var normalizedTransitionTime_Port = GetInputPort("normalizedTransitionTime");
             if(normalizedTransitionTime_Port.Connection !=null)
             {
-                this.normalizedTransitionTime = (float)GetInputValue("normalizedTransitionTime", this.normalizedTransitionTime);
+                this.normalizedTransitionTime = GetInputValue("normalizedTransitionTime", this.normalizedTransitionTime);
             }
 
             var animator_Port = GetInputPort("animator");
             if(animator_Port.Connection !=null)
             {
-                this.animator = (Animator)GetInputValue("animator", this.animator);
+                this.animator = GetInputValue("animator", this.animator);
             }
 
             // Skips the call when no animator is set, so an unwired node does nothing.

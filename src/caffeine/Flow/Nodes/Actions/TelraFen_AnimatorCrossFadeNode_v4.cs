@@ -39,31 +39,31 @@ namespace Caffeine.Flow.Nodes.Actions
                 // The unboxing cast to int throws if the connected output gives a boxed value of
                 // another type; the strict type constraint on the port keeps such outputs from
                 // being connected.
-                this.stateHashName = (int)GetInputValue("stateHashName", this.stateHashName);
+                this.stateHashName = GetInputValue("stateHashName", this.stateHashName);
             }
 
             var normalizedTransitionDuration_Port = GetInputPort("normalizedTransitionDuration");
             if(normalizedTransitionDuration_Port.Connection !=null)
             {
-                this.normalizedTransitionDuration = (float)GetInputValue("normalizedTransitionDuration", this.normalizedTransitionDuration);
+                this.normalizedTransitionDuration = GetInputValue("normalizedTransitionDuration", this.normalizedTransitionDuration);
             }
 
             var layer_Port = GetInputPort("layer");
             if(layer_Port.Connection !=null)
             {
-                this.layer = (int)GetInputValue("layer", this.layer);
+                this.layer = GetInputValue("layer", this.layer);
             }
 
             var normalizedTimeOffset_Port = GetInputPort("normalizedTimeOffset");
             if(normalizedTimeOffset_Port.Connection !=null)
             {
-                this.normalizedTimeOffset = (float)GetInputValue("normalizedTimeOffset", this.normalizedTimeOffset);
+                this.normalizedTimeOffset = GetInputValue("normalizedTimeOffset", this.normalizedTimeOffset);
             }
 
             var normalizedTransitionTime_Port = GetInputPort("normalizedTransitionTime");
             if(normalizedTransitionTime_Port.Connection !=null)
             {
-                this.normalizedTransitionTime = (float)GetInputValue("normalizedTransitionTime", this.normalizedTransitionTime);
+                this.normalizedTransitionTime = GetInputValue("normalizedTransitionTime", this.normalizedTransitionTime);
             }
 
             // The animator is resolved last and null-checked below, so an unwired animator input
@@ -71,7 +71,7 @@ namespace Caffeine.Flow.Nodes.Actions
             var animator_Port = GetInputPort("animator");
             if(animator_Port.Connection !=null)
             {
-                this.animator = (Animator)GetInputValue("animator", this.animator);
+                this.animator = GetInputValue("animator", this.animator);
             }
 
             if(animator != null)

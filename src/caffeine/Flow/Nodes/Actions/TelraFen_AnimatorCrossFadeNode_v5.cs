@@ -31,32 +31,32 @@ namespace Caffeine.Flow.Nodes.Actions
             var stateHashName_Port = GetInputPort("stateHashName");
             if(stateHashName_Port.Connection !=null)
             {
-                this.stateHashName = (int)GetInputValue("stateHashName", this.stateHashName);
+                this.stateHashName = GetInputValue("stateHashName", this.stateHashName);
             }
 
             var normalizedTransitionDuration_Port = GetInputPort("normalizedTransitionDuration");
             if(normalizedTransitionDuration_Port.Connection !=null)
             {
-                this.normalizedTransitionDuration = (float)GetInputValue("normalizedTransitionDuration", this.normalizedTransitionDuration);
+                this.normalizedTransitionDuration = GetInputValue("normalizedTransitionDuration", this.normalizedTransitionDuration);
             }
 
             var layer_Port = GetInputPort("layer");
             if(layer_Port.Connection !=null)
             {
-                this.layer = (int)GetInputValue("layer", this.layer);
+                this.layer = GetInputValue("layer", this.layer);
             }
 
             var normalizedTimeOffset_Port = GetInputPort("normalizedTimeOffset");
             if(normalizedTimeOffset_Port.Connection !=null)
             {
                 // The offset field keeps the last connected value even after the link is removed.
-                this.normalizedTimeOffset = (float)GetInputValue("normalizedTimeOffset", this.normalizedTimeOffset);
+                this.normalizedTimeOffset = GetInputValue("normalizedTimeOffset", this.normalizedTimeOffset);
             }
 
             var animator_Port = GetInputPort("animator");
             if(animator_Port.Connection !=null)
             {
-                this.animator = (Animator)GetInputValue("animator", this.animator);
+                this.animator = GetInputValue("animator", this.animator);
             }
 
             // Does nothing when no animator is available.

@@ -28,25 +28,25 @@ namespace Caffeine.Flow.Nodes.Actions
             var stateHashName_Port = GetInputPort("stateHashName");
             if(stateHashName_Port.Connection !=null)
             {
-                this.stateHashName = (int)GetInputValue("stateHashName", this.stateHashName);
+                this.stateHashName = GetInputValue("stateHashName", this.stateHashName);
             }
 
             var normalizedTransitionDuration_Port = GetInputPort("normalizedTransitionDuration");
             if(normalizedTransitionDuration_Port.Connection !=null)
             {
-                this.normalizedTransitionDuration = (float)GetInputValue("normalizedTransitionDuration", this.normalizedTransitionDuration);
+                this.normalizedTransitionDuration = GetInputValue("normalizedTransitionDuration", this.normalizedTransitionDuration);
             }
 
             var layer_Port = GetInputPort("layer");
             if(layer_Port.Connection !=null)
             {
-                this.layer = (int)GetInputValue("layer", this.layer);
+                this.layer = GetInputValue("layer", this.layer);
             }
 
             var animator_Port = GetInputPort("animator");
             if(animator_Port.Connection !=null)
             {
-                this.animator = (Animator)GetInputValue("animator", this.animator);
+                this.animator = GetInputValue("animator", this.animator);
             }
 
             // A null animator skips the call without an error.

@@ -49,13 +49,13 @@ namespace Caffeine.Flow.Nodes.Actions
             var nName_Port = GetInputPort("nName");
             if(nName_Port.Connection !=null)
             {
-                this.nName = (string)GetInputValue("nName", this.nName);
+                this.nName = GetInputValue("nName", this.nName);
             }
 
             var animator_Port = GetInputPort("animator");
             if(animator_Port.Connection !=null)
             {
-                this.animator = (Animator)GetInputValue("animator", this.animator);
+                this.animator = GetInputValue("animator", this.animator);
             }
 
             // With no animator the result is false rather than the previous value.

@@ -27,7 +27,7 @@ namespace Caffeine.Flow.Nodes.Actions
         public bool Output()
         {
             // The input is written back to the field, so the node keeps the last value it read.
-            GameObject = GetInputValue<GameObject>(nameof(GameObject), (GameObject)null);
+            GameObject = GetInputValue<GameObject>(nameof(GameObject), null);
             return (this.GameObject == null);
         }
     }

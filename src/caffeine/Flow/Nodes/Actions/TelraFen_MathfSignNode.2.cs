@@ -39,7 +39,7 @@ namespace Caffeine.Flow.Nodes.Actions {
 			// typed value of f is used as is.
 			NodePort PortConnectionf = GetInputPort("f").Connection;
 			if (PortConnectionf != null) {
-				f = (float) GetInputValue<float>("f", 0);
+				f = GetInputValue<float>("f", 0);
 			}
 			
 			Value = Mathf.Sign(f);

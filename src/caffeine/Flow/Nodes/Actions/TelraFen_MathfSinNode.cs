@@ -34,7 +34,7 @@ namespace Caffeine.Flow.Nodes.Actions {
 			// evaluation.
 			NodePort PortConnectionf = GetInputPort("f").Connection;
 			if (PortConnectionf != null) {
-				f = (float) GetInputValue<float>("f", 0);
+				f = GetInputValue<float>("f", 0);
 			}
 			
 			// f is in radians; for example, f = 1.5708 gives about 1.

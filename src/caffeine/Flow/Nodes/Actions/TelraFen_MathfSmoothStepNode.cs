@@ -40,17 +40,17 @@ namespace Caffeine.Flow.Nodes.Actions {
 		public void Main() {
 			NodePort PortConnectionfrom = GetInputPort("from").Connection;
 			if (PortConnectionfrom != null) {
-				from = (float) GetInputValue<float>("from", 0);
+				from = GetInputValue<float>("from", 0);
 			}
 			
 			NodePort PortConnectionto = GetInputPort("to").Connection;
 			if (PortConnectionto != null) {
-				to = (float) GetInputValue<float>("to", 0);
+				to = GetInputValue<float>("to", 0);
 			}
 			
 			NodePort PortConnectiont = GetInputPort("t").Connection;
 			if (PortConnectiont != null) {
-				t = (float) GetInputValue<float>("t", 0);
+				t = GetInputValue<float>("t", 0);
 			}
 			
 			// The result is an eased blend between from and to, with t clamped to 0..1. For

@@ -34,7 +34,7 @@ namespace Caffeine.Flow.Nodes.Actions {
 			// A connected value replaces the typed f before the root is taken.
 			NodePort PortConnectionf = GetInputPort("f").Connection;
 			if (PortConnectionf != null) {
-				f = (float) GetInputValue<float>("f", 0);
+				f = GetInputValue<float>("f", 0);
 			}
 			
 			// A negative f gives NaN, which then flows on to every node that reads Value; for

@@ -34,7 +34,7 @@ namespace Caffeine.Flow.Nodes.Actions {
 			// An unwired f keeps its typed value; a wired one is refreshed on each call.
 			NodePort PortConnectionf = GetInputPort("f").Connection;
 			if (PortConnectionf != null) {
-				f = (float) GetInputValue<float>("f", 0);
+				f = GetInputValue<float>("f", 0);
 			}
 			
 			// f is in radians; near odd multiples of pi/2 the result grows very large.

@@ -20,7 +20,7 @@ namespace Caffeine.Flow.Nodes.Actions {
 		public override void Main() {
 			NodePort PortConnectionparticlesystem = GetInputPort("particlesystem").Connection;
 			if (PortConnectionparticlesystem != null) {
-				particlesystem = (ParticleSystem) GetInputValue<ParticleSystem>("particlesystem", null);
+				particlesystem = GetInputValue<ParticleSystem>("particlesystem", null);
 			}
 			
 			// Nothing is allocated when no system is set, and no error is raised.

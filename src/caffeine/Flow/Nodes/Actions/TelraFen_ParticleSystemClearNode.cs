@@ -20,12 +20,12 @@ namespace Caffeine.Flow.Nodes.Actions {
 		public override void Main() {
 			NodePort PortConnectionwithChildren = GetInputPort("withChildren").Connection;
 			if (PortConnectionwithChildren != null) {
-				withChildren = (bool) GetInputValue<bool>("withChildren", false);
+				withChildren = GetInputValue<bool>("withChildren", false);
 			}
 			
 			NodePort PortConnectionparticlesystem = GetInputPort("particlesystem").Connection;
 			if (PortConnectionparticlesystem != null) {
-				particlesystem = (ParticleSystem) GetInputValue<ParticleSystem>("particlesystem", null);
+				particlesystem = GetInputValue<ParticleSystem>("particlesystem", null);
 			}
 			
 			// A null system makes the node a no-op; withChildren is still updated from its wire.

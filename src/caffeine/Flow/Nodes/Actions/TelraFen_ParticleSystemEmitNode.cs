@@ -19,12 +19,12 @@ namespace Caffeine.Flow.Nodes.Actions {
 		public override void Main() {
 			NodePort PortConnectioncount = GetInputPort("count").Connection;
 			if (PortConnectioncount != null) {
-				count = (int) GetInputValue<int>("count", 0);
+				count = GetInputValue<int>("count", 0);
 			}
 			
 			NodePort PortConnectionparticlesystem = GetInputPort("particlesystem").Connection;
 			if (PortConnectionparticlesystem != null) {
-				particlesystem = (ParticleSystem) GetInputValue<ParticleSystem>("particlesystem", null);
+				particlesystem = GetInputValue<ParticleSystem>("particlesystem", null);
 			}
 			
 			// No system means nothing is emitted.

@@ -39,12 +39,12 @@ namespace Caffeine.Flow.Nodes.Actions {
 		public override void Main() {
 			NodePort PortConnectionwithChildren = GetInputPort("withChildren").Connection;
 			if (PortConnectionwithChildren != null) {
-				withChildren = (bool) GetInputValue<bool>("withChildren", false);
+				withChildren = GetInputValue<bool>("withChildren", false);
 			}
 			
 			NodePort PortConnectionparticlesystem = GetInputPort("particlesystem").Connection;
 			if (PortConnectionparticlesystem != null) {
-				particlesystem = (ParticleSystem) GetInputValue<ParticleSystem>("particlesystem", null);
+				particlesystem = GetInputValue<ParticleSystem>("particlesystem", null);
 			}
 			
 			// A missing system reports false instead of keeping a stale result.

@@ -36,7 +36,7 @@ namespace Caffeine.Flow.Nodes.Actions {
 		public override void Main() {
 			NodePort PortConnectionparticlesystem = GetInputPort("particlesystem").Connection;
 			if (PortConnectionparticlesystem != null) {
-				particlesystem = (ParticleSystem) GetInputValue<ParticleSystem>("particlesystem", null);
+				particlesystem = GetInputValue<ParticleSystem>("particlesystem", null);
 			}
 			
 			// A null system yields false, never a previous result.

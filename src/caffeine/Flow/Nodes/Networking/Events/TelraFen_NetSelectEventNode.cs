@@ -100,7 +100,7 @@ namespace Caffeine.Flow.Nodes.Networking.Events
         public override void OnBodyGUI () {
             serializedObject.Update ();
 
-            NodePort port = (target as XNode.Node).GetOutputPort ("entry");
+            NodePort port = target.GetOutputPort ("entry");
 
             // Positions are relative to the last drawn control, so the arrow and port sit at a
             // fixed offset from the node header.

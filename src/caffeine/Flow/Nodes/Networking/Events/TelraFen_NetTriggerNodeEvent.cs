@@ -106,7 +106,7 @@ namespace Caffeine.Flow.Nodes.Networking.Events
         public override void OnBodyGUI () {
             serializedObject.Update ();
 
-            NodePort port = (target as XNode.Node).GetOutputPort ("entry");
+            NodePort port = target.GetOutputPort ("entry");
 
             Rect o_rect = GUILayoutUtility.GetLastRect ();
             o_rect.width += NodeEditorWindow.current.graphEditor.GetPortStyle (port).padding.right;
