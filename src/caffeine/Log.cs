@@ -15,7 +15,7 @@ namespace caffeine
     {
         private const Int32 Down = 0;
         private const Int32 Up = 1;
-        private Int32 _state = 0;
+        private Int32 _state = Down;
 
         public Boolean ShouldCall
         {

@@ -180,7 +180,7 @@ namespace Caffeine.Editor.Flow
         
         public static void PrefabInstantiate(GameObject prefab, Vector3 position, Quaternion rotation, Transform parent)
         {
-            var newPrefabReference = (GameObject) Object.Instantiate(prefab, position, rotation, parent);
+            var newPrefabReference = Object.Instantiate(prefab, position, rotation, parent);
             newPrefabReference.name = prefab.name;
             var sceneGraphReferences = newPrefabReference.GetComponentsInChildren<TelraFen_SceneGraph>(true);
             foreach (var sceneReference in sceneGraphReferences)

@@ -88,8 +88,7 @@ namespace Caffeine.Runtime.Interactions
         public void Rotate(float angle)
         {
             Vector3 worldAxis = axisofRotation.x * transform.right + axisofRotation.y * transform.up + axisofRotation.z * transform.forward;
-            float fff = angle;
-            Quaternion temp = Quaternion.AngleAxis(fff, worldAxis);
+            Quaternion temp = Quaternion.AngleAxis(angle, worldAxis);
             transform.rotation = temp * transform.rotation;
         }
 

@@ -508,7 +508,7 @@ namespace Caffeine.Scriptables.Cache
             long availableSpace = _driveInfo.AvailableFreeSpace;
             // Free space as a fraction of the drive, from 0 to 1. For example, 120 GB free of 480
             // GB gives 0.25, which is just high enough to be yellow; anything below that is red.
-            float usableSpace = (float)availableSpace / (float)totalSpace;
+            float usableSpace = (float)availableSpace / totalSpace;
 
             Color green = new Color(0.13333334f, 0.54509807f, 0.13333334f, 1);
             Color yellow = new Color(1, 0.8745098f, 0.07058824f, 1);

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
-using OpenBrowser = UnityEngine.Application;
 using Caffeine.Auth.Tools;
 using Caffeine.Editor.Helpers;
 using Caffeine.Editor.Utilities;
@@ -793,7 +792,7 @@ namespace Caffeine.Editor.Windows.UI
                 path = Caffeine.Runtime.Core.Config.Config.AdminURL + Caffeine.Runtime.Core.Config.Config.CourseEdit + _node.Id + "/" + Caffeine.Auth.Tools.Session.JwtToken.RefreshToken;
             }
             
-            OpenBrowser.OpenURL(path);
+            Application.OpenURL(path);
         }
 
         private void QuickLoadCourseForNode(Node node)
