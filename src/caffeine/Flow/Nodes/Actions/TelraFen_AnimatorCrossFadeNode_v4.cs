@@ -36,8 +36,7 @@ namespace Caffeine.Flow.Nodes.Actions
             var stateHashName_Port = GetInputPort("stateHashName");
             if(stateHashName_Port.Connection !=null)
             {
-                // The unboxing cast to int throws if the connected output gives a boxed value of
-                // another type; the strict type constraint on the port keeps such outputs from
+                // The strict type constraint on the port keeps outputs of another type from
                 // being connected.
                 this.stateHashName = GetInputValue("stateHashName", this.stateHashName);
             }

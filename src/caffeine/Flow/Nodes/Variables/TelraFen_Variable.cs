@@ -70,8 +70,8 @@ namespace Caffeine.Flow.Nodes.Variables
         [Output] public long longValue;
 
         /// <summary>
-        /// MemberwiseClone copies the reference to value, so the clone gets its own
-        /// SerializedParameter and drops the cached delegates bound to the original.
+        /// MemberwiseClone copies the reference to value and the cached delegates bound to the
+        /// original, so the clone is given its own SerializedParameter and its delegates are dropped.
         /// </summary>
         public virtual object Clone()
         {
