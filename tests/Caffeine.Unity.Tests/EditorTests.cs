@@ -273,6 +273,12 @@ namespace Caffeine.Unity.Tests
 
             Assert.True(export.DidError());
             Assert.Null(TransferTokens.GetTransferToken(package));
+
+            // The next backup with the same asset starts clean.
+            export.Init(ref node);
+            await export.ArchiveForExport();
+            await export.StartArchiveExport(CancellationToken.None);
+            Assert.False(export.DidError());
         }
 
         [Fact]

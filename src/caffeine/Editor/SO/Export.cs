@@ -114,15 +114,13 @@ namespace Caffeine.Editor.SO
             return (_uploadError || _archiveError);
         }
 
-        /// <summary>
-        /// Leaves _uploadError set, so DidError can still report a failure from an earlier upload.
-        /// </summary>
         private void ResetState()
         {
             _isWorking = false;
             _isArchiving = false;
             _archiveFinished = false;
             _archiveError = false;
+            _uploadError = false;
             _isUploading = false;
             _isPreparing = false;
             CleanUp(() => { });
