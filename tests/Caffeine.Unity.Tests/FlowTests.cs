@@ -125,6 +125,27 @@ namespace Caffeine.Unity.Tests
         }
 
         [Fact]
+        public void AddComponentAddsAColliderARendererAndAText()
+        {
+            var graph = FlowScene.NewGraph();
+            var target = new GameObject("Target");
+            Node previous = FlowScene.Add<TelraFen_StartNode>(graph);
+            foreach (var kind in new[] { UnityComponents.Collider, UnityComponents.Renderer, UnityComponents.TMP_Text })
+            {
+                var add = FlowScene.Add<TelraFen_AddComponentNode>(graph, n => { n.component = kind; n.gameObject = target; });
+                FlowScene.Then(previous, add);
+                previous = add;
+            }
+            FlowScene.Attach(new GameObject("Host"), graph);
+
+            FlowScene.Play(1);
+
+            Assert.NotNull(target.GetComponent<Collider>());
+            Assert.NotNull(target.GetComponent<Renderer>());
+            Assert.NotNull(target.GetComponent<TMPro.TMP_Text>());
+        }
+
+        [Fact]
         public void ADelayedChainGoesOnOnTheMainThreadInALaterFrame()
         {
             var previous = UnitySynchronizationContext.InitializeSynchronizationContext();

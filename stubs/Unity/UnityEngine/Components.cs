@@ -1,7 +1,8 @@
 // Stand-in for UnityEngine's rendering and physics components: they keep what is set and draw or simulate nothing.
+// Renderer and Collider are abstract, as Unity holds them: only their derived components can be added.
 namespace UnityEngine
 {
-    public class Renderer : Component
+    public abstract class Renderer : Component
     {
         Material[] mats = new Material[0];
         bool hasBlock;
@@ -21,7 +22,7 @@ namespace UnityEngine
         public Mesh mesh { get => sharedMesh; set => sharedMesh = value; }
     }
     public class MaterialPropertyBlock { }
-    public class Collider : Component
+    public abstract class Collider : Component
     {
         public bool enabled { get; set; } = true;
         public bool isTrigger { get; set; }

@@ -139,10 +139,10 @@ namespace Caffeine.Flow.Nodes.Actions
                     transform = gameObject.transform;
                     break;
                 case UnityComponents.Collider:
-                    collider = gameObject.AddComponent<UnityEngine.Collider>();
+                    collider = gameObject.AddComponent<BoxCollider>();
                     break;
                 case UnityComponents.Renderer:
-                    renderer = gameObject.AddComponent<UnityEngine.Renderer>();
+                    renderer = gameObject.AddComponent<MeshRenderer>();
                     break;
                 case UnityComponents.AudioSource:
                     audioSource = gameObject.AddComponent<AudioSource>();
@@ -163,7 +163,7 @@ namespace Caffeine.Flow.Nodes.Actions
                     TMPInputField = gameObject.AddComponent<TMP_InputField>();
                     break;
                 case UnityComponents.TMP_Text:
-                    TMPText = gameObject.AddComponent<TMP_Text>();
+                    TMPText = gameObject.AddComponent<TextMeshProUGUI>();
                     break;
                 case UnityComponents.InputField:
                     inputField = gameObject.AddComponent<InputField>();
