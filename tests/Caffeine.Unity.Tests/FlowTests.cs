@@ -243,6 +243,22 @@ namespace Caffeine.Unity.Tests
         }
 
         [Fact]
+        public void ACloneOfANetGlobalVariableLeavesTheNodesOwnValue()
+        {
+            var global = ScriptableObject.CreateInstance<TelraFen_Variable>();
+            global.Type = SerializedType.Int;
+            global.value = new SerializedParameter(typeof(int)) { Value = 5 };
+            var node = ScriptableObject.CreateInstance<Caffeine.Flow.Nodes.Networking.TelraFen_GlobalNetVariable>();
+            node.globalVariable = global;
+            node.value = new SerializedParameter(typeof(string)) { Value = "own" };
+
+            var copy = (TelraFen_Variable)node.Clone();
+
+            Assert.Equal(5, copy.value.Value);
+            Assert.Equal("own", node.value.Value);
+        }
+
+        [Fact]
         public void RaisedFlowEventReachesItsListener()
         {
             var channel = ScriptableObject.CreateInstance<NodeEventSO>();

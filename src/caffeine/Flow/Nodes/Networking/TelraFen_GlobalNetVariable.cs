@@ -56,10 +56,10 @@ namespace Caffeine.Flow.Nodes.Networking
 
         public object Clone()
         {
-            // MemberwiseClone is shallow, so the copy keeps the same value reference as this node,
-            // and these assignments write into the shared value as well.
+            // MemberwiseClone is shallow, so the copy gets its own value before it is written.
             TelraFen_Variable newCopy = (TelraFen_Variable) this.MemberwiseClone();
             newCopy.Type = this.globalVariable.Type;
+            newCopy.value = new SerializedParameter();
             newCopy.value.Type = this.globalVariable.value.Type;
             newCopy.value.Value = this.globalVariable.value.Value;
             return newCopy;
