@@ -197,13 +197,10 @@ namespace caffeine
 
                 if (!isValidResponse(reyesResponse.StageResponse))
                 {
+                    // CDNConnectionFailed follows once, from the finally block.
                     if (reyesResponse.ErrorResponse != null && reyesResponse.ErrorResponse.IsOutOfCapacity())
                     {
                         CDNOutOfCapacityEvent?.Invoke();
-                    }
-                    else
-                    {
-                        CDNConnectionFailed?.Invoke();
                     }
                     return;
                 }
