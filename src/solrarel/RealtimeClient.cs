@@ -69,10 +69,12 @@ namespace solrarel
             // Stopping, and that moves back to Idle.
             _stateMachine.RegisterDefaultStateTransitionHandler(SocketEvent.Stop, _Stop);
             _stateMachine.RegisterStateTransitionHandler(SocketState.Stopping, SocketEvent.Closed, _Closed);
-            // Errors and closes while connecting, and closes after connecting, all lead to a
-            // delayed reconnect instead of a stop.
+            // Errors and closes while connecting or authorizing, and closes after connecting, all
+            // lead to a delayed reconnect instead of a stop.
             _stateMachine.RegisterStateTransitionHandler(SocketState.Connecting, SocketEvent.Error, _Retry);
             _stateMachine.RegisterStateTransitionHandler(SocketState.Connecting, SocketEvent.Closed, _Retry);
+            _stateMachine.RegisterStateTransitionHandler(SocketState.Authorizing, SocketEvent.Error, _Retry);
+            _stateMachine.RegisterStateTransitionHandler(SocketState.Authorizing, SocketEvent.Closed, _Retry);
             _stateMachine.RegisterStateTransitionHandler(SocketState.Connected, SocketEvent.Closed, _Retry);
             _stateMachine.RegisterStateTransitionHandler(SocketState.Retrying, SocketEvent.Connect, _Connect);
 
@@ -136,6 +138,9 @@ namespace solrarel
             if (_stateMachine.CurrentState == SocketState.Connected)
             {
                 Megaman.RealtimeConnectionLost(_serviceName);
+                // The heartbeat starts again once the new connection is authorized.
+                _healTimer?.Invalidate();
+                _healTimer = null;
             }
             else
             {
@@ -367,10 +372,10 @@ namespace solrarel
             _cancelTokenSource?.Dispose();
             _cancelTokenSource = null;
 
-            // When there is no socket, no Closed event will follow, so the state stays Stopping.
+            // When there is no socket, no Closed event will follow, so the state goes back to Idle.
             _socket?.CloseAsync();
 
-            return SocketState.Stopping;
+            return _socket == null ? SocketState.Idle : SocketState.Stopping;
         }
 
         private SocketState _Closed(SocketEvent evt, EventArgs e)
