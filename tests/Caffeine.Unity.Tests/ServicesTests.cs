@@ -337,6 +337,22 @@ namespace Caffeine.Unity.Tests
         }
 
         [Fact]
+        public void TheMainThreadDispatcherRunsActionsQueuedWhileItRunsInTheNextFrame()
+        {
+            var dispatcher = new UnityEngine.GameObject("dispatcher").AddComponent<Runtime.Threads.MainThreadDispatcher>();
+            var ran = new List<string>();
+            dispatcher.Invoke(() => { ran.Add("first"); dispatcher.Invoke(() => ran.Add("queued by first")); });
+            // An action that waits for a worker thread queueing work.
+            dispatcher.Invoke(() => ran.Add(Task.Run(() => dispatcher.Invoke(() => ran.Add("queued by a worker"))).Wait(5000) ? "waited" : "hung"));
+
+            EditorApplication.EnterPlaymode();
+            for (var frame = 0; frame < 3; frame++) EditorApplication.Step();
+            EditorApplication.ExitPlaymode();
+
+            Assert.Equal(new[] { "first", "waited", "queued by first", "queued by a worker" }, ran);
+        }
+
+        [Fact]
         public void StepRuntimeCachesAndLoadsTheStepsOfACourse()
         {
             var room = new UnityEngine.GameObject("course");

@@ -64,20 +64,23 @@ namespace Caffeine.Runtime.Threads
 
         void InvokePending()
         {
+            Action[] batch;
             lock (_pending) // might be access from background threads
             {
-                foreach (var fn in _pending)
-                {
-                    try
-                    {
-                        // Exceptions are swallowed so one failing action does not stop the rest.
-                        fn?.Invoke();
-                    }
-                    catch
-                    {
-                    }
-                }
+                batch = _pending.ToArray();
                 _pending.Clear();
+            }
+            // The batch runs outside the lock: actions may queue more work, which runs next frame.
+            foreach (var fn in batch)
+            {
+                try
+                {
+                    // Exceptions are swallowed so one failing action does not stop the rest.
+                    fn?.Invoke();
+                }
+                catch
+                {
+                }
             }
         }
 
