@@ -261,6 +261,14 @@ namespace Caffeine.Unity.Tests
             await download.Start(_ => { });
             Assert.True(download.IsComplete);
             Assert.Equal(File.ReadAllBytes(file), File.ReadAllBytes(copy));
+
+            // A download retried after an attempt whose every pass failed (the file was held open) runs its passes again.
+            var retried = new Download(presign.url, copy, 1_000, 0, 4);
+            var token = JsonConvert.SerializeObject(new DownloadToken { Size = 10_005, Parts = new[] { new DownloadTokenPart() } });
+            using (File.Open(copy, FileMode.Open, FileAccess.Read, FileShare.None))
+                await retried.Continue(token, _ => { });
+            await retried.Continue(token, _ => { });
+            Assert.True(retried.IsComplete);
         }
 
         [Fact]

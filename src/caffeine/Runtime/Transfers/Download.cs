@@ -35,6 +35,7 @@ namespace Caffeine.Runtime.Transfers
         {
             this.TokenUpdate = tokenAction;
             this.error = false;
+            this.totalRetries = 0;
 
             // A fresh start discards any existing file before it is preallocated.
             this.DeleteFile();
@@ -77,6 +78,7 @@ namespace Caffeine.Runtime.Transfers
         {
             this.TokenUpdate = tokenAction;
             this.error = false;
+            this.totalRetries = 0;
             this.stop = false;
 
             // Resumes from a serialized token; the file created by the earlier Start is reused
