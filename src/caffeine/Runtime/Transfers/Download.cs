@@ -319,7 +319,7 @@ namespace Caffeine.Runtime.Transfers
                 {
                     // Counts go to the part, the download total and the statistics, all together,
                     // so resume and progress agree.
-                    part.bytesTransferred += streamProgress.BytesTransferred;
+                    Interlocked.Add(ref part.bytesTransferred, streamProgress.BytesTransferred);
 
                     Interlocked.Add(ref this.bytesTransferred, streamProgress.BytesTransferred);
                     Interlocked.Add(ref this.Statistics.BytesTransferred, streamProgress.BytesTransferred);
