@@ -1,56 +1,50 @@
 using System;
-using UnityEngine;
-using UnityEngine.Events;
 using XNode;
 using XNodeEditor;
-using Caffeine.Flow;
+using UnityEngine;
 
 namespace Caffeine.Flow.Nodes.Actions {
-    /// <summary>
-    /// Outputs 1 for f at or above zero and -1 otherwise. Zero therefore gives 1, not 0.
-    /// </summary>
-    [CreateNodeMenu("Flow/Actions/Mathf/Mathf Sign (f)")]
-    public class TelraFen_MathfSignNode : TelraFen_Node
-    {
-    /// <summary>
-    /// Typed-in float, used while unconnected.
-    /// </summary>
-    [Input(backingValue = ShowBackingValue.Unconnected, connectionType = ConnectionType.Override, typeConstraint = TypeConstraint.Strict)]
-    public float f;
-    
-    /// <summary>
-    /// Last sign result, kept for display.
-    /// </summary>
-    public float Value;
+	
+	/// <summary>
+	/// Sign returns 1 for zero and positive input and -1 for negative input, so f = 0 yields 1, not
+	/// 0.
+	/// </summary>
+	[CreateNodeMenu("Flow/Actions/Mathf/Mathf Sign (f)")]
+	public class TelraFen_MathfSignNode : TelraFen_Node {
+		
+		
+		[Input(ShowBackingValue.Unconnected, ConnectionType.Multiple, TypeConstraint.Inherited, true, typeConstraint = TypeConstraint.Strict, backingValue = ShowBackingValue.Always, connectionType = ConnectionType.Override)] 
+		public float f;
 
-        public Func<float> OutputValue;
-        /// <summary>
-        /// Single delegate, reused for any fieldName.
-        /// </summary>
-        public override Delegate GetDelegate(string fieldName)
-        {
-            if (OutputValue == null)
-                OutputValue = GetValue;
-            return OutputValue;
-        }
-        
-        // Return the output value required by the requested port.
-        public float GetValue()
-        {
-            // Recompute so the sign follows f.
-            Main();
-            return Value;
-        }
-
-        public void Main()
-        {
-                    // A connected input overwrites the stored f.
-                    var inputF = GetInputPort("f").Connection;
-        if(inputF != null)
-        {
-            f = GetInputValue<float> ("f", 0f);
-        }
-        Value =  Mathf.Sign(f);
-        }
-    }
+		[Output(ShowBackingValue.Unconnected, ConnectionType.Multiple, TypeConstraint.Inherited, false, typeConstraint = TypeConstraint.Strict)] 
+		public float Value;
+		
+		
+		public override System.Delegate GetDelegate (string fieldName) {
+			// The delegate is created once and reused, so every pull from the output port calls
+			// GetValue and recomputes.
+			if (OutputValue == null) OutputValue = GetValue;
+			return OutputValue;
+		}
+			
+		public System.Func<float> OutputValue;
+		
+		public float GetValue() {
+			Main();
+			return Value;
+		}
+		
+		public void Main() {
+			// A connected port overwrites the serialized backing value; when unconnected, the
+			// typed value of f is used as is.
+			NodePort PortConnectionf = GetInputPort("f").Connection;
+			if (PortConnectionf != null) {
+				f = GetInputValue<float>("f", 0);
+			}
+			
+			Value = Mathf.Sign(f);
+		}
+		
+	}
+	
 }
