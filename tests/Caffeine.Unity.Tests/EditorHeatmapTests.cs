@@ -57,6 +57,10 @@ namespace Caffeine.Unity.Tests
             Assert.True(await Session.LoginWithEmailAsync(ServicesServer.Email, ServicesServer.Password));
             Assert.True(Export(course));
             Assert.Empty(Directory.GetFiles(heatmaps));
+
+            // A course without steps still completes its export.
+            course.steps.Clear();
+            Assert.True(Export(course));
         }
 
         /// <summary>
@@ -66,6 +70,7 @@ namespace Caffeine.Unity.Tests
         {
             var export = Task.Run(() => HeatmapObjStepsRetriever.ExportAndSubmitAsync(course));
             for (var i = 0; i < 500 && !export.IsCompleted; i++, Thread.Sleep(20)) EditorApplication.Tick();
+            Assert.True(export.IsCompleted);
             return export.Result;
         }
     }

@@ -195,8 +195,6 @@ namespace Caffeine.Runtime.Course
             try
             {
                 var node = CourseHelper.Instance.GetLoadedNode();
-                // With no loaded node or no steps the method returns without completing
-                // onCompletion, so an awaiting caller is left waiting.
                 if (node == null)
                 {
                     // don't throw, exit quietly!
@@ -289,6 +287,9 @@ namespace Caffeine.Runtime.Course
             }
             finally
             {
+                // With no loaded node, no steps or no heatmaps path nothing is exported, and the
+                // list is handed back unchanged so an awaiting caller resumes.
+                arg.onCompletion.TrySetResult(arg.data ?? new List<HeatmapObjStepsRetriever.StepObjPath>());
                 EditorUtility.ClearProgressBar();
             }
         }
