@@ -58,9 +58,15 @@ namespace Caffeine.Unity.Tests
             Assert.True(Export(course));
             Assert.Empty(Directory.GetFiles(heatmaps));
 
-            // A course without steps still completes its export.
+            // A course without steps still completes its export; two syncs before an editor update share one save.
             course.steps.Clear();
             Assert.True(Export(course));
+            course.SyncHeatmapSteps();
+            var firstSync = course.GetHeatmapSyncTask();
+            course.SyncHeatmapSteps();
+            EditorApplication.Tick();
+            EditorApplication.Tick();
+            Assert.True(firstSync.IsCompleted);
         }
 
         /// <summary>

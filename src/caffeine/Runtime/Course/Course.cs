@@ -93,10 +93,12 @@ namespace Caffeine.Runtime.Course
 
         /// <summary>
         /// Saving is deferred to the next editor update so it runs on the editor loop; callers
-        /// await GetHeatmapSyncTask, which completes after that save attempt.
+        /// await GetHeatmapSyncTask, which completes after that save attempt. A call while a save
+        /// is still pending shares that save.
         /// </summary>
         public void SyncHeatmapSteps()
         {
+            if (_heatmapSyncCompletionSource?.Task.IsCompleted == false) return;
             _heatmapSyncCompletionSource = new TaskCompletionSource<bool>();
             EditorApplication.update += SyncHeatmapStepsEditorLoop;
         }
