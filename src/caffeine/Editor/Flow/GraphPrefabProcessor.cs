@@ -213,7 +213,9 @@ namespace Caffeine.Editor.Flow
 
         /// <summary>
         /// When prefab mode closes, replaces the prefab's stored graphs with copies of the edited
-        /// ones. Both component lists are paired by index, so they must match in count and order.
+        /// ones. Both component lists are paired by index; when their counts differ (components added
+        /// or removed in the stage and not saved into the prefab), the prefab's graphs are left as
+        /// they are.
         /// </summary>
         public static void PrefabStageToPrefabSource(PrefabStage prefabStage)
         {
@@ -236,6 +238,7 @@ namespace Caffeine.Editor.Flow
 
                 var sceneGraphReferences = prefabRoot.GetComponentsInChildren<TelraFen_SceneGraph>(true);
                 var originGraphReferences = originGraph.GetComponentsInChildren<TelraFen_SceneGraph>(true);
+                if (sceneGraphReferences.Length != originGraphReferences.Length) return;
 
                 foreach (var originGraphReference in originGraphReferences)
                 {
