@@ -92,7 +92,12 @@ namespace Caffeine.Unity.Tests
 
             EditorThread.Run(() =>
             {
-                var root = EnterEmailInTheCaffeineWindow(email);
+                // A domain with several sign-on providers leads to their step, which Back leaves again.
+                var root = EnterEmailInTheCaffeineWindow("author@clinic.test");
+                PumpUntil(() => root.Q<Button>("LBackButton").style.display == DisplayStyle.Flex);
+                root.Q<Button>("LBackButton").SendEvent(new ClickEvent());
+                root.Q<TextField>("UserEmail").value = email;
+                root.Q<Button>("Next").SendEvent(new ClickEvent());
                 PumpUntil(() => root.Q<TextField>("UserPassword").style.display == DisplayStyle.Flex);
                 root.Q<TextField>("UserPassword").value = "password1";
                 root.Q<Button>("Next").SendEvent(new ClickEvent());

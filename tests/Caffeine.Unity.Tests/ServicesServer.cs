@@ -37,7 +37,7 @@ namespace Caffeine.Unity.Tests
             var seed = Path.GetTempFileName();
             File.WriteAllText(seed, @"{ ""node"": [ { ""Id"": 100, ""OrganizationId"": 1, ""Name"": ""Seeded course"", ""MetaData"": ""{\""DataType\"":\""COURSE\""}"" } ],
                 ""analytic-topic"": [ { ""Id"": 1, ""ParentId"": ""100"", ""Name"": ""Vitals"" } ], ""analytic"": [ { ""Id"": 1, ""AnalyticTopicId"": 1, ""ParentId"": ""100"", ""Name"": ""Heart rate"" } ] }");
-            foreach (var argument in new[] { server, "--urls", "http://127.0.0.1:0", $"--CAFFEINE_USER={Email}:{Password}:Org A,Org B;{Other}:{Password}", "--CAFFEINE_SERVER_SEED=" + seed })
+            foreach (var argument in new[] { server, "--urls", "http://127.0.0.1:0", $"--CAFFEINE_USER={Email}:{Password}:Org A,Org B;{Other}:{Password}", "--CAFFEINE_PROVIDERS=clinic.test=Clinic A;clinic.test=Clinic B", "--CAFFEINE_SERVER_SEED=" + seed })
                 start.ArgumentList.Add(argument);
             var listening = new TaskCompletionSource<string>(TaskCreationOptions.RunContinuationsAsynchronously);
             process = Process.Start(start);

@@ -496,6 +496,12 @@ namespace Caffeine.Editor.Windows
                 case AuthenticationStep.VALIDATE:
                     SetupValidationFromRegistration();
                     break;
+                case AuthenticationStep.SSO:
+                    if (_backButton != null)
+                    {
+                        _backButton.style.display = DisplayStyle.Flex;
+                    }
+                    break;
                 
             }
         }
