@@ -364,7 +364,8 @@ namespace solrarel
         private SocketState _Stop(SocketEvent evt, EventArgs e)
         {
             // Timers are cleared before cancellation. The pending retry timer is not invalidated
-            // here, but its Connect finds the token cancelled and does nothing.
+            // here: in Idle its Connect has no transition, and after a new Start it only takes the
+            // place of that Start's own Connect.
             _healTimer?.Invalidate();
             _healTimer = null;
 
